@@ -1,0 +1,28 @@
+namespace Cydevex.Documents.DataModel.Metadata
+{
+    /// <summary>
+    /// メタデータの可用性を表します。
+    /// </summary>
+    public enum MetadataAvailability
+    {
+        /// <summary>
+        /// あってほしい。
+        /// </summary>
+        Mandatory,
+
+        /// <summary>
+        /// あってほしい（値が入っている場合）。
+        /// </summary>
+        MandatoryByValue,
+
+        /// <summary>
+        /// あったほうがいい。
+        /// </summary>
+        Recommended,
+
+        /// <summary>
+        /// あってもいいし、なくてもいい。
+        /// </summary>
+        Optional,
+    }
+}

@@ -1,0 +1,6 @@
+namespace Cydevex.Documents.Docx
+{
+    public static partial class DocxDefaultStyles
+    {
+    }
+}

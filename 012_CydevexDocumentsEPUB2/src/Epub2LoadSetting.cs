@@ -1,0 +1,20 @@
+using System.Diagnostics.CodeAnalysis;
+using System.IO.Compression;
+
+using AngleSharp.Dom;
+using AngleSharp.Html.Parser;
+using AngleSharp.Io;
+using AngleSharp.Xml.Parser;
+
+namespace Cydevex.Documents.EPUB2;
+
+/// <summary>
+/// Loading options; Ruby must be set when the record is created.
+/// </summary>
+public sealed record Epub2LoadSetting
+{
+    /// <summary>
+    ///     Ruby(ルビ)の読み込み方法を設定するのに利用されます。
+    /// </summary>
+    public required Epub2RubyMode Ruby { get; init; }
+}

@@ -1,0 +1,17 @@
+namespace Cydevex.Extensions.MorphologicalAnalysis.Option;
+
+/// <summary>
+/// Target of hiragana conversion.
+/// </summary>
+public enum ToReadingTarget
+{
+    /// <summary>
+    /// Convert kanji including readings.
+    /// </summary>
+    KanjiOnly,
+
+    /// <summary>
+    /// Convert all text.
+    /// </summary>
+    All
+}

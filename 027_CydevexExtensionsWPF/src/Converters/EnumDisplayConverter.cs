@@ -1,0 +1,28 @@
+using Cydevex.Extensions.EnumeratedType;
+
+namespace Cydevex.Extensions.WPF.Converters;
+
+/// <summary>
+/// Enum を DisplayAttribute を利用して変換するコンバータ
+/// </summary>
+public sealed class EnumDisplayConverter : ValueConverterBase<object, string>
+{
+    public override string ConvertCore(object value, Type targetType, object? parameter, System.Globalization.CultureInfo culture)
+    {
+        // Falls back to ToString when there is no display name, and then to empty text.
+        return EnumDisplayName.GetDisplayName(value) ?? (value.ToString() ?? "");
+    }
+
+    public override object ConvertBackCore(string value, Type targetType, object? parameter, System.Globalization.CultureInfo culture)
+    {
+        // The match must be exact, and the first matching value wins. A non-enum target or no
+        // match returns a new plain object, not null.
+        if (targetType.IsEnum)
+            foreach (var item in Enum.GetValues(targetType))
+            {
+                if (EnumDisplayName.GetDisplayName(item) == value) return item;
+            }
+
+        return new object();
+    }
+}

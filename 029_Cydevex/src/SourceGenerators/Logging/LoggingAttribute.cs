@@ -1,0 +1,17 @@
+#nullable enable
+using System;
+
+namespace Cydevex.SourceGenerators.Logging;
+
+/// <summary>
+/// Names the static and instance logger members for a type; once per type, not inherited.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = false, AllowMultiple = false)]
+internal sealed class LoggingAttribute(
+    string staticLoggerName = "StaticLogger",
+    string instanceLoggerName = "_logger"
+) : Attribute
+{
+    public string StaticLoggerName { get; } = staticLoggerName;
+    public string InstanceLoggerName { get; } = instanceLoggerName;
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace Cydevex.JukeDoX4.Auth.Information;
+
+/// <summary>
+/// AuthenticationInfoControl.xaml の相互作用ロジック
+/// </summary>
+public partial class AuthenticationInfoControl : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML. The bindings come from the data context.
+    /// </summary>
+    public AuthenticationInfoControl()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+namespace Cydevex.JukeDoX4.Documents.Docx.Setting;
+
+public sealed record DocxLoaderSetting
+{
+    /// <summary>
+    /// Names which loader reads word-processor files.
+    /// </summary>
+    public required string PreferredLoader
+    {
+        get;
+
+        init => field = value;
+    } = "DocxAsTextLoader";
+}

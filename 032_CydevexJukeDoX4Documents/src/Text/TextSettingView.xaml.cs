@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Controls;
+
+namespace Cydevex.JukeDoX4.Documents.Text;
+
+public partial class TextSettingView : UserControl
+{
+    public TextSettingView()
+    {
+        // Loads the markup, which holds only an empty Grid.
+        InitializeComponent();
+    }
+}

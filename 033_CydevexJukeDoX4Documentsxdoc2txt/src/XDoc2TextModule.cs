@@ -1,0 +1,30 @@
+using Prism.Ioc;
+using Prism.Modularity;
+using Cydevex.Documents.xdoc2txt;
+using Cydevex.Extensions.Location;
+using Cydevex.Extensions.Modularity;
+using Cydevex.Extensions.WPF;
+using Cydevex.JukeDoX4.Documents.xdoc2txt.Interop;
+using Cydevex.JukeDoX4.Documents.xdoc2txt.Setting;
+using Cydevex.Extensions.WPF.Prism;
+using Cydevex.SourceGenerators.Options;
+
+namespace Cydevex.JukeDoX4.Documents.xdoc2txt
+{
+    // 動的ロードしないモジュールはIStaticModuleを実装すること
+    public sealed partial class XDoc2TextModule : IModule, IStaticModule
+    {
+        /// <summary>
+        /// The description text is the name this plugin is shown under.
+        /// </summary>
+        public ModuleDescription ModuleDescription { get; } = ModuleDescription.Create<XDoc2TextModule>("xdoc2txtドキュメント読み込みプラグイン");
+        /// <summary>
+        /// Nothing to set up after initialization; registrations live elsewhere in this partial
+        /// class.
+        /// </summary>
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Cydevex.Extensions;
+using Cydevex.Extensions.Collections.Bidimensional;
+using Cydevex.JukeDoX4.Edit.DataGrid.Editor;
+
+namespace Cydevex.JukeDoX4.Edit.DataGrid.Highlight;
+
+using DataGrid = System.Windows.Controls.DataGrid;
+
+/// <summary>
+/// Attached property pairing a DataGrid with a DataGridPosition so move requests reach that grid.
+/// </summary>
+public static class DataGridPositionBehavior
+{
+    public static readonly DependencyProperty ReceiverProperty = DependencyProperty.RegisterAttached(
+        name: "Receiver",
+        propertyType: typeof(DataGridPosition),
+        ownerType: typeof(DataGridPositionBehavior),
+        defaultMetadata: new PropertyMetadata(
+            defaultValue: null,
+            propertyChangedCallback: ReceiverChanged)
+    );
+
+    private static void ReceiverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    {
+        // Only DataGrid hosts react; setting the property on anything else does nothing.
+        if (d is not System.Windows.Controls.DataGrid dataGrid)
+        {
+            return;
+        }
+
+        if (e.NewValue is DataGridPosition dataGridPosition)
+        {
+            // The lambda captures the grid and is never removed, so replacing or clearing the
+            // receiver leaves the old one still moving this grid.
+            dataGridPosition.MoveRequested += (sender, args) => OnMoveRequested(dataGrid, args);
+        }
+    }
+
+    private static void OnMoveRequested(DataGrid dataGrid, EventArgs<Position2D> args)
+    {
+        dataGrid.Dispatcher.InvokeAsync(callback: () =>
+        {
+            // Moves happen only when ItemsSource is a read-only list of TableRowViewModel; any
+            // other source ignores the request.
+            if (dataGrid.ItemsSource is System.Collections.Generic.IReadOnlyList<TableRowViewModel> rows)
+            {
+                // ElementAtOrDefault returns null for a negative or too-large index, so bad rows
+                // end the request quietly.
+                var row = rows.ElementAtOrDefault(index: args.Value.RowIndex);
+
+                if (row is null)
+                {
+                    return;
+                }
+
+                var columns = dataGrid.Columns;
+
+                var dataGridColumn = columns.ElementAtOrDefault(index: args.Value.ColumnIndex);
+
+                if (dataGridColumn is not null)
+                {
+                    // Items reflects sorting and filtering, so the current cell uses the displayed
+                    // item at that index while the scroll uses the source row; they differ once
+                    // the view is sorted.
+                    var items = dataGrid.Items.OfType<object>();
+                    
+                    var rowItem = items.ElementAtOrDefault(index: args.Value.RowIndex);
+
+                    if (rowItem is not null)
+                    {
+                        dataGrid.CurrentCell = new DataGridCellInfo(
+                            item: rowItem,
+                            column: dataGridColumn);
+
+                        dataGrid.ScrollIntoView(
+                            item: row,
+                            column: dataGridColumn);
+                        
+                        return;
+                    }
+                }
+
+                // Column missing or out of range: still scroll the row into view, without changing
+                // the current cell.
+                dataGrid.ScrollIntoView(item: row);
+            }
+        });
+    }
+
+    public static void SetReceiver(DependencyObject element, DataGridPosition value)
+    {
+        element.SetValue(dp: ReceiverProperty, value: value);
+    }
+
+    public static DataGridPosition GetReceiver(DependencyObject element)
+    {
+        return (DataGridPosition)element.GetValue(dp: ReceiverProperty);
+    }
+}

@@ -1,0 +1,1 @@
+namespace Cydevex.JukeDoX4.Playback.LowLevel;

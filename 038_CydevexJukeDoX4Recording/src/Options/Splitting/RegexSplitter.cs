@@ -1,0 +1,142 @@
+using Cydevex.Extensions.Json;
+using Cydevex.Extensions.Linq;
+using Cydevex.Extensions.Text;
+using Cydevex.Extensions.Text.TextFinders;
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+
+namespace Cydevex.JukeDoX4.Recording.Options.Splitting;
+
+/// <summary>
+/// The converter writes and reads a fixed set of fields. UserDefined and Selected are not among
+/// them.
+/// </summary>
+[JsonConverter(typeof(RegexSplitterJsonConverter))]
+public sealed class RegexSplitter : SplitterBase, IRecordingSplitter
+{
+    /// <summary>
+    /// This is written as "Type" so that saved data records which splitter class produced it.
+    /// </summary>
+    public SplitterType SplitterType { get; } = SplitterType.Regex;
+
+
+    /// <summary> コンストラクタ </summary>
+    public RegexSplitter(string name, string value, bool cutStart, bool cutEnd, bool merge, bool userDefined = true)
+    {
+        Name = name;
+        Value = value;
+        CutAtStart = cutStart;
+        CutAtEnd = cutEnd;
+        Merge = merge;
+        UserDefined = userDefined;
+    }
+
+
+    /// <summary> 分割単位 </summary>
+    public string Value { get; }
+
+    /// <summary> 内部用の名前 </summary>
+    public string Name { get; }
+
+    /// <summary> ユーザーに提示するための値 </summary>
+    public string DisplayValue
+    {
+        get => Value ?? "";
+    }
+
+    /// <summary> ユーザーに提示するためのオプション </summary>
+    public string DisplayOption
+    {
+        get => Options().JoinString(", ");
+    }
+
+    /// <summary> ユーザーが手動で追加した値か </summary>
+    public bool UserDefined { get; }
+
+
+    /// <summary> 読み上げテキストの分割オブジェクトを取得 </summary>
+    public ITextFinder GetCutter() => new RegexTextFinder(Value);
+
+
+    /// <summary> 文字列化 </summary>
+    public override string ToString() => $"{Name} {DisplayValue} {DisplayOption}";
+
+
+    /// <summary> オプション列挙 </summary>
+    public IEnumerable<string> Options()
+    {
+        if (CutAtStart)
+        {
+            yield return "先頭で分割";
+        }
+        if (CutAtEnd)
+        {
+            yield return "末尾で分割";
+        }
+        if (Merge)
+        {
+            yield return "連続していれば結合";
+        }
+    }
+}
+
+
+public sealed class RegexSplitterJsonConverter : JsonConverter<RegexSplitter>
+{
+    public override RegexSplitter Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+    {
+        if (JsonNode.Parse(ref reader) is JsonObject node)
+        {
+            return ToRegexSplitter(node, options);
+        }
+
+        // Any JSON value that is not an object yields null despite the non-nullable return type,
+        // so callers must drop nulls.
+        return null!;
+    }
+
+    public override void Write(Utf8JsonWriter writer, RegexSplitter value, JsonSerializerOptions options)
+    {
+        ToJsonObject(value, options).WriteTo(writer, options);
+    }
+
+
+    /// <summary>
+    /// All five fields must be present, and Name and Value must be non-empty; otherwise this
+    /// returns null. "Type" is not checked here. Every loaded splitter becomes UserDefined, even
+    /// one saved from a built-in.
+    /// </summary>
+    public static RegexSplitter ToRegexSplitter(JsonObject json, JsonSerializerOptions options)
+    {
+        if (json.TryGetPropertyValue<string>("Name", options, out var name) && name.IsNotNullOrEmpty()
+         && json.TryGetPropertyValue<string>("Value", options, out var value) && value.IsNotNullOrEmpty()
+         && json.TryGetPropertyValue<bool>("CutAtStart", options, out var cutStart)
+         && json.TryGetPropertyValue<bool>("CutAtEnd", options, out var cutEnd)
+         && json.TryGetPropertyValue<bool>("Merge", options, out var merge))
+        {
+            return new RegexSplitter(name, value, cutStart, cutEnd, merge, true);
+        }
+
+        return null!;
+    }
+
+    /// <summary>
+    /// Only Type, Name, Value and the three flags are saved. Selected and UserDefined are lost on a
+    /// round trip.
+    /// </summary>
+    public static JsonObject ToJsonObject(RegexSplitter textSplitter, JsonSerializerOptions options)
+    {
+        return new JsonObject()
+        {
+            ["Type"] = JsonSerializer.SerializeToNode<SplitterType>(textSplitter.SplitterType, options),
+            ["Name"] = JsonSerializer.SerializeToNode<string>(textSplitter.Name, options),
+            ["Value"] = JsonSerializer.SerializeToNode<string>(textSplitter.Value, options),
+            ["CutAtStart"] = JsonSerializer.SerializeToNode<bool>(textSplitter.CutAtStart, options),
+            ["CutAtEnd"] = JsonSerializer.SerializeToNode<bool>(textSplitter.CutAtEnd, options),
+            ["Merge"] = JsonSerializer.SerializeToNode<bool>(textSplitter.Merge, options),
+        };
+    }
+}

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+using Cydevex.Translators.Azure.Language;
+using Cydevex.Translators.Dictionary;
+using Cydevex.Voices.Dictionary.Import;
+
+namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
+{
+  /// <summary>
+  ///   Azure翻訳辞書インポートエントリー
+  /// </summary>
+  public sealed class AzureTranslationImportEntry
+    : IImportEntry, INotifyPropertyChanged
+  {
+    public AzureTranslationImportEntry(
+      AzureTranslationEntry entry,
+      ImportSupportFlag supportFlag,
+      AzureTranslationEntry? exists)
+    {
+      Entry
+        = entry;
+      Exists
+        = exists;
+      SupportFlag
+        = supportFlag;
+      // Same means the imported and stored entries are Equal; any difference gives Change.
+      ExistFlag
+        = GetExistFlag(entry, exists);
+      // The flags must be set first because both calls read them. The backing field is assigned
+      // directly so no PropertyChanged fires during construction.
+      _importAction = GetAction(SupportFlag, ExistFlag);
+      AvailableActions = GetActions(SupportFlag, ExistFlag);
+    }
+
+    public AzureTranslationEntry Entry { get; }
+
+    public AzureTranslationEntry? Exists { get; }
+    public ImportSupportFlag SupportFlag { get; }
+    public ImportExistFlag ExistFlag { get; }
+
+    public ImportAction ImportAction
+    {
+      get => _importAction;
+      set => SetField(ref _importAction, value);
+    }
+
+    public ImportAction[] AvailableActions { get; }
+
+    public string NewDescription
+      => $"{Entry.TranslateFrom} {Entry.TranslateTo} {Entry.TranslateFromLanguage} {Entry.TranslateToLanguage}";
+
+    /// <summary>
+    /// When Exists is null, all four fields are empty and only the three separating spaces remain.
+    /// </summary>
+    public string OldDescription
+      => $"{Exists?.TranslateFrom??""} {Exists?.TranslateTo??""} {Exists?.TranslateFromLanguage.ToString()??""} {Exists?.TranslateToLanguage.ToString()??""}";
+
+    #region private
+
+    private ImportAction _importAction;
+
+    private static ImportExistFlag
+      GetExistFlag(
+        AzureTranslationEntry entry,
+        AzureTranslationEntry? exists)
+    {
+      if (exists is null)
+      {
+        return ImportExistFlag.New;
+      }
+
+      return entry.Equals(exists)
+        ? ImportExistFlag.Same
+        : ImportExistFlag.Change;
+    }
+
+    /// <summary>
+    /// Chooses the preselected action. Same never writes. Change defaults to SafeUpsert, which
+    /// keeps the stored entry and adds a numbered copy. New defaults to Upsert only when Supported,
+    /// so new Convertable entries start at None until someone picks an action. NotSupported always
+    /// gives None.
+    /// </summary>
+    private static ImportAction GetAction(
+      ImportSupportFlag supportFlag,
+      ImportExistFlag existFlag)
+    {
+      switch (existFlag)
+      {
+        case ImportExistFlag.Same:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return ImportAction.None;
+            case ImportSupportFlag.Convertable:
+              return ImportAction.None;
+            default:
+              return ImportAction.None;
+          }
+
+        case ImportExistFlag.Change:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return ImportAction.SafeUpsert;
+            case ImportSupportFlag.Convertable:
+              return ImportAction.SafeUpsert;
+            default:
+              return ImportAction.None;
+          }
+
+        // Any unrecognised exist flag is treated like New.
+        default:
+        case ImportExistFlag.New:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return ImportAction.Upsert;
+            case ImportSupportFlag.Convertable:
+              return ImportAction.None;
+            default:
+              return ImportAction.None;
+          }
+      }
+    }
+
+    /// <summary>
+    /// Lists the actions offered for choice; each list includes the default from GetAction. Entries
+    /// that are Same or NotSupported offer only None.
+    /// </summary>
+    private static ImportAction[]
+      GetActions(
+        ImportSupportFlag supportFlag,
+        ImportExistFlag existFlag)
+    {
+      switch (existFlag)
+      {
+        case ImportExistFlag.Same:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return new[] {ImportAction.None};
+            case ImportSupportFlag.Convertable:
+              return new[] {ImportAction.None};
+            default:
+              return new[] {ImportAction.None};
+          }
+
+        case ImportExistFlag.Change:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            case ImportSupportFlag.Convertable:
+              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            default:
+              return new[] {ImportAction.None};
+          }
+
+        default:
+        case ImportExistFlag.New:
+          switch (supportFlag)
+          {
+            case ImportSupportFlag.Supported:
+              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            case ImportSupportFlag.Convertable:
+              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            default:
+              return new[] {ImportAction.None};
+          }
+      }
+    }
+
+
+    #endregion
+
+
+#pragma warning disable CS1591
+    public event PropertyChangedEventHandler? PropertyChanged;
+#pragma warning restore CS1591
+
+    private void OnPropertyChanged(
+      [CallerMemberName] string? propertyName = null)
+    {
+      PropertyChanged?.Invoke(this, new(propertyName));
+    }
+
+    private bool SetField<T>(
+      ref T field,
+      T value,
+      [CallerMemberName] string? propertyName = null)
+    {
+      // Assigning an equal value returns false and raises no PropertyChanged.
+      if (EqualityComparer<T>.Default.Equals(field, value))
+      {
+        return false;
+      }
+
+      field = value;
+      OnPropertyChanged(propertyName);
+      return true;
+    }
+  }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cydevex.JukeDoX4.Shared.Extensions;
+using Cydevex.JukeDoX4.Shared.Parser.Habitats.Extensions;
+using Cydevex.JukeDoX4.Voices.Dictionary.AudioProfiles;
+using Cydevex.Voices.Extensions;
+
+namespace Cydevex.JukeDoX4.Voices.Dictionary.Mute;
+
+public partial class MuteDictionaryControl : UserControl
+{
+    /// <summary>
+    /// Hosts the mute list view; the screen's own logic fills and manages it, since this class adds
+    /// nothing.
+    /// </summary>
+    public MuteDictionaryControl()
+    {
+        // Must run first: it creates the ListView field declared in the XAML, which is null until
+        // then.
+        InitializeComponent();
+    }
+}

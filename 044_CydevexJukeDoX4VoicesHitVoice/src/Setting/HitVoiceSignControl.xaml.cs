@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Cydevex.JukeDoX4.Voices.HitVoice.Setting;
+
+public partial class HitVoiceSignControl : UserControl
+{
+    public HitVoiceSignControl()
+    {
+        // Loads the XAML markup; the control is empty without it.
+        InitializeComponent();
+    }
+}

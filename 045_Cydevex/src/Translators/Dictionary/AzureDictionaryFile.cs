@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Cydevex.Extensions.IO;
+using Cydevex.Extensions.Logging;
+using Cydevex.SourceGenerators.Logging;
+
+namespace Cydevex.Translators.Dictionary;
+
+/// <summary>
+/// ファイル
+/// </summary>
+[Logging]
+public static partial class AzureDictionaryFile
+{
+    /// <summary>
+    /// すべてのエントリを読み取る（自動検出）
+    /// </summary>
+    public static IEnumerable<AzureTranslationEntry> ReadAuto(string file)
+    {
+        var reader = GetReader(file);
+
+        foreach (var item in reader(file))
+        {
+            yield return item;
+        }
+    }
+
+    private static Func<string, IEnumerable<AzureTranslationEntry>> GetReader(string file)
+    {
+        var ext = Path.GetExtension(file);
+        // The extension check is case-sensitive, so a file ending in ".CSV" is read as XML.
+        if (ext.EndsWith(".csv"))
+        {
+            _logger.OnInformation($"CSVモード");
+
+            return AzureDictionaryCsvFile.ReadCsv;
+        }
+        else
+        {
+            _logger.OnInformation($"XMLモード");
+
+            // Any file that does not end in ".csv", including one with no extension, goes to the
+            // XML reader.
+            return AzureDictionaryXmlFile.ReadXml;
+        }
+    }
+}

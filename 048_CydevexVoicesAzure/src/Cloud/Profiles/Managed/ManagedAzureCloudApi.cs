@@ -1,0 +1,23 @@
+using Microsoft.Extensions.Logging;
+using Cydevex.Extensions.Logging;
+using Cydevex.SourceGenerators.Logging;
+using Cydevex.Voices.Azure.Cloud.Synthesize;
+using ZLogger;
+
+namespace Cydevex.Voices.Azure.Cloud.Profiles.Managed;
+
+[Logging]
+public static class ManagedAzureCloudApi
+{
+    /// <summary>
+    /// Posts an empty request to the managed endpoint. The status code is not checked here, and the
+    /// response is left for the caller to parse.
+    /// </summary>
+    public static async Task<HttpResponseMessage> GetManagedInfoAsync(this HttpClient httpClient, ManagedAzureCloudParameter parameter, CancellationToken cancellationToken)
+    {
+        StaticLogger.OnTrace()?.ZLogTrace($"Request AccessToken. EndPoint: " + parameter.EndPoint);
+        using var request = new HttpRequestMessage(HttpMethod.Post, parameter.EndPoint);
+        return await httpClient.SendAsync(request, cancellationToken)
+            .ConfigureAwait(false);
+    }
+}

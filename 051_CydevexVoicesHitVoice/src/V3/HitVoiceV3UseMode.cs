@@ -1,0 +1,13 @@
+using Cydevex.Extensions.EnumeratedType;
+
+namespace Cydevex.Voices.HitVoice.V3;
+
+/// <summary>
+/// Number of voices the V3 edition allows; None means the feature is unsupported.
+/// </summary>
+public enum HitVoiceV3UseMode
+{
+	[EnumDisplayName("サポートされていません")]	None,
+	[EnumDisplayName("2音声")]				Use2,
+	[EnumDisplayName("10音声")]				Use10,
+}
