@@ -1,4 +1,3 @@
-using Microsoft.CodeAnalysis;
 
 namespace Cydevex.Extensions.Collections;
 

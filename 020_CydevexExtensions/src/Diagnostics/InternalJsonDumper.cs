@@ -17,9 +17,9 @@ internal sealed class InternalJsonDumper
     private readonly Utf8JsonWriter _jsonWriter;
 
     /// <summary>
-    /// 出力済みの要素のハッシュリスト
+    /// 出力済みの要素のリスト (参照で比較)
     /// </summary>
-    private readonly List<Int32> _hashListOfFoundElements;
+    private readonly List<Object> _hashListOfFoundElements;
 
     /// <summary>
     /// Json データのネストレベル
@@ -34,9 +34,16 @@ internal sealed class InternalJsonDumper
     public InternalJsonDumper(Utf8JsonWriter jsonWriter)
     {
         _jsonWriter = jsonWriter;
-        // Elements are told apart only by GetHashCode, so distinct objects with equal hash codes,
-        // such as equal records or repeated numbers, count as already written.
+        // Objects are told apart by reference; values and strings are never counted as written.
         _hashListOfFoundElements = [];
+    }
+
+    /// <summary>
+    /// Starts at the given nesting level, for writing into a document that is already open.
+    /// </summary>
+    public InternalJsonDumper(Utf8JsonWriter jsonWriter, Int32 level) : this(jsonWriter)
+    {
+        _level = level;
     }
 
     /// <summary>
@@ -120,10 +127,10 @@ internal sealed class InternalJsonDumper
         }
         finally
         {
-            if (element != null)
+            if (element is not (null or ValueType or string))
             {
                 // Recorded even after a skip or an error.
-                _hashListOfFoundElements.Add(element.GetHashCode());
+                _hashListOfFoundElements.Add(element);
             }
         }
     }
@@ -279,9 +286,7 @@ internal sealed class InternalJsonDumper
         if (value == null)
             return false;
 
-        var hash = value.GetHashCode();
-
-        return _hashListOfFoundElements.Any(x => x == hash);
+        return _hashListOfFoundElements.Any(x => ReferenceEquals(x, value));
     }
 
     /// <summary>

@@ -109,6 +109,13 @@ public static class ObjectDumper
         return Encoding.UTF8.GetString(buffer.WrittenSpan);
     }
     /// <summary>
+    /// 型を指定して、与えられた Json Writer に指定のネストレベルから書き出す。
+    /// </summary>
+    public static void DumpJson(object? element, Type type, Utf8JsonWriter writer, int level)
+    {
+        new InternalJsonDumper(writer, level).WriteJson(element, type);
+    }
+    /// <summary>
     /// デバッグ用ダンプ。常に空文字列を返す。
     /// </summary>
     /// <typeparam name="T">対象の型。</typeparam>

@@ -7,7 +7,7 @@ namespace Cydevex.Extensions.Ioc;
 /// interfaces, so resolving any of them, or the class itself, yields one shared object per service
 /// provider.
 /// </summary>
-public static class ServiceCollectionAddManySingletonExtension
+public static partial class ServiceCollectionAddManySingletonExtension
 {
     /// <summary>
     /// Each overload adds one concrete registration plus one forwarding registration per interface,

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Channels;
+using Cydevex.Extensions.Logging.LogBuffer;
 using ZLogger;
 
 namespace Cydevex.Extensions.Logging;
@@ -82,7 +83,7 @@ public sealed class DebugAsyncLogProcessor : IAsyncLogProcessor, IDisposable
                 {
                     if (_channel.Reader.TryRead(out var log))
                     {
-                        log.FormatToString(_options);
+                        Debug.WriteLine(log.FormatToString(_options));
                         log.Return();
                     }
                 }

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading.Channels;
+using Cydevex.Extensions.Logging.LogBuffer;
 using ZLogger;
 
 namespace Cydevex.Extensions.Logging;

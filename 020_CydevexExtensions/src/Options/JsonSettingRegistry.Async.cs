@@ -22,7 +22,7 @@ public partial class JsonSettingRegistry
         options ??= JsonSerializerOptions;
         // A cancelled parse is caught inside ReadJsonAsync and reported as null, so cancellation
         // also yields defaults here rather than an exception.
-        var rootElement = await ReadJsonAsync(options, cancellationToken);
+        using var rootElement = await ReadJsonAsync(options, cancellationToken);
         if (rootElement == null)
         {
             return new TSetting();
@@ -74,12 +74,14 @@ public partial class JsonSettingRegistry
         var writerOption = options.ToWriterOptions(false);
         // This read must finish before any FileMode.Create open below, because that open truncates
         // the file and only this parsed copy keeps the other sections.
-        var currentJson = await ReadJsonAsync(options, cancellationToken);
+        using var currentJson = await ReadJsonAsync(options, cancellationToken);
 
         if (currentJson == null)
         {
-            // This is reached when the file is missing, unreadable or the read was cancelled. In
-            // each case the file is replaced by one holding only this section.
+            // This is reached when the file is missing, unreadable or the read was cancelled. A
+            // cancelled read leaves the file as it is; otherwise the file is replaced by one
+            // holding only this section.
+            if (cancellationToken.IsCancellationRequested) return;
             await NewConfigIfCurrentNull(cancellationToken);
             return;
         }
@@ -205,17 +207,18 @@ public partial class JsonSettingRegistry
 
                 try
                 {
-                    // The closing brace shares this try, so if serialization fails the object is
-                    // left unterminated.
+                    // The section is serialized before its name is written, so a failure leaves
+                    // no dangling name, and the closing brace below is written in any case.
+                    var element = JsonSerializer.SerializeToElement(setting, options);
                     writer.WritePropertyName(key);
-                    JsonSerializer.SerializeToElement(setting, options).WriteTo(writer);
-                    writer.WriteEndObject();
-                    _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, key, setting, options }, "Json設定書き込み-プロパティ追加 成功");
+                    element.WriteTo(writer);
                 }
                 catch (Exception e)
                 {
                     _logger.OnError()?.ZLogErrorWithPayload(e,new { SettingFile, key, setting, options }, $"Json設定書き込み-プロパティ追加 プロパティ追加失敗");
                 }
+                writer.WriteEndObject();
+                _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, key, setting, options }, "Json設定書き込み-プロパティ追加 成功");
             }
             catch (Exception e)
             {
@@ -225,8 +228,9 @@ public partial class JsonSettingRegistry
     }
 
     /// <summary>
-    /// This returns null for an absent file, an unreadable or invalid file, and a cancelled parse
-    /// alike, because OperationCanceledException is caught with everything else.
+    /// This returns null for an absent or unreadable file and a cancelled parse alike, because
+    /// OperationCanceledException is caught with everything else. An invalid file gives the
+    /// sections that are complete.
     /// </summary>
     private async Task<JsonDocument> ReadJsonAsync(
         JsonSerializerOptions options,
@@ -253,6 +257,11 @@ public partial class JsonSettingRegistry
 
             _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, rootElement, options }, "Json設定ファイル読み込み成功");
             return rootElement;
+        }
+        catch (JsonException e)
+        {
+            _logger.OnError()?.ZLogErrorWithPayload(e, new { SettingFile, options }, $"Json設定ファイル解析エラー 完全な設定のみ復元");
+            return RecoverSections(options);
         }
         catch (Exception e)
         {

@@ -1,3 +1,4 @@
+using System.Buffers;
 using System.Runtime.Serialization;
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
@@ -46,7 +47,7 @@ public partial class JsonSettingRegistry
         // Per-call options take precedence; the constructor's options are the fallback for both
         // parsing and deserializing.
         options ??= JsonSerializerOptions;
-        var rootElement = ReadJson(options);
+        using var rootElement = ReadJson(options);
         if (rootElement == null)
         {
             // ReadJson has already logged why no document was read, so nothing more is logged
@@ -107,12 +108,12 @@ public partial class JsonSettingRegistry
         var writerOption = options.ToWriterOptions(false);
         // This read has to come before any File.Open with FileMode.Create. That mode truncates the
         // file, and the sections to keep exist only in this in-memory copy.
-        var currentJson = ReadJson(options);
+        using var currentJson = ReadJson(options);
 
         if (currentJson == null)
         {
-            // This path also runs when the file exists but could not be parsed. The unreadable
-            // content is then replaced by a file holding only this one section.
+            // This path runs when the file is absent or cannot be read. A file that only fails to
+            // parse comes back from ReadJson with its complete sections, which are kept.
             NewConfigIfCurrentNull();
             return;
         }
@@ -239,17 +240,18 @@ public partial class JsonSettingRegistry
 
                 try
                 {
-                    // WriteEndObject is inside this try, so the closing brace is written only if
-                    // serializing the new section succeeds.
+                    // The section is serialized before its name is written, so a failure leaves
+                    // no dangling name, and the closing brace below is written in any case.
+                    var element = JsonSerializer.SerializeToElement(setting, options);
                     writer.WritePropertyName(key);
-                    JsonSerializer.SerializeToElement(setting, options).WriteTo(writer);
-                    writer.WriteEndObject();
-                    _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, key, setting, options }, "Json設定書き込み-プロパティ追加 成功");
+                    element.WriteTo(writer);
                 }
                 catch (Exception e)
                 {
                     _logger.OnError()?.ZLogErrorWithPayload(e,new { SettingFile, key, setting, options }, $"Json設定書き込み-プロパティ追加 プロパティ追加失敗");
                 }
+                writer.WriteEndObject();
+                _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, key, setting, options }, "Json設定書き込み-プロパティ追加 成功");
             }
             catch (Exception e)
             {
@@ -259,8 +261,9 @@ public partial class JsonSettingRegistry
     }
 
     /// <summary>
-    /// Returns null either when the file is absent or when it cannot be opened or parsed. Callers
-    /// treat both cases alike: Load falls back to defaults and Save starts a new file.
+    /// Returns null either when the file is absent or when it cannot be opened. Callers treat both
+    /// cases alike: Load falls back to defaults and Save starts a new file. A file that cannot be
+    /// parsed gives the sections that are complete.
     /// </summary>
     private JsonDocument ReadJson(JsonSerializerOptions options)
     {
@@ -284,6 +287,11 @@ public partial class JsonSettingRegistry
             _logger.OnDebug()?.ZLogDebugWithPayload(new { SettingFile, rootElement, options }, "Json設定ファイル読み込み成功");
             return rootElement;
         } 
+        catch (JsonException e)
+        {
+            _logger.OnError()?.ZLogErrorWithPayload(e,new { SettingFile, options }, $"Json設定ファイル解析エラー 完全な設定のみ復元");
+            return RecoverSections(options);
+        }
         catch (Exception e)
         {
             _logger.OnError()?.ZLogErrorWithPayload(e,new { SettingFile, options }, $"Json設定ファイル読み込みエラー");
@@ -291,6 +299,59 @@ public partial class JsonSettingRegistry
         }
     }
 
+
+    /// <summary>
+    /// Keeps the sections of a broken or half-written file that are complete, in their order, up
+    /// to the first damaged one, so neither Load nor the next Save loses them. Null when the file
+    /// cannot be read.
+    /// </summary>
+    private JsonDocument RecoverSections(JsonSerializerOptions options)
+    {
+        try
+        {
+            var json = File.ReadAllBytes(SettingFile).AsSpan();
+            if (json.StartsWith("\uFEFF"u8)) json = json[3..];
+
+            var buffer = new ArrayBufferWriter<byte>();
+            using (var writer = new Utf8JsonWriter(buffer))
+            {
+                writer.WriteStartObject();
+                try
+                {
+                    var documentOptions = options.ToDocumentOptions();
+                    var reader = new Utf8JsonReader(json, new JsonReaderOptions
+                    {
+                        AllowTrailingCommas = documentOptions.AllowTrailingCommas,
+                        CommentHandling = documentOptions.CommentHandling,
+                        MaxDepth = documentOptions.MaxDepth,
+                    });
+                    if (reader.Read() && reader.TokenType == JsonTokenType.StartObject)
+                    {
+                        while (reader.Read() && reader.TokenType == JsonTokenType.PropertyName)
+                        {
+                            var name = reader.GetString()!;
+                            if (!reader.Read()) break;
+                            using var value = JsonDocument.ParseValue(ref reader);
+                            writer.WritePropertyName(name);
+                            value.RootElement.WriteTo(writer);
+                        }
+                    }
+                }
+                catch (JsonException)
+                {
+                    // The damaged section and everything after it are left out.
+                }
+                writer.WriteEndObject();
+            }
+
+            return JsonDocument.Parse(buffer.WrittenMemory);
+        }
+        catch (Exception e)
+        {
+            _logger.OnError()?.ZLogErrorWithPayload(e,new { SettingFile, options }, $"Json設定ファイル復元エラー");
+            return null;
+        }
+    }
 
     /// <summary>
     /// This is named by the Logging attribute as the static logger, alongside the _logger instance

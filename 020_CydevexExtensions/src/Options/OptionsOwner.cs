@@ -40,7 +40,7 @@ public  class OptionsOwner<T> : ObservableObject, IOptionsOwner<T>
     {
         SettingRegistry = settingRegistry;
         JsonSerializerOptions = jsonSerializerOptions;
-        CurrentValueField = settingRegistry.Load<T>(typeof(T).Name);
+        CurrentValueField = settingRegistry.Load<T>(typeof(T).Name, jsonSerializerOptions);
     }
 
     #endregion
@@ -81,7 +81,6 @@ public  class OptionsOwner<T> : ObservableObject, IOptionsOwner<T>
     public IDisposable OnChange(Action<T, string?> listener)
     {
         return this.ObserveProperty(x => x.CurrentValue)
-                   .StartWith(CurrentValue)
                    .Subscribe(x =>
                               {
                                   listener(x, null);
@@ -98,7 +97,6 @@ public  class OptionsOwner<T> : ObservableObject, IOptionsOwner<T>
     public IDisposable Subscribe(IObserver<T> observer)
     {
         return this.ObserveProperty(x => x.CurrentValue)
-                   .StartWith(CurrentValue)
                    .Subscribe(observer);
     }
 

@@ -20,6 +20,9 @@ public sealed partial class ObservableObservableCollectionWrapper<TElement> :
     /// </summary>
     private readonly ReadOnlyReactivePropertySlim<IList<TElement>> _list;
 
+    private static readonly NotifyCollectionChangedEventArgs _reset = ObservableListEventArgsCache.ResetCollectionChanged;
+    private static readonly PropertyChangedEventArgs _all = new("");
+
     public ObservableObservableCollectionWrapper(IObservable<IEnumerable<TElement>> observable, IEnumerable<TElement>? initial = null)
     {
         _list = observable

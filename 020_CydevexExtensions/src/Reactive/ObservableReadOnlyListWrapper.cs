@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Reactive.Bindings.TinyLinq;
+using System.Reactive.Linq;
 using Cydevex.Extensions.Collections;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.SourceGenerators.Disposable;
@@ -19,6 +19,9 @@ public sealed partial class ObservableReadOnlyListWrapper<TElement> :
     IReadonlyObservableList<TElement>
 {
     private readonly ReadOnlyReactivePropertySlim<IReadOnlyList<TElement>> _list;
+
+    private static readonly NotifyCollectionChangedEventArgs _reset = ObservableListEventArgsCache.ResetCollectionChanged;
+    private static readonly PropertyChangedEventArgs _all = new("");
 
     public ObservableReadOnlyListWrapper(IObservable<IEnumerable<TElement>> observable, IEnumerable<TElement>? initial = null)
     {

@@ -1,8 +1,8 @@
 namespace Cydevex.Extensions.Threading;
 
 /// <summary>
-/// Serializes callers with a one-slot semaphore. A thread that already holds the lock gets a no-op
-/// handle instead of blocking on itself.
+/// Serializes callers with a one-slot semaphore. A thread that already holds the lock through Lock
+/// gets a no-op handle instead of blocking on itself.
 /// </summary>
 public sealed class AsyncLocker : IDisposable
 {
@@ -49,7 +49,8 @@ public sealed class AsyncLocker : IDisposable
         }
 
         await _semaphoreSlim.WaitAsync();
-        CurrentLocking = thread;
+        // No owner thread is recorded: an async holder moves between pool threads, and other work
+        // on the thread it started from must still wait.
         return new DelegateDisposable(Release);
     }
 

@@ -108,10 +108,11 @@ public readonly record struct Position2D(int RowIndex, int ColumnIndex)
         long secondaryOrder = verticalOrientation == TableVerticalOrientation.TopToBottom ? position.RowIndex : int.MaxValue - position.RowIndex;
 
         // Packs both keys into one long. The key multiplied by int.MaxValue is the major key, so
-        // the column key leads for Horizontal and the row key leads otherwise. The product is
-        // computed in long, so it cannot overflow. Example with LeftToRight, TopToBottom and
-        // Horizontal: (row 5, col 0) gives 5, which sorts before (row 0, col 1) at int.MaxValue.
-        return priority == TableOrientationPriority.Horizontal
+        // the column key leads for VerticalFirst and the row key leads for HorizontalFirst, as in
+        // ReadOnlyMemory2DHelper.Index. The product is computed in long, so it cannot overflow.
+        // Example with LeftToRight, TopToBottom and HorizontalFirst: (row 0, col 5) gives 5, which
+        // sorts before (row 1, col 0) at int.MaxValue.
+        return priority == TableOrientationPriority.VerticalFirst
             ? primaryOrder * int.MaxValue + secondaryOrder
             : primaryOrder + secondaryOrder * int.MaxValue;
     }

@@ -15,7 +15,7 @@ namespace Cydevex.Extensions.Collections.ObjectModel;
 /// </summary>
 [Disposable(nameof(_d))]
 public sealed class ConvertedReadonlyObservableList<TSourceElement, TElement>
-    : ReadOnlyCollection<TElement>, IReadonlyObservableList<TElement>
+    : ReadOnlyCollection<TElement>, IReadonlyObservableList<TElement>, IDisposable
 {
     private readonly Func<TSourceElement, TElement> _converter;
     private readonly bool _disposeElement;

@@ -1,7 +1,9 @@
+using System.Linq.Expressions;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
+using Reactive.Bindings.Helpers;
 using Cydevex.Extensions.Linq;
 
 namespace Cydevex.Extensions.Collections.ObjectModel;
@@ -35,5 +37,13 @@ public static class ObservableCollectionExtension
         return collection.CollectionChangedAsObservable()
             .Select(x => collection.ToReadOnlyList())
             .ToReadOnlyReactivePropertySlim(collection.ToReadOnlyList(), ReactivePropertyMode.RaiseLatestValueOnSubscribe);
+    }
+    /// <summary>
+    /// ReactiveProperty's collection form cannot infer the element type of an IObservableList.
+    /// </summary>
+    public static IObservable<PropertyPack<T, TProperty>> ObserveElementObservableProperty<T, TProperty>(this IObservableList<T> collection, Expression<Func<T, IObservable<TProperty>>> propertySelector)
+        where T : class
+    {
+        return CollectionUtilities.ObserveElementObservableProperty<IObservableList<T>, T, TProperty>(collection, propertySelector);
     }
 }

@@ -134,7 +134,7 @@ public sealed class ObservableTable : INotifyPropertyChanged
         foreach (var c in Columns)
         {
             // FormatLiteral with false escapes the text without adding quotes.
-            builder.Append(SymbolDisplay.FormatLiteral(c.Name, false));
+            builder.Append($"{SymbolDisplay.FormatLiteral(c.Name, false)}, ");
         }
 
         builder.AppendLine();

@@ -8,11 +8,11 @@ namespace Cydevex.Extensions.Logging.LogBuffer;
 /// </summary>
 public sealed record BufferedLogEntry(LogInfo LogInfo, string Message, string? PayloadString, string? ExceptionString)
 {
-    public string CategoryName => LogInfo.CategoryName;
+    public string CategoryName => LogInfo.Category.Name;
     /// <summary>
     /// Converted to local time and formatted on every read.
     /// </summary>
-    public string Timestamp => LogInfo.Timestamp.LocalDateTime.ToString("yyyy/MM/dd hh:mm:ss.fff");
+    public string Timestamp => LogInfo.Timestamp.Local.ToString("yyyy/MM/dd hh:mm:ss.fff");
     public LogLevel LogLevel => LogInfo.LogLevel;
     public EventId EventId => LogInfo.EventId;
     public Exception? Exception => LogInfo.Exception;

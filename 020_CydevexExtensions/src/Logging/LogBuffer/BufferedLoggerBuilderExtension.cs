@@ -15,9 +15,9 @@ public static class BufferedLoggerBuilderExtension
         builder.Services.AddSingleton(LogBuffer.Instance);
         builder.Services.Add(ServiceDescriptor
             .Singleton<ILoggerProvider, ZLoggerLogProcessorLoggerProvider>(x =>
-                new ZLoggerLogProcessorLoggerProvider(new BufferedLogProcessor(x.GetRequiredService<LogBuffer>()))));
+                new ZLoggerLogProcessorLoggerProvider(new BufferedLogProcessor(x.GetRequiredService<LogBuffer>()), new ZLoggerOptions())));
         // Lets ZLoggerOptions bind from this provider's configuration section.
-        builder.Services.RegisterProviderOptions<ZLoggerOptions, ZLoggerLogProcessorLoggerProvider>();
+        LoggerProviderOptions.RegisterProviderOptions<ZLoggerOptions, ZLoggerLogProcessorLoggerProvider>(builder.Services);
 
         return builder;
     }

@@ -10,8 +10,11 @@ public static class ZLoggerEntryExtension
 {
     public static string? GetPayloadString(this IZLoggerEntry entry, ZLoggerOptions options)
     {
-        var payload = entry.GetPayload();
-        // Null when the entry carries no payload.
+        // ZLogger 2 has no payload; the structured parameters of the message take its place. Null
+        // when the entry carries none.
+        var payload = entry.ParameterCount == 0
+            ? null
+            : Enumerable.Range(0, entry.ParameterCount).ToDictionary(entry.GetParameterKeyAsString, entry.GetParameterValue);
         return payload == null ? null : ObjectDumper.Dump<object>(payload, 4);
     }
 
@@ -19,15 +22,21 @@ public static class ZLoggerEntryExtension
     {
         static string Stringfy(Exception exception, ZLoggerOptions o)
         {
-            // The using block releases the builder's buffer, so ToString must run inside it.
-            using (var buffer = ZString.CreateUtf8StringBuilder())
-            {
-                o.ExceptionFormatter(buffer, exception);
-                return buffer.ToString();
-            }
+            // ZLogger 2 options carry no exception formatter, so the exception's own text is used.
+            return exception.ToString();
         }
 
-        // Null without an exception. Otherwise rendered with the configured ExceptionFormatter.
+        // Null without an exception.
         return entry.LogInfo.Exception == null ? null : Stringfy(entry.LogInfo.Exception, options);
+    }
+
+    /// <summary>
+    /// The entry as one line of text, formatted by the options' formatter.
+    /// </summary>
+    public static string FormatToString(this IZLoggerEntry entry, ZLoggerOptions options)
+    {
+        var buffer = new ArrayBufferWriter<byte>();
+        options.CreateFormatter().FormatLogEntry(buffer, entry);
+        return System.Text.Encoding.UTF8.GetString(buffer.WrittenSpan);
     }
 }

@@ -20,7 +20,7 @@ public static class TokenizerExtension
         => new Microsoft.Extensions.Primitives.StringSegment(s).Tokenize(pattern, stringComparison);
     
     public static IEnumerable<PatternMatchToken<string>> Tokenize(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, string pattern, StringComparison stringComparison = StringComparison.InvariantCulture)
-        => new StringTextFinder(pattern, stringComparison).Tokenize(stringSegment);
+        => new StringTextFinder(pattern, stringComparison).Tokenize(stringSegment, false);
     
     public static IEnumerable<PatternMatchToken<string>> Tokenize(this string s, IReadOnlyList<string> patterns, StringComparison stringComparison = StringComparison.InvariantCulture)
         => new Microsoft.Extensions.Primitives.StringSegment(s).Tokenize(patterns, stringComparison);
@@ -30,7 +30,7 @@ public static class TokenizerExtension
     /// several patterns match.
     /// </summary>
     public static IEnumerable<PatternMatchToken<string>> Tokenize(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, IReadOnlyList<string> patterns, StringComparison stringComparison = StringComparison.InvariantCulture)
-        => new StringListTextFinder(patterns, stringComparison).Tokenize(stringSegment);
+        => new StringListTextFinder(patterns, stringComparison).Tokenize(stringSegment, false);
     
     public static IEnumerable<PatternMatchToken<T>> Tokenize<T>(this string s, IReadOnlyList<T> patterns, Func<T, string> func, StringComparison stringComparison = StringComparison.InvariantCulture)
         => new Microsoft.Extensions.Primitives.StringSegment(s).Tokenize(patterns, func, stringComparison);
@@ -40,7 +40,7 @@ public static class TokenizerExtension
     /// the token context.
     /// </summary>
     public static IEnumerable<PatternMatchToken<T>> Tokenize<T>(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, IReadOnlyList<T> patterns, Func<T, string> func, StringComparison stringComparison = StringComparison.InvariantCulture)
-        => new ConvertListTextFinder<T>(patterns, func, stringComparison).Tokenize(stringSegment);
+        => new ConvertListTextFinder<T>(patterns, func, stringComparison).Tokenize(stringSegment, false);
     
     #endregion
 
@@ -54,27 +54,27 @@ public static class TokenizerExtension
     /// pattern string.
     /// </summary>
     public static IEnumerable<PatternMatchToken<Regex>> TokenizeRegex(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, string regex)
-        => new RegexTextFinder(regex).Tokenize(stringSegment);
+        => new RegexTextFinder(regex).Tokenize(stringSegment, false);
 
     public static IEnumerable<PatternMatchToken<Regex>> TokenizeRegex(this string s, Regex regex)
         => new Microsoft.Extensions.Primitives.StringSegment(s).TokenizeRegex(regex);
 
     public static IEnumerable<PatternMatchToken<Regex>> TokenizeRegex(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, Regex regex)
-        => new RegexTextFinder(regex).Tokenize(stringSegment);
+        => new RegexTextFinder(regex).Tokenize(stringSegment, false);
 
     /// <summary>
     /// The provider value is returned as the context of every match. The converter runs once, when
     /// the finder is built.
     /// </summary>
     public static IEnumerable<PatternMatchToken<T>> TokenizeRegexProvider<T>(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, T provider, Func<T, string> converter)
-        => new RegexProviderTextFinder<T>(provider, converter).Tokenize(stringSegment);
+        => new RegexProviderTextFinder<T>(provider, converter).Tokenize(stringSegment, false);
     
     /// <summary>
     /// With this overload the caller's Regex options are kept, whereas the string overload forces
     /// ExplicitCapture and Compiled.
     /// </summary>
     public static IEnumerable<PatternMatchToken<T>> TokenizeRegexProvider<T>(this scoped in Microsoft.Extensions.Primitives.StringSegment stringSegment, T provider, Func<T, Regex> converter)
-        => new RegexProviderTextFinder<T>(provider, converter).Tokenize(stringSegment);
+        => new RegexProviderTextFinder<T>(provider, converter).Tokenize(stringSegment, false);
 
     #endregion
 }

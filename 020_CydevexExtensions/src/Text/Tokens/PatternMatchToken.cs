@@ -6,7 +6,7 @@ namespace Cydevex.Extensions.Text.Tokens;
 /// <summary>
 /// When Matched is true, nullable analysis treats Pattern as not null.
 /// </summary>
-public sealed record PatternMatchToken<T>(StringSegment StringSegment, [property: MemberNotNullWhen(true, nameof(Pattern))] bool Matched, T Pattern)
+public sealed record PatternMatchToken<T>(StringSegment StringSegment, [property: MemberNotNullWhen(true, "Pattern")] bool Matched, T Pattern)
     : IPatternMatchToken;
 
 public sealed class TextToken : IToken

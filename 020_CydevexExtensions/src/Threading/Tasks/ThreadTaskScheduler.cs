@@ -77,7 +77,7 @@ public sealed class ThreadTaskScheduler : TaskScheduler, IDisposable
                 }
                 catch (OperationCanceledException oe)
                 {
-                    _logger.OnTrace()?.ZLogTrace(oe, "perationCanceled");
+                    _logger.OnTrace()?.ZLogTrace(oe, "OperationCanceled");
                 }
 
                 // The task stays at the head while it runs, so it is removed only after it has

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Windows.Win32;
 using Windows.Win32.Foundation;
-using Windows.Win32.Storage.FileSystem;
 
 namespace Cydevex.Extensions;
 
@@ -23,7 +22,7 @@ public static partial class Volumes
 
         var volumeHandle = PInvoke.FindFirstVolume(bufferAddress, maxBufferSize);
 
-        if (volumeHandle == default)
+        if (volumeHandle == PInvoke.INVALID_HANDLE_VALUE)
         {
             Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
         }

@@ -19,14 +19,14 @@ public static partial class Volumes
         // Both buffers live on the stack, so nothing here has to be freed; only the QueryDosDevice
         // buffer below is heap memory.
         var szLogicalDrives = stackalloc char[261];
-        var deviceId = stackalloc char[49];
+        var deviceId = stackalloc char[50];
 
         if (PInvoke.GetLogicalDriveStrings(261, szLogicalDrives) == 0)
         {
             return null;
         }
 
-        if (PInvoke.GetVolumeNameForVolumeMountPoint($"{volumeId}", deviceId, 49u) != true)
+        if (PInvoke.GetVolumeNameForVolumeMountPoint($@"\\?\Volume{volumeId:B}\", deviceId, 50u) != true)
         {
             return null;
         }
@@ -51,6 +51,7 @@ public static partial class Volumes
                 Marshal.GetLastPInvokeError() == ErrorInsufficientBuffer)
             {
                 Free(pwDeviceName);
+                szBufferAddress += new PCWSTR(szBufferAddress).Length + 1;
                 continue;
             }
 
@@ -81,7 +82,7 @@ public static partial class Volumes
     {
         char* szBufferAddress = stackalloc char[1024];
 
-        if (PInvoke.GetVolumeNameForVolumeMountPoint($"{volumeId}", szBufferAddress, 1024) != true)
+        if (PInvoke.GetVolumeNameForVolumeMountPoint($@"\\?\Volume{volumeId:B}\", szBufferAddress, 1024) != true)
         {
             return null;
         }

@@ -1,8 +1,9 @@
-using PInvoke;
+extern alias PInvokeUser32;
+using PInvokeUser32::PInvoke;
 
 using System.Diagnostics;
 
-using static PInvoke.User32;
+using static PInvokeUser32::PInvoke.User32;
 
 namespace Cydevex.Extensions.Windows;
 

@@ -21,17 +21,17 @@ public sealed class HardwareIdProvider : IHardwareIdProvider
 	{
 		if (SystemInformation.Hashed.GetComputerSystemProductUuidHash() is { } uuidHash)
 		{
-			yield return new HardwareId(HardwareIdKind.MachineUuid, uuidHash);
+			yield return new HardwareId(HardwareIdKind.SystemProductUuid, uuidHash);
 		}
 
 		if (SystemInformation.Hashed.GetBaseBoardSerialNumberHash() is { } boardHash)
 		{
-			yield return new HardwareId(HardwareIdKind.BaseBoardSerial, boardHash);
+			yield return new HardwareId(HardwareIdKind.BaseBoardSerialNumber, boardHash);
 		}
 
 		if (SystemInformation.Hashed.GetSystemDriveSerialNumberHash() is { } driveHash)
 		{
-			yield return new HardwareId(HardwareIdKind.SystemDriveSerial, driveHash);
+			yield return new HardwareId(HardwareIdKind.SystemDriveSerialNumber, driveHash);
 		}
 	}
 }

@@ -59,19 +59,19 @@ public abstract class DialogServiceBase<TDialogContent, TDialogContentViewModel>
     /// 初始化并配置对话框窗口和内容。
     /// 包括设置窗口事件处理、内容数据上下文以及窗口样式和所有者等。
     /// </summary>
-    /// <param name="dialogWindow">当前对话框窗口实例。</param>
-    /// <param name="dialogContent">对话框内容实例。</param>
+    /// <param name="window">当前对话框窗口实例。</param>
+    /// <param name="content">对话框内容实例。</param>
     /// <param name="viewModel">与当前对话框关联的视图模型实例。</param>
-    protected virtual void Initialize(IDialogWindow dialogWindow, TDialogContent dialogContent,
+    protected virtual void Initialize(IDialogWindow window, TDialogContent content,
         TDialogContentViewModel viewModel)
     {
-        ConfigureDialogWindowEvents(dialogWindow, viewModel);
-        InitializeDialogContent(dialogContent, viewModel);
-        InitializeDialogWindowContent(dialogWindow, dialogContent, viewModel);
+        ConfigureDialogWindowEvents(window, viewModel);
+        InitializeDialogContent(content, viewModel);
+        InitializeDialogWindowContent(window, content, viewModel);
         // Caching comes after content setup and before OnDialogOpened, so a view model that calls
         // back into this service while opening already finds the window in the cache.
-        CacheDialogWindow(dialogWindow);
-        OnDialogOpened(dialogWindow, dialogContent, viewModel);
+        CacheDialogWindow(window);
+        OnDialogOpened(window, content, viewModel);
     }
 
     /// <summary>
