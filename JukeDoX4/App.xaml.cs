@@ -1,0 +1,101 @@
+using System.ComponentModel;
+using System.Windows;
+using Cydevex.Extensions.Modularity;
+using Cydevex.Extensions.Windows;
+using Cydevex.Extensions.WPF.Prism.Initializing;
+using Cydevex.Extensions.WPF.Prism.Ioc;
+using Prism.DryIoc;
+using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Regions;
+
+namespace Cydevex.JukeDoX4;
+
+/// <summary>
+/// アプリケーションの開始を表します。コンテナーを作成し、モジュールを登録して、初期化と終了処理を呼び出します。
+/// </summary>
+public partial class App : Application
+{
+    private SingleApp? _singleApp;
+    private DryIocContainerExtension? _container;
+    private IModule[] _modules = [];
+
+    protected override void OnStartup(StartupEventArgs e)
+    {
+        base.OnStartup(e);
+
+        // 多重起動の場合は既存のウィンドウを前面に出して終了する。
+        _singleApp = new SingleApp("Cydevex.JukeDoX4");
+        if (_singleApp.AlreadyRunning)
+        {
+            SingleApp.WakeupWindow();
+            Shutdown();
+            return;
+        }
+
+        var container = _container = new DryIocContainerExtension();
+        container.ConfigureJsonOption("setting.json");
+        container.RegisterManySingleton<RegionManager>(typeof(IRegionManager), typeof(RegionManager));
+
+        _modules = Modules.Create();
+        foreach (var module in _modules)
+        {
+            module.RegisterTypes(container);
+            RegisterModuleInstance<IStaticModule>(container, module);
+            RegisterModuleInstance<IInitializer>(container, module);
+            RegisterModuleInstance<IFinalizer>(container, module);
+        }
+        foreach (var module in _modules)
+        {
+            module.OnInitialized(container);
+        }
+
+        var initializers = container.Resolve<IReadOnlyList<IInitializer>>();
+        foreach (var initializer in initializers)
+        {
+            initializer.InitializeBeforeShowMainWindow(container);
+        }
+
+        var shell = container.Resolve<ShellWindow>();
+        shell.Closing += OnShellClosing;
+        MainWindow = shell;
+        shell.Show();
+
+        foreach (var initializer in initializers)
+        {
+            initializer.InitializeAfterShowMainWindow(container);
+        }
+    }
+
+    private static void RegisterModuleInstance<T>(IContainerRegistry container, IModule module) where T : class
+    {
+        // TagModule のように自身を登録するモジュールは二重に登録しない。
+        if (module is T instance && !((IContainerProvider)container).Resolve<IReadOnlyList<T>>().Contains(instance))
+        {
+            container.RegisterInstance<T>(instance);
+        }
+    }
+
+    private void OnShellClosing(object? sender, CancelEventArgs e)
+    {
+        if (_container is null) return;
+
+        var finalizers = _container.Resolve<IReadOnlyList<IFinalizer>>();
+        // ひとつでも終了できない場合は閉じる操作を取り消す。
+        if (finalizers.Any(x => !x.CanFinalize(_container)))
+        {
+            e.Cancel = true;
+            return;
+        }
+        foreach (var finalizer in finalizers)
+        {
+            finalizer.Finalize(_container);
+        }
+    }
+
+    protected override void OnExit(ExitEventArgs e)
+    {
+        _singleApp?.Dispose();
+        base.OnExit(e);
+    }
+}
