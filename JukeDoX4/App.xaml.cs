@@ -1,7 +1,9 @@
 using System.ComponentModel;
 using System.Windows;
 using Cydevex.Extensions.Modularity;
+using Cydevex.Extensions.MorphologicalAnalysis;
 using Cydevex.Extensions.Windows;
+using Cydevex.Extensions.Windows.Audio.Ioc;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.Extensions.WPF.Prism.Ioc;
 using Prism.DryIoc;
@@ -36,6 +38,11 @@ public partial class App : Application
         var container = _container = new DryIocContainerExtension();
         container.ConfigureJsonOption("setting.json");
         container.RegisterManySingleton<RegionManager>(typeof(IRegionManager), typeof(RegionManager));
+        container.ServiceCollection(services =>
+        {
+            services.AddKuromoji();
+            services.AddNAudio();
+        });
 
         _modules = Modules.Create();
         foreach (var module in _modules)

@@ -7,7 +7,6 @@ using Microsoft.Data.Sqlite;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Cydevex.SourceGenerators.Disposable;
-using Cydevex.SourceGenerators.PropertyDependsOn;
 
 namespace Cydevex.Extensions.Dapper;
 
@@ -300,8 +299,12 @@ public sealed class DapperDataStoreSet<T> : IDataStoreSet<T>, IDapperDataStoreSe
         public void Undo()
         {
             this.DataStoreSet.Connection.Insert(this.Removed);
-            // Puts the item back at the position it had when it was removed.
-            this.DataStoreSet.InternalItems.Insert(this.Index, this.Removed);
+            // Puts the item back at the position it had when it was removed; an item that was not
+            // in the list (Index -1) is only written back to the table.
+            if (this.Index >= 0)
+            {
+                this.DataStoreSet.InternalItems.Insert(this.Index, this.Removed);
+            }
             this.DataStoreSet.OnChanged();
         }
     }

@@ -1,5 +1,4 @@
 using Cydevex.Extensions.DataStore;
-using Cydevex.SourceGenerators.PropertyDependsOn;
 
 namespace Cydevex.Extensions.Dapper;
 
@@ -13,4 +12,6 @@ public interface IDapperDataStoreSet
     void Load();
 
     void ClearChange();
+
+    void Reset();
 }

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Primitives;
 using Cydevex.Extensions.MorphologicalAnalysis.Option;
 using Cydevex.Extensions.Linq;
-using Cydevex.Runtime.CompilerServices;
 using System.Collections;
 
 namespace Cydevex.Extensions.MorphologicalAnalysis;
@@ -24,9 +23,9 @@ public sealed record GroupedMorphologicalAnalysisToken : IGroupedMorphologicalAn
         // check. Create never passes an empty slice.
         this.Items = items;
         this.End = end;
-        // Normal marks an unsplit end, so any other boundary kind counts as grouped.
+        // None marks an unsplit end, so any other boundary kind counts as grouped.
         this.Grouped =
-            end is not TokenGroupingMethod.Normal;
+            end is not TokenGroupingMethod.None;
         this.Length = Enumerable
             .Select(Enumerable
                 .Select(Enumerable
@@ -150,7 +149,7 @@ public sealed record GroupedMorphologicalAnalysisToken : IGroupedMorphologicalAn
 
     /// <summary>
     /// This runs lazily: the input is read and split only when enumeration starts. A boundary
-    /// splits only when the rule returns something other than Normal and method includes it. Tokens
+    /// splits only when the rule returns something other than None and method includes it. Tokens
     /// A, B, C with a split allowed only before C give [A, B] and [C].
     /// </summary>
     public static IEnumerable<GroupedMorphologicalAnalysisToken> Create(
@@ -179,7 +178,7 @@ public sealed record GroupedMorphologicalAnalysisToken : IGroupedMorphologicalAn
                 // 連結決定がされたトークン
                 // 連結の方式対象区間
                 // 連結結果の回収
-                if (divide is not TokenGroupingMethod.Normal && method.HasFlag(divide))
+                if (divide is not TokenGroupingMethod.None && method.HasFlag(divide))
                 {
                     // The group keeps the boundary kind that closed it.
                     yield return new GroupedMorphologicalAnalysisToken(results[start..(i)], divide);

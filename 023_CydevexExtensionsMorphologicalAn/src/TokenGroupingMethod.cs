@@ -37,6 +37,22 @@ namespace Cydevex.Extensions.MorphologicalAnalysis
 		/// </summary>
 		Noun = 1 << 5,
 		/// <summary>
+		///   付属語（助動詞・非自立語・接尾語）の後に自立語が続くまでグループ化を行います。
+		/// </summary>
+		Nonindependent = 1 << 6,
+		/// <summary>
+		///   自立語（動詞・形容詞・副詞・連体詞・接続詞・感動詞）の後に自立語が続くまでグループ化を行います。
+		/// </summary>
+		Combining = 1 << 7,
+		/// <summary>
+		///   文節の区切り（助詞と名詞の後）でグループ化を行います。
+		/// </summary>
+		Bunsetu = Particle | Noun,
+		/// <summary>
+		///   文末（句点・感嘆符・疑問符）でグループ化を行います。
+		/// </summary>
+		Shuushi = EndOfLine,
+		/// <summary>
 		///   改行文字を除く空白文字と読点文字でグループ化を行います。
 		/// </summary>
 		Default = EndOfLine | ReadBreak

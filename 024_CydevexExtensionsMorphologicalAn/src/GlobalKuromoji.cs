@@ -1,4 +1,4 @@
-namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji
+namespace Cydevex.Extensions.MorphologicalAnalysis
 {
     /// <summary>
     /// グローバル共有のKuromojiを提供します。

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Primitives;
 using System;
 using System.Linq;
 
-namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji
+namespace Cydevex.Extensions.MorphologicalAnalysis
 {
     /// <summary>
     /// <see cref="JapaneseTokenizer"/>の拡張メソッドです。

@@ -3,7 +3,7 @@ using Cydevex.Extensions.MorphologicalAnalysis.Option;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Text.Kanjis;
 
-namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji;
+namespace Cydevex.Extensions.MorphologicalAnalysis;
 
 /// <summary>
 /// Kuromojiトークン
@@ -132,7 +132,7 @@ public sealed record KuromojiToken(StringSegment StringSegment, string Reading, 
 		string yomi = options.Mode switch
 		{
 			YomiganaMode.Hiragana => hiragana,
-			YomiganaMode.Katanaka => katanaka,
+			YomiganaMode.Katakana => katanaka,
 			_ => text == katanaka ? katanaka : hiragana,
 		};
 
@@ -216,7 +216,7 @@ public sealed record KuromojiToken(StringSegment StringSegment, string Reading, 
 				}
 			}
 			// In a run of end marks such as "？！", only the last one splits.
-			return TokenGroupingMethod.FullStop;
+			return TokenGroupingMethod.EndOfLine;
 		}
 		return TokenGroupingMethod.None;
 	}

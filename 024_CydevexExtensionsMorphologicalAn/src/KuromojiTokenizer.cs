@@ -7,7 +7,7 @@ using Cydevex.Extensions.Text.Tokens;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji
+namespace Cydevex.Extensions.MorphologicalAnalysis
 {
     /// <summary>
     /// Kuromojiを使用して文章(<see cref="StringSegment"/>)のトークン化を行います。

@@ -2,7 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Text.Tokenizers;
 
-namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji
+namespace Cydevex.Extensions.MorphologicalAnalysis
 {
     /// <summary>
     /// <see cref="IServiceCollection"/>の拡張メソッドを含む静的クラスです。
@@ -21,9 +21,7 @@ namespace Cydevex.Extensions.MorphologicalAnalysis.Kuromoji
             // same instance.
             self.AddSingleton<KuromojiTokenizer>();
             self.AddSingleton<ITokenizer<IMorphologicalAnalysisToken>>(p => p.GetRequiredService<KuromojiTokenizer>());
-            // Registering the same service type twice means GetServices returns two entries, both
-            // the same instance.
-            self.AddSingleton<ITokenizer<IMorphologicalAnalysisToken>>(p => p.GetRequiredService<KuromojiTokenizer>());
+            self.AddSingleton<ITokenizer>(p => p.GetRequiredService<KuromojiTokenizer>());
             self.AddSingleton<IMorphologicalAnalyser>(p => p.GetRequiredService<KuromojiTokenizer>());
             self.AddSingleton<IYomiganaConverter>(p => p.GetRequiredService<KuromojiTokenizer>());
 

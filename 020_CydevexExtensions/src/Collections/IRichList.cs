@@ -1,4 +1,3 @@
-
 namespace Cydevex.Extensions.Collections;
 
 /// <summary>

@@ -22,7 +22,7 @@ public sealed class AsyncStreamEncoder : IAsyncStreamEncoder
 
     private readonly TaskFactory _taskFactory;
 
-    private ISyncStreamEncoder? _streamEncoder;
+    private IStreamEncoder? _streamEncoder;
 
     public AsyncStreamEncoder(IEncodeProfile profile)
     {
@@ -70,7 +70,7 @@ public sealed class AsyncStreamEncoder : IAsyncStreamEncoder
     {
         _streamEncoder = await _taskFactory.StartNew(() =>
         {
-            return _profile.GetSyncStreamEncoder(path);
+            return _profile.GetStreamEncoder(path);
         }, cancellationToken);
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Runtime.InteropServices;
-using Cydevex.Extensions.Audio.Wave.Brarera;
 
 namespace Cydevex.Extensions.Audio.Wave;
 
@@ -53,9 +52,9 @@ public static class ArrayPicolaTimeStretcher16
         var sourceBuffer = new byte[source.Length * n];
         var tempBuffer = new byte[min * BytesPerSample * 2];
 
-        ReadOnlySpan<short> sourceSpan = MemoryMarshal.Cast<byte, short>(source);
-        var destSpan = MemoryMarshal.Cast<byte, short>(sourceBuffer);
-        var tempSpan = MemoryMarshal.Cast<byte, short>(tempBuffer);
+        ReadOnlySpan<short> sourceSpan = MemoryMarshal.Cast<byte, short>(source.AsSpan());
+        var destSpan = MemoryMarshal.Cast<byte, short>(sourceBuffer.AsSpan());
+        var tempSpan = MemoryMarshal.Cast<byte, short>(tempBuffer.AsSpan());
 
         // Fills the first window. If the source is shorter than the window, the source is left
         // untouched, the loop is skipped and the input is copied out unchanged.
@@ -105,9 +104,9 @@ public static class ArrayPicolaTimeStretcher16
         var sourceBuffer = new byte[source.Length * n];
         var tempBuffer = new byte[min * BytesPerSample * 2];
 
-        ReadOnlySpan<short> sourceSpan = MemoryMarshal.Cast<byte, short>(source);
-        var destSpan = MemoryMarshal.Cast<byte, short>(sourceBuffer);
-        var tempSpan = MemoryMarshal.Cast<byte, short>(tempBuffer);
+        ReadOnlySpan<short> sourceSpan = MemoryMarshal.Cast<byte, short>(source.AsSpan());
+        var destSpan = MemoryMarshal.Cast<byte, short>(sourceBuffer.AsSpan());
+        var tempSpan = MemoryMarshal.Cast<byte, short>(tempBuffer.AsSpan());
 
         SourceToTemp(ref sourceSpan, tempSpan);
         var totalWriteSize = 0;

@@ -32,3 +32,24 @@ public interface ITimeStretcher<T> where T : struct
     /// </summary>
     byte[] Stretch(byte[] wave, int samplingRate, float fastRatio);
 }
+
+/// <summary>
+/// Pitch estimator over 16-bit PCM samples.
+/// </summary>
+public interface IPitchDetector16 : IPitchDetector<short>
+{
+}
+
+/// <summary>
+/// Pitch estimator over samples as doubles.
+/// </summary>
+public interface IPitchDetector32D : IPitchDetector<double>
+{
+}
+
+/// <summary>
+/// Changes playback speed of 16-bit PCM wave bytes.
+/// </summary>
+public interface ITimeStretcher16 : ITimeStretcher<short>
+{
+}

@@ -50,9 +50,9 @@ internal static class PicolaTimeStretcher16Impl
         // The window holds two periods of the lowest pitch, 60 Hz; at 16000 Hz that is 266 samples
         // per period, so 532 samples or 1064 bytes.
         var temp = new byte[pitchMinFrame * 2 * bytesPerSample];
-        ReadOnlySpan<short> input = MemoryMarshal.Cast<byte, short>(source);
-        var outputSpan = MemoryMarshal.Cast<byte, short>(output);
-        var tempSpan = MemoryMarshal.Cast<byte, short>(temp);
+        ReadOnlySpan<short> input = MemoryMarshal.Cast<byte, short>(source.AsSpan());
+        var outputSpan = MemoryMarshal.Cast<byte, short>(output.AsSpan());
+        var tempSpan = MemoryMarshal.Cast<byte, short>(temp.AsSpan());
 
         // If the source is shorter than the window, nothing is loaded, and the loop still runs
         // once on the zeroed window.
@@ -92,9 +92,9 @@ internal static class PicolaTimeStretcher16Impl
         var pitchMinFrame = sampleRate / PitchMinHz;
         var output = new byte[source.Length * framesToProcess];
         var temp = new byte[pitchMinFrame * 2 * bytesPerSample];
-        ReadOnlySpan<short> input = MemoryMarshal.Cast<byte, short>(source);
-        var outputSpan = MemoryMarshal.Cast<byte, short>(output);
-        var tempSpan = MemoryMarshal.Cast<byte, short>(temp);
+        ReadOnlySpan<short> input = MemoryMarshal.Cast<byte, short>(source.AsSpan());
+        var outputSpan = MemoryMarshal.Cast<byte, short>(output.AsSpan());
+        var tempSpan = MemoryMarshal.Cast<byte, short>(temp.AsSpan());
 
         SourceToTemp(ref input, tempSpan);
 

@@ -38,12 +38,10 @@ public sealed class SilenceWaveStream(TimeSpan timeSpan, WaveFormat waveFormat) 
                 // 8-bit PCM is unsigned, so 0x80 is silence, not zero.
                 buffer.AsSpan(offset, bytesToRead).Fill(0x80); break;
             case 16:
-                // Casting to int drops 1–3 trailing bytes when bytesToRead is not a multiple of 4;
-                // those bytes are not zeroed.
-                MemoryMarshal.Cast<byte, int>(buffer.AsSpan(offset, bytesToRead)).Fill(0x00);
+                buffer.AsSpan(offset, bytesToRead).Clear();
                 break;
             case 32:
-                MemoryMarshal.Cast<byte, float>(buffer.AsSpan(offset, bytesToRead)).Fill(0);
+                buffer.AsSpan(offset, bytesToRead).Clear();
                 break;
             default:
                 throw new ArgumentException("WaveFormat", nameof(WaveFormat));

@@ -21,7 +21,7 @@ public sealed class SparseBufferWriterWaveStream(SparseBufferWriter<byte> buffer
         var position = bufferWriter.GetPosition(Position);
         var sequence = bufferWriter.Read(ref position, readLength);
         var span = buffer.AsSpan(offset, count);
-        _ = DnMemory.CopyTo(sequence, span, out var actuallyWrittenLength);
+        DnMemory.CopyTo(sequence, span, out int actuallyWrittenLength);
         Position += actuallyWrittenLength;
         return actuallyWrittenLength;
     }

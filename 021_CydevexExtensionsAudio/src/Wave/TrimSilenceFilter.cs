@@ -77,8 +77,10 @@ public static class TrimSilenceFilter
         if (written > 0)
         {
             // The whole queue is passed, so when written is less than its length the unfilled zero
-            // bytes at the end are also treated as silence and removed.
-            bufferWriter.Write(queue.AsSpan().TrimEnd(Silence.AsSpan()));
+            // bytes at the end are also treated as silence and removed. TrimEnd drops single zero
+            // bytes, so the length is rounded up to a whole sample again.
+            var trimmed = queue.AsSpan().TrimEnd(Silence.AsSpan());
+            bufferWriter.Write(queue.AsSpan(0, trimmed.Length + trimmed.Length % 2));
         }
     }
 

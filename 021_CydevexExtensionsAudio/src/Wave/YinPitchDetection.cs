@@ -1,4 +1,5 @@
 using Cydevex.Extensions.Logging;
+using Microsoft.Extensions.Logging;
 
 namespace Cydevex.Extensions.Audio.Wave;
 

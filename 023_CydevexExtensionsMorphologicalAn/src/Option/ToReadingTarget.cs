@@ -13,5 +13,10 @@ public enum ToReadingTarget
     /// <summary>
     /// Convert all text.
     /// </summary>
-    All
+    All,
+
+    /// <summary>
+    /// Same as KanjiOnly.
+    /// </summary>
+    Standard = KanjiOnly
 }

@@ -16,6 +16,10 @@ namespace Cydevex.Extensions.MorphologicalAnalysis.Option
 		///   漢字だけでなくひらがなとカタカナにも振り仮名を生成します。
 		/// </summary>
 		[EnumDisplayNameAttribute("すべて")]
-		All = 1
+		All = 1,
+		/// <summary>
+		///   <see cref="KanjiOnly"/> と同じく漢字のみに振り仮名を生成します。
+		/// </summary>
+		Local = KanjiOnly
 	}
 }

@@ -2,7 +2,6 @@ using Lucene.Net.Analysis.Ja.Dict;
 using Microsoft.Extensions.Primitives;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.MorphologicalAnalysis.Option;
-using Cydevex.Extensions.MorphologicalAnalysis.RenjokeiKanouka;
 
 namespace Cydevex.Extensions.MorphologicalAnalysis.Tokenize;
 

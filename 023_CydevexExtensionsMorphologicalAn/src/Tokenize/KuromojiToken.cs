@@ -93,6 +93,12 @@ public sealed record KuromojiToken : IKuromojiToken
         var noun = Noun(next);
         if (noun != TokenGroupingMethod.None) return noun;
 
+        var nonindependent = Nonindependent(next);
+        if (nonindependent != TokenGroupingMethod.None) return nonindependent;
+
+        var combining = Combining(next);
+        if (combining != TokenGroupingMethod.None) return combining;
+
         return TokenGroupingMethod.None;
     }
 
@@ -183,6 +189,50 @@ public sealed record KuromojiToken : IKuromojiToken
 
             return TokenGroupingMethod.Noun;
         }
+
+        return TokenGroupingMethod.None;
+    }
+
+    /// <summary>
+    /// A token that begins an independent word: a noun other than 名詞-非自立 and 名詞-接尾, an
+    /// independent verb or adjective, an adverb, adnominal, conjunction, interjection or prefix.
+    /// </summary>
+    private bool IsIndependentStart =>
+        (PartOfSpeech.StartsWith("名詞") && !PartOfSpeech.StartsWith("名詞-非自立") && !PartOfSpeech.StartsWith("名詞-接尾"))
+     || PartOfSpeech.StartsWith("動詞-自立")
+     || PartOfSpeech.StartsWith("形容詞-自立")
+     || PartOfSpeech.StartsWith("副詞")
+     || PartOfSpeech.StartsWith("連体詞")
+     || PartOfSpeech.StartsWith("接続詞")
+     || PartOfSpeech.StartsWith("感動詞")
+     || PartOfSpeech.StartsWith("接頭詞");
+
+    private TokenGroupingMethod Nonindependent(KuromojiToken next)
+    {
+        if (next is not { IsIndependentStart: true }) return TokenGroupingMethod.None;
+
+        // An auxiliary verb, a 非自立 word or a suffix ends its phrase before the next independent
+        // word, as in 書いた|本 or 読んでいる|人.
+        if (PartOfSpeech.StartsWith("助動詞")
+         || PartOfSpeech.Contains("非自立")
+         || PartOfSpeech.Contains("接尾"))
+            return TokenGroupingMethod.Nonindependent;
+
+        return TokenGroupingMethod.None;
+    }
+
+    private TokenGroupingMethod Combining(KuromojiToken next)
+    {
+        if (next is not { IsIndependentStart: true }) return TokenGroupingMethod.None;
+
+        // Two independent words meet with no particle between them, as in とても|大きい|犬.
+        if (PartOfSpeech.StartsWith("動詞-自立")
+         || PartOfSpeech.StartsWith("形容詞-自立")
+         || PartOfSpeech.StartsWith("副詞")
+         || PartOfSpeech.StartsWith("連体詞")
+         || PartOfSpeech.StartsWith("接続詞")
+         || PartOfSpeech.StartsWith("感動詞"))
+            return TokenGroupingMethod.Combining;
 
         return TokenGroupingMethod.None;
     }

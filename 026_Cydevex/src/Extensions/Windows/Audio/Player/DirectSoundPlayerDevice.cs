@@ -16,7 +16,7 @@ public static class DirectSoundPlayerDevice
     /// </summary>
     public static IReadOnlyList<string> DirectSoundDeviceNames { get; } = GetDeviceNames().ToList().AsReadOnly();
 
-    public static readonly string DirectSoundDefault = "既定のDirectSound出力デバイス";
+    public const string DirectSoundDefault = "既定のDirectSound出力デバイス";
 
     /// <summary>
     /// Null, empty, the default label and unknown names all resolve to the default playback device,

@@ -13,7 +13,7 @@ public sealed record PlayerOption
         WasapiLatency = 200;
         DirectShowDevice = DirectSoundPlayerDevice.DirectSoundDefault;
         DirectShowLatency = 50;
-        WaveOutDevice = WasapiPlayerDevice.WasapiDefault;
+        WaveOutDevice = WaveOutPlayerDevice.WaveOutDefault;
         WaveOutLatency = 50;
         Volume = 1.0f;
     }

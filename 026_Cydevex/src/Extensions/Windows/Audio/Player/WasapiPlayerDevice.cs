@@ -8,7 +8,7 @@ namespace Cydevex.Extensions.Windows.Audio.Player;
 
 public static class WasapiPlayerDevice
 {
-    public static readonly string WasapiDefault = "既定のWasapi出力デバイス";
+    public const string WasapiDefault = "既定のWasapi出力デバイス";
     private static readonly ILogger _logger = LogManager.CreateLogger(nameof(WasapiPlayerDevice));
 
     /// <summary>

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
+using NAudio;
 using Microsoft.Extensions.Logging;
 using NAudio.Wave;
 using Cydevex.Extensions.Logging;
@@ -8,7 +10,7 @@ namespace Cydevex.Extensions.Windows.Audio.Player;
 
 public static class WaveOutPlayerDevice
 {
-    public static readonly string WaveOutDefault = "既定のWaveOut出力デバイス";
+    public const string WaveOutDefault = "既定のWaveOut出力デバイス";
     private static readonly ILogger _logger = LogManager.CreateLogger(nameof(WaveOutPlayerDevice));
 
     /// <summary>
@@ -35,12 +37,12 @@ public static class WaveOutPlayerDevice
             return -1;
         }
 
-        int waveCount = WaveOut.DeviceCount;
+        int waveCount = WaveInterop.waveOutGetNumDevs();
         for (int index = 0; index < waveCount; index++)
         {
             // The first device whose product name matches wins, so duplicate product names always
             // map to the lowest index.
-            if (WaveOut.GetCapabilities(index).ProductName == waveDeviceName)
+            if (GetCapabilities(index).ProductName == waveDeviceName)
             {
                 _logger.OnDebug()?.LogDebug($"{nameof(waveDeviceName)}  => {index}");
                 return index;
@@ -51,15 +53,21 @@ public static class WaveOutPlayerDevice
         return -1;
     }
 
+    private static WaveOutCapabilities GetCapabilities(int index)
+    {
+        MmException.Try(WaveInterop.waveOutGetDevCaps((IntPtr)index, out var capabilities, Marshal.SizeOf<WaveOutCapabilities>()), "waveOutGetDevCaps");
+        return capabilities;
+    }
+
     private static IEnumerable<string> GetDeviceNames()
     {
         try
         {
             yield return WaveOutDefault;
 
-            for (int index = 0; index < WaveOut.DeviceCount; index++)
+            for (int index = 0; index < WaveInterop.waveOutGetNumDevs(); index++)
             {
-                var device = WaveOut.GetCapabilities(index);
+                var device = GetCapabilities(index);
                 _logger.OnDebug()?.LogDebug($"WaveOutデバイス: Name={device.ProductName}, Index={index}");
                 yield return device.ProductName;
             }

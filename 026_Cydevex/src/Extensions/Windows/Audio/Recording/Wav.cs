@@ -13,7 +13,7 @@ public sealed class Wav : ICodec
 
     public string Description { get; } = "WAVE";
 
-    public AudioEncoderMediaType MediaType { get; } = AudioEncoderMediaType.Audio;
+    public AudioEncoderMediaType MediaType { get; } = AudioEncoderMediaType.Wav;
 
     /// <summary>
     /// Every value offered for recording must come from these lists.

@@ -43,6 +43,12 @@ public static class VolumeUtility
         var relativeMax = ReadAmplitude(relativeMedia);
         var relativeMaxDb = AmplitudeToDb(relativeMax);
         Logger.OnTrace()?.LogTrace($"相対音声最大サンプル: {relativeMax}, 相対音声最大音量: {relativeMaxDb}dB");
+        // A silent relative file has no peak to scale, so its volume is left at 1.0.
+        if (relativeMax <= 0)
+        {
+            return 1.0f;
+        }
+
         // 調整する音量
         var targetMaxDb = baseMaxDb + volumeDiffDb;
         var targetMax = DbToAmplitude(targetMaxDb);
