@@ -32,7 +32,7 @@ public static class TextEditorSearch
 			SearchPanel.Install(textEditor).Localization = new MyLocalization();
 	}
 
-	private sealed class MyLocalization : Localization
+	private sealed class MyLocalization : ICSharpCode.AvalonEdit.Search.Localization
 	{
 		public override string MatchCaseText => "大文字と小文字を区別する。";
 
