@@ -20,4 +20,10 @@ public sealed record AuthenticationOption
     public string OfflineAuthAddress { get; init; } = "registration-request@vendor.example";
 
     public bool ShowAuthMessageOnStartup { get; init; } = true;
+
+    /// <summary>
+    /// Base address of the licence server, ending in "/". Null keeps the address fixed in
+    /// UserActionHttpService.
+    /// </summary>
+    public string? LicenseServer { get; init; }
 }

@@ -13,7 +13,6 @@ using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
-using Cydevex.Extensions.OptionManagement;
 using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;

@@ -25,6 +25,9 @@ public sealed partial class UserActionHttpService
     public UserActionHttpService(HttpClient httpClient, ISecurity security)
     {
         _httpClient = httpClient;
+        // A base address already set on the client (AuthenticationOption.LicenseServer) takes the
+        // place of the fixed one.
+        _httpClient.BaseAddress ??= new Uri(ServerUri);
         _security = security;
     }
     
@@ -118,7 +121,8 @@ public sealed partial class UserActionHttpService
         throw new JsonException(json);
     }
 
-    private static readonly string UserUri = "https://licensing.example/cgi-bin/jukedox4/api/3/user";
-    private static readonly string ExpandUri = "https://licensing.example/cgi-bin/jukedox4/api/3/user-extend";
+    private static readonly string ServerUri = "https://licensing.example/cgi-bin/jukedox4/api/3/";
+    private static readonly string UserUri = "user";
+    private static readonly string ExpandUri = "user-extend";
     
 }

@@ -28,6 +28,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
+using ZLogger;
 
 namespace Cydevex.JukeDoX4.Authentication.Offline;
 
@@ -70,6 +71,8 @@ public sealed partial class OfflineAuthenticator : ICachedAuthenticationDataProv
     public IReadOnlyReactiveProperty<bool> CanDeleteCache { get; }
 
     public IReadonlyObservableList<IAuthenticationData> Validated { get; }
+
+    private ObservableList<OfflineAuthenticationData> InternalValidated { get; }
 
     public OfflineAuthenticator(AuthIdStore authIdStore, AuthMiscInformation authMiscInformation, AuthenticationOptionOwner settingManager, ComputerIdStore computerIdStore
         , IAuthDialog authDialog, IMail mail)
@@ -134,7 +137,7 @@ public sealed partial class OfflineAuthenticator : ICachedAuthenticationDataProv
         {
             isEmptyBusyNotifier,
             isEmptyErrors,
-        }.AllTrue().ToReadOnlyReactivePropertySlim(false).AddTo(_d);
+        }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim(false).AddTo(_d);
 
         CanCopyPath = CreatedRequestFile.Select(x => x is {} isValid && isValid.Exists())
             .ToReadOnlyReactivePropertySlim(false).AddTo(_d);

@@ -16,7 +16,6 @@ using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Reactive;
 using Cydevex.JukeDoX4.Authentication.Editor;
-using Cydevex.JukeDoX4.Authentication.Helpers;
 using Cydevex.JukeDoX4.Authentication.HTTP;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
@@ -52,6 +51,7 @@ public sealed partial class OnlineAuthenticator : ICachedAuthenticationDataProvi
 
     public IReadonlyObservableList<IAuthenticationData> Validated { get; }
 
+    private ObservableList<OnlineAuthenticationData> InternalValidated { get; }
 
     private readonly AuthMiscInformation _authMiscInformation;
     private readonly AuthenticationOptionOwner _settingManager;

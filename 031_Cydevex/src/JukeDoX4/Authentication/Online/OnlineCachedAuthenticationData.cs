@@ -4,7 +4,6 @@ using Microsoft.Extensions.Logging;
 using Cydevex.Extensions.Cryptography;
 using Cydevex.Extensions.Diagnostics;
 using Cydevex.Extensions.Logging;
-using Cydevex.JukeDoX4.Authentication.Interfaces;
 using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.SourceGenerators.Logging;
 using System;
