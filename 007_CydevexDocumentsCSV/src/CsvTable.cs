@@ -60,9 +60,12 @@ public static class CsvTable
             var row = table.Rows.AddNew();
             if (csvReader.Parser.Record != null)
             {
-                // Records can differ in length, so each row is grown to fit its own record rather
-                // than to a fixed width.
-                row.EnsureColumnCount(csvReader.Parser.Record.Length);
+                // Records can differ in length. The columns grow to the widest record so far, and
+                // the rows read before it are padded to that width.
+                if (table.Columns.Count < csvReader.Parser.Record.Length)
+                {
+                    table.EnsureSize(table.Rows.Count, csvReader.Parser.Record.Length);
+                }
                 for (var i = 0; i < csvReader.Parser.Record.Length; i++)
                 {
                     row[i].TextValue = csvReader.Parser.Record[i];

@@ -43,9 +43,7 @@ public static class Daisy3
                 return FindFromNcx(path).ToArray();
             }
 
-            // This extension test is case-sensitive, unlike the .opf and .ncx tests, so ".ZIP"
-            // falls through to an empty result.
-            if (Path.GetExtension(path).Equals(".zip"))
+            if (Path.GetExtension(path).Equals(".zip", StringComparison.InvariantCultureIgnoreCase))
             {
                 return FindInZip(path).ToArray();
             }
@@ -194,8 +192,8 @@ public static class Daisy3
 
     private static string? FindNcx(string opf)
     {
-        // The OPF's folder is the base URI, so NCX hrefs resolve to local paths next to the OPF.
-        var baseUrl = new Uri(Path.GetDirectoryName(opf)!);
+        // The OPF file is the base URI, so NCX hrefs resolve to local paths next to the OPF.
+        var baseUrl = new Uri(opf);
         using var stream = File.OpenRead(opf);
         var ncx = Opf.GetNcx(stream, baseUrl);
         return ncx?.LocalPath;
@@ -208,7 +206,7 @@ public static class Daisy3
         if (opf is null) return false;
             
         // opfがncxを参照している
-        var baseUrl = new Uri(directory);
+        var baseUrl = new Uri(opf);
         using var stream = File.OpenRead(opf);
         var ncx = Opf.GetNcx(stream, baseUrl);
         return ncx is not null;

@@ -139,7 +139,7 @@ public sealed class DirectoryDaisy3 : IDaisy3
 
     private static SmilDocument[] InitializeSmils(OpfDocument opfDocument, XmlParser parser)
     {
-        var srcCollection = opfDocument.SpineHref.Select(tuple => tuple.manifest.Href);
+        var srcCollection = opfDocument.SpineHref.Select(tuple => tuple.ManifestItem.Href);
             
         return srcCollection.Select(uri =>
         {

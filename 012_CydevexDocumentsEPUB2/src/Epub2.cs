@@ -68,14 +68,14 @@ public static class Epub2
     /// </summary>
     public static bool IsContained(ZipArchive zip)
     {
-        return Epub.DetectVersion(zip).Any(x => x.Version == EpubVer.V2);
+        return Epub.DetectVersion(zip).Any(x => x.Version == EpubVer.Ver2);
     }
 
     public static bool IsContained(ZipArchive zip, string rootFilePath)
     {
         // The root file path must match exactly, with an ordinal comparison, and it must belong to
         // a version 2 entry.
-        return Epub.DetectVersion(zip).Any(x => x.Version == EpubVer.V2 && x.RootFile.FullPath == rootFilePath);
+        return Epub.DetectVersion(zip).Any(x => x.Version == EpubVer.Ver2 && x.RootFile.FullPath == rootFilePath);
     }
 
     /// <summary>

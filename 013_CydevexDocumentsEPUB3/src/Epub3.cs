@@ -98,7 +98,7 @@ public static class Epub3
 	public static bool IsContained(ZipArchive zip)
 	{
 		var versions = Epub.DetectVersion(zip);
-		return versions.Any(x => x.Version is EpubVer.Epub3);
+		return versions.Any(x => x.Version is EpubVer.Ver3);
 	}
 
 	/// <summary>
@@ -111,7 +111,7 @@ public static class Epub3
 		var versions = Epub.DetectVersion(zip);
 		// Matches only a root file whose full path equals rootFilePath exactly, so case or
 		// separator differences give false.
-		return versions.Any(x => x.Version is EpubVer.Epub3 && x.RootFile.FullPath == rootFilePath);
+		return versions.Any(x => x.Version is EpubVer.Ver3 && x.RootFile.FullPath == rootFilePath);
 	}
 
 	/// <summary>

@@ -1,7 +1,5 @@
 using AngleSharp.Dom;
 
-using Cydevex.Serialization;
-
 using System.Diagnostics.CodeAnalysis;
 
 namespace Cydevex.Documents.NCX;

@@ -27,13 +27,13 @@ public sealed class LogInterop : ILog
     }
 
     /// <inheritdoc />
-    public void Debug(string message) => _logger.OnDebug()?.ZLogDebug(message);
+    public void Debug(string message) => _logger.OnDebug()?.ZLogDebug($"{message}");
     /// <inheritdoc />
-    public void Debug(string message, Exception ex) => _logger.OnDebug()?.ZLogDebug(ex, message);
+    public void Debug(string message, Exception ex) => _logger.OnDebug()?.ZLogDebug(ex, $"{message}");
     /// <inheritdoc />
-    public void Warn(string message) => _logger.OnWarning()?.ZLogWarning(message);
+    public void Warn(string message) => _logger.OnWarning()?.ZLogWarning($"{message}");
     /// <inheritdoc />
-    public void Error(string message) => _logger.OnError()?.ZLogError(message);
+    public void Error(string message) => _logger.OnError()?.ZLogError($"{message}");
     /// <inheritdoc />
-    public void Error(string message, Exception ex) => _logger.OnError()?.ZLogError(ex, message);
+    public void Error(string message, Exception ex) => _logger.OnError()?.ZLogError(ex, $"{message}");
 }

@@ -2,7 +2,6 @@ using System.Text;
 using System.Xml.Linq;
 using Microsoft.Extensions.Logging;
 using Cydevex.Documents.DataModel.Metadata;
-using Cydevex.Extensions.Collections.Generic;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Text;
 using Cydevex.SourceGenerators.Logging;
@@ -243,7 +242,7 @@ public static partial class PdfReader
         // Destination types not listed match no words.
         return bm.Destination.Type switch
         {
-            ExplicitDestinationType.XYZ => GetWordIndexXyz(bm, pdfWord),
+            ExplicitDestinationType.XyzCoordinates => GetWordIndexXyz(bm, pdfWord),
             ExplicitDestinationType.FitPage => GetWordIndexFitPage(bm, pdfWord),
             ExplicitDestinationType.FitHorizontally => GetWordIndexFitHorizontally(bm, pdfWord),
             ExplicitDestinationType.FitVertically => GetWordIndexFitVertically(bm, pdfWord),

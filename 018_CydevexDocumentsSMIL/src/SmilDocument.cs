@@ -81,9 +81,9 @@ public sealed record SmilDocument
 
     public XDocument ToXml(SmilCompatibility compatibility)
     {
-        // Only Standard and Daisy2 produce markup. Any other value returns a document with no
+        // Only Smil1 and Daisy2 produce markup. Any other value returns a document with no
         // root. Layout, switch and base URI are never written in either case.
-        if (compatibility == SmilCompatibility.Standard || compatibility == SmilCompatibility.Daisy2)
+        if (compatibility == SmilCompatibility.Smil1 || compatibility == SmilCompatibility.Daisy2)
         {
             return new XDocument(
                 new XDocumentType("SMIL", "-//W3C//DTD SMIL 1.0//EN", "http://www.w3.org/TR/REC-SMIL/SMIL10.dtd", null),

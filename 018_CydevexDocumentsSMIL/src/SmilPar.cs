@@ -11,7 +11,7 @@ namespace Cydevex.Documents.SMIL;
 /// reference, because the collection type does not override Equals. Two pars with equal content but
 /// separate collections are therefore unequal.
 /// </summary>
-public sealed record SmilPar : ISmilSequenceItem
+public sealed record SmilPar : ISmilSequenceItem, ISmilParallelItem
 {
     /// <summary>
     /// Brief description of the content. (CC PP)
@@ -96,8 +96,8 @@ public sealed record SmilPar : ISmilSequenceItem
     public XElement ToXml(SmilCompatibility compatibility)
     {
         XElement element = new("par",
-            [..CreateAttributes()],
-            [.. Children.Select(x => x.ToXml(compatibility))]);
+            CreateAttributes().ToArray(),
+            Children.Select(x => x.ToXml(compatibility)).ToArray());
 
         return element;
         IEnumerable<object> CreateAttributes()

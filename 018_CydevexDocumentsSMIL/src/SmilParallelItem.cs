@@ -12,6 +12,8 @@ namespace Cydevex.Documents.SMIL;
 /// </summary>
 public sealed record SmilParallelItem(string TagName, Uri BaseUri) : ISmilParallelItem
 {
+    public Uri BaseUri { get; set; } = BaseUri;
+
     public string? Id { get; set; }
 
     public XElement ToXml(SmilCompatibility compatibility)

@@ -3,4 +3,4 @@ namespace Cydevex.Documents.DataModel.Chapter;
 /// <summary>
 /// Plain values that mirror the TextChapter constructor arguments, with record value equality.
 /// </summary>
-public sealed record TextChapterSource(string? Content, int? Level, string Name, bool IsOnly, bool IsAll, bool ChapterNameIsInContent);
+public sealed record TextChapterSource(string? Content, int? Level, string Name, bool IsOnly = false, bool IsAll = false, bool ChapterNameIsInContent = false);

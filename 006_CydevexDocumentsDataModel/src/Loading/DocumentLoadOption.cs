@@ -8,13 +8,13 @@ public sealed record DocumentLoadOption
     private readonly SpecialPath _modifyingDir;
 
     /// <summary>
-    /// Defaults put both folders under LocalApplicationData, in "loading" and "working". An object
+    /// Defaults put both folders under UserLocalApplication, in "loading" and "working". An object
     /// initializer runs after this constructor, so it can replace either default.
     /// </summary>
     public DocumentLoadOption()
     {
-        _tempDir = new(SpecialDirectory.LocalApplicationData, "loading");
-        _modifyingDir = new(SpecialDirectory.LocalApplicationData, "working");
+        _tempDir = new(SpecialDirectory.UserLocalApplication, "loading");
+        _modifyingDir = new(SpecialDirectory.UserLocalApplication, "working");
     }
 
     /// <summary>

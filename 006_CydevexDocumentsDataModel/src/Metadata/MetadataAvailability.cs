@@ -24,5 +24,20 @@ namespace Cydevex.Documents.DataModel.Metadata
         /// あってもいいし、なくてもいい。
         /// </summary>
         Optional,
+
+        /// <summary>
+        /// どのドキュメントにあってもいい。
+        /// </summary>
+        Any,
+
+        /// <summary>
+        /// NCCドキュメントにある。
+        /// </summary>
+        Ncc,
+
+        /// <summary>
+        /// Master SMILドキュメントにある。
+        /// </summary>
+        MasterSmil,
     }
 }

@@ -82,7 +82,7 @@ public sealed class MasterSmilMetadataCollection : System.Collections.ObjectMode
                 }
                 else
                 {
-                    collection.Add(SmilMetadata.Parse(meta, SmilCompatibility.Daisy20));
+                    collection.Add(SmilMetadata.Parse(meta, SmilCompatibility.Daisy2));
                 }
             }
         }
@@ -135,7 +135,7 @@ public sealed class MasterSmilMetadataCollection : System.Collections.ObjectMode
         // in collection order, so the original order in the file is not kept.
         foreach (var smilMetadata in this)
         {
-            yield return smilMetadata.ToXml(SmilCompatibility.Daisy20);
+            yield return smilMetadata.ToXml(SmilCompatibility.Daisy2);
         }
     }
 }
@@ -149,29 +149,29 @@ public enum MasterSmilMetadata
     /// DAISY DTBや出版物のタイトル
     /// </summary>
     [DocumentMetadata("dc:title", MetadataAvailability.Any, "DTBや出版物のタイトル")]
-    DcTitle,
+    Title,
 
     /// <summary>
     /// （出版組織やグループにとってユニークな）DAISY出版物の識別子
     /// </summary>
     [DocumentMetadata("dc:identifier", MetadataAvailability.Any, "（出版組織やグループにとってユニークな）DAISY出版物の識別子")]
-    DcIdentifier,
+    Uid,
 
     /// <summary>
     /// DAISY DTB形式のコード; "Daisy 2.02"
     /// </summary>
     [DocumentMetadata("dc:format", MetadataAvailability.Any, "DAISY DTB形式のコード; \"Daisy 2.02\"")]
-    DcFormat,
+    Format,
 
     /// <summary>
     /// NCCドキュメントを生成したソフトウェアの名前とバージョン
     /// </summary>
     [DocumentMetadata("ncc:generator", MetadataAvailability.Ncc, "NCCドキュメントを生成したソフトウェアの名前とバージョン")]
-    NccGenerator,
+    Generator,
 
     /// <summary>
     /// Master SMILドキュメント内のSMIL時間の合計
     /// </summary>
     [DocumentMetadata("ncc:timeInThisSmil", MetadataAvailability.MasterSmil, "Master SMILドキュメント内のSMIL時間の合計")]
-    NccTimeInThisSmil,
+    TotalElapsedTime,
 }

@@ -71,11 +71,11 @@ public sealed class NccHeadItemCollection() : IEnumerable<INccHeadChild>
         // Only title and meta children are kept, and a later title overwrites an earlier one.
         foreach (IElement child in htmlHead.Children)
         {
-            if (child.LocalName == XhtmlTagNames.Title)
+            if (child.LocalName == XhtmlTagNames.Title.LocalName)
             {
                 result.Title = NccTitle.Parse(child);
             }
-            else if (child.LocalName == XhtmlTagNames.Meta)
+            else if (child.LocalName == XhtmlTagNames.Meta.LocalName)
             {
                 NccMeta metadata = NccMeta.Parse(child);
 

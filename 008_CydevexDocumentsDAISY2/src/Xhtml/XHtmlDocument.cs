@@ -45,6 +45,6 @@ public static class XHtmlDocument
         return newElement;
     }
 
-    public static XDeclaration XDeclaration { get; } = new("1.0", Encoding.UTF8.EncodingName, null);
+    public static XDeclaration XDeclaration { get; } = new("1.0", Encoding.UTF8.WebName, null);
     public static XDocumentType XDocumentType { get; } = new("html", "-//W3C//DTD XHTML 1.0 Transitional//EN", "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd", null);
 }

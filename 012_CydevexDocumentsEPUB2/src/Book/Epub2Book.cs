@@ -3,7 +3,6 @@ namespace Cydevex.Documents.EPUB2.Book;
 using AngleSharp;
 using AngleSharp.Html.Parser;
 using AngleSharp.Xml.Parser;
-using Cydevex.Documents.EPUB.Container;
 using Cydevex.Documents.EPUB2.Content;
 using Cydevex.Documents.NCX;
 using Cydevex.Documents.OPF;
@@ -59,8 +58,8 @@ public sealed record Epub2Book : IEpub2Book, IDisposable
         _archive = zip;
         _config = Configuration.Default.WithXml();
         _context = BrowsingContext.New(_config);
-        _xmlParser = new(context: _context);
-        _htmlParser = new(context: _context);
+        _xmlParser = new(new XmlParserOptions(), _context);
+        _htmlParser = new(new HtmlParserOptions(), _context);
         OpfDocument = InitializeOpf(zip, rootPath, _xmlParser);
         NcxDocument = InitializeNcx(zip, OpfDocument, _xmlParser);
         // ToArray runs the lazy iterator now, while the archive is open. Every chapter is parsed

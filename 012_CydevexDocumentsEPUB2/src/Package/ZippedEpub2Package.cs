@@ -53,7 +53,7 @@ public sealed record ZippedEpub2Package : IEpub2Package
     private static IEnumerable<IEpub2Book> InitializeBooks(ZipArchive zip, XmlParser xmlParser, HtmlParser htmlParser) {
         var entries = Epub.DetectVersion(zip).ToArray();
         foreach (var entry in entries) {
-            if (entry.Version != EpubVer.Epub2) continue;
+            if (entry.Version != EpubVer.Ver2) continue;
 
             yield return new ZippedEpub2Book(zip, entry, xmlParser, htmlParser);
         }

@@ -25,8 +25,8 @@ public sealed record Epub3Book : IEpub3Book
 		_archive = zip;
 		_config = Configuration.Default.WithXml();
 		_context = BrowsingContext.New(_config);
-		_xmlParser = new XmlParser(context: _context);
-		_htmlParser = new HtmlParser(context: _context);
+		_xmlParser = new XmlParser(new XmlParserOptions(), _context);
+		_htmlParser = new HtmlParser(new HtmlParserOptions(), _context);
 
 		OpfDocument = InitializeOpf(zip, rootPath, _xmlParser);
 		NavigationDocument = InitializeNavigation(zip, OpfDocument, _htmlParser);

@@ -52,7 +52,7 @@ public sealed record ZippedEpub3Package : IEpub3Package
         {
             // Entries of other versions are skipped; Books is empty if the archive holds no
             // version 3 book.
-            if (x.Version == EpubVer.V3)
+            if (x.Version == EpubVer.Ver3)
             {
                 yield return new ZippedEpub3Book(zip, x, xmlParser, htmlParser);
             }

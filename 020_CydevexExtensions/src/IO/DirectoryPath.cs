@@ -115,10 +115,10 @@ public readonly struct DirectoryPath : IEquatable<DirectoryPath>
         return GetSubDirectory(Path.GetRandomFileName()).EnsureNotExists().EnsureExists();
     }
 
-    public IEnumerable<string> EnumerateFiles(string searchPattern = "*", SearchOption searchOption = SearchOption.TopDirectoryOnly)
+    public IEnumerable<FilePath> EnumerateFiles(string searchPattern = "*", SearchOption searchOption = SearchOption.TopDirectoryOnly)
     {
         if (FullPath.IsNullOrEmpty()) ThrowHelper.ThrowInvalidOperationException();
-        return System.IO.Directory.EnumerateFiles(FullPath, searchPattern, searchOption);
+        return System.IO.Directory.EnumerateFiles(FullPath, searchPattern, searchOption).Select(x => (FilePath)x);
     }
 
     public IEnumerable<string> EnumerateFileSystemEntries()
