@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Cydevex.Documents.Docx;
 
-public static class DocxDefaultStyles
+public static partial class DocxDefaultStyles
 {
     /// <summary>
     /// Yields the fixed style set lazily, so each enumeration builds new, unattached Style elements
@@ -73,7 +73,7 @@ public static class DocxDefaultStyles
             Default = true,
             StyleParagraphProperties = new DocumentFormat.OpenXml.Wordprocessing.StyleParagraphProperties
             {
-                Spacing = new DocumentFormat.OpenXml.Wordprocessing.SpacingBetweenLines { After = "140", Line = "276", LineRule = DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto },
+                SpacingBetweenLines = new DocumentFormat.OpenXml.Wordprocessing.SpacingBetweenLines { After = "140", Line = "276", LineRule = DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto },
             },
         };
         // Cell margins of 115 dxa are 115/1440 inch, about 0.08 inch, on the left and right. The

@@ -46,7 +46,7 @@ public sealed class DocxOutlineDocumentDataContentSerializer
         // Without a supplied origin, the document is attributed to the source path it was read
         // from.
         documentOrigin ??= new DocumentOrigin(source, null);
-        var document = WordprocessingDocument.Open(source, false);
+        using var document = WordprocessingDocument.Open(source, false);
 
         var metadata = DocxApi
             .GetMetaData(document)

@@ -17,5 +17,5 @@ public interface IEncryptionInfo
     /// <summary>
     /// decrypt stream data with a password
     /// </summary>
-    public Stream? DecryptPackage(CFStream cfStream, string password);
+    public Stream? DecryptPackage(CfbStream cfStream, string password);
 }

@@ -32,14 +32,13 @@ public static class AngleSharpExtension
     }
 
     public static bool IsParagraphTag(this IElement e) => 
-        e.LocalName
-            is AngleSharp.Dom.TagNames.P
-            or AngleSharp.Dom.TagNames.H1
-            or AngleSharp.Dom.TagNames.H2
-            or AngleSharp.Dom.TagNames.H3
-            or AngleSharp.Dom.TagNames.H4
-            or AngleSharp.Dom.TagNames.H5
-            or AngleSharp.Dom.TagNames.H6;
+        e.LocalName == AngleSharp.Dom.TagNames.P
+            || e.LocalName == AngleSharp.Dom.TagNames.H1
+            || e.LocalName == AngleSharp.Dom.TagNames.H2
+            || e.LocalName == AngleSharp.Dom.TagNames.H3
+            || e.LocalName == AngleSharp.Dom.TagNames.H4
+            || e.LocalName == AngleSharp.Dom.TagNames.H5
+            || e.LocalName == AngleSharp.Dom.TagNames.H6;
 
     public static IElement? FindLastBorderChild(this IElement parent)
     {

@@ -81,7 +81,7 @@ public sealed class HtmlConversionState
     /// Tags the HTML element with the source element name, its hash code and a role, which
     /// MoveParentOf and PointLastParagraph later search for.
     /// </summary>
-    public IElement CreateElement(string tagName, OpenXmlElement element, ElementRole role)
+    public IElement CreateElement(string tagName, OpenXmlElement element, ElementRole role = ElementRole.None)
     {
         var e = Document.CreateElement(tagName);
 

@@ -18,5 +18,5 @@ public interface IDocxConverter<TState>
 public interface IWalkerState
 {
     Stack<OpenXmlElement> Stack { get; }
-    Stack<(OpenXmlElement, OpenXmlElement)> LeaveStack { get; }
+    Stack<(OpenXmlElement parent, OpenXmlElement child)> LeaveStack { get; }
 }

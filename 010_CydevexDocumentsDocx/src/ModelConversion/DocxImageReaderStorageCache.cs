@@ -4,7 +4,7 @@ using System.IO;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Reactive.Bindings.Disposables;
+using System.Reactive.Disposables;
 using Cydevex.Extensions.IO;
 
 namespace Cydevex.Documents.Docx.ModelConversion;

@@ -25,8 +25,8 @@ public sealed class ModelConversionState : IWalkerState
         // A null option falls back to ModelConversionOption.Default.
         Option = option ?? ModelConversionOption.Default;
         Stack = new Stack<DocumentFormat.OpenXml.OpenXmlElement>();
-        LeaveStack = new Stack<(DocumentFormat.OpenXml.OpenXmlElement source,
-            DocumentFormat.OpenXml.OpenXmlElement elementNode)>();
+        LeaveStack = new Stack<(DocumentFormat.OpenXml.OpenXmlElement parent,
+            DocumentFormat.OpenXml.OpenXmlElement child)>();
         // Without an image folder no cache exists, so callers must handle a null StorageCache.
         StorageCache = Option.ImageDirectory is { } dir ? new DocxImageReaderStorageCache(document, dir) : null;
 
@@ -43,7 +43,7 @@ public sealed class ModelConversionState : IWalkerState
 
     public Stack<DocumentFormat.OpenXml.OpenXmlElement> Stack { get; }
 
-    public Stack<(DocumentFormat.OpenXml.OpenXmlElement source, DocumentFormat.OpenXml.OpenXmlElement elementNode)>
+    public Stack<(DocumentFormat.OpenXml.OpenXmlElement parent, DocumentFormat.OpenXml.OpenXmlElement child)>
         LeaveStack
     {
         get;

@@ -4,7 +4,6 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using Cydevex.Documents.Docx.Extensions;
 using Cydevex.Documents.Docx.Extensions.OpenXml;
 using Cydevex.Documents.Docx.Infrastructure;
-using Cydevex.Documents.OpenXml.Extensions;
 using Cydevex.Extensions.Text;
 
 namespace Cydevex.Documents.Docx.ModelConversion;

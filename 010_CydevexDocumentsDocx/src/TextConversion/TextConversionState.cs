@@ -18,7 +18,7 @@ public sealed class TextConversionState : IWalkerState
     /// </summary>
     private          Stack<FieldComplexState>                             State          { get; } = [];
     public           Stack<OpenXmlElement>                                Stack          { get; } = [];
-    public           Stack<(OpenXmlElement Element, OpenXmlElement Child)> LeaveStack     { get; } = [];
+    public           Stack<(OpenXmlElement parent, OpenXmlElement child)> LeaveStack     { get; } = [];
     public           bool                                                 PrintDrawing          { get; init; }
     public           bool                                                 PrintParagraphBreak   { get; init; }
     public           bool                                                 PrintField            { get; init; }

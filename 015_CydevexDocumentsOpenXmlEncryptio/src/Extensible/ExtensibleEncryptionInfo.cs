@@ -161,10 +161,20 @@ public sealed partial record ExtensibleEncryptionInfo : IEncryptionInfo
     }
 
     /// <summary>
+    /// Extensible encryption needs its own cryptographic provider, so passwords cannot be checked.
+    /// </summary>
+    public bool VerifyPassword(string password) => throw new NotSupportedException("Extensible encryption is not supported.");
+
+    /// <summary>
+    /// Extensible encryption needs its own cryptographic provider, so the package cannot be decrypted.
+    /// </summary>
+    public Stream? DecryptPackage(CfbStream cfStream, string password) => throw new NotSupportedException("Extensible encryption is not supported.");
+
+    /// <summary>
     /// Load the ecryption information from the specified OOXML document.
     /// </summary>
     /// <param name="file">Represents the compound document.</param>
-    public static ExtensibleEncryptionInfo Load(CompoundFile file)
+    public static ExtensibleEncryptionInfo Load(RootStorage file)
     {
         // The stream is disposed as soon as this method returns.
         using var stream = EncryptedOpenXml.OpenEncryptionInfo(file);

@@ -81,12 +81,12 @@ public sealed partial record StandardEncryptionInfo : IEncryptionInfo
         return ValidateKey( key );
     }
 
-    public Stream DecryptPackage( CFStream cfStream, string password )
+    public Stream DecryptPackage( CfbStream cfStream, string password )
     {
         return new ReadOnlyStandardDecryptPackageStream( cfStream, this, password );
     }
 
-    public static StandardEncryptionInfo Load( CompoundFile file )
+    public static StandardEncryptionInfo Load( RootStorage file )
     {
         using var stream = EncryptedOpenXml.OpenEncryptionInfo( file );
 

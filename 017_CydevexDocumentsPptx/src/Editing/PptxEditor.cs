@@ -339,6 +339,35 @@ public static partial class PptxEditor
 
 
     /// <summary>
+    ///     グループシェイプ内のテキストを置き換えます。
+    ///     Each inner shape is found among the group's direct children by its id.
+    /// </summary>
+    /// <param name="target"></param>
+    /// <param name="groupShape"></param>
+    private static void ReplaceText(GroupShape target, GroupShapeInfo groupShape)
+    {
+        var children = target.GroupShapeChildren().ToArray();
+        foreach (var inner in groupShape.InnerShapes)
+        {
+            switch (inner)
+            {
+                case ShapeInfo shapeInfo:
+                    ReplaceText(children.OfType<Shape>().FirstOrDefault(x => x.Id() == shapeInfo.Id), shapeInfo.Texts);
+                    break;
+                case GraphicFrameInfo frameInfo when children.OfType<GraphicFrame>().FirstOrDefault(x => x.Id() == frameInfo.Id) is { } frame:
+                    ReplaceText(frame, frameInfo);
+                    break;
+                case GroupShapeInfo groupInfo when children.OfType<GroupShape>().FirstOrDefault(x => x.Id() == groupInfo.Id) is { } group:
+                    ReplaceText(group, groupInfo);
+                    break;
+                default:
+                    Logger.OnInformation()?.LogInformation("Inner shape with id {0} not replaced.", inner.Id);
+                    break;
+            }
+        }
+    }
+
+    /// <summary>
     /// Puts the whole string into the first run and empties every later run, so the paragraph shows
     /// only the new text with the first run's formatting. For example, runs "Hel" + "lo" with text
     /// "Hi" become "Hi" + "". A paragraph with no runs is left unchanged and the text is not

@@ -244,20 +244,21 @@ public static partial class PresentationDocumentEditingExtensions
             // shape is scaled by the same factor.
             var paragraphs = shape.TextBody.Elements<Paragraph>().ToArray();
             var orginalText = paragraphs.Select(x => x.GetParagraphText()).JoinString();
-            var text = shapeInfo.Texts.JoinString();
+            var texts = shapeInfo.Texts.ToArray();
+            var text = texts.JoinString();
             double fontSizeRatio = GetFontSizeRatio(orginalText, text, option);
 
-            if (paragraphs.Length != shapeInfo.Texts.Length)
+            if (paragraphs.Length != texts.Length)
             {
-                StaticLogger.OnInformation()?.ZLogInformation($"paragraphs.Length ({paragraphs.Length}) != texts.Count ({shapeInfo.Texts.Length})");
+                StaticLogger.OnInformation()?.ZLogInformation($"paragraphs.Length ({paragraphs.Length}) != texts.Count ({texts.Length})");
             }
 
             // Extra paragraphs or extra texts beyond the shorter count are left untouched.
-            int count = Math.Min(paragraphs.Length, shapeInfo.Texts.Length);
+            int count = Math.Min(paragraphs.Length, texts.Length);
             for (int i = 0; i < count; i++)
             {
                 var paragraph = paragraphs[i];
-                string txt = shapeInfo.Texts[i];
+                string txt = texts[i];
 
                 var runs = paragraph.Elements<Run>().ToArray();
 
@@ -304,7 +305,7 @@ public static partial class PresentationDocumentEditingExtensions
     {
         try
         {
-            var texts = shapeInfo.Texts;
+            var texts = shapeInfo.Texts.ToArray();
 
             // Paragraphs are collected from all descendants, so table cells feed the same ordered
             // list as texts.

@@ -96,6 +96,19 @@ public static class SlidePartExtensions
         return shapeTree.Elements<GraphicFrame>();
     }
 
+    /// <summary>
+    /// Get <see cref="ContentPart"/>s of slide.
+    /// </summary>
+    /// <param name="slidePart"></param>
+    /// <returns></returns>
+    public static IEnumerable<ContentPart> GetContentParts(this SlidePart slidePart)
+    {
+        var shapeTree = slidePart.Slide.CommonSlideData?.ShapeTree;
+        if (shapeTree is null)
+            return Enumerable.Empty<ContentPart>();
+        return shapeTree.Elements<ContentPart>();
+    }
+
     public static Shape? GetSlideShape(this SlidePart slidePart, UInt32 shapeId)
     {
         return slidePart.GetShapes().FirstOrDefault(x => x.IsInSlide(shapeId));

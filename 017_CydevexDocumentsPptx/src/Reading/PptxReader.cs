@@ -4,11 +4,6 @@ using Microsoft.Extensions.Logging;
 using Cydevex.Documents.Metadata.CoreProperties;
 using Cydevex.Documents.Metadata.DC;
 using Cydevex.Documents.OpenXml;
-using Cydevex.Documents.Pptx.Contents;
-using Cydevex.Documents.Pptx.Metadata.DocumentProperties.Application;
-using Cydevex.Documents.Pptx.Metadata.Document.Presentation.SlideMasters;
-using Cydevex.Documents.Pptx.Metadata.Document.Presentation.SlideMasters.Layouts;
-using Cydevex.Documents.Pptx.Metadata.Document.Presentation.Slides;
 using Cydevex.Extensions.Logging;
 using RelId = string;
 

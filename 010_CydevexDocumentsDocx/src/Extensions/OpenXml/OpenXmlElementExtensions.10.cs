@@ -56,7 +56,7 @@ public static partial class OpenXmlElementExtensions
             ..runProperty.CssCaps(),
             ..runProperty.CssColor(),
             ..runProperty.CssDoubleStrike(),
-            ..runProperty.CssEastAsianLayout(),
+            ..runProperty.GetWordStyle(),
             ..runProperty.CssEmboss(),
             ..runProperty.CssEmphasis(),
             ..runProperty.CssFontSize(),
@@ -258,7 +258,7 @@ public static partial class OpenXmlElementExtensions
     {
         // Highlight is read from the run's own properties only, not through the style or document
         // defaults like the other effects.
-        var cssHighlightColor = (properties?.Highlight).Highlight()?.CssHighlightColorValue();
+        var cssHighlightColor = (properties?.Highlight).Highlight() is { } highlight ? ConvertHighlightColor(highlight) : null;
         if (cssHighlightColor is not null)
         {
             yield return new KeyValuePair<string, string>("background", cssHighlightColor);

@@ -16,14 +16,14 @@ public static partial class OpenXmlElementExtensions
 
     // DocGrid
     public static int? CharacterSpace(this DocGrid e) =>
-        e?.CharacterSpace is var _v && _v?.HasValue == true ? _v : null;
+        e?.CharacterSpace is var _v && _v?.HasValue == true ? _v.Value : null;
 
     /// <summary>
     /// Each accessor returns null both for a null element and for an attribute that is absent or
     /// has no value, so callers can treat "not set" and "no element" alike.
     /// </summary>
     public static int? LinePitch(this DocGrid e) =>
-        e?.LinePitch is var _v && _v?.HasValue == true ? _v : null;
+        e?.LinePitch is var _v && _v?.HasValue == true ? _v.Value : null;
 
 
     // EndnoteProperties
@@ -44,7 +44,7 @@ public static partial class OpenXmlElementExtensions
 
     // FootnoteColumns
     public static int? FootnoteColumns(this FootnoteColumns e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
 
     // FootnoteProperties
@@ -61,18 +61,18 @@ public static partial class OpenXmlElementExtensions
 
     // FormProtection
     public static bool? FormProtection(this FormProtection e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // GutterOnRight
     public static bool? GutterOnRight(this GutterOnRight e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // HeaderReference (No Attributes)
     public static bool? HeaderReference(this HeaderReference e) => null;
 
     // LineNumberType
     public static short? CountBy(this LineNumberType e) =>
-        e?.CountBy is var _v && _v?.HasValue == true ? _v : null;
+        e?.CountBy is var _v && _v?.HasValue == true ? _v.Value : null;
 
     /// <summary>
     /// The distance attribute is held as text; a value that fails to parse as a double gives null,
@@ -82,10 +82,10 @@ public static partial class OpenXmlElementExtensions
         e?.Distance is var _v && _v?.HasValue == true && double.TryParse(_v.Value, out double distance) ? distance : null;
 
     public static LineNumberRestartValues? Restart(this LineNumberType e) =>
-        e?.Restart is var _v && _v?.HasValue == true ? _v : null;
+        e?.Restart is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static short? Start(this LineNumberType e) =>
-        e?.Start is var _v && _v?.HasValue == true ? _v : null;
+        e?.Start is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // NoEndnote
     public static bool? NoEndnote(this NoEndnote e) =>
@@ -93,66 +93,66 @@ public static partial class OpenXmlElementExtensions
 
     // PageBorders
     public static PageBorderDisplayValues? Display(this PageBorders e) =>
-        e?.Display is var _v && _v?.HasValue == true ? _v : null;
+        e?.Display is var _v && _v?.HasValue == true ? _v.Value : null;
 
     /// <summary>
     /// This reads the offset-from attribute even though the method is named after the element.
     /// </summary>
     public static PageBorderOffsetValues? PageBorders(this PageBorders e) =>
-        e?.OffsetFrom is var _v && _v?.HasValue == true ? _v! : null;
+        e?.OffsetFrom is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static PageBorderZOrderValues? ZOrder(this PageBorders e) =>
-        e?.ZOrder is var _v && _v?.HasValue == true ? _v : null;
+        e?.ZOrder is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // PageMargin
     public static uint? Left(this PageMargin e) =>
-        e?.Left is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Left is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static uint? Right(this PageMargin e) =>
-        e?.Right is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Right is var _v && _v?.HasValue == true ? _v.Value : null;
 
     /// <summary>
     /// Top and bottom margins are signed while left and right are unsigned, matching the property
     /// types on the page margin element.
     /// </summary>
     public static int? Top(this PageMargin e) =>
-        e?.Top is var _v && _v?.HasValue == true ? _v : null;
+        e?.Top is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static int? Bottom(this PageMargin e) =>
-        e?.Bottom is var _v && _v?.HasValue == true ? _v : null;
+        e?.Bottom is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // PageNumberType
     public static ChapterSeparatorValues? ChapterSeparator(this PageNumberType e) =>
-        e?.ChapterSeparator is var _v && _v?.HasValue == true ? _v : null;
+        e?.ChapterSeparator is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static byte? ChapterStyle(this PageNumberType e) =>
-        e?.ChapterStyle is var _v && _v?.HasValue == true ? _v : null;
+        e?.ChapterStyle is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static NumberFormatValues? Format(this PageNumberType e) =>
-        e?.Format is var _v && _v?.HasValue == true ? _v : null;
+        e?.Format is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static int? Start(this PageNumberType e) =>
-        e?.Start is var _v && _v?.HasValue == true ? _v : null;
+        e?.Start is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // PageSize
     public static ushort? Code(this PageSize e) =>
-        e?.Code is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Code is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static uint? Height(this PageSize e) =>
-        e?.Height is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Height is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static PageOrientationValues? Orient(this PageSize e) =>
-        e?.Orient is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Orient is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static uint? Width(this PageSize e) =>
-        e?.Width is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Width is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // PaperSource
     public static ushort? First(this PaperSource e) =>
-        e?.First is var _v && _v?.HasValue == true ? _v! : null;
+        e?.First is var _v && _v?.HasValue == true ? _v.Value : null;
 
     public static ushort? Other(this PaperSource e) =>
-        e?.Other is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Other is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // PrinterSettingsReference (No Attributes)
     public static bool? PrinterSettingsReference(this PrinterSettingsReference e) => null;
@@ -162,19 +162,19 @@ public static partial class OpenXmlElementExtensions
 
     // SectionType
     public static SectionMarkValues? SectionType(this SectionType e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // TextDirection
     public static TextDirectionValues? TextDirection(this TextDirection e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v! : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // TitlePage
     public static bool? TitlePage(this TitlePage e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     // VerticalTextAlignmentOnPage
     public static VerticalJustificationValues? VerticalTextAlignmentOnPage(this VerticalTextAlignmentOnPage e) =>
-        e?.Val is var _v && _v?.HasValue == true ? _v : null;
+        e?.Val is var _v && _v?.HasValue == true ? _v.Value : null;
 
     /// <summary>
     /// An element with a style id attribute that has no value yields null, not an empty id.

@@ -193,18 +193,17 @@ public static partial class OpenXmlElementExtensions
         bool isFirstCell,
         bool isLastCell)
     {
-        // Always false here, so the vertical border helpers are called without skipping
-        // between-page borders.
+        // Always false here, so the vertical border helpers take the left-to-right borders.
         var ignoreBetweenPage = false;
 
         // Yields at most one group per side. The edge flags let each helper choose between the
         // cell's own line and the table's outer line.
         return new[]
         {
-            Cell(CellFirstHorizontalLine(properties, isFirstRow), "top"),
-            Cell(CellLastHorizontalLine(properties, isLastRow), "bottom"),
-            Cell(CellFirstVerticalLine(properties, isFirstCell, ignoreBetweenPage), "left"),
-            Cell(CellLastVerticalLine(properties, isLastCell, ignoreBetweenPage), "right")
+            CssBorderDeclarations(GetTopBorder(properties, isFirstRow), "top"),
+            CssBorderDeclarations(GetBottomBorder(properties, isLastRow), "bottom"),
+            CssBorderDeclarations(GetStartBorder(properties, isFirstCell, ignoreBetweenPage), "left"),
+            CssBorderDeclarations(GetEndBorder(properties, isLastCell, ignoreBetweenPage), "right")
         }.Concat();
     }
 
@@ -225,12 +224,12 @@ public static partial class OpenXmlElementExtensions
 
         return new[]
         {
-            Margin(tableCellMargin?.TopMargin, "top"),
-            Margin(tableCellMargin?.BottomMargin, "bottom"),
-            Margin(tableCellMargin?.LeftMargin, "left"),
-            Margin(tableCellMargin?.RightMargin, "right"),
-            Margin(tableCellMargin?.StartMargin, reverseDirection is false ? "left" : "right"),
-            Margin(tableCellMargin?.EndMargin, reverseDirection is false ? "right" : "left")
+            (tableCellMargin?.TopMargin)?.ToCssMarginBefore("top") ?? [],
+            (tableCellMargin?.BottomMargin)?.ToCssMarginAfter("bottom") ?? [],
+            (tableCellMargin?.LeftMargin)?.ToCssMarginBefore("left") ?? [],
+            (tableCellMargin?.RightMargin)?.ToCssMarginAfter("right") ?? [],
+            (tableCellMargin?.StartMargin)?.ToCssMarginBefore(reverseDirection is false ? "left" : "right") ?? [],
+            (tableCellMargin?.EndMargin)?.ToCssMarginAfter(reverseDirection is false ? "right" : "left") ?? []
         }.Concat();
     }
 

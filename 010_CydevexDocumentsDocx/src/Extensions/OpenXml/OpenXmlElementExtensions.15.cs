@@ -82,12 +82,12 @@ public static partial class OpenXmlElementExtensions
             var isBiDiVisual = properties.ResolveBiDiVisual().BiDiVisual() ?? false;
 
             return EnumerableEx.Concat<KeyValuePair<string, string>>(
-                CssBorder(borders?.TopBorder, "top"),
-                CssBorder(borders?.BottomBorder, "bottom"),
-                CssBorder(borders?.LeftBorder, "left"),
-                CssBorder(borders?.RightBorder, "right"),
-                CssBorder(borders?.StartBorder, !isBiDiVisual ? "left" : "right"),
-                CssBorder(borders?.EndBorder, !isBiDiVisual ? "right" : "left")
+                CssBorderDeclarations(borders?.TopBorder, "top"),
+                CssBorderDeclarations(borders?.BottomBorder, "bottom"),
+                CssBorderDeclarations(borders?.LeftBorder, "left"),
+                CssBorderDeclarations(borders?.RightBorder, "right"),
+                CssBorderDeclarations(borders?.StartBorder, !isBiDiVisual ? "left" : "right"),
+                CssBorderDeclarations(borders?.EndBorder, !isBiDiVisual ? "right" : "left")
             );            
         }
     }
@@ -100,12 +100,12 @@ public static partial class OpenXmlElementExtensions
             var isBiDiVisual = properties.ResolveBiDiVisual().BiDiVisual() ?? false;
 
             return EnumerableEx.Concat<KeyValuePair<string, string>>(
-                CssMargin(defaultMargin?.TopMargin, "top"),
-                CssMargin(defaultMargin?.BottomMargin, "bottom"),
-                CssDxaMargin(defaultMargin?.TableCellLeftMargin, "left"),
-                CssDxaMargin(defaultMargin?.TableCellRightMargin, "right"),
-                CssMargin(defaultMargin?.StartMargin, !isBiDiVisual ? "left" : "right"),
-                CssMargin(defaultMargin?.EndMargin, !isBiDiVisual ? "right" : "left")
+                (defaultMargin?.TopMargin)?.ToCssMarginBefore("top") ?? [],
+                (defaultMargin?.BottomMargin)?.ToCssMarginAfter("bottom") ?? [],
+                (defaultMargin?.TableCellLeftMargin)?.ToCssMargin("left") ?? [],
+                (defaultMargin?.TableCellRightMargin)?.ToCssMargin("right") ?? [],
+                (defaultMargin?.StartMargin)?.ToCssMarginBefore(!isBiDiVisual ? "left" : "right") ?? [],
+                (defaultMargin?.EndMargin)?.ToCssMarginAfter(!isBiDiVisual ? "right" : "left") ?? []
             );
         }
     }
@@ -337,9 +337,18 @@ public static partial class OpenXmlElementExtensions
         public TableWidth? ResolveTableWidth() => properties?.TableWidth;
     }
 
-    extension(BiDiVisual? e)
+    extension(TableProperties properties)
     {
-        public bool? BiDiVisual()
+        public IEnumerable<KeyValuePair<string, string>> CssTableWidth()
+        {
+            var tableWidth = properties?.ResolveTableWidth();
+            // Nil, auto or a missing width emits nothing.
+            var width = ToCssWidth(tableWidth?.Width(), tableWidth?.Type());
+            if (width is not null) yield return new KeyValuePair<string, string>("width", width);
+        }
+    }
+
+        public static bool? BiDiVisual(this BiDiVisual? e)
         {
             // Null means the direction is unset. Callers treat null as left-to-right via "??
             // false".
@@ -349,19 +358,12 @@ public static partial class OpenXmlElementExtensions
             return e.Val is not { HasValue: true } ? 
                 null : (bool?)(e.Val.Value == OnOffOnlyValues.On);
         }
-    }
 
-    extension(TableCaption? e)
-    {
         // Null for a missing element or value; any present string is returned as is, including an
         // empty one.
-        public string? TableCaption() => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
-    }
+        public static string? TableCaption(this TableCaption? e) => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
 
-    extension(TableDescription? e)
-    {
-        public string? TableDescription() => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
-    }
+        public static string? TableDescription(this TableDescription? e) => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
 
     extension(TableIndentation? e)
     {
@@ -373,15 +375,9 @@ public static partial class OpenXmlElementExtensions
         public TableWidthUnitValues? Type() => e is { Type.HasValue: true, Type.Value: {} val } ? val : null;
     }
 
-    extension(TableJustification? e)
-    {
-        public TableRowAlignmentValues? TableJustification() => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
-    }
+        public static TableRowAlignmentValues? TableJustification(this TableJustification? e) => e is { Val.HasValue: true, Val.Value: {} val } ? val : null;
 
-    extension(TableLayout? e)
-    {
-        public TableLayoutValues? TableLayout() => e is { Type.HasValue: true, Type.Value: {} val } ? val : null;
-    }
+        public static TableLayoutValues? TableLayout(this TableLayout? e) => e is { Type.HasValue: true, Type.Value: {} val } ? val : null;
 
     extension(TableLook? e)
     {

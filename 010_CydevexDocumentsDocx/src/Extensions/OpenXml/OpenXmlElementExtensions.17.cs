@@ -98,11 +98,9 @@ public static partial class OpenXmlElementExtensions
         }
     }
 
-    extension(CantSplit? e)
-    {
         // Null means absent or unset. A set value is true only for "on", so any other value gives
         // false, not null.
-        public bool? CantSplit()
+        public static bool? CantSplit(this CantSplit? e)
         {
             if (e is null)
             {
@@ -115,11 +113,8 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(ConditionalFormatStyle? e)
-    {
-        public string? ConditionalFormatStyle()
+        public static string? ConditionalFormatStyle(this ConditionalFormatStyle? e)
         {
             if (e is null)
             {
@@ -132,13 +127,10 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(ConflictDeletion? e)
-    {
         // These revision markers carry no value of their own. Being present is enough to return
         // true, and absence returns null rather than false.
-        public bool? ConflictDeletion()
+        public static bool? ConflictDeletion(this ConflictDeletion? e)
         {
             if (e is null)
             {
@@ -146,11 +138,8 @@ public static partial class OpenXmlElementExtensions
             }
             return true;
         }
-    }
 
-    extension(ConflictInsertion? e)
-    {
-        public bool? ConflictInsertion()
+        public static bool? ConflictInsertion(this ConflictInsertion? e)
         {
             if (e is null)
             {
@@ -158,11 +147,8 @@ public static partial class OpenXmlElementExtensions
             }
             return true;
         }
-    }
 
-    extension(Deleted? e)
-    {
-        public bool? Deleted()
+        public static bool? Deleted(this Deleted? e)
         {
             if (e is null)
             {
@@ -170,11 +156,8 @@ public static partial class OpenXmlElementExtensions
             }
             return true;
         }
-    }
 
-    extension(DivId? e)
-    {
-        public string? DivId()
+        public static string? DivId(this DivId? e)
         {
             if (e is null)
             {
@@ -187,11 +170,8 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(GridAfter? e)
-    {
-        public int? GridAfter()
+        public static int? GridAfter(this GridAfter? e)
         {
             if (e is null)
             {
@@ -204,11 +184,8 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(GridBefore? e)
-    {
-        public int? GridBefore()
+        public static int? GridBefore(this GridBefore? e)
         {
             if (e is null)
             {
@@ -221,12 +198,9 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(Hidden? e)
-    {
         // Unlike CantSplit, this returns the stored on/off value directly.
-        public bool? Hidden()
+        public static bool? Hidden(this Hidden? e)
         {
             if (e is null)
             {
@@ -239,11 +213,8 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(Inserted? e)
-    {
-        public bool? Inserted()
+        public static bool? Inserted(this Inserted? e)
         {
             if (e is null)
             {
@@ -251,7 +222,6 @@ public static partial class OpenXmlElementExtensions
             }
             return true;
         }
-    }
 
     extension(TableCellSpacing? e)
     {
@@ -295,9 +265,7 @@ public static partial class OpenXmlElementExtensions
         }
     }
 
-    extension(TableHeader? e)
-    {
-        public bool? TableHeader()
+        public static bool? TableHeader(this TableHeader? e)
         {
             if (e is null)
             {
@@ -310,13 +278,10 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
-    extension(TableRowHeight? e)
-    {
         // The height is returned as stored, with no unit conversion. HeightType says whether it is
         // exact or a minimum.
-        public uint? TableRowHeight()
+        public static uint? TableRowHeight(this TableRowHeight? e)
         {
             if (e is null)
             {
@@ -330,7 +295,7 @@ public static partial class OpenXmlElementExtensions
             return null;
         }
 
-        public HeightRuleValues? HeightType()
+        public static HeightRuleValues? HeightType(this TableRowHeight? e)
         {
             if (e is null)
             {
@@ -347,7 +312,6 @@ public static partial class OpenXmlElementExtensions
             }
             return null;
         }
-    }
 
     extension(WidthAfterTableRow? e)
     {

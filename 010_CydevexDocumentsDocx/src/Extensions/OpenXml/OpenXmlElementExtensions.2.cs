@@ -16,6 +16,7 @@ using Picture = DocumentFormat.OpenXml.Drawing.Pictures.Picture;
 using NonVisualDrawingProperties = DocumentFormat.OpenXml.Drawing.Pictures.NonVisualDrawingProperties;
 using NonVisualPictureDrawingProperties = DocumentFormat.OpenXml.Drawing.Pictures.NonVisualPictureDrawingProperties;
 using ShapeProperties = DocumentFormat.OpenXml.Office2010.Word.DrawingShape.ShapeProperties;
+using Hyperlink = DocumentFormat.OpenXml.Wordprocessing.Hyperlink;
 
 namespace Cydevex.Documents.Docx.Extensions.OpenXml;
 
@@ -274,7 +275,7 @@ public static partial class OpenXmlElementExtensions
     /// Every margin and page reference becomes Page, and any value not listed becomes Run.
     /// </summary>
     public static AbsoluteRelativePositionValues CalcRelativePosition(
-        HorizontalRelativePositionValues horizontalRelativePositionValues,
+        this HorizontalRelativePositionValues horizontalRelativePositionValues,
         VerticalRelativePositionValues verticalRelativePositionValues
     )
     {

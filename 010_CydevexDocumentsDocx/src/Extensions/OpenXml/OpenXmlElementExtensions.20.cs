@@ -7,7 +7,6 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Cydevex.Documents.Docx.Converters;
-using Cydevex.Documents.OpenXml.Extensions;
 using Color = DocumentFormat.OpenXml.Wordprocessing.Color;
 
 namespace Cydevex.Documents.Docx.Extensions.OpenXml;

@@ -7,7 +7,6 @@ using DocumentFormat.OpenXml.Packaging;
 using Microsoft.Extensions.Logging;
 using Cydevex.Extensions;
 using Cydevex.Documents.Docx.Converters;
-using Cydevex.Documents.Drawings;
 
 namespace Cydevex.Documents.Docx.Extensions.OpenXml;
 
@@ -128,6 +127,11 @@ public static partial class OpenXmlElementExtensions
       return GetAbsoluteLeftInInches(indentation) ?? 0.0;
    }
 
+   /// <summary>
+   /// Style type of the styles that a paragraph style id refers to.
+   /// </summary>
+   private const String HighlightedStyleNames = "paragraph";
+
    public static Style? Style(this ParagraphProperties p)
    {
       if (p == null) return null;
@@ -201,7 +205,7 @@ public static partial class OpenXmlElementExtensions
    public static IEnumerable<KeyValuePair<String, String>> GenerateCss(this Paragraph paragraph, Double marginLeft)
    {
       return
-         GenerateCssGroups(paragraph, marginLeft)
+         EnumerateParagraphCss(paragraph, marginLeft)
          .SelectMany(x => x);
    }
 

@@ -1,5 +1,4 @@
 using DocumentFormat.OpenXml.Wordprocessing;
-using Cydevex.Documents.Docx.Extensions.ReactiveProperty.OpenXml;
 
 namespace Cydevex.Documents.Docx.Extensions.OpenXml;
 
@@ -7,7 +6,7 @@ public static partial class OpenXmlElementExtensions
 {
     /// <summary>
     /// Yields border pairs in the order top, bottom, left, right. A missing border set passes null
-    /// for every side into ConvertToStyle.
+    /// for every side into CssBorderDeclarations.
     /// </summary>
     public static IEnumerable<KeyValuePair<string, string>> CssParagraphBorders(this Paragraph properties)
     {
@@ -16,10 +15,10 @@ public static partial class OpenXmlElementExtensions
         // Concat flattens the four per-side sequences into one.
         return new IEnumerable<KeyValuePair<string, string>>[]
         {
-            (paragraphBorders?.TopBorder).ConvertToStyle("top"),
-            (paragraphBorders?.BottomBorder).ConvertToStyle("bottom"),
-            (paragraphBorders?.LeftBorder).ConvertToStyle("left"),
-            (paragraphBorders?.RightBorder).ConvertToStyle("right")
+            CssBorderDeclarations(paragraphBorders?.TopBorder, "top"),
+            CssBorderDeclarations(paragraphBorders?.BottomBorder, "bottom"),
+            CssBorderDeclarations(paragraphBorders?.LeftBorder, "left"),
+            CssBorderDeclarations(paragraphBorders?.RightBorder, "right")
         }
         .Concat();
     }

@@ -5,13 +5,11 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Office2010.Word.DrawingShape;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Cydevex.Documents.OpenXml.Extensions.OpenXml;
 using Cydevex.Extensions.Functional;
 using Cydevex.Extensions.Text;
 
 using System;
 using DocumentFormat.OpenXml.Drawing.Wordprocessing;
-using Cydevex.Documents.Converters;
 using Cydevex.Documents.Docx.Converters;
 using Cydevex.Documents.Docx.HtmlConversion;
 using Cydevex.Extensions;

@@ -17,6 +17,6 @@ public static class DimensionParser
 			return (0, 0);
 		if (!dimension.Contains(':'))
 			return (0, 0);
-		return dimension.Split(':').Last().ToExcelPosition();
+		return ExcelCellPosition.ToExcelPosition(dimension.Split(':').Last());
 	}
 }
