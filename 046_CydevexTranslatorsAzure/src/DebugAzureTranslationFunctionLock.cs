@@ -8,12 +8,15 @@ namespace Cydevex.Translators.Azure;
 /// AzureTranslationFunctionLock内部実装（デバッグ用）
 /// </summary>
 /// <remarks>
-/// * <c>Available</c>は<c>false</c> • 常に使用不可
+/// * <c>Available</c>と<c>Enabled</c>は<c>false</c> • 常に使用不可
 /// </remarks>
 public sealed class DebugAzureTranslationFunctionLock : IAzureTranslationFunctionLock
 {
     #region IAzureTranslationFunctionLock 実装
     /// <inheritdoc/>
     public IReadOnlyReactiveProperty<bool> Available { get; } = AlwaysFalseReactiveProperty.Instance;
+
+    /// <inheritdoc/>
+    public IReadOnlyReactiveProperty<bool> Enabled { get; } = AlwaysFalseReactiveProperty.Instance;
     #endregion
 }

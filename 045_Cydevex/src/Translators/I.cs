@@ -4,6 +4,8 @@ using Cydevex.Extensions.Modularity;
 
 namespace Cydevex.Translators;
 
+// The same two interfaces stand in Tags/ITranslateTarget(Provider).cs, which are the ones built.
+#if TRANSLATE_TARGET_COPY
 public interface ITranslateTargetProvider
 {
     /// <summary>
@@ -26,6 +28,7 @@ public interface ITranslateTarget
 
     LanguageTag TranslateToLanguage { get; }
 }
+#endif
 
 public interface ITranslationFunctionLock : IAvailability
 {

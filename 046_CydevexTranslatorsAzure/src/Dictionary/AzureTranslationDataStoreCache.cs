@@ -9,6 +9,7 @@ using Cydevex.Extensions.DataStore;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Linq;
 using Cydevex.SourceGenerators.Disposable;
+using Cydevex.Translators.Dictionary;
 
 namespace Cydevex.Translators.Azure.Dictionary;
 

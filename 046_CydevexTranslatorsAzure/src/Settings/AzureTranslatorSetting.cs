@@ -37,7 +37,7 @@ public sealed record AzureTranslatorSetting
     /// <summary>
     /// Defaults to azure-translator.sqlite3 under the local application data directory.
     /// </summary>
-    public SpecialPath Dictionary { get; init; } = new SpecialPath(SpecialDirectory.LocalApplicationData,
+    public SpecialPath Dictionary { get; init; } = new SpecialPath(SpecialDirectory.UserLocalApplication,
         @"azure-translator.sqlite3");
 
     /// <summary>

@@ -14,6 +14,7 @@ using Cydevex.Extensions.Text.Tokenizers;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.Translators.Azure.Dictionary;
 using Cydevex.Translators.Azure.Settings;
+using Cydevex.Translators.Dictionary;
 using System.Reactive.Disposables;
 using System.Runtime.Serialization;
 using System.Text.RegularExpressions;

@@ -8,10 +8,10 @@ namespace Cydevex.Voices.Dictionary;
 public sealed record VoiceDictionarySqLiteOption : IEquatable<VoiceDictionarySqLiteOption>
 {
     /// <summary>
-    /// Default location, a file in the resource directory, used when the setting gives no path.
+    /// Default location, a file in the local application folder, used when the setting gives no path.
     /// </summary>
     public SpecialPath SqLiteDatabaseFile { get; init; }
-        = new(SpecialDirectory.ResourceDirectory, "dictionary.sqlite");
+        = new(SpecialDirectory.UserLocalApplication, "dictionary.sqlite");
 }
 
 [RecordObservableMember(typeof(VoiceDictionarySqLiteOption), "CurrentValue", "Internal", false)]

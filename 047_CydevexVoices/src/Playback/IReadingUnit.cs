@@ -4,8 +4,6 @@ using System.Threading;
 using Cydevex.Extensions;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Text;
-using Cydevex.Extensions.TypeConversion;
-using Cydevex.SourceGenerators.AutoResolver;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.TokenHandlers;
 

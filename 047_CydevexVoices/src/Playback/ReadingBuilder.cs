@@ -47,7 +47,7 @@ public sealed partial class ReadingBuilder {
     /// <returns></returns>
     public async ValueTask<None> DryRun(StringSegment text, TokenHandlerState state, CancellationToken cancellationToken) {
         this._logger.OnDebug()?.ZLogDebug($"読み上げ開始前テキスト文脈解析開始\r\n{text}");
-        var tokens = this._tokenizer.TokenizeTag(new(text)).ToArray().AsMemory();
+        ReadOnlyMemory<ReadingToken> tokens = this._tokenizer.TokenizeTag(new(text)).ToArray().AsMemory();
         this._logger.OnDebug()?.ZLogDebug($"読み上げ開始前テキスト文脈解析 - トークナイズ\r\n{tokens.ToEnumerable().Select(x => x.StringSegment).ToStrings(", ")}");
         while (!tokens.IsEmpty) {
             cancellationToken.ThrowIfCancellationRequested();
@@ -80,7 +80,7 @@ public sealed partial class ReadingBuilder {
     /// <param name="cancellationToken"></param>
     public async IAsyncEnumerable<IAudioData> Run(StringSegment text, TokenHandlerState state, [EnumeratorCancellation] CancellationToken cancellationToken) {
         this._logger.OnDebug()?.ZLogDebug($"読み上げテキスト解析開始\r\n{text}");
-        var tokens = this._tokenizer.TokenizeTag(new(text)).ToArray().AsMemory();
+        ReadOnlyMemory<ReadingToken> tokens = this._tokenizer.TokenizeTag(new(text)).ToArray().AsMemory();
         this._logger.OnDebug()?.ZLogDebug($"読み上げテキスト文脈解析 - トークナイズ\r\n{tokens.ToEnumerable().Select(x => x.StringSegment).ToStrings(", ")}");
         while (!tokens.IsEmpty) {
             cancellationToken.ThrowIfCancellationRequested();

@@ -130,6 +130,18 @@ public sealed record ReadingToken
         else return this.TokenizeAsciiByEnglishEndOfLine();
     }
 
+    public IEnumerable<ReadingToken> TokenizeEolMultiLang()
+    {
+        if (this.TokenizeAllowed is false) return [this,];
+        return ReadingTokenizer.TokenizeEolMultiLang(this);
+    }
+
+    public IEnumerable<ReadingToken> TokenizeByNewline()
+    {
+        if (this.TokenizeAllowed is false) return [this,];
+        return ReadingTokenizer.TokenizeNewline(this);
+    }
+
     public IEnumerable<ReadingToken> TokenizeJapaneseEndOfLine()
     {
         if (this.TokenizeAllowed is false) return [this,];

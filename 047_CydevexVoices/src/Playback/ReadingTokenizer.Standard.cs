@@ -216,6 +216,25 @@ public sealed partial class ReadingTokenizer
         return byteLength > charCount * ratio;
     }
 
+    /// <summary>
+    /// Cuts after Japanese and English line ends alike, so mixed text splits at either kind.
+    /// </summary>
+    public static IEnumerable<ReadingToken> TokenizeEolMultiLang(ReadingToken token)
+    {
+        foreach (var tokenStr in new ITextFinder[] { TextFinders.JapaneseEndOfLineFinder, TextFinders.EnglishEndOfLineFinder }.Cut(token.StringSegment, false, true, true))
+        {
+            yield return new(tokenStr);
+        }
+    }
+
+    public static IEnumerable<ReadingToken> TokenizeNewline(ReadingToken token)
+    {
+        foreach (var tokenStr in TextFinders.NewLineFinder.Cut(token.StringSegment, false, true, true))
+        {
+            yield return new(tokenStr);
+        }
+    }
+
     #endregion Paragraph
 
     #region Japanese
@@ -357,7 +376,7 @@ public sealed partial class ReadingTokenizer
             yield break;
         }
 
-        foreach (var tokenStr in TextFinders.MailFinder.Tokenize(token!.StringSegment, false))
+        foreach (var tokenStr in TextFinders.HttpFinder.Tokenize(token!.StringSegment, false))
         {
             yield return new(tokenStr);
         }

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Logging;
+using ZLogger;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Cydevex.Extensions.Options;
-using Cydevex.Extensions.Serialization;
 using Cydevex.SourceGenerators.Options;
 
 namespace Cydevex.Voices.Setting;

@@ -7,12 +7,11 @@ using NAudio.Wave;
 using Reactive.Bindings;
 using Cydevex.Extensions;
 using Cydevex.Extensions.Languages;
-using Cydevex.Voices.Engines;
-using Cydevex.Voices.Models;
 
 namespace Cydevex.Voices.Synthesize;
 
 /// <summary>
 /// Record equality compares Engine ordinally, so names differing only in case count as different.
+/// A null language or engine leaves the choice to the token handlers.
 /// </summary>
-public sealed record SimpleSynthesizerOption(LanguageTag Language, string Engine);
+public sealed record SimpleSynthesizerOption(LanguageTag? Language = null, string? Engine = null);

@@ -8,13 +8,14 @@ using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Text;
 using Cydevex.SourceGenerators.Logging;
+using ZLogger;
 
 namespace Cydevex.Translators.Dictionary;
 
 /// <summary>
 /// Azure 辞書CSV ファイル
 /// </summary>
-[Logging]
+[Logging("_logger")]
 public static partial class AzureDictionaryCsvFile
 {
     /// <summary>
@@ -30,13 +31,13 @@ public static partial class AzureDictionaryCsvFile
         using var csv = new CsvReader(reader, new CsvHelper.Configuration.CsvConfiguration(CultureInfo.InvariantCulture) { MissingFieldFound = null });
         if (!csv.Read())
         {
-            _logger.OnError($"CSVファイルが読み込めません。{file}");
+            _logger.OnError()?.ZLogError($"CSVファイルが読み込めません。{file}");
             yield break;
         }
 
         if (!csv.ReadHeader())
         {
-            _logger.OnError($"CSVヘッダーが読み込めません。{file}");
+            _logger.OnError()?.ZLogError($"CSVヘッダーが読み込めません。{file}");
             yield break;
         }
 
@@ -56,7 +57,7 @@ public static partial class AzureDictionaryCsvFile
 
     private static IEnumerable<AzureTranslationEntry> ReadCsvEntry(CsvReader csv)
     {
-        _logger.OnTrace($"CSV: {csv.Context.Parser?.RawRecord}");
+        _logger.OnTrace()?.ZLogTrace($"CSV: {csv.Context.Parser?.RawRecord}");
 
         if (csv.Context.Reader is null)
         {

@@ -4,13 +4,14 @@ using System.IO;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Logging;
+using ZLogger;
 
 namespace Cydevex.Translators.Dictionary;
 
 /// <summary>
 /// ファイル
 /// </summary>
-[Logging]
+[Logging("_logger")]
 public static partial class AzureDictionaryFile
 {
     /// <summary>
@@ -32,13 +33,13 @@ public static partial class AzureDictionaryFile
         // The extension check is case-sensitive, so a file ending in ".CSV" is read as XML.
         if (ext.EndsWith(".csv"))
         {
-            _logger.OnInformation($"CSVモード");
+            _logger.OnInformation()?.ZLogInformation($"CSVモード");
 
             return AzureDictionaryCsvFile.ReadCsv;
         }
         else
         {
-            _logger.OnInformation($"XMLモード");
+            _logger.OnInformation()?.ZLogInformation($"XMLモード");
 
             // Any file that does not end in ".csv", including one with no extension, goes to the
             // XML reader.

@@ -6,13 +6,14 @@ using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Text;
 using Cydevex.SourceGenerators.Logging;
+using ZLogger;
 
 namespace Cydevex.Translators.Dictionary;
 
 /// <summary>
 /// Azure 辞書XMLファイル
 /// </summary>
-[Logging]
+[Logging("_logger")]
 public static partial class AzureDictionaryXmlFile
 {
     private static XName RootName { get; } = XNamespace.None.GetName("translations");
@@ -146,7 +147,7 @@ public static partial class AzureDictionaryXmlFile
         {
             // Load and parse errors are logged and swallowed, so a bad file reads as empty instead
             // of throwing.
-            _logger.OnError(e, $"{e.Message}");
+            _logger.OnError()?.ZLogError(e, $"{e.Message}");
             return null;
         }
     }

@@ -1,4 +1,5 @@
 using Cydevex.Extensions.DataStore;
+using Cydevex.Translators.Dictionary;
 
 namespace Cydevex.Translators.Azure.Dictionary.Dapper;
 

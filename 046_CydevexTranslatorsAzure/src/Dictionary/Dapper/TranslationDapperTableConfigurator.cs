@@ -5,10 +5,11 @@ using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.Logging;
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Logging;
+using Cydevex.Translators.Dictionary;
 
 namespace Cydevex.Translators.Azure.Dictionary.Dapper;
 
-[Logging(StaticLoggerName = "StaticLogger")]
+[Logging("StaticLogger")]
 public sealed partial class TranslationDapperTableConfigurator : ITranslationDapperTableConfigurator
 {
     [IgnoreDataMember] private readonly ILogger<TranslationDapperTableConfigurator> _logger = LogManager.CreateLogger<TranslationDapperTableConfigurator>();

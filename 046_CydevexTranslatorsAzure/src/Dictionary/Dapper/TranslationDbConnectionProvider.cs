@@ -10,7 +10,7 @@ using ZLogger;
 
 namespace Cydevex.Translators.Azure.Dictionary.Dapper;
 
-[Logging(StaticLoggerName = "StaticLogger")]
+[Logging("StaticLogger")]
 public sealed partial class TranslationDbConnectionProvider : ITranslationDbConnectionProvider
 {
     private readonly IOptionsOwner<AzureTranslatorSetting> _settingManager;

@@ -60,7 +60,7 @@ public sealed partial class NormalAzureTranslatorCloudProfileEditor : Observable
 
         // hoge turns the profile collection into a stream, so CanAdd is recomputed when profiles
         // are added or removed. The duplicate-name rule depends on that list.
-        var hoge = ((INotifyCollectionChanged)Profiles.Profiles).ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>();
+        var hoge = Profiles.Profiles.ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>();
         // CanAdd reflects only the offline rules. The network checks run only in CheckAsync and
         // AddAsync.
         CanAdd = Observable.CombineLatest(
@@ -83,7 +83,7 @@ public sealed partial class NormalAzureTranslatorCloudProfileEditor : Observable
             !OfflineValidate(name, region, accessEndPoint, languageEndPoint, translateEndPoint, accessKey, useToken, profs).Any())
             .ToReadOnlyReactivePropertySlim().AddTo(_d);
 
-        ((INotifyCollectionChanged)profiles.Profiles).ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>().Subscribe(obj => Name.Value = GetDefaultName(obj)).AddTo(_d);
+        profiles.Profiles.ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>().Subscribe(obj => Name.Value = GetDefaultName(obj)).AddTo(_d);
     }
     /// <summary>
     /// 翻訳の接続設定一覧を取得します。
@@ -340,7 +340,7 @@ public sealed partial class NormalAzureTranslatorCloudProfileEditor : Observable
             // The probes pass CancellationToken.None, so a slow endpoint cannot be cancelled from
             // here.
             var c = await p.LanguageAsync(CancellationToken.None);
-            if (!c.Succeed) { yield return "音声一覧が取得できませんでした。 " + c.Message; }
+            if (!c.Succeed) { yield return "言語一覧が取得できませんでした。 " + c.Message; }
         }
         {
             // This runs even if the language request failed, so both failures can be reported in

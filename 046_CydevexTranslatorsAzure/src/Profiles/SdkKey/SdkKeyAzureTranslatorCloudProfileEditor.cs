@@ -208,7 +208,7 @@ public sealed partial class SdkKeyAzureTranslatorCloudProfileEditor : Observable
             var result = await profile.LanguageAsync(CancellationToken.None);
             if (!result.Succeed)
             {
-                yield return "音声一覧が取得できませんでした。 " + result.Message;
+                yield return "言語一覧が取得できませんでした。 " + result.Message;
                 yield break;
             }
         }

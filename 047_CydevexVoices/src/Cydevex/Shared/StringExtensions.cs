@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Cydevex.Extensions.Text;
 
 namespace Cydevex.Shared
 {

@@ -1,4 +1,3 @@
-using Cydevex.Extensions.Files;
 using Cydevex.Extensions.IO;
 using Cydevex.SourceGenerators.Logging;
 using System.Data.Common;

@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Logging;
+using ZLogger;
 
 namespace Cydevex.Voices.Dictionary.Import;
 

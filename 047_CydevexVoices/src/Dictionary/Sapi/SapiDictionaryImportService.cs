@@ -24,12 +24,12 @@ public sealed class SapiDictionaryImportService(IDataStore databaseSynchronizer)
     {
         foreach (var src in importEntry)
         {
-            // None and entries of other types are skipped; an action other than Overwrite or Safe
+            // None and entries of other types are skipped; an action other than Upsert or Safe
             // writes nothing either.
             if (src.ImportAction == ImportAction.None) continue;
             if (src is not SapiImportEntry sei) continue;
             
-            if(src.ImportAction == ImportAction.Overwrite)
+            if(src.ImportAction == ImportAction.Upsert)
             {
                 databaseSynchronizer.Upsert(sei.Entry);
                 continue;
