@@ -43,7 +43,7 @@ public sealed class FsVoiceTestPlay:IDisposable
             再生可否1,//利用モード
             再生可否2,//処理停止中
             再生可否3,//テキスト入力有り
-         }.AllTrue()
+         }.CombineLatestValuesAreAllTrue()
          .ToReadOnlyReactivePropertySlim()
          .AddTo(_d);
       // Reading playback does not depend on SampleText, so it stays allowed when the text is
@@ -51,13 +51,13 @@ public sealed class FsVoiceTestPlay:IDisposable
       CanTestPlayReading=new []{
             再生可否1,//利用モード
             再生可否2//処理停止中
-         }.AllTrue()
+         }.CombineLatestValuesAreAllTrue()
          .ToReadOnlyReactivePropertySlim()
          .AddTo(_d);
       // Cancel is offered only while playback runs and a token source exists, so the finally
       // blocks that clear the source turn it off again even when playback throws.
       CanCancel=new []{BusyNotifier,キャンセル可否}
-         .AllTrue()
+         .CombineLatestValuesAreAllTrue()
          .ToReadOnlyReactivePropertySlim()
          .AddTo(_d);
    }

@@ -27,6 +27,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ZLogger;
+using Cydevex.Voices.HitVoice.Settings;
 
 namespace Cydevex.Voices.HitVoice;
 
@@ -400,8 +401,8 @@ public sealed partial class HitVoiceSynthesizer
         {
             // IMPORTANT: sv1 は ID で指定する。
             // IMPORTANT: sv1 の値には先頭に余分な空白が含まれている。最後 sv2 の値には改行などが含まれている。
-            var kind = svChange.StringSegment.Trim();
-            var r = kind.Value is { } id ? _synthesizeSystem.GetVoice(id) : null;
+            var kind = svChange.Value.Trim();
+            var r = _synthesizeSystem.GetVoice(kind);
             return r != null ? $"<VK{r.NativeKind}>" : "";
         }
         else if (tagToken is TagVS.Token vs)
@@ -553,7 +554,7 @@ public sealed partial class HitVoiceSynthesizer
                     {
                         Text = token.StringSegment,
                         Token = new ReadingToken(token),
-                        Mode = token.Matched ? HitVoiceSynthesizeSourceMode.DictionaryText : HitVoiceSynthesizeSourceMode.Text,
+                        Mode = token.Matched ? HitVoiceSynthesizeSourceMode.Dictionary : HitVoiceSynthesizeSourceMode.Text,
                         Original = source,
                         IsInDictionary = token.Matched
                     };

@@ -12,7 +12,7 @@ namespace Cydevex.Voices.HitVoice;
 /// <param name="DataFolder">HIT-VOICE（ハイトボイス） 音声データフォルダです。</param>
 /// <param name="VoiceInfos">音声話者情報です。</param>
 /// <param name="Message">メッセージ文字列です。</param>
-public sealed record EngineStatus(bool Required, [property: MemberNotNullWhen(true, nameof(DllPath), nameof(DataFolder), nameof(VoiceInfos))] bool Initialized, string? DllPath, string? DataFolder, HitVoiceInfo[]? VoiceInfos, string Message) {
+public sealed record EngineStatus(bool Required, [property: MemberNotNullWhen(true, "DllPath", "DataFolder", "VoiceInfos")] bool Initialized, string? DllPath, string? DataFolder, HitVoiceInfo[]? VoiceInfos, string Message) {
 	/// <summary>
 	/// <see cref="EngineStatus"/> クラスのインスタンスを初期化します。
 	/// </summary>

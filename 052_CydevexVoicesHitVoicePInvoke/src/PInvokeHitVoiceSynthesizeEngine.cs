@@ -161,7 +161,7 @@ public sealed class PInvokeHitVoiceSynthesizeEngine : IHitVoiceSynthesizeEngine,
         var synth = new Synthesizer<HitVoiceV3UseMode, HitVoiceV3Result>();
         synth.Initialize(
             initPack.V3EngineConfig.V3DllPath.Path, initPack.V3EngineConfig.V3VoicePath.Path,
-            inCPUNum: 2, inGPUNum: 512, initPack.V3UseMode
+            2, 512, initPack.V3UseMode
         );
         // Load the dictionary at creation, because the EntryCache subscription only reaches
         // synthesizers that already exist when the entries change.
@@ -175,7 +175,7 @@ public sealed class PInvokeHitVoiceSynthesizeEngine : IHitVoiceSynthesizeEngine,
         var synth = new Synthesizer<HitVoiceV4UseMode, HitVoiceV4Result>();
         synth.Initialize(
             initPack.V4EngineConfig.V4DllPath.Path, initPack.V4EngineConfig.V4VoicePath.Path,
-            inCPUNum: 2, inGPUNum: 512, initPack.V4UseMode
+            2, 512, initPack.V4UseMode
         );
         synth.UpdateDictionary(_dictionaryProvider.EntryCache.Value);
         return synth;

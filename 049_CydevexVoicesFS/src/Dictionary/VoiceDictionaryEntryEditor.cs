@@ -58,7 +58,7 @@ public sealed class VoiceDictionaryEntryEditor : ObservableObject, IDataStoreIte
     {
         // Writes the fields directly with the same normalisation as the setters, then raises a
         // single change for all properties.
-        _word = FSUserDicConverter.ConvertWord(self.Word);
+        _word = FsUserDicConverter.ConvertWord(self.Word);
         _reading = FixReading(self.Reading);
         _kind = self.Kind;
         OnPropertyChanged(string.Empty);
@@ -81,7 +81,7 @@ public sealed class VoiceDictionaryEntryEditor : ObservableObject, IDataStoreIte
 
     public static string FixWord(string value)
     {
-        return FSUserDicConverter.ConvertWord(value);
+        return FsUserDicConverter.ConvertWord(value);
     }
 
     public static string FixReading(string value)
@@ -90,7 +90,7 @@ public sealed class VoiceDictionaryEntryEditor : ObservableObject, IDataStoreIte
         // katakana with Kuromoji, then through ConvertReading.
         if (ReadingValidator.Validate(value).IsEmpty() == false)
         {
-            return FSUserDicConverter.ConvertReading(
+            return FsUserDicConverter.ConvertReading(
                 Kuromoji.ToReading(value,
                     new ToReadingOption
                         { Target = ToReadingTarget.Standard, Mode = ToReadingMode.Katakana }));

@@ -108,11 +108,11 @@ public sealed class VoiceDictionaryImportEntry : INotifyPropertyChanged, IImport
         if (exists is null)
         {
             // 無い.
-            return ImportExistFlag.None;
+            return ImportExistFlag.NotExists;
         }
 
         // Any non-null existing entry that Equals rejects counts as Contain.
-        return entry.Equals(exists) ? ImportExistFlag.Equal : ImportExistFlag.Contain;
+        return entry.Equals(exists) ? ImportExistFlag.SameEntryExists : ImportExistFlag.SameKeyExists;
     }
 
     private static ImportAction GetAction(ImportSupportFlag supportFlag, ImportExistFlag existFlag)
@@ -121,12 +121,12 @@ public sealed class VoiceDictionaryImportEntry : INotifyPropertyChanged, IImport
         // two switches in step when editing.
         return (supportFlag, existFlag) switch
         {
-            (ImportSupportFlag.Supported, ImportExistFlag.None) => ImportAction.Add, // 無い場合は追加が既定値.
-            (ImportSupportFlag.Supported, ImportExistFlag.Equal) => ImportAction.None, // そのままの場合は無視が既定値.
-            (ImportSupportFlag.Supported, ImportExistFlag.Contain) => ImportAction.Replace, // 後方一致可能な辞書内にある場合は置換が既定値.
-            (ImportSupportFlag.UnSupported, ImportExistFlag.None) => ImportAction.None,
-            (ImportSupportFlag.UnSupported, ImportExistFlag.Equal) => ImportAction.None,
-            (ImportSupportFlag.UnSupported, ImportExistFlag.Contain) => ImportAction.Replace,
+            (ImportSupportFlag.AsIs, ImportExistFlag.NotExists) => ImportAction.Safe, // 無い場合は追加が既定値.
+            (ImportSupportFlag.AsIs, ImportExistFlag.SameEntryExists) => ImportAction.None, // そのままの場合は無視が既定値.
+            (ImportSupportFlag.AsIs, ImportExistFlag.SameKeyExists) => ImportAction.Upsert, // 後方一致可能な辞書内にある場合は置換が既定値.
+            (ImportSupportFlag.Unsupported, ImportExistFlag.NotExists) => ImportAction.None,
+            (ImportSupportFlag.Unsupported, ImportExistFlag.SameEntryExists) => ImportAction.None,
+            (ImportSupportFlag.Unsupported, ImportExistFlag.SameKeyExists) => ImportAction.Upsert,
             _ => ImportAction.None,
         };
     }
@@ -137,12 +137,12 @@ public sealed class VoiceDictionaryImportEntry : INotifyPropertyChanged, IImport
         // added or replaced.
         return (supportFlag, existFlag) switch
         {
-            (ImportSupportFlag.Supported, ImportExistFlag.None) => new[] { ImportAction.Add, ImportAction.Replace, ImportAction.None },
-            (ImportSupportFlag.Supported, ImportExistFlag.Equal) => new[] { ImportAction.None },
-            (ImportSupportFlag.Supported, ImportExistFlag.Contain) => new[] { ImportAction.Add, ImportAction.Replace, ImportAction.None },
-            (ImportSupportFlag.UnSupported, ImportExistFlag.None) => new[] { ImportAction.Add, ImportAction.Replace, ImportAction.None },
-            (ImportSupportFlag.UnSupported, ImportExistFlag.Equal) => new[] { ImportAction.None },
-            (ImportSupportFlag.UnSupported, ImportExistFlag.Contain) => new[] { ImportAction.Add, ImportAction.Replace, ImportAction.None },
+            (ImportSupportFlag.AsIs, ImportExistFlag.NotExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
+            (ImportSupportFlag.AsIs, ImportExistFlag.SameEntryExists) => new[] { ImportAction.None },
+            (ImportSupportFlag.AsIs, ImportExistFlag.SameKeyExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
+            (ImportSupportFlag.Unsupported, ImportExistFlag.NotExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
+            (ImportSupportFlag.Unsupported, ImportExistFlag.SameEntryExists) => new[] { ImportAction.None },
+            (ImportSupportFlag.Unsupported, ImportExistFlag.SameKeyExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
             _ => new[] { ImportAction.None },
         };
     }

@@ -17,7 +17,7 @@ using ZLogger;
 
 namespace Cydevex.Voices.FS.Setting;
 
-[RecordObservableMember(typeof(FsSetting), nameof(CurrentValue), InternalName = "Internal")]
+[RecordObservableMember(typeof(FsSetting), nameof(CurrentValue), "Internal")]
 [Disposable(nameof(_d))]
 [Logging(nameof(StaticLogger), nameof(_logger))]
 public sealed partial class FsSettingOwner : OptionsOwner<FsSetting>

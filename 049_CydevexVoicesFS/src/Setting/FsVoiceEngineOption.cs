@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Logging;
 
-using Cydevex.Extensions.File;
 using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Options;
@@ -21,8 +20,8 @@ public sealed record FsVoiceEngineOption
     /// </summary>
     public FsVoiceEngineOption()
     {
-        DllFile = new(SpecialDirectory.PluginRuntimeFile, "voice\\fs\\AFS3AT3.DLL");
-        VoiceDirectory = new(SpecialDirectory.PluginRuntimeFile, "voice\\fs\\dic");
+        DllFile = new(SpecialDirectory.Application, "voice\\fs\\AFS3AT3.DLL");
+        VoiceDirectory = new(SpecialDirectory.Application, "voice\\fs\\dic");
     }
     /// <summary>
     /// Records use this constructor for clones and with-expressions, so both paths are copied
@@ -40,7 +39,7 @@ public sealed record FsVoiceEngineOption
 /// FsVoiceEngineOption
 /// </summary>
 /// <param name="settingRegistry"></param>
-[RecordObservableMember(typeof(FsVoiceEngineOption), nameof(CurrentValue), InternalName = "Internal")]
+[RecordObservableMember(typeof(FsVoiceEngineOption), nameof(CurrentValue), "Internal")]
 public sealed partial class FsVoiceEngineOptionOwner(JsonSettingRegistry settingRegistry) : OptionsOwner<FsVoiceEngineOption>(settingRegistry)
 {
 }

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Options;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
-using Cydevex.Extensions.ReadOnlyMemory;
+using Cydevex.Extensions;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.Text.Tokenizers;
@@ -18,14 +18,12 @@ using Cydevex.Voices.FS.Setting;
 using Cydevex.Voices.FS.Tag;
 using Cydevex.Voices.FS.Voice;
 using Cydevex.Voices.Playback;
-using Cydevex.Voices.SourceGenerators.Audio;
 using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.Dictionary.Mute;
 using ZLogger;
-using Cydevex.Extensions.Audio.Synthesize;
 using System.Runtime.InteropServices;
 
 namespace Cydevex.Voices.FS.Synthesize;
@@ -159,14 +157,14 @@ public sealed class FsTokenHandler(
                     case IEngineChangeTagToken change:
                         return !IsMyEngineChangeToken(change);
                     case IMetaDataTagToken meta:
-                        // A voice case tag does not end the range, but voice change, voice type
-                        // and voice pack tags do.
+                        // A metadata tag of no kind does not end the range, but document
+                        // structure, document property and embedded data tags do.
                         return meta.Kind switch
                         {
-                            MeteDataKind.VoiceCase => false,
-                            MeteDataKind.VoiceChange => true,
-                            MeteDataKind.VoiceType => true,
-                            MeteDataKind.VoicePack => true,
+                            MeteDataKind.None => false,
+                            MeteDataKind.DocumentStructure => true,
+                            MeteDataKind.DocumentProperty => true,
+                            MeteDataKind.EmbedData => true,
                             _ => false,
                         };
                 }

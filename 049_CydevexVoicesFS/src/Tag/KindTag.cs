@@ -10,6 +10,7 @@ using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.Text.Tokens;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.Voices.FS.Voice;
+using Cydevex.Voices.Tags;
 using System.Reactive.Linq;
 
 namespace Cydevex.Voices.FS.Tag;

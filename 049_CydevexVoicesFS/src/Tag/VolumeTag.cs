@@ -8,7 +8,6 @@ using Cydevex.Extensions.Reactive;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.Text.Tokens;
-using Cydevex.Extensions.Text.Visitors;
 using Cydevex.SourceGenerators.Disposable;
 
 namespace Cydevex.Voices.FS.Tag;
@@ -36,7 +35,7 @@ public sealed partial class VolumeTag:ITag
         return new Token(arg, this, pitchValue);
     }
 
-    public IEnumerable<IToken> FindAll(StringSegment segment) => _regex.Matches(ref segment).Select(ToToken);
+    public IEnumerable<IToken> FindAll(StringSegment segment) => segment.Matches(_regex).Select(ToToken);
 
     public string GetInput(TagValue value) => $"<音量{value.Value}>";
 

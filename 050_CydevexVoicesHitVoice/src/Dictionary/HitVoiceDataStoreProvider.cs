@@ -3,7 +3,6 @@ using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.DataStore;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.Voices.Dictionary;
-using Cydevex.Voices.Dictionary.DictionaryItems;
 using Cydevex.Voices.HitVoice.Symbol;
 using System.Reactive.Disposables;
 using System.Runtime.Serialization;
@@ -11,7 +10,7 @@ using System.Runtime.Serialization;
 namespace Cydevex.Voices.HitVoice.Dictionary;
 
 [Disposable("_d")]
-public sealed class HitVoiceDataStoreProvider : IVoiceDataStoreEventHandler, IObservable<IReadOnlyList<HitVoiceEntry>>, IDisposable
+public sealed class HitVoiceDataStoreProvider : IHitVoiceDictionaryProvider, IVoiceDataStoreEventHandler, IObservable<IReadOnlyList<HitVoiceEntry>>, IDisposable
 {
     [IgnoreDataMember] private bool disposedValue;
     [IgnoreDataMember] private readonly CompositeDisposable _d = [];
@@ -24,9 +23,9 @@ public sealed class HitVoiceDataStoreProvider : IVoiceDataStoreEventHandler, IOb
         SymbolCache = new ReactivePropertySlim<IReadOnlyList<HitVoiceSymEntry>>([]).AddTo(_d);
     }
 
-    private ReactivePropertySlim<IReadOnlyList<HitVoiceEntry>> EntryCache { get; }
+    public ReactivePropertySlim<IReadOnlyList<HitVoiceEntry>> EntryCache { get; }
 
-    private ReactivePropertySlim<IReadOnlyList<HitVoiceSymEntry>> SymbolCache { get; }
+    public ReactivePropertySlim<IReadOnlyList<HitVoiceSymEntry>> SymbolCache { get; }
 
     public void OnChanged(IDataStore context)
     {

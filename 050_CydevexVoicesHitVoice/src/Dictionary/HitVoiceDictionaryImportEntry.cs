@@ -63,65 +63,65 @@ public sealed class HitVoiceDictionaryImportEntry : INotifyPropertyChanged, IImp
 
     private static ImportExistFlag GetExistFlag(HitVoiceEntry entry, HitVoiceEntry exists)
     {
-        // Same or Different depends only on HitVoiceEntry.Equals.
+        // SameEntryExists or SameKeyExists depends only on HitVoiceEntry.Equals.
         if (exists == null)
             return ImportExistFlag.NotExists;
         else if (entry.Equals(exists))
-            return ImportExistFlag.Same;
+            return ImportExistFlag.SameEntryExists;
         else
-            return ImportExistFlag.Different;
+            return ImportExistFlag.SameKeyExists;
     }
 
     private static ImportAction GetAction(ImportSupportFlag supportFlag, ImportExistFlag existFlag)
     {
-        // An identical entry is always skipped. A differing entry is overwritten under NeedUpdate
-        // or ForceUpdate. A new entry is imported only under NeedUpdate, so ForceUpdate skips it.
+        // An identical entry is always skipped. A differing entry is overwritten under AsIs or
+        // Converted. A new entry is imported only under AsIs, so Converted skips it.
         return existFlag switch
         {
-            ImportExistFlag.Same => supportFlag switch
+            ImportExistFlag.SameEntryExists => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => ImportAction.Skip,
-                ImportSupportFlag.ForceUpdate => ImportAction.Skip,
-                _ => ImportAction.Skip
+                ImportSupportFlag.AsIs => ImportAction.None,
+                ImportSupportFlag.Converted => ImportAction.None,
+                _ => ImportAction.None
             },
-            ImportExistFlag.Different => supportFlag switch
+            ImportExistFlag.SameKeyExists => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => ImportAction.Overwrite,
-                ImportSupportFlag.ForceUpdate => ImportAction.Overwrite,
-                _ => ImportAction.Skip
+                ImportSupportFlag.AsIs => ImportAction.Upsert,
+                ImportSupportFlag.Converted => ImportAction.Upsert,
+                _ => ImportAction.None
             },
             _ => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => ImportAction.Import,
-                ImportSupportFlag.ForceUpdate => ImportAction.Skip,
-                _ => ImportAction.Skip
+                ImportSupportFlag.AsIs => ImportAction.Safe,
+                ImportSupportFlag.Converted => ImportAction.None,
+                _ => ImportAction.None
             },
         };
     }
 
     private static ImportAction[] GetActions(ImportSupportFlag supportFlag, ImportExistFlag existFlag)
     {
-        // Other support flags, and an identical entry, offer only Skip, so the chosen default is
+        // Other support flags, and an identical entry, offer only None, so the chosen default is
         // always among these choices.
         return existFlag switch
         {
-            ImportExistFlag.Same => supportFlag switch
+            ImportExistFlag.SameEntryExists => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => [ImportAction.Skip],
-                ImportSupportFlag.ForceUpdate => [ImportAction.Skip],
-                _ => [ImportAction.Skip]
+                ImportSupportFlag.AsIs => [ImportAction.None],
+                ImportSupportFlag.Converted => [ImportAction.None],
+                _ => [ImportAction.None]
             },
-            ImportExistFlag.Different => supportFlag switch
+            ImportExistFlag.SameKeyExists => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => [ImportAction.Import, ImportAction.Overwrite, ImportAction.Skip],
-                ImportSupportFlag.ForceUpdate => [ImportAction.Import, ImportAction.Overwrite, ImportAction.Skip],
-                _ => [ImportAction.Skip]
+                ImportSupportFlag.AsIs => [ImportAction.Safe, ImportAction.Upsert, ImportAction.None],
+                ImportSupportFlag.Converted => [ImportAction.Safe, ImportAction.Upsert, ImportAction.None],
+                _ => [ImportAction.None]
             },
             _ => supportFlag switch
             {
-                ImportSupportFlag.NeedUpdate => [ImportAction.Import, ImportAction.Overwrite, ImportAction.Skip],
-                ImportSupportFlag.ForceUpdate => [ImportAction.Import, ImportAction.Overwrite, ImportAction.Skip],
-                _ => [ImportAction.Skip]
+                ImportSupportFlag.AsIs => [ImportAction.Safe, ImportAction.Upsert, ImportAction.None],
+                ImportSupportFlag.Converted => [ImportAction.Safe, ImportAction.Upsert, ImportAction.None],
+                _ => [ImportAction.None]
             },
         };
     }

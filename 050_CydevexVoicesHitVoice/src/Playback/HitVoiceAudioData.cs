@@ -19,7 +19,7 @@ namespace Cydevex.Voices.HitVoice.Playback;
 /// <summary>
 /// HitVoice用の読み上げ音声データ
 /// </summary>
-[Logging(StaticLoggerFieldName = "StaticLogger", LoggerFieldName = "_logger")]
+[Logging("StaticLogger", "_logger")]
 public sealed class HitVoiceAudioData : IAudioData
 {
     [IgnoreDataMember]

@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Runtime.Serialization;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
+using Cydevex.Extensions;
 using Cydevex.Extensions.Audio;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Linq;
@@ -21,9 +22,10 @@ using Cydevex.Voices.HitVoice.Symbol;
 using Cydevex.Voices.HitVoice.Tags;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
+using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
 using ZLogger;
-using Token = Cydevex.Voices.HitVoice.Tags.TagVa.Token;
+using Token = Cydevex.Voices.HitVoice.Tags.TagVA.Token;
 using SvChangeToken = Cydevex.Voices.Tags.TagSvChange.Token;
 
 namespace Cydevex.Voices.HitVoice.Playback;
@@ -175,7 +177,7 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
         var currentSetting = state.GetSetting();
 
         //特定のトークンでは音声を切り替える
-        if (token.InnerToken is TagVk.Token vkToken)
+        if (token.InnerToken is TagVK.Token vkToken)
         {
             if (_voiceProvider.GetVoice(vkToken.Value) is { } voice)
             {
@@ -246,9 +248,9 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
                 //自分宛以外のエンジン切替タグが現れたら終了
                 if (tag is IEngineChangeTagToken changeTagToken)
                 {
-                    // A foreign engine-change tag or a metadata End, Speaker or Other tag ends the
-                    // range before that tag, leaving it for another handler. Begin and unknown
-                    // metadata kinds stay in the range.
+                    // A foreign engine-change tag or a document structure, document property or
+                    // embedded data tag ends the range before that tag, leaving it for another
+                    // handler. Metadata of no kind stays in the range.
                     return !IsMyEngineChangeToken(changeTagToken);
                 }
 
@@ -257,10 +259,10 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
                 {
                     return metaDataTagToken.Kind switch
                     {
-                        MeteDataKind.Begin => false,
-                        MeteDataKind.End => true,
-                        MeteDataKind.Speaker => true,
-                        MeteDataKind.Other => true,
+                        MeteDataKind.None => false,
+                        MeteDataKind.DocumentStructure => true,
+                        MeteDataKind.DocumentProperty => true,
+                        MeteDataKind.EmbedData => true,
                         _ => false
                     };
                 }
@@ -286,7 +288,7 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
 
             // GetRange returns a range holding only this token, so the whole range is passed as
             // the tokens of the pause.
-            var audioData = new VaAudioData(TagVa.ValueToTimeSpan(vaToken.Value), range.ToReadOnlyList());
+            var audioData = new VaAudioData(TagVA.ValueToTimeSpan(vaToken.Value), range.ToReadOnlyList());
             return EnumerableEx.Return(audioData).ToAsyncEnumerable();
         }
 
@@ -449,7 +451,7 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
             return true;
         }
 
-        if (engineChangeTagToken is TagVk.Token)
+        if (engineChangeTagToken is TagVK.Token)
         {
             return true;
         }
@@ -489,79 +491,79 @@ public sealed class HitVoiceTokenHandler : IAudioTokenHandler
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVa.Token p:
+                case TagVA.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVb.Token p:
+                case TagVB.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVe.Token p:
+                case TagVE.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVf.Token p:
+                case TagVF.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVi.Token p:
+                case TagVI.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVk.Token p:
+                case TagVK.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVl.Token p:
+                case TagVL.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVn.Token p:
+                case TagVN.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVp.Token p:
+                case TagVP.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVs.Token p:
+                case TagVS.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVt.Token p:
+                case TagVT.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVu.Token p:
+                case TagVU.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);
                     }
                     break;
-                case TagVv.Token p:
+                case TagVV.Token p:
                     {
                         diff = _synthesizer.UpdateSettingByToken(diff, p);
                         yield return new HitVoiceSynthesizeSource(p, diff);

@@ -1,3 +1,5 @@
+using Cydevex.Voices.HitVoice.Settings;
+
 namespace Cydevex.Voices.HitVoice.Setting;
 
 public static class HitVoiceSettingDiffExtension

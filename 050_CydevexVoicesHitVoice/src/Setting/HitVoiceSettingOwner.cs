@@ -9,6 +9,7 @@ using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.SourceGenerators.Options;
 using ZLogger;
+using Cydevex.Voices.HitVoice.Settings;
 
 namespace Cydevex.Voices.HitVoice.Setting;
 

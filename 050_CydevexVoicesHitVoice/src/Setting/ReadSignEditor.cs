@@ -4,6 +4,7 @@ using Cydevex.Extensions.Linq;
 using Cydevex.SourceGenerators.Disposable;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using Cydevex.Voices.HitVoice.Settings;
 
 namespace Cydevex.Voices.HitVoice.Setting;
 
@@ -27,7 +28,7 @@ public sealed partial class ReadSignEditor: IDisposable
         Items.Select(x => x.Read.Select(r => (x.SignItem,r)))
             .CombineLatest().Subscribe(OnNext).AddTo(_d);
         //ReadSign が変更されたときにEditorも合わせて更新する
-        _settingManager.ObserveProperty(x => x.ReadSign, push: true).Subscribe(OnReadSignChanged).AddTo(_d);
+        _settingManager.ObserveProperty(x => x.ReadSign, true).Subscribe(OnReadSignChanged).AddTo(_d);
     }
     public IReadOnlyList<ReadSignEditorItem> Items { get; }
 

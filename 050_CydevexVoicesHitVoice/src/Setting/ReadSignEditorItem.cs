@@ -3,6 +3,7 @@ using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.EnumeratedType;
 using Cydevex.SourceGenerators.Disposable;
 using System.Reactive.Disposables;
+using Cydevex.Voices.HitVoice.Settings;
 
 namespace Cydevex.Voices.HitVoice.Setting;
 

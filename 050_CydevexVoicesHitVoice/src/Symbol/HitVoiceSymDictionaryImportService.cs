@@ -28,7 +28,7 @@ public sealed class HitVoiceSymDictionaryImportService(
     {
         foreach (var entry in importEntry)
         {
-            if (entry.ImportAction == ImportAction.Skip)
+            if (entry.ImportAction == ImportAction.None)
             {
                 continue;
             }
@@ -44,7 +44,7 @@ public sealed class HitVoiceSymDictionaryImportService(
             {
                 _database.Upsert(imEntry.Entry);
             }
-            else if (entry.ImportAction == ImportAction.UpdateToValue)
+            else if (entry.ImportAction == ImportAction.Safe)
             {
                 var safeEntry = GetSafeEntry(imEntry.Entry);
                 _database.Upsert(safeEntry);
@@ -67,7 +67,7 @@ public sealed class HitVoiceSymDictionaryImportService(
 
     /// <summary>
     /// A missing word makes the entry unsupported; a missing symbol or narrator only makes it
-    /// incompatible.
+    /// converted.
     /// </summary>
     internal static ImportSupportFlag GetSupportFlag(string? word, string? symbol, string? narrator)
     {
@@ -77,15 +77,15 @@ public sealed class HitVoiceSymDictionaryImportService(
         }
         else if (symbol is null)
         {
-            return ImportSupportFlag.Incompatible;
+            return ImportSupportFlag.Converted;
         }
         else if (narrator is null)
         {
-            return ImportSupportFlag.Incompatible;
+            return ImportSupportFlag.Converted;
         }
         else
         {
-            return ImportSupportFlag.Importable;
+            return ImportSupportFlag.AsIs;
         }
     }
 
@@ -108,7 +108,7 @@ public sealed class HitVoiceSymDictionaryImportService(
 
         // A source with no validation errors is already valid notation and is stored as is,
         // without asking the synthesizer.
-        var isValid = HitVoiceSymbolHelper.Validate(symbolSource).IsEmpty();
+        var isValid = !HitVoiceSymbolHelper.Validate(symbolSource).Any();
         if (isValid)
         {
             return symbolSource;

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Primitives;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Voices.HitVoice.Setting;
 using Cydevex.Voices.Playback;
+using Cydevex.Voices.HitVoice.Settings;
 
 namespace Cydevex.Voices.HitVoice.Synthesize;
 

@@ -8,7 +8,7 @@ public sealed record HitVoiceV3EngineConfig
     /// Both defaults resolve under the module root, with the DLL inside the voice folder.
     /// </summary>
     public SpecialPath V3DllPath { get; init; }
-        = new(SpecialDirectory.ModuleRoot, @"voice\HitVoiceV3\HitVoice.dll");
+        = new(SpecialDirectory.Application, @"voice\HitVoiceV3\HitVoice.dll");
     public SpecialPath V3VoicePath { get; init; }
-        = new(SpecialDirectory.ModuleRoot, @"voice\HitVoiceV3");
+        = new(SpecialDirectory.Application, @"voice\HitVoiceV3");
 }

@@ -8,7 +8,7 @@ public sealed record HitVoiceV4EngineConfig
     /// Same layout as version 3, under its own HitVoiceV4 folder.
     /// </summary>
     public SpecialPath V4DllPath { get; init; }
-        = new(SpecialDirectory.ModuleRoot, @"voice\HitVoiceV4\HitVoice.dll");
+        = new(SpecialDirectory.Application, @"voice\HitVoiceV4\HitVoice.dll");
     public SpecialPath V4VoicePath { get; init; }
-        = new(SpecialDirectory.ModuleRoot, @"voice\HitVoiceV4");
+        = new(SpecialDirectory.Application, @"voice\HitVoiceV4");
 }

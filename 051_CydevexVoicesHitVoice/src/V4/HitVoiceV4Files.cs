@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using Cydevex.Extensions.Location;
 using Cydevex.Voices.HitVoice.Settings;
-using static Cydevex.Voices.HitVoice.HitVoiceV4Infos;
+using static Cydevex.Voices.HitVoice.V4.HitVoiceV4Infos;
 
 namespace Cydevex.Voices.HitVoice.V4;
 

@@ -194,8 +194,8 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
         var defaultEntry = new HitVoiceEntry(
             "ＪｕｋｅＤｏＸ",
             "ジュークドックス",
-            HitVoiceHinshi.名詞,
-            new WordOption(HitVoiceHinshi.名詞));
+            HitVoiceHinshi.普通名詞,
+            new WordOption(HitVoiceHinshi.普通名詞));
         _logger.OnInformation()?.ZLogInformation($"不具合回避のために既定の項目を追加します。{defaultEntry}", defaultEntry);
         // Per the note above, this entry occupies the first row. A failure here is not caught and
         // aborts the whole update.
@@ -390,10 +390,10 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
                 {
                     break;
                 }
-                else if (_errorHandler.HVWaveOutNeedRetry(result2))
+                else if (result2 == _errorHandler.HverrBuffull)
                 {
                     // A full buffer abandons this attempt; the caller retries from scratch with a
-                    // larger size.
+                    // larger size. Other errors throw, so the retry ends.
                     data = null;
                     return false;
                 }
