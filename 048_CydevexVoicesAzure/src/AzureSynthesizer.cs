@@ -118,8 +118,9 @@ public sealed class AzureSynthesizer : IDisposable
     public Task Synthesize(IEnumerable<AzureSynthesizeSource> source, AzureVoiceOption setting, AzureVoiceConfiguration configuration, IBufferWriter<byte> writer, LockBag<WaveFormat> formatChannel, CancellationToken cancellationToken)
     {
         var synthesizer = LowLevelSynthesizer.Value;
-        // With no synthesizer selected, nothing is written and the task completes successfully.
-        if (synthesizer is null) return Task.CompletedTask;
+        // With no synthesizer selected (locked, or no profile yet), nothing is written and the
+        // task completes successfully; the format is still published so the reader is released.
+        if (synthesizer is null) return formatChannel.SetValue(new WaveFormat());
 
         // 1. Differentを適用
         // 2. Muteを適用

@@ -79,17 +79,17 @@ public sealed partial class AzureVoiceSystem : IDisposable
         // Only SelectedProfile decides equality, so configuration changes that leave the selected
         // profile name unchanged do not trigger a new check.
         var configurationProvider = configuration.ObserveCurrentAndChange().DistinctUntilChanged(x => x, new DelegateEqualityComparer<AzureVoiceConfiguration>(EqualsAzureOption, GetAzureOptionHashCode));
-        var profilesChanged = profiles.Profiles.CollectionChangedAsObservable();
-
-        // CombineLatest emits only after all three sources have produced a value, so the seed
-        // keeps Init.Value usable before the profile collection first changes.
+        // Starts with one value, because CombineLatest emits only after all three sources have
+        // produced one: a list read at start may never change, and a later lock change must still
+        // reach Init. The seed keeps Init.Value usable before the first emission.
+        var profilesChanged = profiles.Profiles.CollectionChangedAsObservable().Select(_ => Unit.Default).StartWith(Unit.Default);
         Init = functionLock.Available.CombineLatest(configurationProvider, profilesChanged, (b, option, _) => new InitPack(b, option, profiles)).ToReadOnlyReactivePropertySlim(new InitPack(functionLock.Available.Value, configuration.CurrentValue, profiles)).AddTo(_d);
 
         AzureVoices = new ReactivePropertySlim<IReadOnlyList<AzureVoice>>([]).AddTo(_d);
         VoicesAvailable = new ReactivePropertySlim<bool>().AddTo(_d);
         Available = new ReactivePropertySlim<bool>().AddTo(_d);
         // This status stays until the first check completes.
-        Status = new ReactivePropertySlim<string>("翻訳が利用可能かの検証は行われていません。").AddTo(_d);
+        Status = new ReactivePropertySlim<string>("音声合成が利用可能かの検証は行われていません。").AddTo(_d);
 
         // Any change to Init or to the selected profile reruns the whole check, including the
         // voice list request and the test synthesis.
@@ -207,7 +207,7 @@ public sealed partial class AzureVoiceSystem : IDisposable
 
         try
         {
-            var listVoicesResult = await profile.ListVoicesAsync(_httpClient);
+            var listVoicesResult = await profile.ListVoicesAsync(_httpClient, CancellationToken.None);
 
             // An empty voice list counts as a failure, which guarantees that voices[0] exists for
             // the test synthesis below.
@@ -233,7 +233,7 @@ public sealed partial class AzureVoiceSystem : IDisposable
 
             var ssml = SsmlBuilder.GetSsml("hey", azureVoice.AzureVoiceValue, new AzureVoiceOption());
 
-            var synthesizeResult = await profile.SynthesizeAsync(_httpClient, ssml, pack.Option);
+            var synthesizeResult = await profile.SynthesizeAsync(_httpClient, ssml, pack.Option, CancellationToken.None);
 
             return synthesizeResult.Succeed ? new CheckResult(true, voices, $"音声合成が利用可能なことを確認しました。\r\n{voices.Count}音声が使用可能です。") : new CheckResult(false, voices, $"音声合成が利用可能なことを確認できませんでした。\r\n詳細\r\n{synthesizeResult.Message}");
         }

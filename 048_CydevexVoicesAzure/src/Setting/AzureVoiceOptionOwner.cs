@@ -12,7 +12,7 @@ using ZLogger;
 
 namespace Cydevex.Voices.Azure.Setting;
 
-[RecordObservableMember(typeof(AzureVoiceOption), MemberAccessModifier = "Internal")]
+[RecordObservableMember(typeof(AzureVoiceOption), "CurrentValue", "Internal")]
 [Logging]
 [Disposable]
 public sealed partial class AzureVoiceOptionOwner : OptionsOwner<AzureVoiceOption>, IDisposable

@@ -25,7 +25,7 @@ public static class SsmlRateHelper
     /// 速度から変換します。
     /// </summary>
     /// <param name="speed">正数(負数~正数)</param>
-    public static SsmlRate Convert(int speed) => speed switch
+    public static SsmlRate Convert(this int speed) => speed switch
     {
         < 0 => SsmlRate.XSlow,
         <= 3 => SsmlRate.XSlow,

@@ -8,8 +8,8 @@ using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.Text.Tokens;
 using Cydevex.SourceGenerators.Logging;
-using Cydevex.Voices.Azure.Dictionary;
 using Cydevex.Voices.Azure.Setting;
+using Cydevex.Voices.Azure.TokenHandlers;
 using Cydevex.Voices.Azure.Voice;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
@@ -189,14 +189,12 @@ public sealed class AzureTokenHandler : IAudioTokenHandler
                         return IsMyEngineChangeToken(engineChangeTagToken) is false;
 
                     case IMetaDataTagToken metaDataTagToken:
-                        // Only title, chapter and section metadata split the range. Other kinds,
-                        // including None, stay inside it.
+                        // Only document structure metadata (title, chapter, section) splits the
+                        // range. Other kinds, including None, stay inside it.
                         return metaDataTagToken.Kind switch
                         {
                             MeteDataKind.None => false,
-                            MeteDataKind.Title => true,
-                            MeteDataKind.Chapter => true,
-                            MeteDataKind.Section => true,
+                            MeteDataKind.DocumentStructure => true,
                             _ => false
                         };
                 }

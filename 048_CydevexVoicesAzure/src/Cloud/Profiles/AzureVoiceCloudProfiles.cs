@@ -5,7 +5,6 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.Extensions.Logging;
-using ReactiveProperty.Annotations;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.IO;

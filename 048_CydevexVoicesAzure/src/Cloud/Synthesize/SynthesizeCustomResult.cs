@@ -7,7 +7,7 @@ namespace Cydevex.Voices.Azure.Cloud.Synthesize;
 /// disposing the result disposes it.
 /// </summary>
 public sealed record SynthesizeCustomResult(
-    [property: MemberNotNullWhen(true, nameof(Data))]bool Succeed,
+    [property: MemberNotNullWhen(true, "Data")]bool Succeed,
     byte[]? Data,
     string Message,
     HttpResponseMessage HttpResponseMessage)

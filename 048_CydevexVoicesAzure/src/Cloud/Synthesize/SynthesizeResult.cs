@@ -9,7 +9,7 @@ namespace Cydevex.Voices.Azure.Cloud.Synthesize;
 /// result, including failures. When Succeed is true, SynthesizedData is never null.
 /// </summary>
 public sealed record SynthesizeResult(
-    [property: MemberNotNullWhen(true, nameof(SynthesizedData))]
+    [property: MemberNotNullWhen(true, "SynthesizedData")]
     bool Succeed,
     byte[]? SynthesizedData,
     string Message,

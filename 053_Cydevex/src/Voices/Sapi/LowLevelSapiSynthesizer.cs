@@ -10,6 +10,7 @@ using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.Threading;
+using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Sapi.Setting;
 using Cydevex.Voices.Sapi.Synthesize;
@@ -65,7 +66,7 @@ public static class LowLevelSapiSynthesizer
         // be reapplied before speaking.
         var synthesizer = ThreadStaticStorage<SpeechSynthesizer>.Get(() => new SpeechSynthesizer());
         UpdateSettings(synthesizer, setting);
-        synthesizer.SetOutputToAudioStream(new BufferWriterStream(writer), AudioInfo);
+        synthesizer.SetOutputToAudioStream(writer.AsStream(), AudioInfo);
 
         var currentSetting = setting;
         foreach (var item in source)

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using NAudio.Wave;
 using Cydevex.Extensions.Logging;
+using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Sapi.Synthesize;

@@ -13,12 +13,16 @@ using Cydevex.Voices.TokenHandlers;
 namespace Cydevex.Voices.Sapi;
 
 /// <summary>
-/// Availability is a shared always-true property, so this lock never reports SAPI as unavailable.
+/// Availability is a shared always-true property, so this lock never reports SAPI as unavailable,
+/// and Enabled follows it.
 /// </summary>
 public sealed class SapiFunctionLock : ISapiFunctionLock
 {
     /// <inheritdoc />
     public IReadOnlyReactiveProperty<bool> Available { get; } = AlwaysTrueReactiveProperty.Instance;
+
+    /// <inheritdoc />
+    public ReadOnlyReactivePropertySlim<bool> Enabled { get; } = AlwaysTrueReactiveProperty.Instance.ToReadOnlyReactivePropertySlim();
 }
 
 public static class Sapi

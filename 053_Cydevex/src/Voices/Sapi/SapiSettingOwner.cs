@@ -14,7 +14,7 @@ using ZLogger;
 
 namespace Cydevex.Voices.Sapi;
 
-[RecordObservableMember(typeof(SapiSetting), "CurrentValue", AccessModifier.Internal, false)]
+[RecordObservableMember(typeof(SapiSetting), "CurrentValue", "Internal", false)]
 [Disposable("_d")]
 [Logging("StaticLogger", "_logger")]
 public sealed partial class SapiSettingOwner : OptionsOwner<SapiSetting>, IDisposable

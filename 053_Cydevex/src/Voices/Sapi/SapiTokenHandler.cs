@@ -11,14 +11,12 @@ using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Text;
-using Cydevex.Extensions.Text.ExceptionExtension;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.Text.Tokens;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.Playback;
-using Cydevex.Voices.Sapi.Recording;
 using Cydevex.Voices.Sapi.Synthesize;
 using Cydevex.Voices.Sapi.Voice;
 using Cydevex.Voices.Setting;
@@ -198,7 +196,7 @@ public sealed class SapiTokenHandler : IAudioTokenHandler
 
                 if (tag is IMetaDataTagToken metaData)
                 {
-                    return metaData.Kind is MeteDataKind.EndLock or MeteDataKind.EngineLock or MeteDataKind.MuteLock;
+                    return metaData.Kind is MeteDataKind.DocumentStructure;
                 }
             }
 

@@ -61,9 +61,9 @@ public sealed class SapiVoiceTestPlay : IDisposable
 
         // Play is allowed only when the function lock is available, nothing is playing, and the
         // sample text is non-empty.
-        CanTestPlay = new[] { functionLockProperty, functionLockSource, functionLockSampleText }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(_d);
+        CanTestPlay = new[] { functionLockProperty, functionLockSource, functionLockSampleText }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(_d);
         // Cancel is allowed only while playing and while a token source is set.
-        CanCancel = new[] { BusyNotifier, functionLockCancellationToken }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(_d);
+        CanCancel = new[] { BusyNotifier, functionLockCancellationToken }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(_d);
 
     }
 

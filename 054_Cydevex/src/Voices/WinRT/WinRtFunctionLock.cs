@@ -13,4 +13,7 @@ public sealed class WinRtFunctionLock : IWinRtFunctionLock
 {
     /// <inheritdoc />
     public IReadOnlyReactiveProperty<bool> Available { get; } = AlwaysTrueReactiveProperty.Instance;
+
+    /// <inheritdoc />
+    public ReadOnlyReactivePropertySlim<bool> Enabled { get; } = AlwaysTrueReactiveProperty.Instance.ToReadOnlyReactivePropertySlim();
 }

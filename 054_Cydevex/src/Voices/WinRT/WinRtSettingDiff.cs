@@ -41,8 +41,9 @@ public sealed record WinRtSettingDiff
     public WinRtSetting Apply(WinRtSetting setting)
     {
         // Each null field falls back to the value in setting, and given values are copied
-        // unclamped, so Volume and Rate are not held to the ranges on WinRtSetting.
-        return new()
+        // unclamped, so Volume and Rate are not held to the ranges on WinRtSetting. Fields the
+        // diff has no member for (Pitch, the decode mode) keep the values in setting.
+        return setting with
         {
             Id = Id ?? setting.Id,
             Volume = Volume ?? setting.Volume,

@@ -11,6 +11,7 @@ using Cydevex.Extensions.Reactive;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Synthesize;
+using ZLogger;
 
 namespace Cydevex.Voices.WinRT;
 
@@ -75,20 +76,20 @@ public sealed partial class WinRtVoiceTestPlay : IDisposable
         // This repeats the check because TestPlay can be called while the command is disabled.
         if (!CanTestPlay.Value)
         {
-            _logger.OnDebug()?.LogDebugWithPayload("テスト再生不可");
+            _logger.OnDebug()?.ZLogDebug("テスト再生不可");
             return;
         }
 
         try
         {
-            _logger.OnDebug()?.LogDebugWithPayload(new { Text = SampleText.Value }, "テスト再生");
+            _logger.OnDebug()?.ZLogDebugWithPayload(new { Text = SampleText.Value }, "テスト再生");
             CancellationTokenSource.Value = new CancellationTokenSource();
             // The busy scope ends when the try block exits, before the finally runs.
             using var processScope = BusyNotifier.ProcessStart();
 
             await _simpleSynthesizer.PlayAsync(
                 SampleText.Value,
-                new SimpleSynthesizerOption(LanguageTag: null, Purpose: "WinRT音声"),
+                new SimpleSynthesizerOption(null, "WinRT音声"),
                 CancellationTokenSource.Value.Token);
         }
         finally

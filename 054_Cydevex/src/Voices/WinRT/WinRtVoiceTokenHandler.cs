@@ -178,14 +178,10 @@ namespace Cydevex.Voices.WinRT
                 if (tag is not IMetaDataTagToken meta)
                     return false;
 
-                // StartReading and unknown kinds do not end the range. Speaker or engine overrides
-                // and completion do end it.
+                // Document structure metadata ends the range; other kinds do not.
                 return meta.Kind switch
                 {
-                    MeteDataKind.StartReading      => false,
-                    MeteDataKind.OverrideSpeekerId => true,
-                    MeteDataKind.OverrideEngine    => true,
-                    MeteDataKind.Completion        => true,
+                    MeteDataKind.DocumentStructure => true,
                     _                              => false
                 };
             }

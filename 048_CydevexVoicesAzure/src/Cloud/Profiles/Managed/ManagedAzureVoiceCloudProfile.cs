@@ -5,11 +5,10 @@ using System.Text.Json.Serialization;
 using Microsoft.Extensions.Logging;
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Logging;
-using Cydevex.Voices.Azure.Cloud.AccessToken;
 using Cydevex.Voices.Azure.Cloud.ListVoice;
 using Cydevex.Voices.Azure.Cloud.Synthesize;
 using Cydevex.Voices.Azure.Setting;
-using Cydevex.Voices.LowLevel;
+using Cydevex.Voices.Azure.Synthesize;
 using ZLogger;
 
 namespace Cydevex.Voices.Azure.Cloud.Profiles.Managed;
@@ -34,15 +33,23 @@ public sealed partial class ManagedAzureVoiceCloudProfile : IAzureVoiceCloudProf
         LogManager.CreateLogger<ManagedAzureVoiceCloudProfile>();
 
     /// <summary>
-    /// Availability is probed by a real synthesis of the text "a", so each check costs a
-    /// managed-info request and a synthesis request. On failure the synthesis message follows after
-    /// a line break.
+    /// Availability is probed by a real synthesis of the text "a" as SSML for the first English
+    /// voice, as the normal profile does, so each check lists the voices and then synthesizes. On
+    /// failure the listing or synthesis message follows after a line break.
     /// </summary>
     public async ValueTask<AzureAvailability> GetAvailability(HttpClient httpClient, AzureVoiceConfiguration setting,
         CancellationToken cancellationToken)
     {
+        using var voices = await ListVoicesAsync(httpClient, cancellationToken);
+        var voice = voices.Succeed ? voices.Voices.FirstOrDefault(x => x.Language.LanguageEquals("en")) : null;
+        if (voice is null)
+        {
+            return new AzureAvailability(false,
+                "Azureクラウド音声機能は利用可能できません。\r\n" + voices.Message);
+        }
+
         SynthesizeResult resutl =
-            await SynthesizeAsync(httpClient, "a", setting, cancellationToken);
+            await SynthesizeAsync(httpClient, SsmlBuilder.GetSsml("a", voice.AzureVoiceValue, new()), setting, cancellationToken);
         return resutl.Succeed
             ? new AzureAvailability(true,
                 "Azureクラウド音声機能は利用可能です。")
@@ -96,7 +103,7 @@ public sealed partial class ManagedAzureVoiceCloudProfile : IAzureVoiceCloudProf
         try
         {
             //音声合成パラメータ
-            var parameter = new SynthesizeParameter(info.SynthesizeendPoint, ssml: ssml, accessToken: info.AccessToken,
+            var parameter = new SynthesizeParameter(info.SynthesizeendPoint, ssml, info.AccessToken,
                 setting.Format, setting.UserAgent);
 
 
@@ -127,7 +134,7 @@ public sealed partial class ManagedAzureVoiceCloudProfile : IAzureVoiceCloudProf
         {
             //音声合成パラメータ
             var parameter = new SynthesizeCustomParameter(info.SynthesizeendPoint,
-                ssml: ssml, accessToken: info.AccessToken, setting.Format, setting.UserAgent, deployId);
+                ssml, info.AccessToken, setting.Format, setting.UserAgent, deployId);
 
 
             HttpResponseMessage response =

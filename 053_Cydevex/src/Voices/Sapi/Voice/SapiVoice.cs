@@ -1,6 +1,5 @@
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Threading;
-using Cydevex.Voices.Voice;
 using System.Collections.Generic;
 using System.Linq;
 using System.Speech.Synthesis;
@@ -11,7 +10,7 @@ namespace Cydevex.Voices.Sapi.Voice;
 /// Equality is record-based, so two instances wrapping the same InstalledVoice with equal derived
 /// values compare equal.
 /// </summary>
-public sealed record SapiVoice : global::Cydevex.Voices.Voice.IVoice, global::Cydevex.Voices.Voice.IVoiceId<string>
+public sealed record SapiVoice : global::Cydevex.Voices.IVoice, global::Cydevex.Voices.IVoiceId<string>
 {
     public const string Engine = "SAPI音声";
 

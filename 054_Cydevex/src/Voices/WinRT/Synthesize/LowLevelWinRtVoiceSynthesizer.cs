@@ -95,6 +95,9 @@ namespace Cydevex.Voices.WinRT.Synthesize
                     {
                         var text = synthesizeSource.Text;
                         var synthesized = await speechSynthesizer.SynthesizeTextToStreamAsync(text);
+                        // Every segment comes as a complete wav file. The decoder reads only the
+                        // first header, so the headers of later segments are dropped here.
+                        var skipHeader = !first && synthesized.ContentType == "audio/wav";
                         try
                         {
                             // Only the content type of the first text segment is published, and
@@ -110,7 +113,9 @@ namespace Cydevex.Voices.WinRT.Synthesize
                                 var readAsync = await synthesized.ReadAsync(readBuffer.AsBuffer(), (uint)readBuffer.Length, InputStreamOptions.None);
                                 if (readAsync is not null)
                                 {
-                                    writer.Write(readAsync.ToArray());
+                                    var bytes = readAsync.ToArray();
+                                    writer.Write(skipHeader ? bytes.AsSpan(GetDataOffset(bytes)) : bytes);
+                                    skipHeader = false;
                                 }
 
                                 // Reading stops when the position reaches the stream size, not
@@ -467,6 +472,27 @@ namespace Cydevex.Voices.WinRT.Synthesize
             public readonly short nBitsPerSample;
             [FieldOffset(24)]
             public readonly short cbSize;
+        }
+
+        /// <summary>
+        /// Offset of the samples in a wav file that starts at bytes[0]: the chunks after the 12-byte
+        /// RIFF header are skipped up to the end of the "data" chunk header.
+        /// </summary>
+        private static int GetDataOffset(byte[] bytes)
+        {
+            var offset = 12;
+            while (offset + 8 <= bytes.Length)
+            {
+                var size = BinaryPrimitives.ReadInt32LittleEndian(bytes.AsSpan(offset + 4, 4));
+                if (bytes.AsSpan(offset, 4).SequenceEqual("data"u8))
+                {
+                    return offset + 8;
+                }
+
+                offset += 8 + size;
+            }
+
+            return Math.Min(offset, bytes.Length);
         }
 
         /// <summary>

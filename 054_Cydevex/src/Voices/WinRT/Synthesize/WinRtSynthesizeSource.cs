@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Cydevex.Voices.WinRT.Settings;
 
 namespace Cydevex.Voices.WinRT.Synthesize;
 
