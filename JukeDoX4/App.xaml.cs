@@ -1,15 +1,23 @@
 using System.ComponentModel;
 using System.Windows;
+using Cydevex.Extensions.Interaction;
 using Cydevex.Extensions.Modularity;
 using Cydevex.Extensions.MorphologicalAnalysis;
 using Cydevex.Extensions.Windows;
+using Cydevex.Extensions.Processing;
 using Cydevex.Extensions.Windows.Audio.Ioc;
+using Cydevex.Extensions.Windows.Ioc;
+using Cydevex.Extensions.WPF.Prism.Dialogs;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.Extensions.WPF.Prism.Ioc;
+using Cydevex.JukeDoX;
+using Cydevex.JukeDoX.Auth;
 using Prism.DryIoc;
 using Prism.Ioc;
 using Prism.Modularity;
+using Prism.Mvvm;
 using Prism.Regions;
+using Prism.Services.Dialogs;
 
 namespace Cydevex.JukeDoX4;
 
@@ -42,9 +50,19 @@ public partial class App : Application
         {
             services.AddKuromoji();
             services.AddNAudio();
+            services.AddPathExtractor();
         });
+        // ビューは命名規則で見つけたビューモデルをコンテナーから受け取る。
+        ViewModelLocationProvider.SetDefaultViewModelFactory((_, type) => container.Resolve(type));
+        container.RegisterManySingleton<DialogServiceEx>(typeof(IDialogService), typeof(IDialogServiceEx));
+        container.RegisterDialogWindow<DialogWindow>();
+        container.RegisterManySingleton<SettingViewRegistry>(typeof(SettingViewRegistry), typeof(ISettingViewRegistrator));
+        container.RegisterSingleton<IUserAuthDialog, UserAuthDialog>();
+        container.RegisterSingleton<ILockProcessService, LockProcessService>();
+        container.RegisterSingleton<IShell, Shell>();
 
         _modules = Modules.Create();
+        container.RegisterInstance(new ViewFactory(container, _modules));
         foreach (var module in _modules)
         {
             module.RegisterTypes(container);

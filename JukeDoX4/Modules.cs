@@ -1,3 +1,12 @@
+using Cydevex.JukeDoX4.Auth;
+using Cydevex.JukeDoX4.Documents;
+using Cydevex.JukeDoX4.Documents.xdoc2txt;
+using Cydevex.JukeDoX4.Edit.DataGrid;
+using Cydevex.JukeDoX4.Edit.TextEditor;
+using Cydevex.JukeDoX4.Exports.Daisy;
+using Cydevex.JukeDoX4.Playback;
+using Cydevex.JukeDoX4.Recording;
+using Cydevex.JukeDoX4.Tags;
 using Prism.Modularity;
 
 namespace Cydevex.JukeDoX4;
@@ -12,5 +21,24 @@ internal static class Modules
     /// </summary>
     public static IModule[] Create() =>
     [
+        new AuthModule(),
+        new DocumentModule(),
+        new XDoc2TextModule(),
+        new TagModule(),
+        new TextEditModule(),
+        new DataGridEditModule(),
+        new PlaybackModule(),
+        new RecordingModule(),
+        new DaisyExportModule(),
     ];
+
+    /// <summary>
+    /// モジュールのアセンブリから名前でビューの型を探します。
+    /// </summary>
+    public static Type? FindView(IEnumerable<IModule> modules, string? name) =>
+        string.IsNullOrEmpty(name)
+            ? null
+            : modules.Select(x => x.GetType().Assembly).Distinct()
+                     .SelectMany(x => x.GetTypes())
+                     .FirstOrDefault(x => x.Name == name && typeof(System.Windows.FrameworkElement).IsAssignableFrom(x));
 }

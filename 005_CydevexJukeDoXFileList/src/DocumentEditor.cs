@@ -4,7 +4,6 @@ using Reactive.Bindings.Extensions;
 using Cydevex.Documents.DataModel;
 using Cydevex.Documents.Editor;
 using Cydevex.Extensions.Reactive;
-using Cydevex.Extensions.System.Collections;
 using Cydevex.SourceGenerators.Disposable;
 
 using System.Reactive.Disposables;

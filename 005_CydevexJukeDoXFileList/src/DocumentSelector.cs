@@ -3,8 +3,8 @@ using Reactive.Bindings.Extensions;
 
 using Cydevex.Documents.DataModel;
 using Cydevex.Documents.Editor;
+using Chapter = Cydevex.Documents.DataModel.Chapter;
 using Cydevex.Extensions.Reactive;
-using Cydevex.Extensions.System.Collections;
 using Cydevex.SourceGenerators.Disposable;
 
 using System.Linq;

@@ -65,7 +65,7 @@ public sealed partial class FileListItem : IDisposable
         {
             true => DocumentOrigin.FilePath.AsFilePath(),
             false => options.GetValue<string>(LoaderSettingKey) is { } path && System.IO.File.Exists(path)
-                ? path
+                ? (FilePath?)path
                 : null,
             _ => null
         };

@@ -14,7 +14,7 @@ using Reactive.Bindings.Helpers;
 namespace Cydevex.JukeDoX.FileList;
 
 [Disposable("_d")]
-public partial class FileListItemCollection : IReadOnlyList<FileListItem>, INotifyCollectionChanged, INotifyPropertyChanged
+public partial class FileListItemCollection : IReadonlyObservableList<FileListItem>, INotifyCollectionChanged, INotifyPropertyChanged
 {
     private readonly ObservableLockList<FileListItem> _list;
 

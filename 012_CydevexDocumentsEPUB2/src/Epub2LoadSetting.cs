@@ -9,12 +9,12 @@ using AngleSharp.Xml.Parser;
 namespace Cydevex.Documents.EPUB2;
 
 /// <summary>
-/// Loading options; Ruby must be set when the record is created.
+/// Loading options.
 /// </summary>
 public sealed record Epub2LoadSetting
 {
     /// <summary>
     ///     Ruby(ルビ)の読み込み方法を設定するのに利用されます。
     /// </summary>
-    public required Epub2RubyMode Ruby { get; init; }
+    public Epub2RubyMode Ruby { get; init; }
 }

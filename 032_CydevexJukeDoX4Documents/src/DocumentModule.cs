@@ -15,8 +15,26 @@ using Cydevex.JukeDoX4.Documents.Docx.Text;
 using Cydevex.JukeDoX4.Documents.EML;
 using Cydevex.JukeDoX4.Documents.FileList;
 using Cydevex.JukeDoX4.Documents.Xlsx;
+using Cydevex.JukeDoX4.Documents.DocumentRuby;
+using Cydevex.JukeDoX4.Documents.EPUB2;
+using Cydevex.JukeDoX4.Documents.EPUB3;
+using Cydevex.JukeDoX4.Documents.Interaction;
+using Cydevex.JukeDoX4.Documents.PDF;
+using Cydevex.JukeDoX4.Documents.Pptx;
+using Cydevex.JukeDoX4.Documents.Setting;
+using Cydevex.JukeDoX4.Documents.Text;
+using Cydevex.Documents.Editor;
+using Cydevex.Documents.EPUB2;
+using Cydevex.Documents.EPUB3;
+using Cydevex.Documents.PDF;
+using Cydevex.Extensions.Text.Tags;
+using Cydevex.Extensions.WPF.Ioc;
+using Cydevex.JukeDoX.Dialog;
 using Cydevex.JukeDoX.FileList;
+using Cydevex.JukeDoX.FileList.Factory;
 using Cydevex.JukeDoX.FileList.MRU;
+using Cydevex.JukeDoX.FileList.Setting;
+using Cydevex.Voices.TokenHandlers;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -105,12 +123,80 @@ public sealed class DocumentModule : IModule, IStaticModule, IInitializer, IFina
     /// <inheritdoc />
     public void RegisterTypes(IContainerRegistry containerRegistry)
     {
+        RegisterFileList(containerRegistry);
+        RegisterDialogs(containerRegistry);
         // Each loader is registered under the same IDocumentDataLoader interface, so all are
         // resolved together as alternatives.
+        RegisterTextLoaders(containerRegistry);
+        RegisterPdfLoaders(containerRegistry);
+        RegisterEpubLoaders(containerRegistry);
+        RegisterPptxLoaders(containerRegistry);
         RegisterDaisyLoaders(containerRegistry);
         RegisterDocxLoaders(containerRegistry);
         RegisterXlsxLoaders(containerRegistry);
         RegisterEmlLoaders(containerRegistry);
+    }
+
+    internal static void RegisterFileList(IContainerRegistry cr)
+    {
+        cr.RegisterJsonOption<FileListOption, FileListOptionOwner>();
+        cr.RegisterJsonOption<DocumentLoadOption, DocumentLoadOptionOwner>();
+        cr.RegisterSingleton<FileListItemCollection>();
+        cr.RegisterSingleton<FileListSelector>();
+        cr.RegisterSingletonEx<DocumentSelector, DocumentSelector, IDocumentContext>();
+        cr.RegisterSingletonEx<DocumentEditor, DocumentEditor, IDocumentEditor>();
+        cr.RegisterSingleton<FileDataLoaderProvider>();
+        cr.RegisterSingleton<FileListItemFactory>();
+        cr.RegisterSingleton<MostRecentlyUsed>();
+        cr.RegisterSingleton<IModifiedFileSerializer, ModifiedFileSerializer>();
+        cr.RegisterSingleton<IDocumentCreator, TextDocumentCreator>();
+        cr.RegisterSingletonEx<PlayListService, IFileListSaveService, IFileListLoadService>();
+        cr.RegisterSingleton<FileListService>();
+        cr.RegisterSingleton<FileListItemService>();
+    }
+
+    /// <summary>
+    /// The windows the file list and the loaders ask the user through.
+    /// </summary>
+    internal static void RegisterDialogs(IContainerRegistry cr)
+    {
+        cr.RegisterSingleton<IDocumentSaveFileDialog, DocumentSaveFileDialog>();
+        cr.RegisterSingleton<IDocumentReloadDialog, DocumentReloadDialog>();
+        cr.RegisterSingleton<IPasswordUserInteraction, PasswordUserInteraction>();
+        cr.RegisterSingleton<IRetryUserInteraction, RetryUserInteraction>();
+        cr.RegisterSingleton<SaveConfirmOnCloseDialogService>();
+        cr.RegisterSingleton<DocumentRubyDialogService>();
+        cr.RegisterSingletonEx<RubyDialogService, RubyDialogService, IRubyDialogService>();
+    }
+
+    internal static void RegisterTextLoaders(IContainerRegistry cr)
+    {
+        cr.RegisterJsonOption<TextDocumentLoaderSetting, TextDocumentLoaderSettingOwner>();
+        cr.RegisterSingleton<IDocumentDataLoader, TextDocumentLoader>();
+    }
+
+    internal static void RegisterPdfLoaders(IContainerRegistry cr)
+    {
+        cr.RegisterJsonOption<PdfLoadSetting, PdfLoadSettingOwner>();
+        cr.RegisterSingleton<IDocumentDataLoader, PdfDocumentLoader>();
+    }
+
+    internal static void RegisterEpubLoaders(IContainerRegistry cr)
+    {
+        cr.RegisterJsonOption<Epub2LoadSetting, Epub2LoadSettingOwner>();
+        cr.RegisterSingleton<IDocumentDataLoader, Epub2TextDocumentLoader>();
+        cr.RegisterJsonOption<Epub3LoadSetting, Epub3LoadSettingOwner>();
+        cr.RegisterSingleton<IDocumentDataLoader, Epub3TextDocumentLoader>();
+    }
+
+    internal static void RegisterPptxLoaders(IContainerRegistry cr)
+    {
+        cr.RegisterJsonOption<PptxDocumentLoadSetting, PptxDocumentLoadSettingOwner>();
+        cr.RegisterSingleton<IDocumentDataLoader, PptxDocumentLoader>();
+        // The caption tag is read aloud through its token handler, which replaces the caption
+        // with the text after the switch.
+        cr.RegisterSingleton<ITag, SCaptionTag>();
+        cr.RegisterSingleton<ITokenHandler, SCaptionTagTokenHandler>();
     }
 
     internal static void RegisterDaisyLoaders(IContainerRegistry cr)

@@ -4,7 +4,10 @@ using Cydevex.Documents.xdoc2txt;
 using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Modularity;
 using Cydevex.Extensions.WPF;
+using Cydevex.Documents.DataModel.Loading;
+using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.JukeDoX4.Documents.xdoc2txt.Interop;
+using Cydevex.JukeDoX4.Documents.xdoc2txt.Loader;
 using Cydevex.JukeDoX4.Documents.xdoc2txt.Setting;
 using Cydevex.Extensions.WPF.Prism;
 using Cydevex.SourceGenerators.Options;
@@ -19,8 +22,18 @@ namespace Cydevex.JukeDoX4.Documents.xdoc2txt
         /// </summary>
         public ModuleDescription ModuleDescription { get; } = ModuleDescription.Create<XDoc2TextModule>("xdoc2txtドキュメント読み込みプラグイン");
         /// <summary>
-        /// Nothing to set up after initialization; registrations live elsewhere in this partial
-        /// class.
+        /// The loader joins the other IDocumentDataLoader registrations; DllAutoLoader finds the
+        /// library and follows the setting.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterJsonOption<XDoc2TxtOption, XDoc2TxtOptionOwner>();
+            containerRegistry.RegisterSingleton<DllAutoLoader>();
+            containerRegistry.RegisterSingleton<IDocumentDataLoader, XDoc2TextDocumentLoader>();
+        }
+
+        /// <summary>
+        /// Nothing to set up after initialization.
         /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {

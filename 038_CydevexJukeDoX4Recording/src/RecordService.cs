@@ -72,7 +72,7 @@ public sealed class RecordService
 
         // RecordFile receives its item as a parameter, so it needs only permission and an idle
         // state, not a selection.
-        var c1 = new[] { canRecord, canAddJob }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c1 = new[] { canRecord, canAddJob }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         var c2 = dataSelector.SelectedDocument.Select(x => x != null).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
@@ -120,21 +120,21 @@ public sealed class RecordService
 
         // Each command combines permission, the idle state and its own content flag. All of them
         // must be true for the command to be enabled.
-        var c17 = new[] { canRecord, canAddJob, c6 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c18 = new[] { canRecord, canAddJob, c2 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c17 = new[] { canRecord, canAddJob, c6 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c18 = new[] { canRecord, canAddJob, c2 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c20 = new[] { canRecord, canAddJob, c3 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c21 = new[] { canRecord, canAddJob, c7 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c22 = new[] { canRecord, canAddJob, c8 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c23 = new[] { canRecord, canAddJob, c9 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c20 = new[] { canRecord, canAddJob, c3 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c21 = new[] { canRecord, canAddJob, c7 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c22 = new[] { canRecord, canAddJob, c8 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c23 = new[] { canRecord, canAddJob, c9 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c24 = new[] { canRecord, canAddJob, c11 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c25 = new[] { canRecord, canAddJob, c13 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c24 = new[] { canRecord, canAddJob, c11 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c25 = new[] { canRecord, canAddJob, c13 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c26 = new[] { canRecord, canAddJob, c11 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c27 = new[] { canRecord, canAddJob, c15 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c28 = new[] { canRecord, canAddJob, c15 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c29 = new[] { canRecord, canAddJob, c16 }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c26 = new[] { canRecord, canAddJob, c11 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c27 = new[] { canRecord, canAddJob, c15 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c28 = new[] { canRecord, canAddJob, c15 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var c29 = new[] { canRecord, canAddJob, c16 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         this.RecordFile
         = new ParameterizedModelProcedure<FileListItem>(c1, this.RecordSpecifiedFileCore)

@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.IO;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Runtime.Serialization;
@@ -26,6 +27,7 @@ using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.TokenHandlers;
+using ZLogger;
 
 namespace Cydevex.JukeDoX4.Recording;
 
@@ -336,7 +338,7 @@ public sealed partial class RecordingModel : IDisposable
         // Settings are saved only after a complete run; cancellation and errors leave them
         // unchanged.
         this.FormatOption.UpdateSetting();
-        this.SaveFileOption.UpdateSetting();
+        this.SaveFileOption.Save();
         this._settingBindingProxy.Save();
         if (this.SaveFileOption.OpenExplorerOnFinite.Value)
         {

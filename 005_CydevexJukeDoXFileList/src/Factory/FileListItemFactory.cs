@@ -14,8 +14,8 @@ using Cydevex.SourceGenerators.Logging;
 
 namespace Cydevex.JukeDoX.FileList.Factory;
 
-[Logging("StaticLogger", LoggerFieldName = "_logger")]
-[Disposable(DisposableFieldName = "_d")]
+[Logging("StaticLogger", "_logger")]
+[Disposable("_d")]
 public sealed partial class FileListItemFactory : IDisposable
 {
     private readonly IOptionsMonitor<FileListOption> _settingManager;
@@ -59,13 +59,15 @@ public sealed partial class FileListItemFactory : IDisposable
         _reloadDialog = reloadDialog;
 
         Loading = new ReactiveCollection<FileListItem>();
-        LoadingItems = Loading.ToReadOnlyReactiveCollection().AddTo(_d);
+        // The items only pass through while loading and live on in the file list, so the view
+        // does not dispose them when they leave it.
+        LoadingItems = Loading.ToReadOnlyReactiveCollection(disposeElement: false).AddTo(_d);
         // IsLoading is true while any item is still initializing; the initial count is pushed so
         // the value is correct from the start.
         IsLoading = Loading.ObserveProperty(x => x.Count, true).Select(x => x > 0).ToReadOnlyReactivePropertySlim(false, mode: ReactivePropertyMode.Default).AddTo(_d);
     }
 
-    public async Task<FileListItem[]> OpenFromPathAsync(IEnumerable<string> paths, CancellationToken cancellationToken)
+    public async Task<FileListItem[]> OpenFromPathAsync(IEnumerable<string> paths, CancellationToken cancellationToken = default)
     {
         var array = await CreateFromPath(paths, new FileListItemServiceFactoryOptions(), CancellationToken.None).ToArrayAsync(cancellationToken);
 
@@ -83,7 +85,7 @@ public sealed partial class FileListItemFactory : IDisposable
         return array;
     }
 
-    public async Task<FileListItem?> OpenFromContentAsync(string extension, string? fileNameHint, object content, CancellationToken cancellationToken)
+    public async Task<FileListItem?> OpenFromContentAsync(string extension, string? fileNameHint, object content, CancellationToken cancellationToken = default)
     {
         var item = await CreateFromContent(extension, fileNameHint, content, new FileListItemServiceFactoryOptions { Overwrite = true }, cancellationToken);
         if (item is not null)

@@ -32,7 +32,7 @@ public sealed partial class MostRecentlyUsed : IReadOnlyCollection<DocumentOrigi
         InternalCollection = new LinkedList<DocumentOrigin>();
         // Only additions to the file list register entries here. The subscription is disposed with
         // _d.
-        fileList.ObserveAddChangedItems()
+        fileList.ObserveAddChangedItems<FileListItem>()
             .Subscribe(OnFileListItemAdded)
             .AddTo(_d);
     }
@@ -69,8 +69,9 @@ public sealed partial class MostRecentlyUsed : IReadOnlyCollection<DocumentOrigi
                 RemoveItem(newItem);
 
             // Drops oldest entries until there is room for one more, so Count never exceeds
-            // Capacity after a register.
-            while (InternalCollection.Count >= Capacity)
+            // Capacity after a register. The loop stops on an empty list, so a capacity of 0 or
+            // less keeps only the newest entry.
+            while (InternalCollection.Count > 0 && InternalCollection.Count >= Capacity)
                 RemoveTail();
 
             AddHead(newItem);
@@ -144,7 +145,9 @@ public sealed partial class MostRecentlyUsed : IReadOnlyCollection<DocumentOrigi
         try
         {
             var path = _optionsMonitor.CurrentValue.MostRecentlyUsedList.Path;
-            var origins = AsEnumerable().ToArray();
+            // Read without the enumerator, which would wait for the lock held here: an async
+            // holder is not known by thread, so the lock is not re-entered.
+            var origins = InternalCollection.ToArray();
 
             // File.Create truncates any existing file.
             await using var stream = File.Create(path);

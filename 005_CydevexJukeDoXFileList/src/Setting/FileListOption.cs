@@ -8,9 +8,9 @@ public sealed record FileListOption
 
     public SpecialPath NewFileFolder { get; init; } = new(Environment.SpecialFolder.MyDocuments, "");
 
-    public SpecialPath DefaultPlayList { get; init; } = new(SpecialDirectory.AppData, "jukedox4.playlist");
+    public SpecialPath DefaultPlayList { get; init; } = new(SpecialDirectory.UserRoamingApplication, "jukedox4.playlist");
 
-    public SpecialPath MostRecentlyUsedList { get; init; } = new(SpecialDirectory.AppData, "jukedox4.mru");
+    public SpecialPath MostRecentlyUsedList { get; init; } = new(SpecialDirectory.UserRoamingApplication, "jukedox4.mru");
 
     /// <summary>
     /// Read through CurrentValue on every collection change, so a changed setting applies to the

@@ -12,7 +12,7 @@ namespace Cydevex.JukeDoX4.Documents.EPUB2;
 /// Exposes the stored setting record's members for observation; the Ruby property below keeps its
 /// notifications in step with writes.
 /// </summary>
-[RecordObservableMember(typeof(Epub2LoadSetting), nameof(OptionsOwner<Epub2LoadSetting>.CurrentValue), ObjectVisibility.Internal)]
+[RecordObservableMember(typeof(Epub2LoadSetting), nameof(OptionsOwner<Epub2LoadSetting>.CurrentValue), "Internal")]
 public sealed class Epub2LoadSettingOwner : OptionsOwner<Epub2LoadSetting>
 {
     private static readonly PropertyChangingEventArgs RubyChangingEventArgs = new(nameof(Ruby));

@@ -11,7 +11,6 @@ using Cydevex.Documents.DataModel;
 using Cydevex.Documents.DataModel.Loading;
 using Cydevex.Documents.DataModel.Metadata;
 using Cydevex.Documents.DataModel.Ruby;
-using MetadataType = Cydevex.Documents.EPUB2.MetadataType;
 using IDocumentDataLoader = Cydevex.Documents.DataModel.Loading.IDocumentDataLoader;
 using Cydevex.Documents.EPUB;
 using Cydevex.Documents.EPUB2;
@@ -44,7 +43,7 @@ internal sealed class Epub2TextDocumentLoader : IDocumentDataLoader
             return ValueTask.FromResult(new DocumentDataCompatibilities());
 
         return ValueTask.FromResult(new DocumentDataCompatibilities(
-        Epub.DetectVersion(path).Where(e => e.Version == EpubVer.EPUB2).Select(epubInfo => new DocumentDataCompatibility(
+        Epub.DetectVersion(path).Where(e => e.Version == EpubVer.Ver2).Select(epubInfo => new DocumentDataCompatibility(
             new DocumentOrigin(path, epubInfo.RootFile.FullPath),
             1024 * 1024 * 6))));
     }

@@ -12,7 +12,7 @@ namespace Cydevex.JukeDoX4.Documents.EPUB3;
 /// Exposes the stored setting record's members for observation; the Ruby property below keeps its
 /// notifications in step with writes.
 /// </summary>
-[RecordObservableMember(typeof(Epub3LoadSetting), nameof(OptionsOwner<Epub3LoadSetting>.CurrentValue), ObjectVisibility.Internal)]
+[RecordObservableMember(typeof(Epub3LoadSetting), nameof(OptionsOwner<Epub3LoadSetting>.CurrentValue), "Internal")]
 public sealed class Epub3LoadSettingOwner:OptionsOwner<Epub3LoadSetting>
 {
     private static readonly PropertyChangingEventArgs RubyChangingEventArgs = new(nameof(Ruby));

@@ -1,6 +1,5 @@
+using System.IO;
 using System.Reactive.Disposables;
-
-using JukeDoX4.Shared.Notifiations.AtWork;
 
 using Microsoft.Extensions.Options;
 

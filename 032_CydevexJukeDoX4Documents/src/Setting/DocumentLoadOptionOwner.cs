@@ -11,7 +11,7 @@ namespace Cydevex.JukeDoX4.Documents.Setting;
 /// Generates observable members that mirror DocumentLoadOption onto this owner, so bindings see
 /// each setting as its own property.
 /// </summary>
-[RecordObservableMember(typeof(DocumentLoadOption), nameof(OptionsOwner<DocumentLoadOption>.CurrentValue), Internal = false)]
+[RecordObservableMember(typeof(DocumentLoadOption), nameof(OptionsOwner<DocumentLoadOption>.CurrentValue))]
 public sealed class DocumentLoadOptionOwner : OptionsOwner<DocumentLoadOption>
 {
     /// <summary>

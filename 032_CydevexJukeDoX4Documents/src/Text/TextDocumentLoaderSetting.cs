@@ -1,4 +1,3 @@
-using Cydevex.JukeDoX4.Documents.Epub;
 using Cydevex.Extensions.WPF.ViewModels;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;

@@ -7,7 +7,7 @@ public partial class TextSettingView : UserControl
 {
     public TextSettingView()
     {
-        // Loads the markup, which holds only an empty Grid.
+        // Loads the markup.
         InitializeComponent();
     }
 }

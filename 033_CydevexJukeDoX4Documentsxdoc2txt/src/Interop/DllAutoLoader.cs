@@ -1,3 +1,4 @@
+using System.IO;
 using Microsoft.Extensions.Options;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;

@@ -1,3 +1,4 @@
+using System.IO;
 using Microsoft.Extensions.Options;
 using Cydevex.Documents.DataModel;
 using Cydevex.Documents.DataModel.Loading;

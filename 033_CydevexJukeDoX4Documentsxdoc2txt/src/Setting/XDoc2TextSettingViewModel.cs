@@ -12,7 +12,6 @@ using Microsoft.Extensions.Logging;
 
 namespace Cydevex.JukeDoX4.Documents.xdoc2txt.Setting;
 [Disposable(nameof(_d))]
-[CreateLoggerStatic]
 public sealed partial class XDoc2TextSettingViewModel : IHeaderItemAware, IDisposable
 {
 

@@ -33,11 +33,11 @@ public class Daisy2Dialog
 
 		// Services are resolved fresh from the container for each dialog shown.
 		var vm = new DaisySaveViewModel(
-			service: this.ContainerExtension.Resolve<ILockProcessService>(),
+			lockProcessService: this.ContainerExtension.Resolve<ILockProcessService>(),
 			readingBuilder: this.ContainerExtension.Resolve<ReadingBuilder>(),
-			settingOwner: this.ContainerExtension.Resolve<DaisyExportSettingOwner>(),
+			settingManager: this.ContainerExtension.Resolve<DaisyExportSettingOwner>(),
 			fileListItem: fileListItem,
-			document: document);
+			documentData: document);
 
 		this.Initialize(
 			window: w,

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Ookii.Dialogs.Wpf;
 using Prism.Services.Dialogs;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
@@ -14,7 +13,6 @@ using Cydevex.Extensions.WPF.Dialogs;
 using Cydevex.Extensions.Windows;
 using Cydevex.JukeDoX4.Exports.Daisy.Generator;
 using Cydevex.JukeDoX.FileList;
-using Cydevex.Documents.Extensions;
 using Cydevex.Voices.Playback;
 using System;
 using System.Reactive.Disposables;
@@ -87,7 +85,7 @@ namespace Cydevex.JukeDoX4.Exports.Daisy.Dialog
                 DocumentTitle.Select(x => x.IsNotNullOrEmpty()),
                 Creator.Select(x=>x.IsNotNullOrEmpty()),
                 Identifier.Select(x => x.IsNotNullOrEmpty())
-            }.AllTrue().ToReadOnlyReactivePropertySlim(false).AddTo(_d);
+            }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim(false).AddTo(_d);
 
             // True only while an export holds a lock process.
             CanCancel = Lock.Select(x => x != null).ToReadOnlyReactivePropertySlim(false).AddTo(_d);

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
@@ -5,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Xml.Linq;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Primitives;
+using Reactive.Bindings.Extensions;
 using Cydevex.Documents.DAISY2.MasterSMIL;
 using Cydevex.Documents.DAISY2.NCC;
 using Cydevex.Documents.DataModel;
@@ -140,10 +142,11 @@ public sealed class Daisy2Generator : IDisposable
 
             AppendError("出力が完了しました。");
 
-            // The parent of the save folder is remembered as the next default, but only after a
-            // successful run.
+            // The parent of the save folder is remembered as the next default, and the settings are
+            // saved, but only after a successful run.
             var saveFolderBase = PathHelper.AsDirectoryPath(SaveFolder).Directory();
             _settingManager.SaveFolderBase = saveFolderBase;
+            _settingManager.Save();
             return new Daisy2ExportResult(true, false, false, null);
         }
         catch (OperationCanceledException e)
@@ -227,7 +230,7 @@ public sealed class Daisy2Generator : IDisposable
                 var navigationTitle = chapterName.IsNullOrWhiteSpace() ? "序文" : chapterName;
                 // Every chapter is listed at NCC level 1, whatever its ChapterLevel. ChapterLevel
                 // only sets the heading level in the HTML.
-                _nccModel.AddNavigation(level: 1, navigationTitle, null, firstNavigationPointer);
+                _nccModel.AddNavigation(1, navigationTitle, null, firstNavigationPointer);
             }
         }
 
@@ -316,7 +319,7 @@ public sealed class Daisy2Generator : IDisposable
 
             if (smilPointer is not null)
             {
-                _nccModel.AddNavigation(level: 1, "コンテンツ", null, smilPointer);
+                _nccModel.AddNavigation(1, "コンテンツ", null, smilPointer);
             }
 
             AppendError($"テキストデータ作成 {data.Name.Value}");
@@ -532,7 +535,7 @@ public sealed class Daisy2Generator : IDisposable
             var audioElement = audioData.Length != 0 ? audio.AppendAudio(audioData) : null;
             var smilPointer = smil.AppendSmil(audioElement, captionPointer);
             // Each table becomes its own level-1 NCC entry, titled by its name.
-            _nccModel.AddNavigation(level: 1, table.Name.Value, null, smilPointer);
+            _nccModel.AddNavigation(1, table.Name.Value, null, smilPointer);
         }
 
         async Task RenderHeader(XhtmlFilePointer tablePointer)

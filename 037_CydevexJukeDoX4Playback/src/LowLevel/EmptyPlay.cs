@@ -9,11 +9,7 @@ using Reactive.Bindings.Extensions;
 
 using Cydevex.Documents.DataModel;
 using Cydevex.Documents.DataModel.Chapter;
-using Cydevex.Documents.DataModel.Text;
-using Cydevex.Extensions.System.Environment;
 using Cydevex.JukeDoX;
-using Cydevex.JukeDoX.Text;
-using Cydevex.JukeDoX.Utilities;
 using Cydevex.Voices.Playback;
 using Cydevex.SourceGenerators.Disposable;
 

@@ -104,6 +104,64 @@ namespace Cydevex.JukeDoX4.Playback.LowLevel
         }
 
         /// <summary>
+        /// テキスト章の一部を再生します。範囲は<see cref="GetPlayTextRange"/>で、章は<see cref="GetChapters"/>で返されます。
+        /// </summary>
+        public PlayParameter(PlaybackType type, FileListItem fileListItem,
+            TextChapter chapter,
+            StringSegment text,
+            IOptionsMonitor<PlaybackOption> options)
+            : this(type,
+                new[] { fileListItem },
+                new Dictionary<FileListItem, IReadOnlyList<IChapterLike>>
+                {
+                    {
+                        fileListItem, new IChapterLike[] { chapter }
+                    }
+                },
+                new Dictionary<TextChapter, StringSegment>
+                {
+                    { chapter, text }
+                },
+                null, options)
+        {
+        }
+
+        /// <summary>
+        /// 表の一つのセルを再生します。
+        /// </summary>
+        public PlayParameter(PlaybackType type, FileListItem fileListItem,
+            TableChapter chapter,
+            Position2D cell,
+            IOptionsMonitor<PlaybackOption> options)
+            : this(type, fileListItem, chapter, new[] { cell }, options)
+        {
+        }
+
+        /// <summary>
+        /// 表の指定したセルを再生します。セルは<see cref="GetPlayCells"/>で返されます。
+        /// </summary>
+        public PlayParameter(PlaybackType type, FileListItem fileListItem,
+            TableChapter chapter,
+            IReadOnlyList<Position2D> cells,
+            IOptionsMonitor<PlaybackOption> options)
+            : this(type,
+                new[] { fileListItem },
+                new Dictionary<FileListItem, IReadOnlyList<IChapterLike>>
+                {
+                    {
+                        fileListItem, new IChapterLike[] { chapter }
+                    }
+                },
+                null,
+                new Dictionary<TableChapter, IReadOnlyList<Position2D>>
+                {
+                    { chapter, cells }
+                },
+                options)
+        {
+        }
+
+        /// <summary>
         /// Each option is read from CurrentValue on every access, so a settings change takes effect
         /// without a new instance. Without options this one is false and the next three are true.
         /// </summary>

@@ -46,7 +46,7 @@ public sealed partial class PlaybackService : IDisposable
     // This is a type test, so any EmptyPlay instance counts as "not loaded", not just the one
     // created here.
     IsPlaybackLoaded = _playBack
-      .Select(x => x is not EmptyPlay)
+      .Select(x => x is not LowLevel.EmptyPlay)
       .ToReadOnlyReactivePropertySlim()
       .AddTo(_d);
     // CanGoTo is read once each time a list is registered or removed, so a change inside the same
@@ -118,20 +118,20 @@ public sealed partial class PlaybackService : IDisposable
   public ReadOnlyReactivePropertySlim<long> AudioPosition { get;  }
   public ReadOnlyReactivePropertySlim<string> CurrentText { get;  }
   public ReadOnlyReactivePropertySlim<string> TotalText { get;  }
-  public IReadOnlyReactiveProperty<bool> CanPlay => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanPause => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanStop => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanNext => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanPrevious => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanGoTo => _canTableMove;
+  public IReadOnlyReactiveProperty<bool> CanPlay => IsPlaybackLoaded;
+  public IReadOnlyReactiveProperty<bool> CanPause => IsPlaybackLoaded;
+  public IReadOnlyReactiveProperty<bool> CanStop => IsPlaybackLoaded;
+  public IReadOnlyReactiveProperty<bool> CanNext => IsPlaybackLoaded;
+  public IReadOnlyReactiveProperty<bool> CanPrevious => IsPlaybackLoaded;
+  public IReadOnlyReactiveProperty<bool> CanGoTo => _canGoTo;
   public IReadOnlyReactiveProperty<bool> CanLeft => _canTableMove;
   public IReadOnlyReactiveProperty<bool> CanDown => _canTableMove;
   public IReadOnlyReactiveProperty<bool> CanUp => _canTableMove;
   public IReadOnlyReactiveProperty<bool> CanRight => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanNextChapter => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanPreviousChapter => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanNextDocument => _canTableMove;
-  public IReadOnlyReactiveProperty<bool> CanPreviousDocument => _canTableMove;
+  public IReadOnlyReactiveProperty<bool> CanNextChapter => _canChapterMove;
+  public IReadOnlyReactiveProperty<bool> CanPreviousChapter => _canChapterMove;
+  public IReadOnlyReactiveProperty<bool> CanNextDocument => _canDocumentMove;
+  public IReadOnlyReactiveProperty<bool> CanPreviousDocument => _canDocumentMove;
   public IReadOnlyReactiveProperty<bool> CanGoto => _canGoTo;
   public IReadOnlyReactiveProperty<bool> CanDocumentMove => _canDocumentMove;
   public IReadOnlyReactiveProperty<bool> CanChapterMove => _canChapterMove;
@@ -285,7 +285,7 @@ public sealed partial class PlaybackService : IDisposable
 
   private void UnRegisterPlayback()
   {
-    if (_playBack.Value is not EmptyPlay)
+    if (_playBack.Value is not LowLevel.EmptyPlay)
     {
       // The list is stopped before it is disposed. The swap to EmptyPlay comes last, so the
       // switched properties move to the empty streams only after the list has finished.

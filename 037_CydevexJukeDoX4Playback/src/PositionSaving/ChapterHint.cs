@@ -21,7 +21,7 @@ public sealed record ChapterHint(
     [JsonIgnore]
     public string TypeString => this.Type switch
     {
-        ChapterType.Heading => "見出し",
+        ChapterType.Text => "見出し",
         ChapterType.Table => "テーブル",
         _ => throw new ArgumentOutOfRangeException()
     };

@@ -8,7 +8,7 @@ using Cydevex.SourceGenerators.Logging;
 
 namespace Cydevex.JukeDoX4.Playback.PositionSaving;
 
-[Logging("StaticLogger", fieldName: "_logger")]
+[Logging("StaticLogger", "_logger")]
 [Disposable("_d")]
 public sealed partial class HistoryItemViewModel : IDisposable
 {

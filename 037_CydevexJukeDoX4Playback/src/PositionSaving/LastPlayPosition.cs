@@ -170,7 +170,7 @@ public sealed partial record LastPlayPosition(
 
         if (Type == PlaybackType.FileListSingle)
         {
-            if (PlayFiles is null || PlayFiles.Count != 0) { _logger.OnWarning()?.ZLogWarning($"再生するファイルが保存されていません。"); yield return "再生するファイルが保存されていません。"; }
+            if (PlayFiles is null || PlayFiles.Count == 0) { _logger.OnWarning()?.ZLogWarning($"再生するファイルが保存されていません。"); yield return "再生するファイルが保存されていません。"; }
         }
 
         if (Type == PlaybackType.FileListChecked)
@@ -265,7 +265,7 @@ public sealed partial record LastPlayPosition(
             playTableRange);
     }
 
-    public (PlayParameter, PlayPoint)? Load(IReadOnlyList<FileListItem> fileListItems)
+    public (PlayParameter parameter, PlayPoint point)? Load(IReadOnlyList<FileListItem> fileListItems)
     {
         var type = Type;
         var files = PlayFiles?.GetFileListItems(fileListItems).ToArray();

@@ -9,7 +9,6 @@ using Cydevex.SourceGenerators.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Annotation.StaticLogger;
 using Microsoft.Extensions.Primitives;
 using ZLogger;
 

@@ -12,7 +12,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Cydevex.Documents;
 using Cydevex.Extensions.Collections;
-using Cydevex.Extensions.Disposable;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Logging;
 using Cydevex.JukeDoX4.Playback.LowLevel;

@@ -5,9 +5,7 @@ using Microsoft.Extensions.Logging;
 using Prism.Services.Dialogs;
 using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.Collections.ObjectModel;
-using Cydevex.Extensions.Disposable;
 using Cydevex.Extensions.Logging;
-using Cydevex.Extensions.Prism.Services.Dialogs;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 

@@ -29,6 +29,6 @@ namespace Cydevex.JukeDoX4.Playback.Setting
 		public Position2DMoveStrategy TableFreeMoveMode { get; init; } = default;
 
 		public int HistoryCount { get; init; } = 16;
-		public SpecialPath HistoryFile { get; init; } = new SpecialPath(SpecialDirectory.UserDocument, "jukedox4.play-history");
+		public SpecialPath HistoryFile { get; init; } = new SpecialPath(Environment.SpecialFolder.MyDocuments, "jukedox4.play-history");
 	}
 }

@@ -35,8 +35,8 @@ public sealed partial class PlaybackSettingViewModel : IHeaderItemAware, IDispos
     /// </summary>
     public EnumViewModel<TableOrientationPriority>[] TableOrientationPriorityValues { get; } =
     [
-        new(TableOrientationPriority.Horizontal, "セルの読み上げが終わったあと、横方向に移動したセル(既定で右)を読みあげます。"),
-        new(TableOrientationPriority.Vertical, "セルの読み上げが終わったあと、縦方向に移動したセル(既定で下)を読みあげます。")
+        new(TableOrientationPriority.HorizontalFirst, "セルの読み上げが終わったあと、横方向に移動したセル(既定で右)を読みあげます。"),
+        new(TableOrientationPriority.VerticalFirst, "セルの読み上げが終わったあと、縦方向に移動したセル(既定で下)を読みあげます。")
     ];
 
     public EnumViewModel<TableHorizontalOrientation>[] TableHorizontalOrientationValues { get; } =
@@ -47,8 +47,8 @@ public sealed partial class PlaybackSettingViewModel : IHeaderItemAware, IDispos
     ];
 
     public EnumViewModel<TableVerticalOrientation>[] TableVerticalOrientationValues { get; } = [
-        new(TableVerticalOrientation.UpToDown, "セルの読み上げが終わったあと、縦方向に移動するとき下方向に移動します。"),
-        new(TableVerticalOrientation.DownToUp, "セルの読み上げが終わったあと、縦方向に移動するとき上方向に移動します。")
+        new(TableVerticalOrientation.TopToBottom, "セルの読み上げが終わったあと、縦方向に移動するとき下方向に移動します。"),
+        new(TableVerticalOrientation.BottomToTop, "セルの読み上げが終わったあと、縦方向に移動するとき上方向に移動します。")
     ];
 
     public ReactiveCommand Reset { get; }
@@ -75,7 +75,7 @@ public sealed partial class PlaybackSettingViewModel : IHeaderItemAware, IDispos
     /// <summary>
     /// Each sample is three columns by three rows, with empty strings as blank cells.
     /// </summary>
-    private static readonly DataTable StaticSampleData1 = new DataTableBuilder()
+    private static readonly DataTable StaticSampleData1 = new DataTableBuilder("SampleData1")
         .Column("1")
         .Column("2")
         .Column("3")
@@ -84,7 +84,7 @@ public sealed partial class PlaybackSettingViewModel : IHeaderItemAware, IDispos
         .Row("", "", "B1")
         .Build();
     
-    private static readonly DataTable StaticSampleData2 = new DataTableBuilder()
+    private static readonly DataTable StaticSampleData2 = new DataTableBuilder("SampleData2")
         .Column("1")
         .Column("2")
         .Column("3")
@@ -93,7 +93,7 @@ public sealed partial class PlaybackSettingViewModel : IHeaderItemAware, IDispos
         .Row("", "", "B1")
         .Build();
     
-    private static readonly DataTable StaticSampleData3 = new DataTableBuilder()
+    private static readonly DataTable StaticSampleData3 = new DataTableBuilder("SampleData3")
         .Column("1")
         .Column("2")
         .Column("3")

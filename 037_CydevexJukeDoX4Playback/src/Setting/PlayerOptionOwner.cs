@@ -9,7 +9,7 @@ namespace Cydevex.JukeDoX4.Playback.Setting;
 /// The generator emits InternalCurrentValue from PlayerOption.CurrentValue; every property below
 /// reads it and replaces it whole, so no setter mutates the record in place.
 /// </summary>
-[RecordObservableMember(typeof(PlayerOption), nameof(PlayerOption.CurrentValue), "Internal")]
+[RecordObservableMember(typeof(PlayerOption), nameof(PlayerOptionOwner.CurrentValue), "Internal")]
 public sealed class PlayerOptionOwner
     : OptionsOwner<PlayerOption> {
     /// <summary>

@@ -11,7 +11,7 @@ using Cydevex.SourceGenerators.Logging;
 
 namespace Cydevex.JukeDoX4.Playback.Setting
 {
-    [Logging("StaticLogger", fieldName: "_logger")]
+    [Logging("StaticLogger", "_logger")]
     [Disposable("_d")]
     public sealed partial class PlayerSettingViewModel : IHeaderItemAware, IDisposable
     {
@@ -34,8 +34,7 @@ namespace Cydevex.JukeDoX4.Playback.Setting
         public PlayerOptionOwner Setting { get; }
 
         /// <summary>
-        /// One list feeds the Alsa, OpenAl and CoreAudio combo boxes, so their saved selections are
-        /// indexes into this list.
+        /// The player types offered for PlayerType: Wasapi, DirectShow and Wave.
         /// </summary>
         public IReadOnlyList<string> AudioDevices { get; } =
             Cydevex.Extensions.Windows.Audio.Player.WavePlayerFactory.AudioDevices;

@@ -5,14 +5,11 @@ using Prism.Services.Dialogs;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.Audio.Recording;
-using Cydevex.Extensions.Collections.Generic;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.WPF.Dialogs;
-using Cydevex.Extensions.WPF.Extensions;
-using Cydevex.JukeDoX4.Recording.Options.Format;
 using Cydevex.JukeDoX4.Recording.Options.Splitting;
 using Cydevex.JukeDoX4.Recording.Setting;
 using Cydevex.SourceGenerators.Disposable;
@@ -170,7 +167,7 @@ public sealed partial class RecordingDialogViewModel
         // The edit list is exposed as a property so it can act as the list input of CombineLatest.
         // Adding or removing entries then rebuilds the list splitter and the add/remove command
         // states.
-        var tmpTextListUpdate = SplitterTextList.ToReadOnlyReactivePropertySlim().AddTo(_d);
+        var tmpTextListUpdate = SplitterTextList.CollectionChangedAsObservable().Select(_ => (IReadOnlyList<string>)SplitterTextList.ToArray()).ToReadOnlyReactivePropertySlim<IReadOnlyList<string>>(SplitterTextList.ToArray()).AddTo(_d);
         TextSplitter = SplitterName.CombineLatest(SplitterText, CutAtStart, CutAtEnd, Merge, ToTextSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
         TextListSplitter = SplitterName.CombineLatest(tmpTextListUpdate, CutAtStart, CutAtEnd, Merge, ToTextListSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
         RegexSplitter = SplitterName.CombineLatest(SplitterRegex, CutAtStart, CutAtEnd, Merge, ToRegexSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
@@ -496,7 +493,7 @@ public sealed partial class RecordingDialogViewModel
         var result = WpfFileDialog.ShowSaveFileDialog(dialog =>
         {
             dialog.Title = "録音ファイル";
-            dialog.Filter = $"{codec.Name}(*.{codec.Extension})|*{codec.Extension}";
+            dialog.Filter = $"{codec.Name}(*{codec.Extension})|*{codec.Extension}";
             dialog.AddExtension = true;
             dialog.DefaultExt = codec.Extension;
             dialog.InitialDirectory = Model.SaveFileOption.SaveFolder.Value;

@@ -75,7 +75,7 @@ public sealed record RecordingUnit(
             name = variable.Apply(name, this);
         }
 
-        RecordingFileTemplateVariable.CleanInvalidTag(name);
+        name = RecordingFileTemplateVariable.CleanInvalidTag(name);
 
         // Invalid characters become '-'. The codec extension is appended afterwards, so its
         // characters are never replaced.

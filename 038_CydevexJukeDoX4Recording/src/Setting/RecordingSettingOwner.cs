@@ -23,7 +23,7 @@ namespace Cydevex.JukeDoX4.Recording.Setting;
 [
     RecordObservableMember(
         typeof(RecordingSetting),
-        nameof(RecordingSetting.CurrentValue),
+        nameof(RecordingSettingOwner.CurrentValue),
         "Internal",
         false
     )

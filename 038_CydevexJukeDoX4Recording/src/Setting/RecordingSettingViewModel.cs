@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Runtime.Serialization;
 
-using JukeDoX4.Shared.ViewModels;
 
 using Cydevex.Extensions.Audio.Recording;
 using Cydevex.Extensions.Logging;

@@ -221,7 +221,7 @@ public sealed class TableRecordingSource : IRecordingSource
         /// </summary>
         private static bool IsGroup(TableRecordingItemSource current, TableRecordingItemSource prev, RecordingSplitParameter parameter)
         {
-            switch (parameter.TareRecordingSplitOption)
+            switch (parameter.TableRecordingSplitOption)
             {
                 case TableRecordingSplitOption.All when parameter.EnableSplitter:
                     return current.SplitGroup == prev.SplitGroup;

@@ -1,3 +1,5 @@
+using Cydevex.Extensions.Text;
+using Cydevex.JukeDoX4.Recording.Options;
 using Cydevex.JukeDoX4.Recording.Options.Chapter;
 using Cydevex.JukeDoX4.Recording.Options.File;
 using Microsoft.Extensions.Primitives;
@@ -14,4 +16,19 @@ internal sealed record TextRecordingItemSource(
     RecordingItemTextProperty TextProperty,
     bool FirstInChapter,
     int SplitGroup
-);
+)
+{
+    /// <summary>
+    /// Blank pieces become null and are dropped. The first piece of a chapter clears the reading
+    /// state.
+    /// </summary>
+    public RecordingItem? ToRecordingItem()
+    {
+        if (StringSegment.IsNullOrWhiteSpace())
+        {
+            return null;
+        }
+
+        return new RecordingItem(StringSegment, FirstInChapter);
+    }
+}

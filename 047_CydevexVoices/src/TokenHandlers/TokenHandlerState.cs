@@ -37,6 +37,15 @@ public sealed class TokenHandlerState
     }
 
     /// <summary>
+    /// すべての値とロックを消去する
+    /// </summary>
+    public void Clear()
+    {
+        _values.Clear();
+        _locks.Clear();
+    }
+
+    /// <summary>
     /// キーのロックを設定・解除し、変更前にロックされていたかを返す
     /// </summary>
     public bool SetLock(Guid key, bool locked)

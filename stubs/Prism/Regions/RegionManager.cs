@@ -3,7 +3,8 @@
 // (xmlns:prism="clr-namespace:Prism.Regions;assembly=Prism", prism:RegionManager.RegionName="Tag").
 // Like Prism's region view registry, the registrations are shared by every RegionManager, so a
 // view reaches the region whether it is registered before or after the region appears. A
-// ContentControl shows the first view, an ItemsControl or a Panel holds all of them.
+// ContentControl shows the first view, an ItemsControl or a Panel holds all of them. A view with no
+// DataContext gets its view model through ViewModelLocationProvider.
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Ioc;
@@ -35,7 +36,12 @@ public class RegionManager : IRegionManager
     /// </summary>
     public IRegionManager RegisterViewWithRegion(string regionName, Type viewType)
     {
-        Func<object> createView = () => _containerProvider.Resolve(viewType);
+        Func<object> createView = () =>
+        {
+            var view = _containerProvider.Resolve(viewType);
+            Prism.Mvvm.ViewModelLocationProvider.AutoWire(view);
+            return view;
+        };
         DependencyObject[] targets;
         lock (Sync)
         {

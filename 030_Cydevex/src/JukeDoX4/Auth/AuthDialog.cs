@@ -1,4 +1,3 @@
- using Cydevex.Extensions.Collections.Generic;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.WPF.Dialogs;

@@ -4,8 +4,13 @@ using Ookii.Dialogs.Wpf;
 using Prism.Ioc;
 using Prism.Modularity;
 using Cydevex.Extensions.Authentication;
-using Cydevex.Extensions.Collections.Generic;
+using Cydevex.Extensions.Diagnostics;
+using Cydevex.Extensions.Interaction;
 using Cydevex.Extensions.Modularity;
+using Cydevex.Extensions.Windows;
+using Cydevex.Extensions.Windows.Management;
+using Cydevex.Extensions.WPF.Ioc;
+using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.JukeDoX;
 using Cydevex.JukeDoX.Auth;
@@ -13,6 +18,8 @@ using Cydevex.JukeDoX4.Authentication;
 using Cydevex.JukeDoX4.Authentication.HTTP;
 using Cydevex.JukeDoX4.Authentication.Offline;
 using Cydevex.JukeDoX4.Authentication.Online;
+using Cydevex.JukeDoX4.Authentication.Types;
+using Cydevex.JukeDoX4.Auth.Online;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -132,18 +139,43 @@ public sealed class AuthModule : IModule, IStaticModule, IInitializer, IFinalize
     }
 
     /// <inheritdoc/>
-    public void OnInitialized(IContainerProvider containerProvider)
+    public void RegisterTypes(IContainerRegistry containerRegistry)
     {
+        containerRegistry.RegisterJsonOption<AuthenticationOption, AuthenticationOptionOwner>();
+        containerRegistry.RegisterSingleton<IHardwareIdProvider, HardwareIdProvider>();
+        containerRegistry.RegisterSingleton<IMail, Mail>();
+        containerRegistry.RegisterSingleton<ComputerIdStore>();
+        containerRegistry.RegisterSingleton<AuthIdStore>();
+        containerRegistry.RegisterInstance(new AuthMiscInformation
+        {
+            Version = ApplicationInfo.MainAssemblyVersion ?? new Version(),
+            Windows = Environment.OSVersion.VersionString,
+            Host = Environment.MachineName,
+            WindowsUser = Environment.UserName,
+        });
+        containerRegistry.RegisterSingleton<ISecurity, Security>();
+        containerRegistry.RegisterSingleton<IAuthDialog, AuthDialog>();
+        containerRegistry.RegisterSingletonEx<OnlineAuthenticator, OnlineAuthenticator, IAuthenticationDataProvider, ICachedAuthenticationDataProvider>();
+        containerRegistry.RegisterSingletonEx<OfflineAuthenticator, OfflineAuthenticator, IAuthenticationDataProvider, ICachedAuthenticationDataProvider>();
+        containerRegistry.RegisterSingletonEx<Authenticator, Authenticator, IProductGradeProvider<Grade>>();
+
         // Typed HTTP clients are registered through the service collection so each service
-        // receives a managed HttpClient.
-        containerProvider.Resolve<IServiceCollectionRegistrator>()
-            .ServiceCollection(collection =>
+        // receives a managed HttpClient. AuthenticationOption.LicenseServer, when set, points the
+        // licence requests at another server.
+        containerRegistry.ServiceCollection(collection =>
         {
             collection.AddHttpClient<DongleHttpService>();
-            collection.AddHttpClient<AdminActionHttpService>();
-            collection.AddHttpClient<UserActionHttpService>();
+            collection.AddHttpClient<UserActionHttpService>((serviceProvider, client) =>
+            {
+                if (serviceProvider.GetRequiredService<AuthenticationOptionOwner>().CurrentValue.LicenseServer is { } server)
+                    client.BaseAddress = new Uri(server);
+            });
         });
+    }
 
+    /// <inheritdoc/>
+    public void OnInitialized(IContainerProvider containerProvider)
+    {
         // メニューの追加
         // ユーザー認証
         containerProvider.Resolve<ISettingViewRegistrator>()
@@ -180,7 +212,8 @@ public sealed class AuthModule : IModule, IStaticModule, IInitializer, IFinalize
                 "オフラインユーザー認証", SettingViewGroup.None, 20, null, false, AlwaysTrueAvailability.Instance,
                 [
                     new SettingViewDescriptor("オフライン認証実行", SettingViewGroup.None, 21, "OfflineActivation", false, AlwaysTrueAvailability.Instance),
-                    new SettingViewDescriptor("認証結果", SettingViewGroup.None, 22, "OfflineCacheList", false, AlwaysTrueAvailability.Instance)
+                    new SettingViewDescriptor("認証結果", SettingViewGroup.None, 22, "OfflineCacheList", false, AlwaysTrueAvailability.Instance),
+                    new SettingViewDescriptor("オフライン認証の手順", SettingViewGroup.None, 23, "HowTo", false, AlwaysTrueAvailability.Instance)
                 ]
                 ));
     }

@@ -5,7 +5,7 @@ public sealed record DocxLoaderSetting
     /// <summary>
     /// Names which loader reads word-processor files.
     /// </summary>
-    public required string PreferredLoader
+    public string PreferredLoader
     {
         get;
 

@@ -68,7 +68,7 @@ public sealed class DocxAsTextLoader : IDocumentDataLoader
 					// Each model chapter becomes a text chapter whose body is the chapter's string
 					// form, keeping its level and title.
 					TextChapterSource[] array = (from x in DocxApi.ConvertToModel(doc, option).EnumerateChapters()
-												select new TextChapterSource(x.ToString()!, x.Level, x.Title, isMultipleTitle: false, isPhoneme: false, isModelChapter: true)).ToArray();
+												select new TextChapterSource(x.ToString()!, x.Level, x.Title, false, false, true)).ToArray();
 					IDocumentData value = new OutlineDocumentData(documentOrigin, array, metadata, rubies, _outlineDocumentChapterHandler);
 					return new ValueTask<IDocumentData?>(value);
 				}

@@ -4,7 +4,7 @@ namespace Cydevex.JukeDoX4.Exports.Daisy.Generator.Audio;
 
 public sealed record AudioFilePointer
 {
-    public AudioFilePointer(Daisy2AudioModel model, string key, Daisy2AudioElement audioWriterEntry)
+    public AudioFilePointer(Daisy2AudioModel model, string key, Daisy2AudioElement? audioWriterEntry = null)
     {
         Model = model;
         Key = key;
@@ -15,7 +15,7 @@ public sealed record AudioFilePointer
 
     public string Key { get; }
 
-    public Daisy2AudioElement AudioWriterEntry { get; }
+    public Daisy2AudioElement? AudioWriterEntry { get; }
 
     /// <summary>
     /// Adds the audio to the shared Model and returns a new pointer to it. This pointer is left

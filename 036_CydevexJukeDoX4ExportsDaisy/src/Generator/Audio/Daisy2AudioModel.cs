@@ -1,7 +1,6 @@
 using System.IO;
 using NAudio.Wave;
 using Cydevex.Extensions.Audio.Recording;
-using Cydevex.Extensions.EnumerableAsync;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Windows.Audio.Recording;

@@ -5,7 +5,7 @@ namespace Cydevex.JukeDoX4.Exports.Daisy.Generator.Smil;
 
 public sealed record SmilFilePointer
 {
-    public SmilFilePointer(Daisy2SmilModel model, string key, Daisy2SmilElementModel element)
+    public SmilFilePointer(Daisy2SmilModel model, string key, Daisy2SmilElementModel? element = null)
     {
         Model = model;
         Key = key;
@@ -16,7 +16,7 @@ public sealed record SmilFilePointer
 
     public string Key { get; }
 
-    public Daisy2SmilElementModel Element { get; }
+    public Daisy2SmilElementModel? Element { get; }
 
     /// <summary>
     /// Returns a new pointer to the added element and leaves this one unchanged. Both share the

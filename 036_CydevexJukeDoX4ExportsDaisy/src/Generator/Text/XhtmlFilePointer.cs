@@ -8,7 +8,7 @@ public sealed record XhtmlFilePointer
     /// Model and Key pass unchanged to every pointer the Append methods return; only Element
     /// changes.
     /// </summary>
-    public XhtmlFilePointer(Daisy2XHtmlModel model, string key, Daisy2XhtmlElementModel element)
+    public XhtmlFilePointer(Daisy2XHtmlModel model, string key, Daisy2XhtmlElementModel? element = null)
     {
         Model = model;
         Key = key;
@@ -19,7 +19,7 @@ public sealed record XhtmlFilePointer
 
     public string Key { get; }
 
-    public Daisy2XhtmlElementModel Element { get; }
+    public Daisy2XhtmlElementModel? Element { get; }
 
     /// <summary>
     /// Each Append leaves this pointer unchanged and returns a new one at the element just added,

@@ -21,7 +21,6 @@ using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.TokenHandlers;
 using ZLogger;
-using TextPosition = Cydevex.Extensions.Text.TextPosition;
 
 namespace Cydevex.JukeDoX4.Playback.LowLevel.Chapter;
 

@@ -16,8 +16,8 @@ public sealed record ChapterPlayResult
         NextPlayback NextPlayback,
         PlaybackResultErrorCode ErrorCode,
         IChapterLike Chapter, 
-        SequentialPlayResult TextResult,
-        TablePlayResult TableResult)
+        SequentialPlayResult TextResult = null,
+        TablePlayResult TableResult = null)
     {
         this.NextPlayback = NextPlayback;
         this.ErrorCode = ErrorCode;

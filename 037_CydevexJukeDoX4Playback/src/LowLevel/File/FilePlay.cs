@@ -247,7 +247,7 @@ public sealed class FilePlay
         // PreviousChapter and the other backward results still start the next chapter from its
         // beginning.
         bool isBackward = result.NextPlayback is NextPlayback.Previous or NextPlayback.PreviousPause;
-        PlayDirection direction = isBackward ? PlayDirection.FromLastOfFirstChapter : PlayDirection.FromFirstOfFirstChapter;
+        PlayDirection direction = isBackward ? PlayDirection.FromLastOfLastChapter : PlayDirection.FromFirstOfFirstChapter;
 
         // Finish, NextDocument and PreviousDocument always leave the file, whatever the position
         // in the list, so the file list can act on them.

@@ -7,4 +7,4 @@ public sealed record SequentialPlayResult(
     PlaybackMessageKind Message,
     NextPlayback NextPlayback,
     PlaybackResultErrorCode ErrorCode,
-    int? LastTextOffset);
+    int? LastTextOffset = null);

@@ -6,7 +6,6 @@ using Cydevex.Extensions;
 using Cydevex.Extensions.Audio.Recording;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Location;
-using Cydevex.Extensions.Prism.Interaction.Dialogs;
 using Cydevex.Extensions.Text;
 using Cydevex.JukeDoX4.Recording.Setting;
 using Cydevex.SourceGenerators.Disposable;

@@ -36,18 +36,17 @@ public sealed partial class RecordingSaveFolderOption : IDisposable
             .AddTo(_d);
 
         var table = tableOption.TableRecordingSplitOption
-            .Select(x => x != Table.TableRecordingSplitOption.SameFolder)
+            .Select(x => x != Table.TableRecordingSplitOption.All)
             .ToReadOnlyReactivePropertySlim()
             .AddTo(_d);
 
         // Folder mode is on when chapters are split, tables are split other than into the same
         // folder, or splitting is enabled.
-        IsFolderSaveMode = new IObservable<bool>[] { 
+        IsFolderSaveMode = Observables.AnyTrue(
             chapterOption.EnablePerChapter, 
             table, 
             splitterOption.EnableSplitting 
-        }
-        .AnyTrue()
+        )
         .ToReadOnlyReactivePropertySlim()
         .AddTo(_d);
         

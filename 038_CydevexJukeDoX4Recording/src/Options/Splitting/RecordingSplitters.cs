@@ -19,8 +19,8 @@ public static class RecordingSplitters
     public static IRecordingSplitter PeriodSmart = new RegexSplitter("英文文末のピリオド",
             @"(\.(?=\s))|(\.$)",
             cutStart: false, cutEnd: true, merge: true, userDefined: false);
-    public static IRecordingSplitter Question = new TextListSplitter("感嘆符", ["！", "!"], cutStart: false, cutEnd: true, merge: true, userDefined: false);
-    public static IRecordingSplitter Exclamation = new TextListSplitter("疑問符", ["？", "?"], cutStart: false, cutEnd: true, merge: true, userDefined: false);
+    public static IRecordingSplitter Exclamation = new TextListSplitter("感嘆符", ["！", "!"], cutStart: false, cutEnd: true, merge: true, userDefined: false);
+    public static IRecordingSplitter Question = new TextListSplitter("疑問符", ["？", "?"], cutStart: false, cutEnd: true, merge: true, userDefined: false);
     public static IRecordingSplitter 読点 = new TextListSplitter("読点", ["、"], cutStart: false, cutEnd: true, merge: true, userDefined: false);
     public static IRecordingSplitter Comma = new TextListSplitter("カンマ", [","], cutStart: false, cutEnd: true, merge: true, userDefined: false);
     /// <summary>
@@ -38,7 +38,7 @@ public static class RecordingSplitters
     public static IRecordingSplitter 括弧 = new RegexSplitter("括弧で囲まれたテキスト", @"\([^\(\)]*\)", cutStart: true, cutEnd: false, merge: true, userDefined: false);
     public static IRecordingSplitter 全角括弧 = new RegexSplitter("全角括弧で囲まれたテキスト", @"（[^（）]*）", cutStart: true, cutEnd: true, merge: false, userDefined: false);
     public static IRecordingSplitter Quote = new RegexSplitter("クォートで囲まれたテキスト", @"""[^""]*""", cutStart: true, cutEnd: true, merge: false, userDefined: false);
-    public static IRecordingSplitter SingleQuote = new RegexSplitter("シングルクォートで囲まれたテキスト", @"`[^`]*`", cutStart: true, cutEnd: true, merge: false, userDefined: false);
+    public static IRecordingSplitter SingleQuote = new RegexSplitter("シングルクォートで囲まれたテキスト", @"'[^']*'", cutStart: true, cutEnd: true, merge: false, userDefined: false);
 
 
     /// <summary>

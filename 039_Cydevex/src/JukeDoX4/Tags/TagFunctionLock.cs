@@ -43,10 +43,18 @@ public sealed class TagFunctionLock : ITagFunctionLock, IDisposable {
 			.Select(x => x.FunctionTag)
 			.ToReadOnlyReactivePropertySlim(mode: ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
 			.AddTo(_d);
+		// Tags are ignored whenever the grade lacks FunctionTag, so tags are read as plain text
+		// under such a grade. Until the first grade arrives tags are ignored.
+		IgnoreTag = Available
+			.Select(x => !x)
+			.ToReadOnlyReactivePropertySlim(true, ReactivePropertyMode.DistinctUntilChanged | ReactivePropertyMode.RaiseLatestValueOnSubscribe)
+			.AddTo(_d);
 		return;
 	}
 	/// <inheritdoc/>
 	public IReadOnlyReactiveProperty<bool> Available { get; }
+	/// <inheritdoc/>
+	public IReadOnlyReactiveProperty<bool> IgnoreTag { get; }
 
 	/// <inheritdoc/>
 	public void Dispose() {

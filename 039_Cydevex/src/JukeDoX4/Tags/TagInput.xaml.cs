@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Cydevex.Extensions.WPF;
-using Cydevex.Extensions.WPF.Base.Mvvm;
 
 namespace Cydevex.JukeDoX4.Tags;
 

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Runtime.Serialization;
 
-using Prism.Commands;
-
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 

@@ -22,8 +22,8 @@ public sealed partial class ComputerInfoViewModel : IHeaderItemAware
     /// <param name="computerIdStore">コンピューターIDを格納するクラス</param>
     public ComputerInfoViewModel(ComputerIdStore computerIdStore)
     {
-        // The store is exposed as is. The view binds BiosMaker, BiosSerialNumber and
-        // NetworkInterfaceId one-way into read-only boxes.
+        // The store is exposed as is. The view shows ComputerId and the cached hardware id in
+        // read-only boxes and lets the hardware id be chosen among the candidates.
         ComputerIdStore = computerIdStore;
     }
     

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Cydevex.Extensions.WPF.Prism.Modularity;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Prism.Ioc;
@@ -10,8 +9,6 @@ using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.WPF.Collection;
 using Cydevex.Extensions.IO;
-using Cydevex.Extensions.WPF.IO;
-using Cydevex.Extensions.WPF.Prism.Services.Dialogs;
 using Cydevex.Extensions.WPF.ViewModels;
 using Cydevex.JukeDoX4.Authentication.Offline;
 using Cydevex.SourceGenerators.Disposable;

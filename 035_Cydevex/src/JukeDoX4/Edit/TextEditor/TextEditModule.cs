@@ -1,8 +1,15 @@
 using Prism.Ioc;
 using Prism.Modularity;
+using Cydevex.Documents.Editor;
 using Cydevex.Extensions.Modularity;
+using Cydevex.Extensions.WPF.Ioc;
 using Cydevex.Extensions.WPF.Prism.Initializing;
+using Cydevex.Extensions.WPF.Prism.Ioc;
+using Cydevex.Extensions.WPF.TextEditor.Highlight;
+using Cydevex.Extensions.WPF.TextEditor.Position;
 using Cydevex.JukeDoX4.Edit.TextEditor.Chapter;
+using Cydevex.JukeDoX4.Edit.TextEditor.Highlight;
+using Cydevex.JukeDoX4.Edit.TextEditor.Setting;
 
 namespace Cydevex.JukeDoX4.Edit.TextEditor;
 
@@ -22,6 +29,19 @@ public sealed class TextEditModule : IModule, IStaticModule, IInitializer
     /// </summary>
     public void InitializeAfterShowMainWindow(IContainerProvider containerProvider)
     {
+    }
+
+    /// <summary>
+    /// The chapter selector and the highlight and position relays are single instances, so the
+    /// editor, the chapter list and the playback service all share them.
+    /// </summary>
+    public void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        containerRegistry.RegisterJsonOption<TextEditSetting, TextEditSettingOwner>();
+        containerRegistry.RegisterSingleton<TextEditorHighlight>();
+        containerRegistry.RegisterSingleton<TextEditorPosition>();
+        containerRegistry.RegisterSingletonEx<ChapterSelector, ChapterSelector, ITextDocumentContext>();
+        containerRegistry.RegisterSingleton<HighlightingDefinitionProvider>();
     }
 
     public void OnInitialized(IContainerProvider containerProvider)

@@ -3,6 +3,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.Options;
 using Cydevex.Extensions.Text.Tags;
+using Cydevex.Extensions.WPF.TextEditor.Highlight;
 using Cydevex.JukeDoX4.Edit.DataGrid.Setting;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -22,7 +23,7 @@ public sealed class HighlightingDefinitionProvider : IDisposable
         HighlightingDefinition = settingOwner.ObserveCurrentAndChange()
                                              .Select(x => x.TagColor)
                                              .Select(x => ResultSelector(tagRegistry.Tags, x))
-                                             .ToReadOnlyReactivePropertySlim<IHighlightingDefinition>(new HighlightingDefinition())
+                                             .ToReadOnlyReactivePropertySlim<IHighlightingDefinition>(new HighlightingDefinition("JukeDoX4TagHighlight"))
                                              .AddTo(_d);
     }
 
@@ -52,6 +53,6 @@ public sealed class HighlightingDefinitionProvider : IDisposable
             // definition that colours nothing.
             highlightRuleSet.Rules.Add(new HighlightingRule { Regex = new Regex(tag.Pattern), Color = highlightColor });
         }
-        return new HighlightingDefinition(highlightRuleSet, highlightColors);
+        return new HighlightingDefinition("JukeDoX4TagHighlight", highlightRuleSet, highlightColors);
     }
 }

@@ -21,7 +21,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using static Cydevex.Extensions.Collections.ObjectModel.ConvertedReadonlyObservableListHelper;
-using static Cydevex.Extensions.WPF.Collection.NotifyCollectionChangedExtension;
+using static Cydevex.Extensions.WPF.Collection.SafeBindableHelper;
 
 namespace Cydevex.JukeDoX4.Edit.DataGrid.Selector;
 

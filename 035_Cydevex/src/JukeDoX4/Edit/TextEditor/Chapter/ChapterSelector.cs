@@ -116,7 +116,7 @@ public sealed partial class ChapterSelector : ITextDocumentContext
         IObservable<bool> isNotSaving = IsSaving.Select(x => !x); 
         
         // Saving is allowed only while no save is running and a document is selected.
-        CanSave = new[] { isNotSaving, document }.AllTrue().ToReadOnlyReactivePropertySlim().AddTo(_d);
+        CanSave = Observables.AllTrue(isNotSaving, document).ToReadOnlyReactivePropertySlim().AddTo(_d);
 
         // This runs before the chapter handler, because changing the document also picks that
         // document's chapter.

@@ -48,7 +48,7 @@ public sealed partial class ChapterSelectorViewModel : BindableBase
             .AddTo(_d);
 
         ToggleCheck = new ReactiveCommand()
-            .WithSubscribe(OnToggleCheck, AddTo)
+            .WithSubscribe(OnToggleCheck, d => d.AddTo(_d))
             .AddTo(_d);
         SelectAll = new ReactiveCommand()
             .WithSubscribe(chapterSelector.SelectAll)

@@ -417,17 +417,17 @@ public sealed partial class TextEditControlViewModel : BindableBase, IAutoSelect
 			yield return new ToolBarSplitterSource();
 
 			//ファイルを録音
-			yield return new ToolBarButtonSource("ファイル", JukeDoX4Icons.RecordSelectedFile, "選択中のファイルを再生", ps.RecordSelectedFile)
+			yield return new ToolBarButtonSource("ファイル", JukeDoX4Icons.RecordSelectedFile, "選択中のファイルを録音", ps.RecordSelectedFile)
 				.AddTo(_d);
 
 			yield return new ToolBarSplitterSource();
 
 			//見出しを録音
-			yield return new ToolBarButtonSource("見出し", JukeDoX4Icons.RecordTextChapter, "選択中の見出しを再生", ps.RecordTextChapter)
+			yield return new ToolBarButtonSource("見出し", JukeDoX4Icons.RecordTextChapter, "選択中の見出しを録音", ps.RecordTextChapter)
 				.AddTo(_d);
 
 			//チェック見出しを録音
-			yield return new ToolBarButtonSource("チェック見出し", JukeDoX4Icons.RecordCheckedTextChapters, "チェックを付けた見出しを再生", ps.RecordCheckedTextChapters)
+			yield return new ToolBarButtonSource("チェック見出し", JukeDoX4Icons.RecordCheckedTextChapters, "チェックを付けた見出しを録音", ps.RecordCheckedTextChapters)
 				.AddTo(_d);
 		}
 	}

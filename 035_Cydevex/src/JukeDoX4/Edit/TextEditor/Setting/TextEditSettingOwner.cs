@@ -16,7 +16,7 @@ using System.Windows.Media;
 /// <summary>
 /// 文書編集のテキストについて設定項目を定義する
 /// </summary>
-[RecordObservableMember(typeof(TextEditSetting), "CurrentValue", "Internal", hasFieldTarget: false)]
+[RecordObservableMember(typeof(TextEditSetting), "CurrentValue", "Internal")]
 public sealed class TextEditSettingOwner(JsonSettingRegistry settingRegistry) : OptionsOwner<TextEditSetting> (settingRegistry)
 {
     /// <summary>

@@ -1,0 +1,12 @@
+namespace Cydevex.JukeDoX;
+
+/// <summary>
+/// 設定画面のグループを表します。
+/// </summary>
+public enum SettingViewGroup
+{
+    None,
+    Playback,
+    Player,
+    Voice,
+}

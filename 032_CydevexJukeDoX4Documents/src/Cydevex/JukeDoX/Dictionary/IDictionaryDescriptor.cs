@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Cydevex.Voices.Dictionary.Import;
+
+namespace Cydevex.JukeDoX.Dictionary;
+
+/// <summary>
+/// 辞書を表します。
+/// </summary>
+public interface IDictionaryDescriptor
+{
+    /// <summary>
+    /// 辞書の名前を取得します。
+    /// </summary>
+    string Name { get; }
+
+    /// <summary>
+    /// 項目を辞書に取り込むダイアログを表示します。
+    /// </summary>
+    void ShowImportDialog(IReadOnlyList<IImportableDictionaryEntry> entries);
+}
