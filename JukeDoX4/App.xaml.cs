@@ -4,7 +4,9 @@ using Cydevex.Extensions.Interaction;
 using Cydevex.Extensions.Modularity;
 using Cydevex.Extensions.MorphologicalAnalysis;
 using Cydevex.Extensions.Windows;
+using Cydevex.Extensions.Audio.Player;
 using Cydevex.Extensions.Processing;
+using Cydevex.Extensions.Windows.Audio.Player;
 using Cydevex.Extensions.Windows.Audio.Ioc;
 using Cydevex.Extensions.Windows.Ioc;
 using Cydevex.Extensions.WPF.Prism.Dialogs;
@@ -12,6 +14,8 @@ using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.JukeDoX;
 using Cydevex.JukeDoX.Auth;
+using Cydevex.Voices.Sapi;
+using Cydevex.Voices.WinRT;
 using Prism.DryIoc;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -51,6 +55,8 @@ public partial class App : Application
             services.AddKuromoji();
             services.AddNAudio();
             services.AddPathExtractor();
+            services.AddSapiVoice();
+            services.AddWinRtVoice();
         });
         // ビューは命名規則で見つけたビューモデルをコンテナーから受け取る。
         ViewModelLocationProvider.SetDefaultViewModelFactory((_, type) => container.Resolve(type));
@@ -60,6 +66,7 @@ public partial class App : Application
         container.RegisterSingleton<IUserAuthDialog, UserAuthDialog>();
         container.RegisterSingleton<ILockProcessService, LockProcessService>();
         container.RegisterSingleton<IShell, Shell>();
+        container.RegisterSingleton<ISimplePlayer, SimplePlayer>();
 
         _modules = Modules.Create();
         container.RegisterInstance(new ViewFactory(container, _modules));

@@ -7,6 +7,11 @@ using Cydevex.JukeDoX4.Exports.Daisy;
 using Cydevex.JukeDoX4.Playback;
 using Cydevex.JukeDoX4.Recording;
 using Cydevex.JukeDoX4.Tags;
+using Cydevex.JukeDoX4.Translation.Azure;
+using Cydevex.JukeDoX4.Voices;
+using Cydevex.JukeDoX4.Voices.Azure;
+using Cydevex.JukeDoX4.Voices.FS;
+using Cydevex.JukeDoX4.Voices.HitVoice;
 using Prism.Modularity;
 
 namespace Cydevex.JukeDoX4;
@@ -25,6 +30,11 @@ internal static class Modules
         new DocumentModule(),
         new XDoc2TextModule(),
         new TagModule(),
+        new VoicesModule(),
+        new AzureTranslationModule(),
+        new AzureVoiceModule(),
+        new FsVoiceModule(),
+        new HitVoiceModule(),
         new TextEditModule(),
         new DataGridEditModule(),
         new PlaybackModule(),

@@ -4,7 +4,6 @@ using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.Voices;
 using Cydevex.Voices.HitVoice;
 using Cydevex.Voices.HitVoice.Setting;
-using Cydevex.Voices.HitVoice.V4.Types;
 using Cydevex.Voices.Setting;
 using System;
 

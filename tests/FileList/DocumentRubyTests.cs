@@ -42,6 +42,14 @@ public sealed class DocumentRubyTests
     {
         public string Name { get; } = name;
 
+        public int Priority => 0;
+
+        public DictionaryType DictionaryType => DictionaryType.Sapi;
+
+        public string Description => "";
+
+        public string NavigateName => "";
+
         public List<IImportableDictionaryEntry> Imported { get; } = [];
 
         public void ShowImportDialog(IReadOnlyList<IImportableDictionaryEntry> entries) => Imported.AddRange(entries);
@@ -54,5 +62,7 @@ public sealed class DocumentRubyTests
         public (string?, string?, IDictionaryDescriptor?) Shown { get; private set; }
 
         public void ShowDictionary(string? word, string? reading, IDictionaryDescriptor? descriptor) => Shown = (word, reading, descriptor);
+
+        public void ShowDictionary(DictionaryType dictionaryType) => throw new NotSupportedException();
     }
 }

@@ -3,7 +3,6 @@ using Prism.Mvvm;
 using Reactive.Bindings;
 using Cydevex.Extensions.WPF.ViewModels;
 using Cydevex.Voices;
-using Cydevex.Voices.Information;
 
 namespace Cydevex.JukeDoX4.Voices.Information;
 

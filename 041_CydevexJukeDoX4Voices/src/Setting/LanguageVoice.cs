@@ -82,7 +82,7 @@ public sealed partial class LanguageVoice : IDisposable
 
     try
     {
-      var result = settingRegistry.Load<Dictionary<LanguageTag, string>>(name, OptionsOwnerJsonSerializerOptions.Default);
+      var result = settingRegistry.Load<Dictionary<LanguageTag, string>>(name);
       _logger.OnDebug()?.ZLogDebug($"言語-音声設定ファイル読み込み。");
       return result;
     }
@@ -102,7 +102,7 @@ public sealed partial class LanguageVoice : IDisposable
 
     try
     {
-      SettingRegistry.Save(name, LanguageVoices, OptionsOwnerJsonSerializerOptions.Default);
+      SettingRegistry.Save(name, LanguageVoices);
       _logger.OnDebug()?.ZLogDebug($"言語-音声設定ファイル書き込み。");
     }
     catch (Exception e)

@@ -106,7 +106,7 @@ public sealed partial class VoiceSettingViewModel : BindableBase, IDisposable
 
             void Command()
             {
-                dictionaryService.ShowDictionary(dictionaryDescriptor: dictionaryDescriptor);
+                dictionaryService.ShowDictionary(null, null, dictionaryDescriptor);
             }
         }
     }
@@ -121,7 +121,7 @@ public sealed partial class VoiceSettingViewModel : BindableBase, IDisposable
 
     public VoiceTestPlay VoiceTestPlay { get; }
 
-    public IObservableList<LanguageVoiceItem> LanguageVoices { get; }
+    public IReadonlyObservableList<LanguageVoiceItem> LanguageVoices { get; }
 
 
     public ReadOnlyReactivePropertySlim<IReadOnlyList<MenuItemSource>> DictionaryItems { get; }

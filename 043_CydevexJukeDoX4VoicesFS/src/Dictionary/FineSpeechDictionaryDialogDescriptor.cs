@@ -65,10 +65,10 @@ public sealed class FineSpeechDictionaryDialogDescriptor : IDictionaryDescriptor
         using var context = provider.Open(true);
         var dataStore = context.Current;
 
-        var importService = new VoiceDictionaryImportService(dataStore);
+        IDictionaryImportService importService = new VoiceDictionaryImportService(dataStore);
 
         var values = await importService
-            .Convert(entries)
+            .Convert(entries, System.Threading.CancellationToken.None)
             .ToArrayAsync();
 
         var importTargets = _dictionaryImportDialogService.ShowSelectImportActionDialog(values);
@@ -76,7 +76,7 @@ public sealed class FineSpeechDictionaryDialogDescriptor : IDictionaryDescriptor
         // A null result skips both the import and the save, so nothing is written.
         if (importTargets != null)
         {
-            await importService.Import(importTargets);
+            await importService.Import(importTargets, System.Threading.CancellationToken.None);
             // Saved only after the whole import has finished, so entries converted earlier are
             // written together.
             dataStore.SaveChanges(false);

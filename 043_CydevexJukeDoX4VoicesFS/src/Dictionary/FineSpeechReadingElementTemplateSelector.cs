@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cydevex.Voices.FS.Dictionary.Reading;
+using Cydevex.Voices.FS.Dictionary;
 
 namespace Cydevex.JukeDoX4.Voices.FS.Dictionary;
 

@@ -9,16 +9,13 @@ using Ookii.Dialogs.Wpf;
 using Prism.Mvvm;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
-using Cydevex.Extensions.Collections.Generic;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.DataStore;
-using Cydevex.Extensions.Disposable;
 using Cydevex.Extensions.EnumeratedType;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Text;
 using Cydevex.Extensions.WPF.Dialogs;
-using Cydevex.Extensions.WPF.Reactive;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.Dictionary.Import;
@@ -26,7 +23,6 @@ using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.FS;
 using Cydevex.Voices.FS.Dictionary;
 using Cydevex.Voices.FS.Parameters;
-using Cydevex.Voices.FS.Validations;
 using Cydevex.JukeDoX.Dictionary;
 
 namespace Cydevex.JukeDoX4.Voices.FS.Dictionary;
@@ -62,7 +58,7 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         // reading.
         var reading = dictionaryEditorContext.Reading.Value.IsNotNullOrEmpty() ? dictionaryEditorContext.Reading.Value : word;
         reading = VoiceDictionaryEntryEditor.FixReading(reading);
-        var editor = new VoiceDictionaryEntryEditor(word, reading, UserDicWordKind.ProperNoun);
+        var editor = new VoiceDictionaryEntryEditor(word, reading, UserDicWordKind.ATTS_D_POS_KOYU_MEISI);
         Editor = new DataStoreEditor<VoiceDictionaryEntry, VoiceDictionaryEntryEditor>(_dataStoreContext, editor).AddTo(_d);
 
         SaveButtonText = Editor.Mode
@@ -153,9 +149,9 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
     }
 
     /// <summary>
-    /// None is kept out of the kinds the user can pick.
+    /// ATTS_D_POS_FIND_ALL (no kind) is kept out of the kinds the user can pick.
     /// </summary>
-    public UserDicWordKind[] Kinds { get; } = Enum.GetValues<UserDicWordKind>().Where(x => x is not UserDicWordKind.None).ToArray();
+    public UserDicWordKind[] Kinds { get; } = Enum.GetValues<UserDicWordKind>().Where(x => x is not UserDicWordKind.ATTS_D_POS_FIND_ALL).ToArray();
 
     public DataStoreEditor<VoiceDictionaryEntry, VoiceDictionaryEntryEditor> Editor { get; }
 
@@ -201,7 +197,7 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         if (fileName == null) return;
         // This exports every item in Editor.Items, including entries the search filter hides.
         var entries = Editor.Items.Select(x => x.Entity).ToArray();
-        await _dictionaryFile.WriteAsync(entries, fileName);
+        await _dictionaryFile.WriteAsync(entries, fileName, CancellationToken.None);
     }
 
     [SuppressMessage("ReSharper", "AsyncVoidMethod")]
@@ -210,11 +206,11 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         var imports = await _dictionaryImportDialogService.OpenDictionaryExportFile().ToArrayAsync();
         // Return early when the dialog yields no files.
         if (imports?.Length <= 0) return;
-        var import = new VoiceDictionaryImportService(_dataStoreContext);
-        var imports2 = await import.Convert(imports).ToArrayAsync();
+        IDictionaryImportService import = new VoiceDictionaryImportService(_dataStoreContext);
+        var imports2 = await import.Convert(imports, CancellationToken.None).ToArrayAsync();
         var imports3 = _dictionaryImportDialogService.ShowSelectImportActionDialog(imports2);
         // A null result from the action dialog imports nothing.
-        if (imports3 is not null) await import.Import(imports3);
+        if (imports3 is not null) await import.Import(imports3, CancellationToken.None);
     }
 
     private void Search(string word, bool enabled)
@@ -222,7 +218,7 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         // Filtering applies only when search is enabled and the text is non-empty; a null filter
         // shows every entry.
         CollectionView.Filter = !string.IsNullOrEmpty(word) && enabled
-            ? new Predicate<object>(o => o is VoiceDictionaryEntry e && Search(e, word))
+            ? new Predicate<object>(o => o is SelectableItem<VoiceDictionaryEntry> { Entity: var e } && Search(e, word))
             : null;
     }
 

@@ -51,8 +51,8 @@ public sealed partial class FsVoiceFileControlViewModel : BindableBase, Extensio
 			.ToReadOnlyReactivePropertySlim(this.Voices.Value.Select(x => x.DisplayName).ToArray())
 			.AddTo(_d);
 		this.Available = SynthesizeSystem.Available;
-		this.IsValidVoiceDirectory = this.SynthesizeSystem.IsValidDll;
-		this.IsValidDllFile = this.SynthesizeSystem.IsValidVoiceDir;
+		this.IsValidVoiceDirectory = this.SynthesizeSystem.IsValidVoiceDir;
+		this.IsValidDllFile = this.SynthesizeSystem.IsValidDll;
 		this.Status = this.SynthesizeSystem.Status;
 
 		// Every command and derived property is added to _d, so all subscriptions end when the

@@ -19,7 +19,7 @@ public sealed class LangParameterParseToListConverter : ValueConverterBase<LangP
     public override LangParameterParse ConvertBackCore(System.Collections.IList? value, System.Type targetType, object? parameter, System.Globalization.CultureInfo culture)
     {
         // The emptiness check is needed because Aggregate without a seed throws on an empty
-        // sequence, so a null or empty selection maps to None instead.
-        return value.IsNullOrEmpty() ? LangParameterParse.None : value!.OfType<LangParameterParse>().Select(x => x).Aggregate((x, y) => x | y);
+        // sequence, so a null or empty selection maps to ATTS_D_SPL_AUTO (no flags) instead.
+        return value.IsNullOrEmpty() ? LangParameterParse.ATTS_D_SPL_AUTO : value!.OfType<LangParameterParse>().Select(x => x).Aggregate((x, y) => x | y);
     }
 }

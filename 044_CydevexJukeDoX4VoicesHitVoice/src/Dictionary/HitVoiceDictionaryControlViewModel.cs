@@ -71,12 +71,12 @@ public sealed partial class HitVoiceDictionaryControlViewModel : BindableBase, I
         // The data store is read from the provider once here; edits, import and the list all work
         // against this one instance.
         this._dataStoreContext = dictionaryEditorContext.VoiceDictionaryDataProvider.Value;
-        // The initial entry always starts as Unkonwn; the word and reading are fixed for that part
+        // The initial entry always starts as 普通名詞; the word and reading are fixed for that part
         // of speech before the editor sees them.
-        string word = HitVoiceEntryEditor.FixWord(dictionaryEditorContext.Word.Value, HitVoiceHinshi.Unkonwn);
+        string word = HitVoiceEntryEditor.FixWord(dictionaryEditorContext.Word.Value, HitVoiceHinshi.普通名詞);
         // When the context has no reading, the fixed word is used as the reading.
-        string reading = HitVoiceEntryEditor.FixReading((dictionaryEditorContext.Reading.Value.IsNotNullOrEmpty() ? dictionaryEditorContext.Reading.Value : word), HitVoiceHinshi.Unkonwn);
-        HitVoiceEntryEditor entryEditor = new HitVoiceEntryEditor(word, reading, HitVoiceHinshi.Unkonwn, new WordOption());
+        string reading = HitVoiceEntryEditor.FixReading((dictionaryEditorContext.Reading.Value.IsNotNullOrEmpty() ? dictionaryEditorContext.Reading.Value : word), HitVoiceHinshi.普通名詞);
+        HitVoiceEntryEditor entryEditor = new HitVoiceEntryEditor(word, reading, HitVoiceHinshi.普通名詞, new WordOption());
         this.Editor = new DataStoreEditor<HitVoiceEntry, HitVoiceEntryEditor>(this._dataStoreContext, entryEditor).AddTo(this._d);
         CollectionViewSource.GetDefaultView(this.Editor.Items).SortDescriptions.Add(new SortDescription("Word", ListSortDirection.Ascending));
         this.SaveButtonText = this.Editor.Mode
@@ -147,7 +147,7 @@ public sealed partial class HitVoiceDictionaryControlViewModel : BindableBase, I
             // Precedence makes this word != null && (Length > 0 & enabled); a null or empty word
             // or a disabled search sets a null filter, which shows every item.
             this.CollectionView.Filter = word != null && word.Length > 0 & enabled
-                ? new Predicate<object>(o => o is HitVoiceEntry hitVoiceEntry && IsContainsWord(hitVoiceEntry, word))
+                ? new Predicate<object>(o => o is SelectableItem<HitVoiceEntry> { Entity: var hitVoiceEntry } && IsContainsWord(hitVoiceEntry, word))
                 : null;
         }).AddTo(this._d);
 

@@ -57,18 +57,18 @@ public sealed class HitVoiceDictionaryDialogDescriptor : IDictionaryDescriptor
         // this method ends, after saving.
         using var dataStoreContext = dataStoreProvider.Open(true);
         var db = dataStoreContext.Current;
-        var importService = new
+        IDictionaryImportService importService = new
             HitVoiceDictionaryImportService(db);
         // Every entry is converted before the dialog opens, so the dialog receives the full list
         // at once.
-        var importEntries = await importService.Convert(entries)
+        var importEntries = await importService.Convert(entries, CancellationToken.None)
             .ToArrayAsync();
 
         var selectedEntries = _dictionaryImportDialogService.ShowSelectImportActionDialog(importEntries);
         // A null selection ends here, so nothing is imported and nothing is saved.
         if (selectedEntries is null) return;
 
-        await importService.Import(selectedEntries);
+        await importService.Import(selectedEntries, CancellationToken.None);
         // Changes are saved once, after the import call has completed.
         db.SaveChanges(false);
     }

@@ -67,11 +67,11 @@ namespace Cydevex.JukeDoX4.Voices.HitVoice.Setting
 		/// <returns><paramref name="value" />を<paramref name="targetType" />に変換したオブジェクト。</returns>
 		public override HitVoiceDelimiters ConvertBackCore(IList value, System.Type targetType, object parameter, CultureInfo culture)
 		{ // ConvertBackCore
-			// A null or empty list maps to None instead of reaching Aggregate, which needs at
+			// A null or empty list maps to no delimiters instead of reaching Aggregate, which needs at
 			// least one element.
 			if (value.IsNullOrEmpty())
 			{
-				return HitVoiceDelimiters.None;
+				return default;
 			}
 			else
 			{

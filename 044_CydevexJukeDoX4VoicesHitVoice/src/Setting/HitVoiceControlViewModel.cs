@@ -46,10 +46,10 @@ public sealed partial class HitVoiceControlViewModel : BindableBase, IHeaderItem
         Voices = voiceProvider.HitVoiceInfos;
         // The group and dictionary commands can execute only while the engine's Available is true.
         // The group commands pass their string parameter straight to ReadSignEditor.
-        SelectGroup = Available.ToReactiveCommand()
+        SelectGroup = Available.ToReactiveCommand<string>()
             .WithSubscribe(ReadSignEditor.OnSelectGroup)
             .AddTo(_d);
-        UnselectGroup = Available.ToReactiveCommand()
+        UnselectGroup = Available.ToReactiveCommand<string>()
             .WithSubscribe(ReadSignEditor.OnUnselectGroup)
             .AddTo(_d);
         ShowDictionary = Available.ToReactiveCommand()
@@ -131,7 +131,7 @@ public sealed partial class HitVoiceControlViewModel : BindableBase, IHeaderItem
     
     async void OnUpdateKindList()
     {
-        await _synthesizeEngine.UpdateVoiceInfos();
+        await _synthesizeEngine.UpdateVoiceInfos(CancellationToken.None);
     }
 
     void OnReset()

@@ -42,10 +42,10 @@ public sealed partial class HitVoiceDetailControlViewModel : BindableBase, IHead
         Voices = voiceProvider.HitVoiceInfos;
         // The group and dictionary commands execute only while Available is true. The group
         // commands forward their string parameter to ReadSignEditor.
-        SelectGroup = Available.ToReactiveCommand()
+        SelectGroup = Available.ToReactiveCommand<string>()
             .WithSubscribe(ReadSignEditor.OnSelectGroup)
             .AddTo(_d);
-        UnselectGroup = Available.ToReactiveCommand()
+        UnselectGroup = Available.ToReactiveCommand<string>()
             .WithSubscribe(ReadSignEditor.OnUnselectGroup)
             .AddTo(_d);
         ShowDictionary = Available.ToReactiveCommand()

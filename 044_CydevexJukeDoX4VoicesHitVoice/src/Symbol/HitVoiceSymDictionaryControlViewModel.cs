@@ -29,8 +29,6 @@ using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.HitVoice;
 using Cydevex.Voices.HitVoice.Settings;
 using Cydevex.Voices.HitVoice.Symbol;
-using Cydevex.Voices.HitVoice.Symbol.Import;
-using static JukeDoX4.Shared.VoiceRebuild.Dictionary.ViewModels.VoiceRebuildDictionaryListEditorControlViewModel;
 using CompositeDisposable = System.Reactive.Disposables.CompositeDisposable;
 
 namespace Cydevex.JukeDoX4.Voices.HitVoice.Symbol;
@@ -45,6 +43,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
 
     private readonly IOptionsMonitor<HitVoiceSetting> _settingOwner;
     private readonly Cydevex.Voices.HitVoice.IHitVoiceSynthesizeEngine _synthesizer;
+    private readonly HitVoiceSynthesizeSystem _synthesizeSystem;
     [IgnoreDataMember] private readonly Microsoft.Extensions.Logging.ILogger<HitVoiceSymDictionaryControlViewModel> _logger =
         LogManager.CreateLogger<HitVoiceSymDictionaryControlViewModel>();
     private readonly IDictionaryFileWriter _dictionaryFileWriter;
@@ -83,7 +82,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
             return;
 
         IDictionaryImportService service =
-            new HitVoiceSymDictionaryImportService(_dataStoreContext, _synthesizer);
+            new HitVoiceSymDictionaryImportService(_dataStoreContext, _synthesizeSystem);
 
         var y = await service
             .Convert(dictionaryEntries, CancellationToken.None)
@@ -103,6 +102,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
         IOptionsMonitor<HitVoiceSetting> settingOwner,
         HitVoiceTestPlay testPlay,
         IHitVoiceSynthesizeEngine synthesizer,
+        HitVoiceSynthesizeSystem synthesizeSystem,
         JsonDictionaryFile dictionaryFileWriter,
         IDictionaryImportDialogService dictionaryImportDialogService,
         DictionaryEditorContext dictionaryEditorContext
@@ -110,6 +110,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
     {
         _settingOwner = settingOwner;
         _synthesizer = synthesizer;
+        _synthesizeSystem = synthesizeSystem;
         _dictionaryImportDialogService = dictionaryImportDialogService;
         _dictionaryEditorContext = dictionaryEditorContext;
         _dictionaryFileWriter = dictionaryFileWriter;
@@ -236,7 +237,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
             .ToReactiveCommand(true)
             .WithSubscribe(async () =>
             {
-                var result = await _synthesizer.ConvertToSymbolAsync(Editor.Editing.Word);
+                var result = await _synthesizer.ConvertToSymbolAsync(Editor.Editing.Word, CancellationToken.None);
 
                 if (result != null)
                 {
@@ -274,7 +275,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
             // A null filter shows every entry. Turning SearchEnabled off therefore shows all items
             // but keeps SearchWord for when it is turned back on.
             CollectionView.Filter = word is { Length: > 0 } && enabled
-                ? o => o is HitVoiceSymEntry e && ApplyFilter(e, word)
+                ? o => o is SelectableItem<HitVoiceSymEntry> { Entity: var e } && ApplyFilter(e, word)
                 : null;
         }
 

@@ -23,7 +23,7 @@ namespace Cydevex.JukeDoX4.Voices.HitVoice.Symbol;
 public sealed class HitVoiceSymbolDictionaryDialogDescriptor : IDictionaryDescriptor
 {
     private readonly IOptionsMonitor<HitVoiceSetting> _settingManager;
-    private readonly PInvokeHitVoiceSynthesizeEngine _synthesizeEngine;
+    private readonly Cydevex.Voices.HitVoice.HitVoiceSynthesizeSystem _synthesizeEngine;
     private readonly IDialogServiceEx _dialogServiceEx;
     private readonly IDictionaryImportDialogService _dictionaryImportDialogService;
     private readonly IServiceProvider _serviceProvider;
@@ -31,7 +31,7 @@ public sealed class HitVoiceSymbolDictionaryDialogDescriptor : IDictionaryDescri
     public int Priority { get; } = 11;
 
 
-    public HitVoiceSymbolDictionaryDialogDescriptor(IOptionsMonitor<HitVoiceSetting> settingManager, PInvokeHitVoiceSynthesizeEngine synthesizeEngine, IDialogServiceEx dialogServiceEx, IDictionaryImportDialogService dictionaryImportDialogService, IServiceProvider serviceProvider)
+    public HitVoiceSymbolDictionaryDialogDescriptor(IOptionsMonitor<HitVoiceSetting> settingManager, Cydevex.Voices.HitVoice.HitVoiceSynthesizeSystem synthesizeEngine, IDialogServiceEx dialogServiceEx, IDictionaryImportDialogService dictionaryImportDialogService, IServiceProvider serviceProvider)
     {
         _settingManager = settingManager;
         _synthesizeEngine = synthesizeEngine;
@@ -60,7 +60,7 @@ public sealed class HitVoiceSymbolDictionaryDialogDescriptor : IDictionaryDescri
         using var context = provider.Open(true);
         var db = context.Current;
 
-        var importService = new Cydevex.Voices.HitVoice.Symbol.HitVoiceSymDictionaryImportService(db, _synthesizeEngine);
+        IDictionaryImportService importService = new Cydevex.Voices.HitVoice.Symbol.HitVoiceSymDictionaryImportService(db, _synthesizeEngine);
 
         // The conversion is fully materialized into an array first, because the dialog needs the
         // complete list before the user picks actions.
@@ -76,6 +76,6 @@ public sealed class HitVoiceSymbolDictionaryDialogDescriptor : IDictionaryDescri
         await importService.Import(actions, CancellationToken.None);
 
         // コミットをする
-        db.SaveChanges(saveImmediately: false);
+        db.SaveChanges(false);
     }
 }

@@ -66,7 +66,7 @@ public sealed class DictionaryImportDialogService
         {
             // Files are read one at a time, in the order returned, and their entries are yielded
             // in that order.
-            var entries = await _compositeDictionaryFileReader.ReadFile(file);
+            var entries = await _compositeDictionaryFileReader.ReadFile(file, CancellationToken.None);
 
             foreach(var entry in entries) 
             {

@@ -12,8 +12,8 @@ public class SampleImportEntry : ObservableObject, IImportEntry
     /// <summary>
     /// A fresh entry starts as new and marked to be added.
     /// </summary>
-    public ImportExistFlag ExistFlag { get; set; } = ImportExistFlag.New;
-    public ImportAction ImportAction { get; set; } = ImportAction.Add;
+    public ImportExistFlag ExistFlag { get; set; } = ImportExistFlag.NotExists;
+    public ImportAction ImportAction { get; set; } = ImportAction.Upsert;
     /// <summary>
     /// By default every ImportAction value is offered, so each entry gets its own full array.
     /// </summary>

@@ -1,9 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cydevex.JukeDoX4.Shared.Extensions;
-using Cydevex.JukeDoX4.Shared.Parser.Habitats.Extensions;
-using Cydevex.JukeDoX4.Voices.Dictionary.AudioProfiles;
-using Cydevex.Voices.Extensions;
 
 namespace Cydevex.JukeDoX4.Voices.Dictionary.Mute;
 

@@ -10,6 +10,7 @@ using Cydevex.Extensions.DataStore;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Cydevex.Extensions.EnumeratedType;
 
 namespace Cydevex.JukeDoX4.Voices.Dictionary.Mute;
@@ -65,16 +66,16 @@ public sealed class MuteDictionaryDialogDescriptor : IDictionaryDescriptor
         var db = context.Current;
 
         // インポート
-        var importService = new MuteDictionaryImportService(db);
+        IDictionaryImportService importService = new MuteDictionaryImportService(db);
 
         // All entries are converted before the dialog opens, so it shows the complete list.
-        var application = await importService.Convert(entries).ToArrayAsync();
+        var application = await importService.Convert(entries, CancellationToken.None).ToArrayAsync();
         var selected = _dictionaryImportDialogService.ShowSelectImportActionDialog(application);
 
         // Null means the dialog was not confirmed; nothing is imported or saved.
         if (selected is not null)
         {
-            await importService.Import(selected);
+            await importService.Import(selected, CancellationToken.None);
 
             // 保存
             db.SaveChanges(false);

@@ -58,8 +58,8 @@ public sealed partial class SapiDictionaryControlViewModel : BindableBase, IDisp
         // Registry languages come first, so the comparer keeps their tags over duplicate known
         // tags. The initial value repeats the same query on the current list so the property is
         // filled before the first change.
-        Languages = languageProvider.Languages.Select(x => x.Concat(KnownLanguageTags.All).Distinct(LanguageTagEqualityComparer.Instance).ToList().AsReadOnly())
-            .ToReadOnlyReactivePropertySlim(languageProvider.Languages.Value.Concat(KnownLanguageTags.All).Distinct(LanguageTagEqualityComparer.Instance).ToList().AsReadOnly())
+        Languages = languageProvider.Languages.Select(x => x.Append(KnownLanguageTags.All).Distinct(LanguageTagEqualityComparer.Instance).ToList().AsReadOnly())
+            .ToReadOnlyReactivePropertySlim<IReadOnlyList<LanguageTag>>(languageProvider.Languages.Value.Append(KnownLanguageTags.All).Distinct(LanguageTagEqualityComparer.Instance).ToList().AsReadOnly())
             .AddTo(_d);
 
         var word = _dictionaryEditorContext.Word.Value;
@@ -266,7 +266,7 @@ public sealed partial class SapiDictionaryControlViewModel : BindableBase, IDisp
         if (!string.IsNullOrEmpty(word) && enabled)
         {
             CollectionView.Filter =
-                o => o is SapiEntry entry && IsMatchSearchWord(entry, word);
+                o => o is SelectableItem<SapiEntry> { Entity: var entry } && IsMatchSearchWord(entry, word);
         }
         else
         {

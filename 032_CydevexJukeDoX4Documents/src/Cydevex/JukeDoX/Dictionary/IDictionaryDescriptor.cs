@@ -14,6 +14,17 @@ public interface IDictionaryDescriptor
     string Name { get; }
 
     /// <summary>
+    /// 辞書の並び順、種類、説明、画面の名前を取得します。
+    /// </summary>
+    int Priority { get; }
+
+    DictionaryType DictionaryType { get; }
+
+    string Description { get; }
+
+    string NavigateName { get; }
+
+    /// <summary>
     /// 項目を辞書に取り込むダイアログを表示します。
     /// </summary>
     void ShowImportDialog(IReadOnlyList<IImportableDictionaryEntry> entries);

@@ -16,4 +16,9 @@ public interface IDictionaryService
     /// 単語と読みを指定して辞書画面を表示します。
     /// </summary>
     void ShowDictionary(string? word, string? reading, IDictionaryDescriptor? descriptor);
+
+    /// <summary>
+    /// 種類を指定して辞書画面を表示します。
+    /// </summary>
+    void ShowDictionary(DictionaryType dictionaryType);
 }

@@ -48,6 +48,11 @@ public sealed class AzureTranslationFunctionLock : IAzureTranslationFunctionLock
 	public IReadOnlyReactiveProperty<bool> Available { get; }
 
 	/// <summary>
+	/// 有効かどうかの読み取り専用反応プロパティを取得する。製品グレードで使用可能なときに有効。
+	/// </summary>
+	public IReadOnlyReactiveProperty<bool> Enabled => Available;
+
+	/// <summary>
 	/// 解放する。
 	/// </summary>
 	public void Dispose()

@@ -3,6 +3,8 @@ using Prism.Modularity;
 using Cydevex.Extensions.Modularity;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.JukeDoX;
+using Cydevex.JukeDoX4.Translation.Azure.Sample;
+using Cydevex.JukeDoX4.Translation.Azure.Setting;
 using Cydevex.Translators.Azure.Translation;
 using Cydevex.Translators.Dictionary;
 
@@ -51,5 +53,12 @@ public sealed partial class AzureTranslationModule : IModule, IStaticModule, IIn
 	/// <param name="containerProvider">コンテナプロバイダー。</param>
 	public void OnInitialized(IContainerProvider containerProvider)
 	{
+		// 設定画面。翻訳機能のロックが利用可否を決める
+		containerProvider.Resolve<ISettingViewRegistrator>()
+			.Register(cp => new SettingViewDescriptor("AzureAI翻訳", SettingViewGroup.None, 1200, nameof(TranslateControl), false,
+				cp.Resolve<AzureTranslationFunctionLock>(),
+				[
+					new SettingViewDescriptor("旧式接続", SettingViewGroup.None, 1201, nameof(NewLegacyProfile), false, cp.Resolve<AzureTranslationFunctionLock>())
+				]));
 	}
 }

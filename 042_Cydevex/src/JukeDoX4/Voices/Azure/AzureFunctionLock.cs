@@ -3,6 +3,7 @@ using Reactive.Bindings.Extensions;
 using Cydevex.Extensions.Authentication;
 using Cydevex.Extensions.Modularity;
 using Cydevex.JukeDoX4.Authentication.Types;
+using Cydevex.SourceGenerators.Disposable;
 using Cydevex.Voices.Azure;
 using System.Reactive.Linq;
 
@@ -33,4 +34,9 @@ public sealed partial class AzureFunctionLock
 
     /// <inheritdoc/>
     public IReadOnlyReactiveProperty<bool> Available { get; }
+
+    /// <summary>
+    /// 有効状態。製品グレードで利用可能なときに有効
+    /// </summary>
+    public IReadOnlyReactiveProperty<bool> Enabled => Available;
 }

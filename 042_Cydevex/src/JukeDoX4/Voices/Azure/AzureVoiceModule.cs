@@ -25,6 +25,7 @@ namespace Cydevex.JukeDoX4.Voices.Azure
 
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            containerProvider.Resolve<ISettingViewRegistrator>().Register(CreateSettingViewDescriptor);
         }
 
         public ModuleDescription ModuleDescription { get; } = ModuleDescription.Create<AzureVoiceModule>("Azure音声合成プラグイン");

@@ -5,6 +5,7 @@ using Cydevex.Voices;
 using Cydevex.Voices.Azure;
 using Cydevex.Voices.Azure.Setting;
 using Cydevex.Voices.Setting;
+using Cydevex.SourceGenerators.Disposable;
 using System.Reactive.Linq;
 
 namespace Cydevex.JukeDoX4.Voices.Azure;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Prism.Ioc;
 using Prism.Services.Dialogs;
@@ -57,18 +58,18 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary;public sealed class Azur
         // the save.
         using var db = dataStoreProvider.Open(true);
 
-        var importService = new AzureTranslationDictionaryImportService(db.Current);
+        IDictionaryImportService importService = new AzureTranslationDictionaryImportService(db.Current);
 
         // Every entry is converted before the dialog opens, because the dialog shows the whole
         // list at once.
-        var result = await importService.Convert(entries).ToArrayAsync();
+        var result = await importService.Convert(entries, CancellationToken.None).ToArrayAsync();
 
         var importEntries = _dictionaryImportDialogService.ShowSelectImportActionDialog(result);
 
         // On null nothing is imported or saved.
         if (importEntries != null)
         {
-            await importService.Import(importEntries);
+            await importService.Import(importEntries, CancellationToken.None);
             // Saved after Import so the imported entries are written before the store is disposed.
             db.Current.SaveChanges();
         }

@@ -65,7 +65,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
           case ImportAction.Upsert:
             Upsert(m);
             break;
-          case ImportAction.SafeUpsert:
+          case ImportAction.Safe:
             SafeUpsert(m);
             break;
           // None and any unrecognised action leave the store untouched.
@@ -94,7 +94,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
       var reading
         = IntermediateDictionary.GetReading(intermediate);
 
-      // The flag comes from the raw word, so a null word marks the entry NotSupported even though
+      // The flag comes from the raw word, so a null word marks the entry Unsupported even though
       // it is stored as "".
       var convertableResult
         = Convert(word, reading);
@@ -186,7 +186,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
 
 
     /// <summary>
-    /// Only the word decides the flag, so a missing reading is still Convertable. Supported is
+    /// Only the word decides the flag, so a missing reading is still Converted. AsIs is
     /// never returned here.
     /// </summary>
     internal static ImportSupportFlag Convert(string? word,
@@ -194,10 +194,10 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
     {
       if (word is null)
       {
-        return ImportSupportFlag.NotSupported;
+        return ImportSupportFlag.Unsupported;
       }
 
-      return ImportSupportFlag.Convertable;
+      return ImportSupportFlag.Converted;
     }
   }
 }

@@ -26,7 +26,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
         = exists;
       SupportFlag
         = supportFlag;
-      // Same means the imported and stored entries are Equal; any difference gives Change.
+      // SameEntryExists means the imported and stored entries are Equal; any difference gives SameKeyExists.
       ExistFlag
         = GetExistFlag(entry, exists);
       // The flags must be set first because both calls read them. The backing field is assigned
@@ -69,18 +69,18 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
     {
       if (exists is null)
       {
-        return ImportExistFlag.New;
+        return ImportExistFlag.NotExists;
       }
 
       return entry.Equals(exists)
-        ? ImportExistFlag.Same
-        : ImportExistFlag.Change;
+        ? ImportExistFlag.SameEntryExists
+        : ImportExistFlag.SameKeyExists;
     }
 
     /// <summary>
-    /// Chooses the preselected action. Same never writes. Change defaults to SafeUpsert, which
-    /// keeps the stored entry and adds a numbered copy. New defaults to Upsert only when Supported,
-    /// so new Convertable entries start at None until someone picks an action. NotSupported always
+    /// Chooses the preselected action. SameEntryExists never writes. SameKeyExists defaults to Safe, which
+    /// keeps the stored entry and adds a numbered copy. NotExists defaults to Upsert only when AsIs,
+    /// so new Converted entries start at None until someone picks an action. Unsupported always
     /// gives None.
     /// </summary>
     private static ImportAction GetAction(
@@ -89,36 +89,36 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
     {
       switch (existFlag)
       {
-        case ImportExistFlag.Same:
+        case ImportExistFlag.SameEntryExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
+            case ImportSupportFlag.AsIs:
               return ImportAction.None;
-            case ImportSupportFlag.Convertable:
+            case ImportSupportFlag.Converted:
               return ImportAction.None;
             default:
               return ImportAction.None;
           }
 
-        case ImportExistFlag.Change:
+        case ImportExistFlag.SameKeyExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
-              return ImportAction.SafeUpsert;
-            case ImportSupportFlag.Convertable:
-              return ImportAction.SafeUpsert;
+            case ImportSupportFlag.AsIs:
+              return ImportAction.Safe;
+            case ImportSupportFlag.Converted:
+              return ImportAction.Safe;
             default:
               return ImportAction.None;
           }
 
-        // Any unrecognised exist flag is treated like New.
+        // Any unrecognised exist flag is treated like NotExists.
         default:
-        case ImportExistFlag.New:
+        case ImportExistFlag.NotExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
+            case ImportSupportFlag.AsIs:
               return ImportAction.Upsert;
-            case ImportSupportFlag.Convertable:
+            case ImportSupportFlag.Converted:
               return ImportAction.None;
             default:
               return ImportAction.None;
@@ -128,7 +128,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
 
     /// <summary>
     /// Lists the actions offered for choice; each list includes the default from GetAction. Entries
-    /// that are Same or NotSupported offer only None.
+    /// that are SameEntryExists or Unsupported offer only None.
     /// </summary>
     private static ImportAction[]
       GetActions(
@@ -137,36 +137,36 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
     {
       switch (existFlag)
       {
-        case ImportExistFlag.Same:
+        case ImportExistFlag.SameEntryExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
+            case ImportSupportFlag.AsIs:
               return new[] {ImportAction.None};
-            case ImportSupportFlag.Convertable:
+            case ImportSupportFlag.Converted:
               return new[] {ImportAction.None};
             default:
               return new[] {ImportAction.None};
           }
 
-        case ImportExistFlag.Change:
+        case ImportExistFlag.SameKeyExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
-              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
-            case ImportSupportFlag.Convertable:
-              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            case ImportSupportFlag.AsIs:
+              return new[] {ImportAction.Upsert, ImportAction.Safe, ImportAction.None};
+            case ImportSupportFlag.Converted:
+              return new[] {ImportAction.Upsert, ImportAction.Safe, ImportAction.None};
             default:
               return new[] {ImportAction.None};
           }
 
         default:
-        case ImportExistFlag.New:
+        case ImportExistFlag.NotExists:
           switch (supportFlag)
           {
-            case ImportSupportFlag.Supported:
-              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
-            case ImportSupportFlag.Convertable:
-              return new[] {ImportAction.Upsert, ImportAction.SafeUpsert, ImportAction.None};
+            case ImportSupportFlag.AsIs:
+              return new[] {ImportAction.Upsert, ImportAction.Safe, ImportAction.None};
+            case ImportSupportFlag.Converted:
+              return new[] {ImportAction.Upsert, ImportAction.Safe, ImportAction.None};
             default:
               return new[] {ImportAction.None};
           }

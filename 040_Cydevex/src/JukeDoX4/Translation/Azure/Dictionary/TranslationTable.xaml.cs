@@ -14,4 +14,15 @@ public partial class TranslationTable : UserControl
 	{
 		InitializeComponent();
 	}
+
+	/// <summary>
+	/// SelectedItems cannot be bound, so the chosen languages are handed to the view model here.
+	/// </summary>
+	private void Languages_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+	{
+		if (DataContext is TranslationTableViewModel viewModel)
+		{
+			viewModel.Languages.Value = ((ListBox)sender).SelectedItems.Cast<object>().ToList();
+		}
+	}
 }

@@ -44,7 +44,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
                                                          .AddTo(_d);
     
             var file = Directories.UserDesktop;
-            SaveFile         = new ReactivePropertySlim<string>((string)file.GetFile($"翻訳辞書一括登録{DateTime.Now:yyyyMMddhhmm}.csv")).AddTo(_d);
+            SaveFile         = new ReactivePropertySlim<string>((string)file.GetFile($"翻訳辞書一括登録{DateTime.Now:yyyyMMddHHmm}.csv")).AddTo(_d);
             Languages        = new ReactivePropertySlim<IList>(Array.Empty<LanguageTag>()).AddTo(_d);
             // Languages is untyped so it can take a multi-select list. Items that are not
             // LanguageTag are dropped here, and only this filtered list counts toward the
@@ -131,7 +131,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
                                                             // An existing path is reused with its extension
                                                             // forced to .csv. With no path, a fresh dated name
                                                             // is offered.
-                                                            dialog.FileName = (string)(SaveFile.Value?.AsFilePath().ChangeExtension(".csv") ?? (FilePath)$"翻訳辞書一括登録{DateTime.Now:yyyyMMddhhmm}.csv");
+                                                            dialog.FileName = (string)(SaveFile.Value?.AsFilePath().ChangeExtension(".csv") ?? (FilePath)$"翻訳辞書一括登録{DateTime.Now:yyyyMMddHHmm}.csv");
                                                             dialog.AddExtension = true;
                                                         });
 

@@ -35,7 +35,7 @@ public sealed class TableEditorTranslationService : ITableEditorTranslationServi
                 {
                     // The target language comes before the source language. Both are read from the
                     // current settings on each run.
-                    var text = await translator.Translate(table.Text.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom);
+                    var text = await translator.Translate(table.Text.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom, CancellationToken.None);
                     table.UpdateText(text);
                 }
             })
@@ -51,7 +51,7 @@ public sealed class TableEditorTranslationService : ITableEditorTranslationServi
             {
                 if (table.SelectedText.Value.Value?.Length > 0)
                 {
-                    var text = await translator.Translate(table.SelectedText.Value.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom);
+                    var text = await translator.Translate(table.SelectedText.Value.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom, CancellationToken.None);
                     table.UpdateSelectedText(text);
                 }
             })

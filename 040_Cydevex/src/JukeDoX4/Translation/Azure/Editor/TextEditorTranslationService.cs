@@ -34,7 +34,7 @@ public sealed class TextEditorTranslationService : ITextEditorTranslationService
                 {
                     // The target language comes before the source language, read from the current
                     // settings on each run.
-                    var result = await translator.Translate(text.SelectedText.Value.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom);
+                    var result = await translator.Translate(text.SelectedText.Value.Value, setting.CurrentValue.TranslateTo, setting.CurrentValue.TranslateFrom, CancellationToken.None);
                     text.UpdateSelectedText(result);
                 }
             })

@@ -179,12 +179,6 @@ public sealed class TranslateTokenHandler : IRewriteTokenHandler
 
         var tags = tagToken.Value;
         var translateToLanguage = _targetProvider.GetTranslateToLanguage(tags);
-        if (translateToLanguage is null)
-        {
-            // Without a target language, only the start tag is consumed and it is replaced by
-            // empty text. The passage is then read as it is.
-            return new RewriteTokenHandlerResult(source[..1], "", state.Clone(), source[..1]);
-        }
 
         // Tag tokens are left out so only the passage text is translated. Null segments add
         // nothing.
@@ -194,6 +188,13 @@ public sealed class TranslateTokenHandler : IRewriteTokenHandler
             .Where(x => x.InnerToken is not TranslateTag.TranslateEndToken)
             .Select(x => x.StringSegment.Value ?? "")
             .JoinString();
+
+        if (translateToLanguage is null)
+        {
+            // Without a target language, the translate tags are dropped and the passage is read
+            // as it is, in the state outside the tags.
+            return new RewriteTokenHandlerResult(source, text, state.Clone(), source[..0]);
+        }
         
         var translate = await _translator.Translate(text, translateToLanguage, cancellationToken: cancellationToken);
        

@@ -1,6 +1,4 @@
 using Cydevex.Extensions.Languages;
-using Cydevex.JukeDoX4.Domains.Readings;
-using Cydevex.JukeDoX4.Domains.Readings.Factories;
 using Cydevex.Translators;
 using Cydevex.Translators.Tags;
 using Cydevex.Voices;

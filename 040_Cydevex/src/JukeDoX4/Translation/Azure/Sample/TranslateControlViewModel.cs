@@ -44,7 +44,7 @@ public sealed partial class TranslateControlViewModel : BindableBase, IHeaderIte
         // The settings are read once through CurrentValue. Later changes to the settings do not
         // update these properties.
         TranslateFrom = new ReactivePropertySlim<Extensions.Languages.LanguageTag>(azureTranslatorSettingOwner.CurrentValue.TranslateFrom).AddTo(_d);
-        TranslateTo = new ReactivePropertySlim<Extensions.Languages.LanguageTag>(azureTranslatorSettingOwner.CurrentValue.TranslateFrom).AddTo(_d);
+        TranslateTo = new ReactivePropertySlim<Extensions.Languages.LanguageTag>(azureTranslatorSettingOwner.CurrentValue.TranslateTo).AddTo(_d);
         UseTwoStepTranslation = new ReactivePropertySlim<bool>(azureTranslatorSettingOwner.CurrentValue.UseTwoStepTranslation).AddTo(_d);
         TwoStepTranslationLanguage = new ReactivePropertySlim<Extensions.Languages.LanguageTag>(azureTranslatorSettingOwner.CurrentValue.TwoStepTranslationLanguage).AddTo(_d);
 

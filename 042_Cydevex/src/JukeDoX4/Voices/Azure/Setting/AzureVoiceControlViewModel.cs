@@ -18,7 +18,7 @@ using Cydevex.Voices.Setting;
 namespace Cydevex.JukeDoX4.Voices.Azure.Setting;
 
 [Disposable("_d")]
-[Logging(StaticLogger = "_logger")]
+[Logging("StaticLogger", "_logger")]
 public sealed partial class AzureVoiceControlViewModel : BindableBase, IHeaderItemAware
 {
     /// <summary>

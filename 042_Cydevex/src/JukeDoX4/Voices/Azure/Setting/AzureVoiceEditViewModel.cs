@@ -9,11 +9,9 @@ using Cydevex.Extensions.Diagnostics;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Options;
-using Cydevex.Extensions.Serialization;
 using Cydevex.Extensions.Text;
 using Cydevex.Voices.Azure.Cloud.Profiles;
 using Cydevex.Voices.Azure.Setting;
-using Cydevex.Extensions.WPF.Prism.Common;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using System.Runtime.Serialization;
@@ -54,17 +52,17 @@ public sealed partial class AzureVoiceEditViewModel
         // These defaults match SelectedRegion's initial value, so the fields and the region agree
         // from the start.
         AccessTokenEndPoint = new ReactivePropertySlim<string>(
-            string.Format(EndPoints.AccessTokenEndPointTemplate, EndPoints.WestUs2)
+            string.Format(EndPoints.AccessTokenEndPointTemplate, EndPoints.WestUS2)
         ).AddTo(_d);
         ListVoiceEndPoint = new ReactivePropertySlim<string>(
-            string.Format(EndPoints.ListVoiceEndPointTemplate, EndPoints.WestUs2)
+            string.Format(EndPoints.ListVoiceEndPointTemplate, EndPoints.WestUS2)
         ).AddTo(_d);
         SynthesizeEndPoint = new ReactivePropertySlim<string>(
-            string.Format(EndPoints.SynthesizeEndPointTemplate, EndPoints.WestUs2)
+            string.Format(EndPoints.SynthesizeEndPointTemplate, EndPoints.WestUS2)
         ).AddTo(_d);
         ValidateErrors = new();
         RegisterErrors = new();
-        SelectedRegion = new ReactivePropertySlim<string>(EndPoints.WestUs2).AddTo(_d);
+        SelectedRegion = new ReactivePropertySlim<string>(EndPoints.WestUS2).AddTo(_d);
         // Subscribing emits the current region at once, so the endpoints are formatted once more
         // with the default region during construction.
         SelectedRegion.Subscribe(OnRegionChanged).AddTo(_d);
