@@ -1,4 +1,5 @@
 using Prism.Ioc;
+using System.Xml.Linq;
 using Cydevex.Documents.DAISY2;
 using Cydevex.Documents.DAISY2.NCC;
 using Cydevex.Documents.DataModel;
@@ -9,6 +10,9 @@ using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.JukeDoX4.Exports.Daisy;
 using Cydevex.JukeDoX4.Exports.Daisy.Dialog;
 using Cydevex.JukeDoX4.Exports.Daisy.Generator;
+using Cydevex.JukeDoX4.Exports.Daisy.Generator.Audio;
+using Cydevex.JukeDoX4.Exports.Daisy.Generator.Smil;
+using Cydevex.JukeDoX4.Exports.Daisy.Generator.Text;
 using Cydevex.Voices.Playback;
 
 namespace JukeDoX4.Tests.Playback;
@@ -16,7 +20,8 @@ namespace JukeDoX4.Tests.Playback;
 /// <summary>
 /// DAISY 2.02 export of a book, as the export dialog starts it. The book's audio is MP3 made by
 /// Media Foundation, a Windows component, and the encoder's thread ends the process when the
-/// component is missing, so the export runs on Windows only.
+/// component is missing, so the whole export runs on Windows only; the page and SMIL it is built
+/// from are tried everywhere.
 /// </summary>
 public sealed class DaisyExportTests : IDisposable
 {
@@ -25,6 +30,30 @@ public sealed class DaisyExportTests : IDisposable
     public void Dispose()
     {
         try { Directory.Delete(_dir, true); } catch (IOException) { }
+    }
+
+    [Fact]
+    public async Task A_chapter_heading_and_its_text_are_written_as_a_page_and_a_smil_pointing_into_it()
+    {
+        var baseUri = new Uri("http://localhost");
+        var xhtml = new XhtmlFilePointer(new Daisy2XHtmlModel(new Uri(baseUri, "content.html"), KnownLanguageTags.Japanese), "content.html");
+        var smil = new SmilFilePointer(new Daisy2SmilModel(new Uri(baseUri, "chapter-1.smil")), "chapter-1.smil");
+        // A pointer to an audio file that got no clip, as when the heading's reading gave no audio.
+        var audio = new AudioFilePointer(new Daisy2AudioModel(new Uri(baseUri, "chapter-1.mp3")), "chapter-1.mp3");
+
+        var chapter = xhtml.AppendChapter();
+        smil.AppendSmil(audio, chapter.AppendTextHeading(1, "一章"));
+        smil.AppendSmil(audio, chapter.AppendSpan("一章の本文。"));
+        await xhtml.Model.Generate(_dir, new Uri(baseUri, "content.css"), CancellationToken.None);
+        await smil.Model.Generate(_dir, "本", "book-1", "JukeDoX4", CancellationToken.None);
+
+        var page = XDocument.Load(Path.Combine(_dir, "content.html"));
+        var h2 = Assert.Single(page.Descendants(), x => x.Name.LocalName == "h2");
+        Assert.Equal(("h2-2", "一章"), ((string?)h2.Attribute("id"), h2.Value));
+        Assert.Equal("一章の本文。", h2.ElementsAfterSelf().Single(x => x.Name.LocalName == "span").Value);
+        var texts = XDocument.Load(Path.Combine(_dir, "chapter-1.smil")).Descendants().Where(x => x.Name.LocalName == "text").Select(x => (string?)x.Attribute("src"));
+        Assert.Equal(["content.html#h2-2", "content.html#span-3"], texts);
+        Assert.DoesNotContain("<audio", File.ReadAllText(Path.Combine(_dir, "chapter-1.smil")));
     }
 
     [Fact]
