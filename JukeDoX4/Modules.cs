@@ -41,14 +41,4 @@ internal static class Modules
         new RecordingModule(),
         new DaisyExportModule(),
     ];
-
-    /// <summary>
-    /// モジュールのアセンブリから名前でビューの型を探します。
-    /// </summary>
-    public static Type? FindView(IEnumerable<IModule> modules, string? name) =>
-        string.IsNullOrEmpty(name)
-            ? null
-            : modules.Select(x => x.GetType().Assembly).Distinct()
-                     .SelectMany(x => x.GetTypes())
-                     .FirstOrDefault(x => x.Name == name && typeof(System.Windows.FrameworkElement).IsAssignableFrom(x));
 }

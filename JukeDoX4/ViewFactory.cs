@@ -11,12 +11,16 @@ namespace Cydevex.JukeDoX4;
 public sealed class ViewFactory
 {
     private readonly IContainerProvider _containerProvider;
-    private readonly IReadOnlyList<IModule> _modules;
+    private readonly Dictionary<string, Type> _viewTypes = new();
 
     public ViewFactory(IContainerProvider containerProvider, IReadOnlyList<IModule> modules)
     {
         _containerProvider = containerProvider;
-        _modules = modules;
+        // モジュールのアセンブリのビューを名前で引けるようにしておく。同じ名前は先に見つかった型を使う。
+        foreach (var type in modules.Select(x => x.GetType().Assembly).Distinct().SelectMany(x => x.GetTypes()))
+        {
+            if (typeof(FrameworkElement).IsAssignableFrom(type)) _viewTypes.TryAdd(type.Name, type);
+        }
     }
 
     /// <summary>
@@ -24,8 +28,7 @@ public sealed class ViewFactory
     /// </summary>
     public object? Create(string? name)
     {
-        var type = Modules.FindView(_modules, name);
-        if (type is null) return null;
+        if (string.IsNullOrEmpty(name) || !_viewTypes.TryGetValue(name, out var type)) return null;
         var view = _containerProvider.Resolve(type);
         if (view is FrameworkElement { DataContext: null } element)
         {
