@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
@@ -12,8 +13,11 @@ using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Options;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.WPF.Prism.Ioc;
+using Cydevex.JukeDoX.Translation;
+using Cydevex.JukeDoX4.Edit.TextEditor.Chapter;
 using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.JukeDoX4.Translation.Azure;
+using Cydevex.JukeDoX4.Translation.Azure.Editor;
 using Cydevex.JukeDoX4.Translation.Azure.Playback;
 using Cydevex.JukeDoX4.Translation.Azure.Setting;
 using Cydevex.Translators;
@@ -29,6 +33,8 @@ using Cydevex.Voices;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.TokenHandlers;
+using ICSharpCode.AvalonEdit.Editing;
+using JukeDoX4.Tests.FileList;
 
 namespace JukeDoX4.Tests.Modules;
 
@@ -82,7 +88,7 @@ public sealed class TranslationModuleTests : IDisposable
         }
     }
 
-    private async Task<DryIocContainerExtension> Start(Grade grade)
+    private async Task<DryIocContainerExtension> Start(Grade grade, Cydevex.Documents.Editor.ITextDocumentContext? text = null)
     {
         var registry = new JsonSettingRegistry(Path.Combine(_dir, $"setting{_containers.Count}.json"), new JsonSerializerOptions());
         var container = new DryIocContainerExtension();
@@ -109,6 +115,8 @@ public sealed class TranslationModuleTests : IDisposable
             services.AddSingletonMany<RecordingHandler, ITokenHandler>();
             services.AddSingleton<ITokenHandlerRegistry, TokenHandlerRegistry>();
             services.AddSingleton<ReadingBuilder>();
+            if (text is not null) services.AddSingleton(text);
+            services.AddSingleton<ITextEditorTranslationService, TextEditorTranslationService>();
         });
         _containers.Add(container);
 
@@ -163,5 +171,24 @@ public sealed class TranslationModuleTests : IDisposable
         Assert.False(container.Resolve<AzureTranslationFunctionLock>().Enabled.Value);
         Assert.Equal(["前", "こんにちは", "後"], read.Select(x => x.Text));
         Assert.All(read, x => Assert.Null(x.Language));
+    }
+
+    [Fact]
+    public async Task The_text_editors_selection_is_replaced_by_its_translation()
+    {
+        var chapters = new FileListHost(_dir).Container.Resolve<ChapterSelector>();
+        chapters.UpdateText("前こんにちは後");
+        // Only the editor's TextArea creates a selection, and it is a WPF control.
+        chapters.Selection.Value = (Selection)typeof(Selection).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, [typeof(int), typeof(int)])!.Invoke([1, 6]);
+        var container = await Start(Grade.Free with { FunctionTranslationAzure = true }, chapters);
+
+        var translate = container.Resolve<ITextEditorTranslationService>().Translate;
+        Assert.True(translate.CanExecute.Value);
+        translate.Execute();
+
+        await FileListHost.WaitUntil(() => chapters.TextDocument.Text.Contains("[en]"));
+        Assert.StartsWith("前", chapters.TextDocument.Text);
+        Assert.EndsWith("後", chapters.TextDocument.Text);
+        Assert.DoesNotContain("前", chapters.TextDocument.Text[1..]);
     }
 }

@@ -1,6 +1,7 @@
 using System.Text.Json;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Options;
+using Cydevex.JukeDoX4.Voices.Information;
 using Cydevex.JukeDoX4.Voices.Setting;
 using Cydevex.Voices;
 using Cydevex.Voices.HitVoice;
@@ -35,5 +36,18 @@ public sealed class VoicesModuleTests : IDisposable
         Assert.False(languageVoice.Items.Single(x => x.Voice.DisplayName == "一の声").Use.Value);
         using var reopened = Start(voices, new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions()));
         Assert.Equal("二の声", reopened.LanguageVoiceProvider.LanguageVoices[KnownLanguageTags.Japanese]);
+    }
+
+    [Fact]
+    public void The_voice_list_shows_the_voices_an_engine_finds_after_it_starts()
+    {
+        var voices = new HitVoiceVoiceProvider();
+        using var registry = new CompositeVoiceRegistry([voices]);
+        var list = new VoiceListControlViewModel(registry);
+        Assert.Empty(list.Voices.Value);
+
+        voices.HitVoiceInfos.Value = [new HitVoiceInfo(1000, "一の声", "hvdata0.pcx"), new HitVoiceInfo(1001, "二の声", "hvdata1.pcx")];
+
+        Assert.Equal(["一の声", "二の声"], list.Voices.Value.Select(x => x.DisplayName));
     }
 }

@@ -140,7 +140,7 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         // This is the shared default view of Editor.Items, so its sort and filter apply to every
         // binding on that collection.
         CollectionView = CollectionViewSource.GetDefaultView(Editor.Items);
-        CollectionView.SortDescriptions.Add(new SortDescription(nameof(VoiceDictionaryEntry.Word), ListSortDirection.Ascending));
+        CollectionView.SortDescriptions.Add(new SortDescription("Entity.Word", ListSortDirection.Ascending));
         SearchWord = new ReactivePropertySlim<string>().AddTo(_d);
         SearchEnabled = new ReactivePropertySlim<bool>().AddTo(_d);
         // Both properties emit their current value on subscribe, so the filter is set once

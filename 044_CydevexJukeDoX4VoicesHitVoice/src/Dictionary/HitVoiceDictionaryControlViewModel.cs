@@ -78,7 +78,7 @@ public sealed partial class HitVoiceDictionaryControlViewModel : BindableBase, I
         string reading = HitVoiceEntryEditor.FixReading((dictionaryEditorContext.Reading.Value.IsNotNullOrEmpty() ? dictionaryEditorContext.Reading.Value : word), HitVoiceHinshi.普通名詞);
         HitVoiceEntryEditor entryEditor = new HitVoiceEntryEditor(word, reading, HitVoiceHinshi.普通名詞, new WordOption());
         this.Editor = new DataStoreEditor<HitVoiceEntry, HitVoiceEntryEditor>(this._dataStoreContext, entryEditor).AddTo(this._d);
-        CollectionViewSource.GetDefaultView(this.Editor.Items).SortDescriptions.Add(new SortDescription("Word", ListSortDirection.Ascending));
+        CollectionViewSource.GetDefaultView(this.Editor.Items).SortDescriptions.Add(new SortDescription("Entity.Word", ListSortDirection.Ascending));
         this.SaveButtonText = this.Editor.Mode
             .Select(x => x.GetDisplayName())
             .ToReadOnlyReactivePropertySlim<string>(this.Editor.Mode.Value.GetDisplayName())
@@ -138,7 +138,7 @@ public sealed partial class HitVoiceDictionaryControlViewModel : BindableBase, I
         // The default view is shared with anything bound straight to Items, so the filter set
         // below applies there too.
         this.CollectionView = CollectionViewSource.GetDefaultView(this.Editor.Items);
-        this.CollectionView.SortDescriptions.Add(new SortDescription("Word", ListSortDirection.Ascending));
+        this.CollectionView.SortDescriptions.Add(new SortDescription("Entity.Word", ListSortDirection.Ascending));
         this.SearchWord = new ReactivePropertySlim<string>().AddTo(this._d);
         this.SearchEnabled = new ReactivePropertySlim<bool>(false).AddTo(this._d);
         ObservableEx.CombineLatest(this.SearchWord, this.SearchEnabled).Subscribe(t =>

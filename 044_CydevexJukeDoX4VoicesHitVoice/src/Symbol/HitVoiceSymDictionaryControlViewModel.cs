@@ -248,7 +248,7 @@ public sealed class HitVoiceSymDictionaryControlViewModel
         // GetDefaultView returns the one shared view for Editor.Items, so this sort and the filter
         // below affect every binding that uses the default view.
         CollectionView = CollectionViewSource.GetDefaultView(Editor.Items);
-        CollectionView.SortDescriptions.Add(new SortDescription("Word", ListSortDirection.Ascending));
+        CollectionView.SortDescriptions.Add(new SortDescription("Entity.Word", ListSortDirection.Ascending));
 
         SearchWord = new ReactivePropertySlim<string>().AddTo(_d);
         SearchEnabled = new ReactivePropertySlim<bool>(false).AddTo(_d);

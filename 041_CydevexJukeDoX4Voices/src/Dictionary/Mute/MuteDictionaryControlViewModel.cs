@@ -64,7 +64,7 @@ public sealed class MuteDictionaryControlViewModel : BindableBase, IDisposable
 		// Sorting applies only to the default view the UI binds to. Editor.Items keeps its own
 		// order, so the export below writes entries in collection order, not by word.
 		CollectionViewSource.GetDefaultView(Editor.Items)
-			.SortDescriptions.Add(new("Word", System.ComponentModel.ListSortDirection.Ascending));
+			.SortDescriptions.Add(new("Entity.Word", System.ComponentModel.ListSortDirection.Ascending));
 
 
 		// The button label follows the editor mode's display name and starts from the current

@@ -129,7 +129,7 @@ public sealed partial class SapiDictionaryControlViewModel : BindableBase, IDisp
         // GetDefaultView returns the one view WPF shares for this collection, so this sort and the
         // search filter also apply to any other binding to Editor.Items.
         CollectionView = CollectionViewSource.GetDefaultView(Editor.Items);
-        CollectionView.SortDescriptions.Add(new SortDescription(nameof(SapiEntry.Word), ListSortDirection.Ascending));
+        CollectionView.SortDescriptions.Add(new SortDescription("Entity.Word", ListSortDirection.Ascending));
         SearchWord = new ReactivePropertySlim<string?>().AddTo(_d);
         SearchEnabled = new ReactivePropertySlim<bool>().AddTo(_d);
         // ReactivePropertySlim replays its current value on subscribe, so the filter is set once

@@ -69,9 +69,9 @@ public sealed partial class TranslateDictionaryControlViewModel : IDisposable
 		Editor = new DataStoreEditor<Cydevex.Translators.Dictionary.AzureTranslationEntry, AzureTranslationEntryEditor>(_dataStore,
 			e).AddTo(_d);
 
-		// Sorts the default view that the ListView shows, ascending by source language.
+		// Sorts the default view that the ListView shows, ascending by source word.
 		CollectionViewSource.GetDefaultView(Editor.Items).SortDescriptions.Add(
-			new SortDescription(nameof(AzureTranslationEntry.TranslateFrom), ListSortDirection.Ascending)
+			new SortDescription("Entity." + nameof(AzureTranslationEntry.TranslateFrom), ListSortDirection.Ascending)
 		);
 
 		// Button text follows the display name of the editor's mode.
