@@ -78,10 +78,12 @@ public sealed class VoicesModule : IModule, IStaticModule, IInitializer
     containerRegistry.RegisterSingletonEx<SapiDapperTableConfigurator, IVoiceDapperModelBuilder>();
     containerRegistry.RegisterSingletonEx<MuteDataStoreProvider, MuteDataStoreProvider, IVoiceDataStoreEventHandler>();
     containerRegistry.RegisterSingletonEx<SapiDataStoreProvider, SapiDataStoreProvider, IVoiceDataStoreEventHandler>();
-    containerRegistry.RegisterSingletonEx<JukeDoXDictionaryFile, IDictionaryFileReader>();
-    containerRegistry.RegisterSingletonEx<OldJukeDoXDictionaryFile, IDictionaryFileReader>();
+    // The composite reader tries these in order: the stricter formats first, since a comma or
+    // space separated reader also accepts JSON and XML lines.
     containerRegistry.RegisterSingletonEx<JsonDictionaryFile, JsonDictionaryFile, IDictionaryFileReader>();
     containerRegistry.RegisterSingletonEx<MuteDictionaryFile, IDictionaryFileReader>();
+    containerRegistry.RegisterSingletonEx<JukeDoXDictionaryFile, IDictionaryFileReader>();
+    containerRegistry.RegisterSingletonEx<OldJukeDoXDictionaryFile, IDictionaryFileReader>();
     containerRegistry.RegisterSingleton<CompositeDictionaryFileReader>();
     containerRegistry.RegisterSingleton<IDictionaryImportDialogService, DictionaryImportDialogService>();
     containerRegistry.RegisterSingletonEx<MuteDictionaryDialogDescriptor, MuteDictionaryDialogDescriptor, IDictionaryDescriptor>();

@@ -357,7 +357,15 @@ int HVMakeSym(int th, const char *text, char *out, int capacity)
     int name(int value, int th) { Thread *t = thread(th); if (!initialized) return HVERR_NOTINIT; if (!t || value < low || value > high) return HVERR_PARAM; t->field = value; return HVERR_NO; }
 
 SETTER(HVSetKindEx, kind)
-RANGED(HVSetSpeedEx, speed, 0, 9)
+/* The argument is on the engine's own scale, as in <VSn>: 0 is fastest. */
+int HVSetSpeedEx(int value, int th)
+{
+    Thread *t = thread(th);
+    if (!initialized) return HVERR_NOTINIT;
+    if (!t || value < 0 || value > 9) return HVERR_PARAM;
+    t->speed = 9 - value;
+    return HVERR_NO;
+}
 RANGED(HVSetPitchEx, pitch, 0, 9)
 RANGED(HVSetVolumeEx, volume, 0, 9)
 RANGED(HVSetFormatEx, format, 0, 11)

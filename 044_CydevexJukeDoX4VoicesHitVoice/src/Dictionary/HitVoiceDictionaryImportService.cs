@@ -66,6 +66,12 @@ public sealed class HitVoiceDictionaryImportService(IDataStore database) : IDict
 
     private HitVoiceEntry GetSafeEntry(HitVoiceEntry entry)
     {
+        // Safe is the default for a new word: with no existing entry it is registered as it is.
+        if (_database.Find(new HitVoiceEntry(entry.Word)) is null)
+        {
+            return entry;
+        }
+
         var i = 1;
         while (_database.Find(new HitVoiceEntry(ConvertWord(entry.Word, i))) is not null)
         {

@@ -124,9 +124,9 @@ public sealed class VoiceDictionaryImportEntry : INotifyPropertyChanged, IImport
             (ImportSupportFlag.AsIs, ImportExistFlag.NotExists) => ImportAction.Safe, // 無い場合は追加が既定値.
             (ImportSupportFlag.AsIs, ImportExistFlag.SameEntryExists) => ImportAction.None, // そのままの場合は無視が既定値.
             (ImportSupportFlag.AsIs, ImportExistFlag.SameKeyExists) => ImportAction.Upsert, // 後方一致可能な辞書内にある場合は置換が既定値.
-            (ImportSupportFlag.Unsupported, ImportExistFlag.NotExists) => ImportAction.None,
-            (ImportSupportFlag.Unsupported, ImportExistFlag.SameEntryExists) => ImportAction.None,
-            (ImportSupportFlag.Unsupported, ImportExistFlag.SameKeyExists) => ImportAction.Upsert,
+            (ImportSupportFlag.Converted, ImportExistFlag.NotExists) => ImportAction.None,
+            (ImportSupportFlag.Converted, ImportExistFlag.SameEntryExists) => ImportAction.None,
+            (ImportSupportFlag.Converted, ImportExistFlag.SameKeyExists) => ImportAction.Upsert,
             _ => ImportAction.None,
         };
     }
@@ -140,9 +140,9 @@ public sealed class VoiceDictionaryImportEntry : INotifyPropertyChanged, IImport
             (ImportSupportFlag.AsIs, ImportExistFlag.NotExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
             (ImportSupportFlag.AsIs, ImportExistFlag.SameEntryExists) => new[] { ImportAction.None },
             (ImportSupportFlag.AsIs, ImportExistFlag.SameKeyExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
-            (ImportSupportFlag.Unsupported, ImportExistFlag.NotExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
-            (ImportSupportFlag.Unsupported, ImportExistFlag.SameEntryExists) => new[] { ImportAction.None },
-            (ImportSupportFlag.Unsupported, ImportExistFlag.SameKeyExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
+            (ImportSupportFlag.Converted, ImportExistFlag.NotExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
+            (ImportSupportFlag.Converted, ImportExistFlag.SameEntryExists) => new[] { ImportAction.None },
+            (ImportSupportFlag.Converted, ImportExistFlag.SameKeyExists) => new[] { ImportAction.Safe, ImportAction.Upsert, ImportAction.None },
             _ => new[] { ImportAction.None },
         };
     }

@@ -72,6 +72,7 @@ public sealed class VoiceDictionaryImportService(IDataStore databaseSynchronizer
         static string ConvertWord(string s, int i)
             => s + "＿" + i.ToString().Pipe(KanaEx.ToZenkaku);
 
+        if (databaseSynchronizer.Find(new VoiceDictionaryEntry(entry.Word)) == null) return entry;
         var x = 1;
         while (databaseSynchronizer.Find(new VoiceDictionaryEntry(ConvertWord(entry.Word, x))) != null)
         {

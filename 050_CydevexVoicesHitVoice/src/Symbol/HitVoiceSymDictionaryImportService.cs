@@ -130,6 +130,7 @@ public sealed class HitVoiceSymDictionaryImportService(
     HitVoiceSymEntry GetSafeEntry(HitVoiceSymEntry entry)
     {
         var word = entry.Word;
+        if (_database.Find(new HitVoiceSymEntry(word)) is null) return entry;
         var i = 1;
         while (_database.Find(new HitVoiceSymEntry(ConvertWord(word, i))) is not null)
         {

@@ -484,7 +484,7 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
         _logger.OnTrace()?.ZLogTrace($"UpdateSetting Start {setting}");
         var result0 = Dll.HVSetKindEx(setting.NativeKind, thread);
         _errorHandler.ThrowHVSetKindExFailed(result0);
-        var result1 = Dll.HVSetSpeedEx(setting.Speed, thread);
+        var result1 = Dll.HVSetSpeedEx(setting.FixedSpeed, thread);
         _errorHandler.ThrowHVSetSpeedExFailed(result1);
         var result2 = Dll.HVSetPitchEx(setting.Pitch, thread);
         _errorHandler.ThrowHVSetPitchExFailed(result2);

@@ -16,6 +16,8 @@ using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.Voices;
 using Cydevex.Voices.Dictionary;
 using Cydevex.Voices.Dictionary.Dapper;
+using Cydevex.Voices.Dictionary.Import;
+using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.FS;
@@ -132,6 +134,14 @@ public sealed class FineSpeechEngineTests : IDisposable
         return container;
     }
 
+    private VoiceDapperDataStore OpenStore(DryIocContainerExtension container)
+    {
+        var store = new VoiceDapperDataStore(new Database(Path.Combine(_dir, "dictionary.sqlite")),
+            [new FineSpeechDapperTableConfigurator()], container.Resolve<IReadOnlyList<IVoiceDataStoreEventHandler>>());
+        store.Initialize();
+        return store;
+    }
+
     private static async Task<byte[]> ReadAsync(DryIocContainerExtension container, string text, TokenHandlerState state)
     {
         var audio = new MemoryStream();
@@ -186,9 +196,7 @@ public sealed class FineSpeechEngineTests : IDisposable
     {
         var container = Start(Grade.Free with { FunctionVoiceFinespeech = true });
         var system = container.Resolve<FsVoiceSynthesizeSystem>();
-        using var store = new VoiceDapperDataStore(new Database(Path.Combine(_dir, "dictionary.sqlite")),
-            [new FineSpeechDapperTableConfigurator()], container.Resolve<IReadOnlyList<IVoiceDataStoreEventHandler>>());
-        store.Initialize();
+        using var store = OpenStore(container);
         var entry = new VoiceDictionaryEntry("日立", "ヒタチ", Cydevex.Voices.FS.Parameters.UserDicWordKind.ATTS_D_POS_KOYU_MEISI);
 
         store.Set<VoiceDictionaryEntry>().Upsert(entry);
@@ -203,5 +211,34 @@ public sealed class FineSpeechEngineTests : IDisposable
 
         Assert.Empty(store.Set<VoiceDictionaryEntry>().GetLatest());
         Assert.All(system.Wrappers.Value, wrapper => Assert.Empty(wrapper.EnumWordsInMemory().Items));
+    }
+
+    [Fact]
+    public async Task ImportedFileAddsTheNewWordsAndRenamesTheClashingOne()
+    {
+        using var store = OpenStore(Start(Grade.Free with { FunctionVoiceFinespeech = true }));
+        store.Upsert(new VoiceDictionaryEntry("日立", "ヒタチ", Cydevex.Voices.FS.Parameters.UserDicWordKind.ATTS_D_POS_KOYU_MEISI));
+        store.SaveChanges();
+        var file = Path.Combine(_dir, "words.json");
+        File.WriteAllText(file, """
+            [{"Word":"日立","Reading":"ヒタチセイサクショ","Kind":"ATTS_D_POS_KOYU_MEISI"},
+             {"Word":"茨城","Reading":"イバラキ","Kind":"ATTS_D_POS_CHIMEI"},
+             {"Word":"水戸","Reading":"ミト","Language":"ja"}]
+            """);
+        // JSON and XML first: the comma and space readers would also claim their lines.
+        var reader = new CompositeDictionaryFileReader([new JsonDictionaryFile(), new MuteDictionaryFile(), new JukeDoXDictionaryFile(), new OldJukeDoXDictionaryFile()]);
+        IDictionaryImportService service = new VoiceDictionaryImportService(store);
+
+        var imports = await service.Convert(await reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
+        // A word without a FineSpeech kind is converted and waits for the user's choice.
+        Assert.Equal([ImportAction.Upsert, ImportAction.Safe, ImportAction.None], imports.Select(x => x.ImportAction));
+        Assert.Contains(ImportAction.Upsert, imports[2].AvailableActions);
+        imports[0].ImportAction = ImportAction.Safe;
+        imports[2].ImportAction = ImportAction.Upsert;
+        await service.Import(imports, CancellationToken.None);
+        store.SaveChanges();
+
+        Assert.Equal([("日立", "ヒタチ"), ("日立＿１", "ヒタチセイサクショ"), ("水戸", "ミト"), ("茨城", "イバラキ")],
+            store.Set<VoiceDictionaryEntry>().GetLatest().OrderBy(x => x.Word, StringComparer.Ordinal).Select(x => (x.Word, x.Reading)));
     }
 }

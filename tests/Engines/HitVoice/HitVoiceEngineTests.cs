@@ -12,10 +12,13 @@ using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Options;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.WPF.Prism.Ioc;
+using Cydevex.JukeDoX4.Voices.HitVoice.Dictionary;
 using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.Voices;
 using Cydevex.Voices.Dictionary;
 using Cydevex.Voices.Dictionary.Dapper;
+using Cydevex.Voices.Dictionary.Import;
+using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.HitVoice;
@@ -159,6 +162,36 @@ public sealed class HitVoiceEngineTests : IDisposable
         return container;
     }
 
+    private VoiceDapperDataStore OpenStore(DryIocContainerExtension container)
+    {
+        var store = new VoiceDapperDataStore(new Database(Path.Combine(_dir, "dictionary.sqlite")),
+            [new HitDapperTableConfigurator(), new HitVoiceSymbolDapperModelBuilder()], container.Resolve<IReadOnlyList<IVoiceDataStoreEventHandler>>());
+        store.Initialize();
+        return store;
+    }
+
+    /// <summary>The readers in the order the start registers them, as the import dialog reads a file.</summary>
+    private static readonly CompositeDictionaryFileReader Reader =
+        new([new JsonDictionaryFile(), new MuteDictionaryFile(), new JukeDoXDictionaryFile(), new OldJukeDoXDictionaryFile()]);
+
+    /// <summary>
+    /// What a dictionary screen's import command does: the store holds one entry, a file is read and
+    /// converted, the actions are the defaults the dialog offers, and the import is saved.
+    /// </summary>
+    private async Task<ImportAction[]> ImportAsync<T>(IDataStore store, T existing, IDictionaryImportService service, params string[] lines)
+        where T : class, IDataStoreItem
+    {
+        store.Upsert(existing);
+        store.SaveChanges();
+        var file = Path.Combine(_dir, "import.txt");
+        File.WriteAllLines(file, lines);
+
+        var imports = await service.Convert(await Reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
+        await service.Import(imports, CancellationToken.None);
+        store.SaveChanges();
+        return [.. imports.Select(x => x.ImportAction)];
+    }
+
     private static async Task<byte[]> ReadAsync(DryIocContainerExtension container, string text, TokenHandlerState state)
     {
         var audio = new MemoryStream();
@@ -204,9 +237,7 @@ public sealed class HitVoiceEngineTests : IDisposable
     {
         var container = Start(V4Grade);
         var engine = container.Resolve<IHitVoiceSynthesizeEngine>();
-        using var store = new VoiceDapperDataStore(new Database(Path.Combine(_dir, "dictionary.sqlite")),
-            [new HitDapperTableConfigurator(), new HitVoiceSymbolDapperModelBuilder()], container.Resolve<IReadOnlyList<IVoiceDataStoreEventHandler>>());
-        store.Initialize();
+        using var store = OpenStore(container);
         var entry = new HitVoiceEntry("日立", "ヒタ’チ", HitVoiceHinshi.固有名詞);
 
         store.Set<HitVoiceEntry>().Upsert(entry);
@@ -222,6 +253,34 @@ public sealed class HitVoiceEngineTests : IDisposable
 
         Assert.Empty(store.Set<HitVoiceEntry>().GetLatest());
         Assert.Equal("ﾃﾞｽ.", await engine.ConvertToSymbolAsync("日立です。", CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task UserDictionaryImportReplacesAClashingWordAddsANewOneAndLeavesAConvertedOne()
+    {
+        using var store = OpenStore(Start(V4Grade));
+
+        var actions = await ImportAsync(store, new HitVoiceEntry("日立", "ヒタ’チ", HitVoiceHinshi.固有名詞), new HitVoiceDictionaryImportService(store),
+            "日立,ヒ’タチ,固有名詞,0000000,", "新語,シ’ンゴ,普通名詞,1000000,", "端末,タンマツ");
+
+        Assert.Equal([ImportAction.Upsert, ImportAction.Safe, ImportAction.None], actions);
+        Assert.Equal([new HitVoiceEntry("新語", "シ’ンゴ", HitVoiceHinshi.普通名詞, new WordOption(1, 0, 0, 0, 0, 0, 0)), new HitVoiceEntry("日立", "ヒ’タチ", HitVoiceHinshi.固有名詞)],
+            store.Set<HitVoiceEntry>().GetLatest().OrderBy(x => x.Word, StringComparer.Ordinal));
+    }
+
+    [Fact]
+    public async Task SymbolDictionaryImportRenamesAClashingWordAndTurnsReadingsIntoSymbols()
+    {
+        var container = Start(V4Grade);
+        using var store = OpenStore(container);
+
+        // A comma file holds readings only: valid notation is kept, a kana reading goes through the engine.
+        var actions = await ImportAsync(store, new HitVoiceSymEntry("日立", "ﾋﾀ'ﾁ."), new HitVoiceSymDictionaryImportService(store, container.Resolve<HitVoiceSynthesizeSystem>()),
+            "日立,ひたちです。", "新語,ｼﾝｺﾞ.");
+
+        Assert.Equal([ImportAction.Safe, ImportAction.Upsert], actions);
+        Assert.Equal([("新語", "ｼﾝｺﾞ."), ("日立", "ﾋﾀ'ﾁ."), ("日立＿１", "ﾋﾀﾁﾃﾞｽ.")],
+            store.Set<HitVoiceSymEntry>().GetLatest().OrderBy(x => x.Word, StringComparer.Ordinal).Select(x => (x.Word, x.Sym)));
     }
 
     [Fact]

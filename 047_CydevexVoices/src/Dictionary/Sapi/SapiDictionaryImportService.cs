@@ -86,6 +86,7 @@ public sealed class SapiDictionaryImportService(IDataStore databaseSynchronizer)
             => s + "＿" + i.ToString().Pipe(KanaEx.ToZenkaku);
 
         var word = entry.Word;
+        if (databaseSynchronizer.Find(new SapiEntry(word, "", entry.Language)) == null) return entry;
         var x = 1;
         while(databaseSynchronizer.Find(new SapiEntry(ConvertWord(word, x),"", entry.Language)) != null){
             x++;
