@@ -48,7 +48,6 @@ public partial class App : Application
         }
 
         var container = _container = new DryIocContainerExtension();
-        container.ConfigureJsonOption("setting.json");
         container.RegisterManySingleton<RegionManager>(typeof(IRegionManager), typeof(RegionManager));
         container.ServiceCollection(services =>
         {
@@ -77,6 +76,8 @@ public partial class App : Application
             RegisterModuleInstance<IInitializer>(container, module);
             RegisterModuleInstance<IFinalizer>(container, module);
         }
+        // AddJsonOption は ServiceCollection ごとに既定の設定レジストリを加えるため、最後に登録してこの設定を使わせる。
+        container.ConfigureJsonOption("setting.json");
         foreach (var module in _modules)
         {
             module.OnInitialized(container);

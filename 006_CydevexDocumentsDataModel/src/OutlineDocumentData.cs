@@ -21,6 +21,11 @@ public sealed class OutlineDocumentData : DocumentDataBase, IDocumentData
 {
     private readonly IOutlineDocumentChapterHandler _chapterHandler;
 
+    /// <summary>
+    /// The whole text as last built from the chapters.
+    /// </summary>
+    private string _joined;
+
     public OutlineDocumentData(
         DocumentOrigin documentOrigin,
         IEnumerable<TextChapterSource> chapters,
@@ -31,12 +36,14 @@ public sealed class OutlineDocumentData : DocumentDataBase, IDocumentData
     {
         _chapterHandler = chapterHandler ?? new OutlineDocumentChapterHandler();
         Chapters = new ObservableCollection<TextChapter>(chapters.Select(x => new TextChapter(this, x.Content ?? "", x.Level, x.Name, x.IsOnly, x.IsAll, x.ChapterNameIsInContent).AddTo(_d)));
-        AllChapter = new TextChapter(this, _chapterHandler.Join(Chapters), isAll: true).AddTo(_d);
+        AllChapter = new TextChapter(this, _joined = _chapterHandler.Join(Chapters), isAll: true).AddTo(_d);
 
         // Each chapter change rebuilds the whole text from the chapters in their current order.
         Chapters.Select(x => x.ChapterContent.Skip(1)).Merge()
-            .Subscribe(_ => All.Value = _chapterHandler.Join(Chapters))
+            .Subscribe(_ => All.Value = _joined = _chapterHandler.Join(Chapters))
             .AddTo(_d);
+        // An edit of the whole text goes back into the chapters, which are what is saved.
+        All.Skip(1).Where(x => x != _joined).Subscribe(CopyToChapters).AddTo(_d);
         All.Subscribe(_ => OnChanged()).AddTo(_d);
         Saved();
     }
@@ -57,4 +64,31 @@ public sealed class OutlineDocumentData : DocumentDataBase, IDocumentData
     IChapterLike? IDocumentData.AllChapter => AllChapter;
 
     protected override string GetText() => All.Value;
+
+    /// <summary>
+    /// The changed range of the whole text goes to the chapter it starts in; the other chapters it
+    /// reaches give their text to that chapter and are left empty.
+    /// </summary>
+    private void CopyToChapters(string text)
+    {
+        var old = _joined;
+        var prefix = 0;
+        while (prefix < old.Length && prefix < text.Length && old[prefix] == text[prefix]) prefix++;
+        var suffix = 0;
+        while (suffix < old.Length - prefix && suffix < text.Length - prefix && old[^(suffix + 1)] == text[^(suffix + 1)]) suffix++;
+
+        var spans = new List<(TextChapter Chapter, int Start, int End)>();
+        foreach (var chapter in Chapters)
+        {
+            var start = old.IndexOf(chapter.ChapterContent.Value, spans.Count > 0 ? spans[^1].End : 0, StringComparison.Ordinal);
+            spans.Add((chapter, start, start + chapter.ChapterContent.Value.Length));
+        }
+
+        var touched = spans.Where(x => x.End >= prefix && x.Start <= old.Length - suffix).ToArray();
+        if (touched.Length == 0) return;
+        var (first, last) = (touched[0], touched[^1]);
+        var content = old[first.Start..Math.Max(prefix, first.Start)] + text[prefix..^suffix] + old[Math.Min(old.Length - suffix, last.End)..last.End];
+        foreach (var (chapter, _, _) in touched.Skip(1)) chapter.ChapterContent.Value = "";
+        first.Chapter.ChapterContent.Value = content;
+    }
 }

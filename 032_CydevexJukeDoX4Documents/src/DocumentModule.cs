@@ -4,6 +4,7 @@ using System.Threading;
 using Cydevex.Documents.DataModel.Loading;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.Modularity;
+using Cydevex.JukeDoX;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.JukeDoX4.Documents.Confirm;
@@ -15,6 +16,7 @@ using Cydevex.JukeDoX4.Documents.Docx.Text;
 using Cydevex.JukeDoX4.Documents.EML;
 using Cydevex.JukeDoX4.Documents.FileList;
 using Cydevex.JukeDoX4.Documents.Xlsx;
+using Cydevex.JukeDoX4.Documents.CSV;
 using Cydevex.JukeDoX4.Documents.DocumentRuby;
 using Cydevex.JukeDoX4.Documents.EPUB2;
 using Cydevex.JukeDoX4.Documents.EPUB3;
@@ -116,6 +118,12 @@ public sealed class DocumentModule : IModule, IStaticModule, IInitializer, IFina
     /// <inheritdoc />
     public void OnInitialized(IContainerProvider containerProvider)
     {
+        // 設定画面
+        containerProvider.Resolve<ISettingViewRegistrator>().Register(
+            cp => new SettingViewDescriptor("テキスト読み込み設定", SettingViewGroup.None, 100, "TextSettingView", false, AlwaysTrueAvailability.Instance),
+            cp => new SettingViewDescriptor("PDF読み込み設定", SettingViewGroup.None, 101, "PdfSettingView", false, AlwaysTrueAvailability.Instance),
+            cp => new SettingViewDescriptor("Epub2読み込み設定", SettingViewGroup.None, 102, "Epub2SettingView", false, AlwaysTrueAvailability.Instance),
+            cp => new SettingViewDescriptor("Epub3読み込み設定", SettingViewGroup.None, 103, "Epub3SettingView", false, AlwaysTrueAvailability.Instance));
     }
 
     public ModuleDescription ModuleDescription { get; } = ModuleDescription.Create<DocumentModule>("ドキュメントプラグイン");
@@ -173,6 +181,7 @@ public sealed class DocumentModule : IModule, IStaticModule, IInitializer, IFina
     {
         cr.RegisterJsonOption<TextDocumentLoaderSetting, TextDocumentLoaderSettingOwner>();
         cr.RegisterSingleton<IDocumentDataLoader, TextDocumentLoader>();
+        cr.RegisterSingleton<IDocumentDataLoader, CsvDocumentLoader>();
     }
 
     internal static void RegisterPdfLoaders(IContainerRegistry cr)

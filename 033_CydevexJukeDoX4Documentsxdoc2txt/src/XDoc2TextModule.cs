@@ -3,6 +3,7 @@ using Prism.Modularity;
 using Cydevex.Documents.xdoc2txt;
 using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Modularity;
+using Cydevex.JukeDoX;
 using Cydevex.Extensions.WPF;
 using Cydevex.Documents.DataModel.Loading;
 using Cydevex.Extensions.WPF.Prism.Ioc;
@@ -33,11 +34,12 @@ namespace Cydevex.JukeDoX4.Documents.xdoc2txt
         }
 
         /// <summary>
-        /// Nothing to set up after initialization.
+        /// Adds the settings page.
         /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {
-
+            containerProvider.Resolve<ISettingViewRegistrator>()
+                .Register(cp => new SettingViewDescriptor("xdoc2txt読み込み設定", SettingViewGroup.None, 104, "XDoc2TextSettingView", false, AlwaysTrueAvailability.Instance));
         }
     }
 }

@@ -32,10 +32,8 @@ public sealed class ChapterSelectorTests : IDisposable
         return (host, host.Container.Resolve<ChapterSelector>(), host.Container.Resolve<IDocumentEditor>());
     }
 
-    [Fact]
-    public async Task Chapters_of_an_opened_book_are_selected_checked_edited_and_saved()
+    private async Task<string> OpenBook(FileListHost host, ChapterSelector chapters)
     {
-        var (host, chapters, editor) = CreateEditor();
         var docx = Path.Combine(_dir, "book.docx");
         using (var outline = new OutlineDocumentData(new DocumentOrigin(docx),
                    [new TextChapterSource("一章\n一章の本文。", 1, "一章", ChapterNameIsInContent: true), new TextChapterSource("二章\n二章の本文。", 1, "二章", ChapterNameIsInContent: true)], [], [], null))
@@ -43,6 +41,22 @@ public sealed class ChapterSelectorTests : IDisposable
 
         await host.Factory.OpenFromPathAsync([docx], CancellationToken.None);
         await FileListHost.WaitUntil(() => chapters.TextChapters.Any(x => x.ChapterName.Value == "二章"));
+        return docx;
+    }
+
+    private static async Task<string> SaveAndReadBack(FileListHost host, ChapterSelector chapters, string docx)
+    {
+        await chapters.SaveAsync(CancellationToken.None);
+        var saved = Path.Combine(host.Answers.SaveFolder, Assert.Single(host.Answers.AskedFileNames));
+        using var reread = await new DocxOutlineDocumentDataContentSerializer().Deserialize(saved, new DocumentOrigin(docx), new OutlineDocumentChapterHandler(), CancellationToken.None);
+        return Assert.IsType<OutlineDocumentData>(reread).All.Value;
+    }
+
+    [Fact]
+    public async Task Chapters_of_an_opened_book_are_selected_checked_edited_and_saved()
+    {
+        var (host, chapters, editor) = CreateEditor();
+        var docx = await OpenBook(host, chapters);
         Assert.Equal("ChapterSelectorView", editor.SelectedSelector.Value);
         Assert.Equal("TextEditControl", editor.SelectedEditor.Value);
 
@@ -58,10 +72,25 @@ public sealed class ChapterSelectorTests : IDisposable
         chapters.TextDocument.Insert(chapters.TextDocument.TextLength, "追記。");
         await FileListHost.WaitUntil(() => second.ChapterContent.Value.EndsWith("追記。"));
 
-        await chapters.SaveAsync(CancellationToken.None);
-        var saved = Path.Combine(host.Answers.SaveFolder, Assert.Single(host.Answers.AskedFileNames));
-        using var reread = await new DocxOutlineDocumentDataContentSerializer().Deserialize(saved, new DocumentOrigin(docx), new OutlineDocumentChapterHandler(), CancellationToken.None);
-        Assert.Contains("二章の本文。\n追記。", Assert.IsType<OutlineDocumentData>(reread).All.Value);
+        Assert.Contains("二章の本文。\n追記。", await SaveAndReadBack(host, chapters, docx));
+    }
+
+    [Fact]
+    public async Task An_edit_of_the_whole_text_goes_into_its_chapter_and_is_saved()
+    {
+        var (host, chapters, _) = CreateEditor();
+        var docx = await OpenBook(host, chapters);
+        Assert.True(chapters.SelectedTextChapter.Value?.IsAllText);
+
+        var first = chapters.TextChapters.Single(x => x.ChapterName.Value == "一章");
+        var firstText = first.ChapterContent.Value;
+
+        chapters.TextDocument.Insert(chapters.TextDocument.Text.IndexOf("二章の本文。") + 2, "の追記");
+        var second = chapters.TextChapters.Single(x => x.ChapterName.Value == "二章");
+        await FileListHost.WaitUntil(() => second.ChapterContent.Value.Contains("二章の追記の本文。"));
+
+        Assert.Equal(firstText, first.ChapterContent.Value);
+        Assert.Contains("二章の追記の本文。", await SaveAndReadBack(host, chapters, docx));
     }
 
     [Fact]

@@ -65,6 +65,26 @@ public sealed class FileListTests : IDisposable
     }
 
     [Fact]
+    public async Task An_epub_book_opens_as_one_item_read_by_its_chapters()
+    {
+        var epub = Path.Combine(_dir, "book.epub");
+        using (var zip = System.IO.Compression.ZipFile.Open(epub, System.IO.Compression.ZipArchiveMode.Create))
+            foreach (var (entry, content) in new[]
+            {
+                ("mimetype", "application/epub+zip"),
+                ("META-INF/container.xml", """<container version="1.0" xmlns="urn:oasis:names:tc:opendocument:xmlns:container"><rootfiles><rootfile full-path="content.opf" media-type="application/oebps-package+xml"/></rootfiles></container>"""),
+                ("content.opf", """<package xmlns="http://www.idpf.org/2007/opf" version="2.0"><metadata xmlns:dc="http://purl.org/dc/elements/1.1/"><dc:title>Book</dc:title></metadata><manifest><item id="ncx" href="toc.ncx" media-type="application/x-dtbncx+xml"/><item id="c1" href="c1.xhtml" media-type="application/xhtml+xml"/></manifest><spine toc="ncx"><itemref idref="c1"/></spine></package>"""),
+                ("toc.ncx", """<ncx xmlns="http://www.daisy.org/z3986/2005/ncx/" version="2005-1"><head/><docTitle><text>Book</text></docTitle><navMap><navPoint id="n1" playOrder="1"><navLabel><text>One</text></navLabel><content src="c1.xhtml#h1"/></navPoint></navMap></ncx>"""),
+                ("c1.xhtml", """<html xmlns="http://www.w3.org/1999/xhtml"><body><h1 id="h1">One</h1><p>Epub text.</p></body></html>"""),
+            })
+                using (var writer = new StreamWriter(zip.CreateEntry(entry).Open())) writer.Write(content);
+
+        var items = await new FileListHost(_dir).Factory.OpenFromPathAsync([epub], CancellationToken.None);
+
+        Assert.Contains("Epub text.", Assert.IsType<OutlineDocumentData>(Assert.Single(items).Data.Value).All.Value);
+    }
+
+    [Fact]
     public async Task The_loader_with_the_highest_priority_reads_a_file_several_loaders_accept()
     {
         var eml = Write("mail.eml", "From: a@example.com\r\nSubject: Hello\r\n\r\nBody text.\r\n");
@@ -206,6 +226,19 @@ public sealed class FileListTests : IDisposable
         Assert.Same(item, Assert.Single(host.List));
         Assert.Equal("本文", Assert.IsType<PlainTextDocumentData>(item!.Data.Value).Content.Value);
         Assert.True(item.OverWriting.Value);
+    }
+
+    [Fact]
+    public async Task A_csv_from_the_clipboard_and_a_csv_file_open_as_tables()
+    {
+        var host = new FileListHost(_dir);
+        var csv = Write("list.csv", "名前,読み\n東京,とうきょう\n");
+
+        var pasted = await host.Factory.OpenFromContentAsync(".csv", "表", "a,b\nc,d\n", CancellationToken.None);
+        await host.Factory.OpenFromPathAsync([csv], CancellationToken.None);
+
+        Assert.Equal("d", Assert.IsType<SingleTableDocumentData>(pasted!.Data.Value).Table.Rows[1][1].TextValue);
+        Assert.Equal("とうきょう", Assert.IsType<SingleTableDocumentData>(host.List[1].Data.Value).Table.Rows[1][1].TextValue);
     }
 
     [Fact]

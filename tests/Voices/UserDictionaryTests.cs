@@ -3,6 +3,7 @@ using Cydevex.Extensions.DataStore;
 using Cydevex.Extensions.Languages;
 using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Options;
+using Cydevex.Voices;
 using Cydevex.Voices.Dictionary;
 using Cydevex.Voices.Dictionary.Dapper;
 using Cydevex.Voices.Dictionary.Import;
@@ -18,6 +19,16 @@ public sealed class UserDictionaryTests : IDisposable
     private readonly MuteDataStoreProvider _mute = new();
     private readonly SapiDataStoreProvider _sapi = new();
     private readonly VoiceDapperDataStoreProvider _provider;
+
+    private sealed record Voice(string IdText, LanguageTag Language) : IVoice
+    {
+        public string DisplayName => IdText;
+        public string DisplayEngineName => "SAPI音声";
+        public int EnginePriority => 100;
+        public bool IsEmbedded => true;
+        public bool IsCloud => false;
+        public bool Is(string nameOrId) => IdText == nameOrId;
+    }
 
     public UserDictionaryTests()
     {
@@ -105,6 +116,20 @@ public sealed class UserDictionaryTests : IDisposable
 
         Assert.Equal("じぇいでぃーえっくす", store.Find(new SapiEntry("JukeDoX", "", KnownLanguageTags.English))?.Reading);
         Assert.Equal(2, _sapi.GetEntries(null!).Count());
+    }
+
+    [Fact]
+    public void A_sapi_word_for_all_languages_reaches_every_voice_and_a_language_word_only_its_own()
+    {
+        using var context = _provider.Open(true);
+        var store = context.Current;
+        store.Initialize();
+        store.Upsert(new SapiEntry("JukeDoX", "じゅーくどっくす", KnownLanguageTags.All));
+        store.Upsert(new SapiEntry("Cydevex", "さいでべっくす", KnownLanguageTags.English));
+        store.SaveChanges();
+
+        Assert.Equal(["JukeDoX"], _sapi.GetEntries(new Voice("Haruka", KnownLanguageTags.Japanese)).Select(x => x.Word));
+        Assert.Equal(["Cydevex", "JukeDoX"], _sapi.GetEntries(new Voice("Zira", KnownLanguageTags.English)).Select(x => x.Word).Order(StringComparer.Ordinal));
     }
 
     [Fact]

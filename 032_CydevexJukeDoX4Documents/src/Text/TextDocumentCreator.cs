@@ -13,8 +13,10 @@ public sealed class TextDocumentCreator : IDocumentCreator
     /// <inheritdoc />
     public bool IsSupported(string extension)
     {
-        // Matches ".txt" in any letter case; the extension must include the leading dot.
-        return extension.Equals(".txt", System.StringComparison.InvariantCultureIgnoreCase);
+        // Matches ".txt" in any letter case, and ".csv", whose text the CSV loader reads as a table;
+        // the extension must include the leading dot.
+        return extension.Equals(".txt", System.StringComparison.InvariantCultureIgnoreCase)
+            || extension.Equals(".csv", System.StringComparison.InvariantCultureIgnoreCase);
     }
 
     /// <inheritdoc />

@@ -782,8 +782,9 @@ public sealed class Daisy2Generator : IDisposable
             // Ids are 1-based: nav1, nav2 and so on.
             var id = $"nav{i + 1}";
             // The link is written relative to ncc.html, so all files must sit in the one save
-            // folder.
-            var src = nccDocument.BaseUri.MakeRelativeUri(navigation.Smil.Model.Uri).ToString();
+            // folder. It points at the entry's par, so headings that share one SMIL file, such as
+            // the tables in content.smil, each lead to their own place.
+            var src = nccDocument.BaseUri.MakeRelativeUri(navigation.Smil.Element!.Uri).ToString();
             var text = navigation.Name;
             var level = navigation.Level;
             var className = navigation.Class;

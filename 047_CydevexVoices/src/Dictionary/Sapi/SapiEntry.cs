@@ -116,8 +116,9 @@ public sealed record SapiEntry:
     
     /// <summary>
     /// A null voice matches every entry. A narrator entry matches only a voice whose IdText is
-    /// equal (case-sensitive), whatever the language. Otherwise the language must match, and the
-    /// script too only when the entry's tag has one.
+    /// equal (case-sensitive), whatever the language. An entry for all languages (or a blank tag)
+    /// matches every voice; otherwise the language must match, and the script too only when the
+    /// entry's tag has one.
     /// </summary>
     public bool IsTarget( IVoice? voice)
     {
@@ -131,7 +132,7 @@ public sealed record SapiEntry:
             return Narrator.Equals(voice.IdText);
         }
         
-        if (Language is not null)
+        if (Language is not null && !Language.Equals(KnownLanguageTags.All))
         {
             var v = Language;
             return v.Script is null 

@@ -11,12 +11,16 @@ public sealed class XDoc2Txt
     /// <summary>
     /// xdoc2txt が読める文書の拡張子
     /// </summary>
+    /// <remarks>
+    /// EPUB is left out: the EPUB loaders key a book by its root file, so a whole-file origin from
+    /// here would open every book a second time as a separate item.
+    /// </remarks>
     private static readonly HashSet<string> SupportedExtensions = new(StringComparer.OrdinalIgnoreCase)
     {
         ".doc", ".docx", ".docm", ".xls", ".xlsx", ".xlsm", ".ppt", ".pptx", ".pptm", ".rtf", ".pdf",
         ".jaw", ".jtw", ".jbw", ".juw", ".jfw", ".jvw", ".jtd", ".jtt", ".oas", ".oa2", ".oa3", ".bun",
         ".wj2", ".wj3", ".wk3", ".wk4", ".123", ".wri", ".mht", ".mhtml", ".htm", ".html", ".eml",
-        ".sxw", ".sxc", ".sxi", ".sxd", ".odt", ".ods", ".odp", ".odg", ".xdw", ".xps", ".epub",
+        ".sxw", ".sxc", ".sxi", ".sxd", ".odt", ".ods", ".odp", ".odg", ".xdw", ".xps",
     };
 
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]

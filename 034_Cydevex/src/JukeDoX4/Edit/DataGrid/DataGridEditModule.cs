@@ -1,6 +1,7 @@
 using Prism.Ioc;
 using Cydevex.Documents.Editor;
 using Cydevex.Extensions.Modularity;
+using Cydevex.JukeDoX;
 using Cydevex.Extensions.WPF.Ioc;
 using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.JukeDoX4.Edit.DataGrid.Highlight;
@@ -47,9 +48,11 @@ public sealed class DataGridEditModule : Prism.Modularity.IModule, IStaticModule
     public ModuleDescription ModuleDescription { get; } = ModuleDescription.Create<DataGridEditModule>("テーブル編集プラグイン");
 
     /// <summary>
-    /// No work is needed at module initialization.
+    /// Adds the settings page.
     /// </summary>
     public void OnInitialized(Prism.Ioc.IContainerProvider containerProvider)
     {
+        containerProvider.Resolve<ISettingViewRegistrator>()
+            .Register(cp => new SettingViewDescriptor("テーブル編集設定", SettingViewGroup.None, 110, "DataGridEditSettingView", false, AlwaysTrueAvailability.Instance));
     }
 }

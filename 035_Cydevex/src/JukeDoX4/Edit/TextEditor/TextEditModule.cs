@@ -2,6 +2,7 @@ using Prism.Ioc;
 using Prism.Modularity;
 using Cydevex.Documents.Editor;
 using Cydevex.Extensions.Modularity;
+using Cydevex.JukeDoX;
 using Cydevex.Extensions.WPF.Ioc;
 using Cydevex.Extensions.WPF.Prism.Initializing;
 using Cydevex.Extensions.WPF.Prism.Ioc;
@@ -46,5 +47,8 @@ public sealed class TextEditModule : IModule, IStaticModule, IInitializer
 
     public void OnInitialized(IContainerProvider containerProvider)
     {
+        // 設定画面
+        containerProvider.Resolve<ISettingViewRegistrator>()
+            .Register(cp => new SettingViewDescriptor("テキスト編集設定", SettingViewGroup.None, 111, "TextEditSettingControl", false, AlwaysTrueAvailability.Instance));
     }
 }
