@@ -25,6 +25,7 @@ internal sealed partial class ReadingUnitPlayer : IDisposable
     private TaskCompletionSource _resumed = CreateCompleted();
     private bool _paused;
     private bool _interrupted;
+    private PlaybackMessage _message = PlaybackMessage.None;
 
     public ReadingUnitPlayer(IPlayerFactory playerFactory, IWavePlayerInitializer initializer)
     {
@@ -149,6 +150,45 @@ internal sealed partial class ReadingUnitPlayer : IDisposable
             }
         }
     }
+
+    /// <summary>
+    /// 再生ループへの指示を預けて、現在の音声を止めます。
+    /// </summary>
+    public void Post(PlaybackMessage message)
+    {
+        lock (_sync)
+        {
+            _message = message;
+        }
+
+        Interrupt();
+    }
+
+    /// <summary>
+    /// 預けられた指示を受け取ります。指示がなければ<see cref="PlaybackMessage.None"/>です。
+    /// </summary>
+    public PlaybackMessage TakeMessage()
+    {
+        lock (_sync)
+        {
+            var message = _message;
+            _message = PlaybackMessage.None;
+            return message;
+        }
+    }
+
+    /// <summary>
+    /// 再生の範囲から出る指示なら、呼び出し元が次にすることを返します。
+    /// </summary>
+    public static NextPlayback? Leaving(PlaybackMessageKind kind) => kind switch
+    {
+        PlaybackMessageKind.Stop => NextPlayback.Finish,
+        PlaybackMessageKind.NextChapter => NextPlayback.NextChapter,
+        PlaybackMessageKind.PreviousChapter => NextPlayback.PreviousChapter,
+        PlaybackMessageKind.NextDocument => NextPlayback.NextDocument,
+        PlaybackMessageKind.PreviousDocument => NextPlayback.PreviousDocument,
+        _ => null,
+    };
 
     public void Seek(long position)
     {

@@ -21,8 +21,6 @@ public sealed partial class TablePlay : IPlay, IDisposable
     private readonly IPositionMover _positionMover;
     private readonly PlayParameter _parameter;
     private readonly ReadingUnitPlayer _player;
-    private readonly object _sync = new();
-    private PlaybackMessage _message = PlaybackMessage.None;
 
     public TablePlay(ReadOnlyMemory2D<IReadingUnit> units,
         IPlayerFactory playerFactory,
@@ -91,7 +89,7 @@ public sealed partial class TablePlay : IPlay, IDisposable
                 token.ThrowIfCancellationRequested();
 
                 var position = InternalPosition.Value;
-                var message = TakeMessage();
+                var message = _player.TakeMessage();
                 if (!position.IsValid(Memory2D.Span))
                 {
                     return Result(message, NextPlayback.Next);
@@ -103,22 +101,13 @@ public sealed partial class TablePlay : IPlay, IDisposable
                     _displayService.SetHighlight(unit);
                     _positionMover.TryMoveTo(unit);
                     await _player.Play(unit, token);
-                    message = TakeMessage();
+                    message = _player.TakeMessage();
                 }
 
                 // 表の外へ出る指示は、ここで結果にして返す。
-                switch (message.Kind)
+                if (ReadingUnitPlayer.Leaving(message.Kind) is { } leaving)
                 {
-                    case PlaybackMessageKind.Stop:
-                        return Result(message, NextPlayback.Finish);
-                    case PlaybackMessageKind.NextChapter:
-                        return Result(message, NextPlayback.NextChapter);
-                    case PlaybackMessageKind.PreviousChapter:
-                        return Result(message, NextPlayback.PreviousChapter);
-                    case PlaybackMessageKind.NextDocument:
-                        return Result(message, NextPlayback.NextDocument);
-                    case PlaybackMessageKind.PreviousDocument:
-                        return Result(message, NextPlayback.PreviousDocument);
+                    return Result(message, leaving);
                 }
 
                 var newPosition = message.Kind switch
@@ -189,40 +178,20 @@ public sealed partial class TablePlay : IPlay, IDisposable
         return new TablePlayResult(message.Kind, nextPlayback, PlaybackResultErrorCode.NoError, lastPlayCell);
     }
 
-    private PlaybackMessage TakeMessage()
-    {
-        lock (_sync)
-        {
-            var message = _message;
-            _message = PlaybackMessage.None;
-            return message;
-        }
-    }
-
-    private void Post(PlaybackMessage message)
-    {
-        lock (_sync)
-        {
-            _message = message;
-        }
-
-        _player.Interrupt();
-    }
-
     public void Play() => _player.Resume();
     public void Pause() => _player.Pause();
-    public void Stop() => Post(PlaybackMessage.Stop);
-    public void Next() => Post(PlaybackMessage.Next);
-    public void Previous() => Post(PlaybackMessage.Previous);
-    public void GoTo(IReadingUnit target) => Post(PlaybackMessage.GoTo(target));
-    public void GoTo(int index) => Post(PlaybackMessage.GoTo(index));
-    public void Left() => Post(PlaybackMessage.Left);
-    public void Down() => Post(PlaybackMessage.Down);
-    public void Up() => Post(PlaybackMessage.Up);
-    public void Right() => Post(PlaybackMessage.Right);
-    public void NextChapter() => Post(PlaybackMessage.NextChapter);
-    public void PreviousChapter() => Post(PlaybackMessage.PreviousChapter);
-    public void NextDocument() => Post(PlaybackMessage.NextDocument);
-    public void PreviousDocument() => Post(PlaybackMessage.PreviousDocument);
+    public void Stop() => _player.Post(PlaybackMessage.Stop);
+    public void Next() => _player.Post(PlaybackMessage.Next);
+    public void Previous() => _player.Post(PlaybackMessage.Previous);
+    public void GoTo(IReadingUnit target) => _player.Post(PlaybackMessage.GoTo(target));
+    public void GoTo(int index) => _player.Post(PlaybackMessage.GoTo(index));
+    public void Left() => _player.Post(PlaybackMessage.Left);
+    public void Down() => _player.Post(PlaybackMessage.Down);
+    public void Up() => _player.Post(PlaybackMessage.Up);
+    public void Right() => _player.Post(PlaybackMessage.Right);
+    public void NextChapter() => _player.Post(PlaybackMessage.NextChapter);
+    public void PreviousChapter() => _player.Post(PlaybackMessage.PreviousChapter);
+    public void NextDocument() => _player.Post(PlaybackMessage.NextDocument);
+    public void PreviousDocument() => _player.Post(PlaybackMessage.PreviousDocument);
     public void SeekAudio(long position) => _player.Seek(position);
 }

@@ -21,8 +21,6 @@ public sealed partial class SequentialPlay : IPlay, IDisposable
     private readonly IPositionMover _positionMover;
     private readonly PlayParameter _parameter;
     private readonly ReadingUnitPlayer _player;
-    private readonly object _sync = new();
-    private PlaybackMessage _message = PlaybackMessage.None;
 
     public SequentialPlay(IReadOnlyList<TextReadingUnit> units,
         IPlayerFactory playerFactory,
@@ -78,29 +76,20 @@ public sealed partial class SequentialPlay : IPlay, IDisposable
 
                 var index = SequenceIndex.Value;
                 var unit = _units[index];
-                var message = TakeMessage();
+                var message = _player.TakeMessage();
 
                 if (message.Kind == PlaybackMessageKind.None && !unit.IsEmpty())
                 {
                     _displayService.SetHighlight(unit);
                     _positionMover.TryMoveTo(unit);
                     await _player.Play(unit, token);
-                    message = TakeMessage();
+                    message = _player.TakeMessage();
                 }
 
                 // 範囲の外へ出る指示は、ここで結果にして返す。
-                switch (message.Kind)
+                if (ReadingUnitPlayer.Leaving(message.Kind) is { } leaving)
                 {
-                    case PlaybackMessageKind.Stop:
-                        return Result(message, NextPlayback.Finish);
-                    case PlaybackMessageKind.NextChapter:
-                        return Result(message, NextPlayback.NextChapter);
-                    case PlaybackMessageKind.PreviousChapter:
-                        return Result(message, NextPlayback.PreviousChapter);
-                    case PlaybackMessageKind.NextDocument:
-                        return Result(message, NextPlayback.NextDocument);
-                    case PlaybackMessageKind.PreviousDocument:
-                        return Result(message, NextPlayback.PreviousDocument);
+                    return Result(message, leaving);
                 }
 
                 var (moved, newIndex) = message.Kind switch
@@ -146,33 +135,13 @@ public sealed partial class SequentialPlay : IPlay, IDisposable
         return new SequentialPlayResult(message.Kind, nextPlayback, PlaybackResultErrorCode.NoError, offset);
     }
 
-    private PlaybackMessage TakeMessage()
-    {
-        lock (_sync)
-        {
-            var message = _message;
-            _message = PlaybackMessage.None;
-            return message;
-        }
-    }
-
-    private void Post(PlaybackMessage message)
-    {
-        lock (_sync)
-        {
-            _message = message;
-        }
-
-        _player.Interrupt();
-    }
-
     public void Play() => _player.Resume();
     public void Pause() => _player.Pause();
-    public void Stop() => Post(PlaybackMessage.Stop);
-    public void Next() => Post(PlaybackMessage.Next);
-    public void Previous() => Post(PlaybackMessage.Previous);
-    public void GoTo(IReadingUnit target) => Post(PlaybackMessage.GoTo(target));
-    public void GoTo(int index) => Post(PlaybackMessage.GoTo(index));
+    public void Stop() => _player.Post(PlaybackMessage.Stop);
+    public void Next() => _player.Post(PlaybackMessage.Next);
+    public void Previous() => _player.Post(PlaybackMessage.Previous);
+    public void GoTo(IReadingUnit target) => _player.Post(PlaybackMessage.GoTo(target));
+    public void GoTo(int index) => _player.Post(PlaybackMessage.GoTo(index));
     /// <summary>
     /// 表の中の移動です。テキストには行と列がないので何もしません。
     /// </summary>
@@ -180,9 +149,9 @@ public sealed partial class SequentialPlay : IPlay, IDisposable
     public void Down() { }
     public void Up() { }
     public void Right() { }
-    public void NextChapter() => Post(PlaybackMessage.NextChapter);
-    public void PreviousChapter() => Post(PlaybackMessage.PreviousChapter);
-    public void NextDocument() => Post(PlaybackMessage.NextDocument);
-    public void PreviousDocument() => Post(PlaybackMessage.PreviousDocument);
+    public void NextChapter() => _player.Post(PlaybackMessage.NextChapter);
+    public void PreviousChapter() => _player.Post(PlaybackMessage.PreviousChapter);
+    public void NextDocument() => _player.Post(PlaybackMessage.NextDocument);
+    public void PreviousDocument() => _player.Post(PlaybackMessage.PreviousDocument);
     public void SeekAudio(long position) => _player.Seek(position);
 }
