@@ -51,7 +51,11 @@ public sealed class UserDictionaryTests : IDisposable
         return path;
     }
 
-    private static readonly CompositeDictionaryFileReader Reader =
+    /// <summary>
+    /// The dictionary file readers in the order the voices module registers them, as the import
+    /// dialogs read a file.
+    /// </summary>
+    internal static readonly CompositeDictionaryFileReader Reader =
         new([new JsonDictionaryFile(), new MuteDictionaryFile(), new JukeDoXDictionaryFile(), new OldJukeDoXDictionaryFile()]);
 
     [Fact]

@@ -17,7 +17,6 @@ using Cydevex.Voices;
 using Cydevex.Voices.Dictionary;
 using Cydevex.Voices.Dictionary.Dapper;
 using Cydevex.Voices.Dictionary.Import;
-using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.FS;
@@ -31,6 +30,7 @@ using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
+using JukeDoX4.Tests.Voices;
 
 namespace JukeDoX4.Tests.Engines;
 
@@ -225,11 +225,9 @@ public sealed class FineSpeechEngineTests : IDisposable
              {"Word":"茨城","Reading":"イバラキ","Kind":"ATTS_D_POS_CHIMEI"},
              {"Word":"水戸","Reading":"ミト","Language":"ja"}]
             """);
-        // JSON and XML first: the comma and space readers would also claim their lines.
-        var reader = new CompositeDictionaryFileReader([new JsonDictionaryFile(), new MuteDictionaryFile(), new JukeDoXDictionaryFile(), new OldJukeDoXDictionaryFile()]);
         IDictionaryImportService service = new VoiceDictionaryImportService(store);
 
-        var imports = await service.Convert(await reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
+        var imports = await service.Convert(await UserDictionaryTests.Reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
         // A word without a FineSpeech kind is converted and waits for the user's choice.
         Assert.Equal([ImportAction.Upsert, ImportAction.Safe, ImportAction.None], imports.Select(x => x.ImportAction));
         Assert.Contains(ImportAction.Upsert, imports[2].AvailableActions);

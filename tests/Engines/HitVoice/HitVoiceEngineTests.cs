@@ -18,7 +18,6 @@ using Cydevex.Voices;
 using Cydevex.Voices.Dictionary;
 using Cydevex.Voices.Dictionary.Dapper;
 using Cydevex.Voices.Dictionary.Import;
-using Cydevex.Voices.Dictionary.IO;
 using Cydevex.Voices.Dictionary.Mute;
 using Cydevex.Voices.Dictionary.Sapi;
 using Cydevex.Voices.HitVoice;
@@ -35,6 +34,7 @@ using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
+using JukeDoX4.Tests.Voices;
 
 namespace JukeDoX4.Tests.Engines;
 
@@ -170,10 +170,6 @@ public sealed class HitVoiceEngineTests : IDisposable
         return store;
     }
 
-    /// <summary>The readers in the order the start registers them, as the import dialog reads a file.</summary>
-    private static readonly CompositeDictionaryFileReader Reader =
-        new([new JsonDictionaryFile(), new MuteDictionaryFile(), new JukeDoXDictionaryFile(), new OldJukeDoXDictionaryFile()]);
-
     /// <summary>
     /// What a dictionary screen's import command does: the store holds one entry, a file is read and
     /// converted, the actions are the defaults the dialog offers, and the import is saved.
@@ -186,7 +182,7 @@ public sealed class HitVoiceEngineTests : IDisposable
         var file = Path.Combine(_dir, "import.txt");
         File.WriteAllLines(file, lines);
 
-        var imports = await service.Convert(await Reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
+        var imports = await service.Convert(await UserDictionaryTests.Reader.ReadFile(file, CancellationToken.None), CancellationToken.None).ToArrayAsync();
         await service.Import(imports, CancellationToken.None);
         store.SaveChanges();
         return [.. imports.Select(x => x.ImportAction)];
