@@ -1,10 +1,15 @@
 /* Stands in for the xdoc2txt library (xd2txlib.dll): the entry points ExtractText and ExtractTextEx,
  * which take the file name as a BSTR and return the extracted text as a BSTR. Only simple formats
- * are read: HTML and MHT lose their tags, RTF loses its control words and its font, colour,
- * style and information groups, and any other file is returned as its UTF-8 text. The return
- * value is the length of the text in characters, or -1 when the file cannot be read.
+ * are read: HTML and MHT lose their tags and are decoded by the code page their <meta> charset
+ * names, RTF loses its control words and its font, colour, style and information groups and is
+ * decoded by the code page its \ansicpg names, and any other file is read as UTF-8 text. The
+ * return value is the length of the text in characters, or -1 when the file cannot be read: it is
+ * missing, or its bytes are not text in its code page (a binary .doc, for one).
  * A BSTR is laid out as .NET on Unix lays it out, so Marshal.FreeBSTR frees it: a malloc'd block
  * of 8 bytes, the byte length in its last 4, then the UTF-16 characters and a terminating zero. */
+#include <ctype.h>
+#include <errno.h>
+#include <iconv.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -129,6 +134,47 @@ static int starts_with_ci(const char *s, size_t len, const char *prefix)
     return len >= n && strncasecmp(s, prefix, n) == 0;
 }
 
+/* Appends bytes in the named code page (UTF-8 when iconv does not know it) to out as UTF-8;
+ * 0 when the bytes are not text in it (a NUL byte included). */
+static int decode(const char *charset, const char *s, size_t len, Buffer *out)
+{
+    if (len == 0) return 1;
+    iconv_t cd = iconv_open("UTF-8", charset);
+    if (cd == (iconv_t)-1) cd = iconv_open("UTF-8", "UTF-8");
+    char *in = (char *)s;
+    size_t in_left = len;
+    int ok = memchr(s, 0, len) == NULL;
+    while (ok && in_left > 0) {
+        char chunk[4096];
+        char *o = chunk;
+        size_t o_left = sizeof chunk;
+        if (iconv(cd, &in, &in_left, &o, &o_left) == (size_t)-1 && errno != E2BIG) ok = 0;
+        for (char *p = chunk; p < o; p++) put(out, *p);
+    }
+    iconv_close(cd);
+    return ok;
+}
+
+/* The code page a <meta charset="..."> or a <meta http-equiv="Content-Type" content="...;
+ * charset=..."> names, UTF-8 when none does. */
+static const char *html_charset(const char *s, size_t len, char *name, size_t size)
+{
+    for (size_t i = 0; i < len; i++) {
+        if (!starts_with_ci(s + i, len - i, "<meta")) continue;
+        for (size_t j = i; j < len && s[j] != '>'; j++) {
+            if (!starts_with_ci(s + j, len - j, "charset=")) continue;
+            j += 8;
+            if (j < len && (s[j] == '"' || s[j] == '\'')) j++;
+            size_t n = 0;
+            while (j + n < len && n + 1 < size && (isalnum((unsigned char)s[j + n]) || s[j + n] == '-' || s[j + n] == '_')) n++;
+            memcpy(name, s + j, n);
+            name[n] = 0;
+            return name;
+        }
+    }
+    return "UTF-8";
+}
+
 /* Text outside tags is kept; script and style elements are dropped whole, and the common
  * character references are decoded. */
 static void extract_html(const char *s, size_t len, Buffer *out)
@@ -173,10 +219,14 @@ static void extract_html(const char *s, size_t len, Buffer *out)
 
 /* Groups that hold no body text (fonts, colours, styles, document information and every
  * destination marked with \*) are skipped; \par and \line end a line, \tab is a tab, \uN is a
- * Unicode character followed by one fallback character, and \'hh is a byte of the document's
- * code page, kept as it is. */
-static void extract_rtf(const char *s, size_t len, Buffer *out)
+ * Unicode character followed by one fallback character, and \'hh is a byte of the code page
+ * \ansicpg names (1252 when none does). The text is gathered in that code page and decoded
+ * before each \uN and at the end; 0 when it does not decode. */
+static int extract_rtf(const char *s, size_t len, Buffer *out)
 {
+    char charset[16] = "CP1252";
+    Buffer raw = {0};
+    int ok = 1;
     int depth = 0;
     int skip_depth = 0;
     int skip_fallback = 0;
@@ -196,13 +246,13 @@ static void extract_rtf(const char *s, size_t len, Buffer *out)
         } else if (c == '\\' && i + 1 < len) {
             char next = s[i + 1];
             if (next == '\\' || next == '{' || next == '}') {
-                if (!skip_depth) put(out, next);
+                if (!skip_depth) put(&raw, next);
                 i += 2;
             } else if (next == '\'' && i + 3 < len) {
                 char hex[3] = {s[i + 2], s[i + 3], 0};
                 if (!skip_depth) {
                     if (skip_fallback) skip_fallback = 0;
-                    else put(out, (char)strtoul(hex, NULL, 16));
+                    else put(&raw, (char)strtoul(hex, NULL, 16));
                 }
                 i += 4;
             } else {
@@ -218,10 +268,14 @@ static void extract_rtf(const char *s, size_t len, Buffer *out)
                 if (i < len && s[i] == ' ') i++;
                 if (skip_depth) continue;
                 if ((word_len == 3 && strncmp(s + start, "par", 3) == 0) || (word_len == 4 && strncmp(s + start, "line", 4) == 0)) {
-                    put(out, '\n');
+                    put(&raw, '\n');
                 } else if (word_len == 3 && strncmp(s + start, "tab", 3) == 0) {
-                    put(out, '\t');
+                    put(&raw, '\t');
+                } else if (word_len == 7 && strncmp(s + start, "ansicpg", 7) == 0) {
+                    snprintf(charset, sizeof charset, "CP%ld", value);
                 } else if (word_len == 1 && s[start] == 'u') {
+                    ok = ok && decode(charset, raw.data, raw.len, out);
+                    raw.len = 0;
                     put_code_point(out, (uint32_t)(value < 0 ? value + 65536 : value));
                     skip_fallback = 1;
                 }
@@ -229,11 +283,14 @@ static void extract_rtf(const char *s, size_t len, Buffer *out)
         } else {
             if (c != '\r' && c != '\n' && !skip_depth) {
                 if (skip_fallback) skip_fallback = 0;
-                else put(out, c);
+                else put(&raw, c);
             }
             i++;
         }
     }
+    ok = ok && decode(charset, raw.data, raw.len, out);
+    free(raw.data);
+    return ok;
 }
 
 int ExtractTextEx(BSTR lpFileName, int bProp, BSTR lpOptions, BSTR *lpFileText)
@@ -250,17 +307,28 @@ int ExtractTextEx(BSTR lpFileName, int bProp, BSTR lpOptions, BSTR *lpFileText)
     }
 
     Buffer text = {0};
-    if (has_extension(path, ".htm") || has_extension(path, ".html") || has_extension(path, ".mht") || has_extension(path, ".mhtml"))
-        extract_html(file.data, file.len, &text);
-    else if (has_extension(path, ".rtf"))
-        extract_rtf(file.data, file.len, &text);
-    else
-        for (size_t i = 0; i < file.len; i++) put(&text, file.data[i]);
+    int ok;
+    if (has_extension(path, ".htm") || has_extension(path, ".html") || has_extension(path, ".mht") || has_extension(path, ".mhtml")) {
+        char name[64];
+        Buffer utf8 = {0};
+        ok = decode(html_charset(file.data, file.len, name, sizeof name), file.data, file.len, &utf8);
+        if (ok) extract_html(utf8.data, utf8.len, &text);
+        free(utf8.data);
+    } else if (has_extension(path, ".rtf")) {
+        ok = extract_rtf(file.data, file.len, &text);
+    } else {
+        ok = decode("UTF-8", file.data, file.len, &text);
+    }
+    free(file.data);
+    if (!ok) {
+        free(text.data);
+        free(path);
+        return -1;
+    }
 
     int count = 0;
     *lpFileText = utf8_to_bstr(text.data ? text.data : "", text.len, &count);
     free(text.data);
-    free(file.data);
     free(path);
     return count;
 }

@@ -67,7 +67,8 @@ public sealed class LicenceTests : IDisposable
         _option = new AuthenticationOptionOwner(new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions()))
         {
             DataFile = new SpecialPath(Path.Combine(_dir, "auth.json")),
-            ComputerIdCache = new SpecialPath(Path.Combine(_dir, "computer-id-cache.json")),
+            // The cache's folder doesn't exist yet, as on the first start.
+            ComputerIdCache = new SpecialPath(Path.Combine(_dir, "cache", "computer-id-cache.json")),
         };
         _computerIds = new ComputerIdStore(_option, new OneMachine("machine"));
         _authIds = new AuthIdStore(_option, _computerIds);

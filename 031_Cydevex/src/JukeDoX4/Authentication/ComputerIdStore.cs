@@ -8,6 +8,7 @@ using Reactive.Bindings.Extensions;
 using Reactive.Bindings.Helpers;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.Diagnostics;
+using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Logging;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
@@ -83,6 +84,7 @@ public sealed partial class ComputerIdStore : IDisposable
             if (hardwareId is null) return;
             var path = _settingManager.CurrentValue.ComputerIdCache.Path;
             if (path is null) return;
+            path.AsFilePath().EnsureParentDirectoryExists();
             using var fs = File.Open(path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
             JsonSerializer.Serialize(fs, hardwareId);
         }
