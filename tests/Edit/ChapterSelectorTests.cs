@@ -26,10 +26,10 @@ public sealed class ChapterSelectorTests : IDisposable
         try { Directory.Delete(_dir, true); } catch (IOException) { }
     }
 
-    private (FileListHost Host, ChapterSelector Chapters, IDocumentEditor Editor) CreateEditor()
+    private async Task<(FileListHost Host, ChapterSelector Chapters, IDocumentEditor Editor)> CreateEditor()
     {
         var host = new FileListHost(_dir);
-        return (host, host.Container.Resolve<ChapterSelector>(), host.Container.Resolve<IDocumentEditor>());
+        return (host, await FileListHost.RunToIdle(() => host.Container.Resolve<ChapterSelector>()), host.Container.Resolve<IDocumentEditor>());
     }
 
     private async Task<string> OpenBook(FileListHost host, ChapterSelector chapters)
@@ -39,8 +39,7 @@ public sealed class ChapterSelectorTests : IDisposable
                    [new TextChapterSource("一章\n一章の本文。", 1, "一章", ChapterNameIsInContent: true), new TextChapterSource("二章\n二章の本文。", 1, "二章", ChapterNameIsInContent: true)], [], [], null))
             await new DocxOutlineDocumentDataContentSerializer().Serialize(docx, outline, CancellationToken.None);
 
-        await host.Factory.OpenFromPathAsync([docx], CancellationToken.None);
-        await FileListHost.WaitUntil(() => chapters.TextChapters.Any(x => x.ChapterName.Value == "二章"));
+        await FileListHost.RunToIdle(() => host.Factory.OpenFromPathAsync([docx], CancellationToken.None));
         return docx;
     }
 
@@ -55,14 +54,14 @@ public sealed class ChapterSelectorTests : IDisposable
     [Fact]
     public async Task Chapters_of_an_opened_book_are_selected_checked_edited_and_saved()
     {
-        var (host, chapters, editor) = CreateEditor();
+        var (host, chapters, editor) = await CreateEditor();
         var docx = await OpenBook(host, chapters);
         Assert.Equal("ChapterSelectorView", editor.SelectedSelector.Value);
         Assert.Equal("TextEditControl", editor.SelectedEditor.Value);
 
         var second = chapters.TextChapters.Single(x => x.ChapterName.Value == "二章");
-        chapters.SelectChapter(second);
-        await FileListHost.WaitUntil(() => chapters.TextDocument.Text == second.ChapterContent.Value);
+        await FileListHost.RunToIdle(() => { chapters.SelectChapter(second); return second; });
+        Assert.Equal(second.ChapterContent.Value, chapters.TextDocument.Text);
 
         chapters.CheckAll();
         Assert.Equal(chapters.TextChapters, chapters.CheckedTextChapters);
@@ -78,7 +77,7 @@ public sealed class ChapterSelectorTests : IDisposable
     [Fact]
     public async Task An_edit_of_the_whole_text_goes_into_its_chapter_and_is_saved()
     {
-        var (host, chapters, _) = CreateEditor();
+        var (host, chapters, _) = await CreateEditor();
         var docx = await OpenBook(host, chapters);
         Assert.True(chapters.SelectedTextChapter.Value?.IsAllText);
 
@@ -96,7 +95,7 @@ public sealed class ChapterSelectorTests : IDisposable
     [Fact]
     public async Task A_plain_text_is_edited_whole_without_the_chapter_list_and_closing_it_clears_the_editor()
     {
-        var (host, chapters, editor) = CreateEditor();
+        var (host, chapters, editor) = await CreateEditor();
         var txt = Path.Combine(_dir, "memo.txt");
         File.WriteAllText(txt, "メモの本文。");
 

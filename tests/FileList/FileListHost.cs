@@ -86,6 +86,46 @@ internal sealed class FileListHost
         for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(50);
         Assert.True(condition());
     }
+
+    /// <summary>
+    /// Runs an action and waits for the async handlers it starts without awaiting them, such as the
+    /// chapter selector's copies between the editor and its chapters, which the window's dispatcher
+    /// finishes before it takes the next input.
+    /// </summary>
+    public static async Task<T> RunToIdle<T>(Func<T> action)
+    {
+        var handlers = new HandlerCount();
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(handlers);
+        T result;
+        try { result = action(); }
+        finally { SynchronizationContext.SetSynchronizationContext(previous); }
+
+        if (result is Task task) await task;
+        await WaitUntil(() => handlers.Idle);
+        return result;
+    }
+}
+
+/// <summary>
+/// Counts the async void methods started under it, and under the work posted to it, until they end.
+/// </summary>
+internal sealed class HandlerCount : SynchronizationContext
+{
+    private int _running;
+
+    public bool Idle => Volatile.Read(ref _running) == 0;
+
+    public override void OperationStarted() => Interlocked.Increment(ref _running);
+
+    public override void OperationCompleted() => Interlocked.Decrement(ref _running);
+
+    public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+    {
+        SetSynchronizationContext(this);
+        try { d(state); }
+        finally { SetSynchronizationContext(null); }
+    });
 }
 
 /// <summary>

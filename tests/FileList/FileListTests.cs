@@ -144,12 +144,13 @@ public sealed class FileListTests : IDisposable
         var txt = Write("memo.txt", "original");
         var host = new FileListHost(_dir);
         var item = Assert.Single(await host.Factory.OpenFromPathAsync([txt], CancellationToken.None));
-        Assert.IsType<PlainTextDocumentData>(item.Data.Value).Content.Value = "edited";
+        var edited = Assert.IsType<PlainTextDocumentData>(item.Data.Value);
+        edited.Content.Value = "edited";
         await item.SaveAsync(CancellationToken.None);
         host.Answers.ReloadChoice = ReloadOption.SaveAndReload;
 
         item.Reload();
-        await FileListHost.WaitUntil(() => host.List.Count == 2 && host.List[1].Data.Value is not null && item.SavePath.Value is null);
+        await FileListHost.WaitUntil(() => host.List.Count == 2 && host.List[1].Data.Value is not null && item.Data.Value != edited);
 
         Assert.Equal("original", Assert.IsType<PlainTextDocumentData>(item.Data.Value).Content.Value);
         var copy = host.List[1];

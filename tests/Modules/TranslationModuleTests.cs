@@ -176,7 +176,8 @@ public sealed class TranslationModuleTests : IDisposable
     [Fact]
     public async Task The_text_editors_selection_is_replaced_by_its_translation()
     {
-        var chapters = new FileListHost(_dir).Container.Resolve<ChapterSelector>();
+        // The selector empties the editor through the dispatcher when it is made; that runs first.
+        var chapters = await FileListHost.RunToIdle(() => new FileListHost(_dir).Container.Resolve<ChapterSelector>());
         chapters.UpdateText("前こんにちは後");
         // Only the editor's TextArea creates a selection, and it is a WPF control.
         chapters.Selection.Value = (Selection)typeof(Selection).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, [typeof(int), typeof(int)])!.Invoke([1, 6]);
