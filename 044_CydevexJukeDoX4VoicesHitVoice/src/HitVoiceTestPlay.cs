@@ -9,6 +9,8 @@ using Cydevex.Extensions.Reactive;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
 using Cydevex.Voices.HitVoice;
+using Cydevex.Voices.HitVoice.Dictionary;
+using Cydevex.Voices.HitVoice.Symbol;
 using Cydevex.Voices.Synthesize;
 using ZLogger;
 
@@ -62,11 +64,12 @@ public sealed partial class HitVoiceTestPlay : IDisposable
     }
 
     /// <summary>
-    /// The symbol string is read through the engine's symbol tag.
+    /// The symbol string is read through the engine's symbol tag. A user dictionary reading is
+    /// full-width, so it is made half-width and given a sentence end first.
     /// </summary>
     public void TestPlaySymbol(string symbol)
     {
-        TestPlayAsync($"<Sym>{symbol}</Sym>", CanTestPlaySymbol).FireAndForget();
+        TestPlayAsync($"<Sym>{HitVoiceSymbolHelper.EnsureEol(HitVoiceDicStrConv.GetHitVoiceSymHalf(symbol))}</Sym>", CanTestPlaySymbol).FireAndForget();
     }
 
     public void Cancel()

@@ -68,6 +68,24 @@ public sealed class RecordingTests : IDisposable
     }
 
     [Fact]
+    public async Task A_wav_recording_creates_the_default_folder_named_after_the_document()
+    {
+        using var host = new PlaybackHost(_dir, Grade.Free with { FunctionRecording = true, FunctionVoiceFinespeech = true });
+        var item = await PlaybackTests.OpenBook(host, _dir);
+        var book = (OutlineDocumentData)item.Data.Value!;
+        host.Container.Resolve<RecordingSettingOwner>().SaveFolderBase = Path.Combine(_dir, "base");
+        using var model = CreateModel(host, new OutlineTextRecordingSource(item, book, book.Chapters));
+
+        model.FormatOption.SelectedEncodeProfile.Value = WaveEncodeProfile.WavDefault;
+        model.ChapterOption.EnablePerChapter.Value = true;
+        var result = await model.Save();
+
+        var folder = Path.Combine(_dir, "base", "book");
+        Assert.Equal(new RecordingResult(true, false, true, folder), result);
+        Assert.Equal(3, Directory.GetFiles(folder, "*.wav").Length);
+    }
+
+    [Fact]
     public async Task The_folder_of_a_recorded_file_is_remembered_for_the_next_recording()
     {
         using var host = new PlaybackHost(_dir, Grade.Free with { FunctionRecording = true, FunctionVoiceFinespeech = true });

@@ -37,7 +37,8 @@ public static class HitVoiceDicStrConv
     // HITVoiceに直接渡す際は半角にする
     public static string GetHitVoiceSymHalf(string wideRead) => wideRead
         .Pipe(KanaEx.ToHankaku)
-        .Pipe(KanaEx.ToHankakuKana);
+        .Pipe(KanaEx.ToHankakuKana)
+        .Pipe(ConvertSignsToHalf);
 
     /// <summary>
     /// カタカナと読み用記号のみ

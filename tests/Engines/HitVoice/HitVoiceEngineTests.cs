@@ -5,6 +5,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Prism.DryIoc;
 using Prism.Ioc;
 using Reactive.Bindings;
+using NAudio.Wave;
+using Cydevex.Extensions.Audio.Player;
 using Cydevex.Extensions.Authentication;
 using Cydevex.Extensions.DataStore;
 using Cydevex.Extensions.Ioc;
@@ -12,6 +14,7 @@ using Cydevex.Extensions.Location;
 using Cydevex.Extensions.Options;
 using Cydevex.Extensions.Text.Tags;
 using Cydevex.Extensions.WPF.Prism.Ioc;
+using Cydevex.JukeDoX4.Voices.HitVoice;
 using Cydevex.JukeDoX4.Voices.HitVoice.Dictionary;
 using Cydevex.JukeDoX4.Authentication.Types;
 using Cydevex.Voices;
@@ -32,8 +35,10 @@ using Cydevex.Voices.HitVoice.V3;
 using Cydevex.Voices.HitVoice.V4;
 using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
+using Cydevex.Voices.Synthesize;
 using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
+using JukeDoX4.Tests.FileList;
 using JukeDoX4.Tests.Voices;
 
 namespace JukeDoX4.Tests.Engines;
@@ -93,6 +98,21 @@ public sealed class HitVoiceEngineTests : IDisposable
             var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false }.ConnectionString);
             connection.Open();
             return connection;
+        }
+    }
+
+    /// <summary>
+    /// The sound card of a test play: it takes each piece of audio whole and counts its bytes.
+    /// </summary>
+    private sealed class Speaker : ISimplePlayer
+    {
+        public long Played;
+
+        public async ValueTask PlayAsync(WaveStream waveStream, CancellationToken token)
+        {
+            var audio = new MemoryStream();
+            await waveStream.CopyToAsync(audio, token);
+            Interlocked.Add(ref Played, audio.Length);
         }
     }
 
@@ -249,6 +269,25 @@ public sealed class HitVoiceEngineTests : IDisposable
 
         Assert.Empty(store.Set<HitVoiceEntry>().GetLatest());
         Assert.Equal("ﾃﾞｽ.", await engine.ConvertToSymbolAsync("日立です。", CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task UserDictionaryTestPlayReadsTheFullWidthReadingAsSymbols()
+    {
+        var container = Start(V4Grade);
+        var speaker = new Speaker();
+        container.RegisterInstance<ISimplePlayer>(speaker);
+        container.RegisterSingleton<SimpleSynthesizer>();
+        container.RegisterSingleton<HitVoiceTestPlay>();
+        var testPlay = container.Resolve<HitVoiceTestPlay>();
+        await FileListHost.WaitUntil(() => testPlay.CanTestPlaySymbol.Value);
+
+        // The user dictionary screen plays the reading of the entry being edited.
+        testPlay.TestPlaySymbol("ヒタ’チ");
+        await FileListHost.WaitUntil(() => testPlay.CanTestPlaySymbol.Value);
+
+        // Three moras and the sentence end.
+        Assert.Equal(4 * BytesPerMora(5) + EndPauseBytes, speaker.Played);
     }
 
     [Fact]

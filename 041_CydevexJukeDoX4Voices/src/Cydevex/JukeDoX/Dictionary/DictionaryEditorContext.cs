@@ -17,14 +17,14 @@ public sealed class DictionaryEditorContext : IAsyncDisposable
     private readonly Lazy<IDataStoreContext> _translationDictionary;
 
     /// <summary>
-    /// データストアは初めて使われたときに開く。保存は各編集画面が行うので、閉じるときには保存しない
+    /// データストアは初めて使われたときに開く。編集画面は保存しないので、閉じるときに保存する
     /// </summary>
     public DictionaryEditorContext(string? word, string? reading, IServiceProvider serviceProvider)
     {
         Word = new ReactivePropertySlim<string>(word ?? "");
         Reading = new ReactivePropertySlim<string>(reading ?? "");
-        _voiceDictionary = new(() => serviceProvider.GetRequiredService<IVoiceDictionaryDataStoreProvider>().Open(false));
-        _translationDictionary = new(() => serviceProvider.GetRequiredService<ITranslationDictionaryDataStoreProvider>().Open(false));
+        _voiceDictionary = new(() => serviceProvider.GetRequiredService<IVoiceDictionaryDataStoreProvider>().Open(true));
+        _translationDictionary = new(() => serviceProvider.GetRequiredService<ITranslationDictionaryDataStoreProvider>().Open(true));
         VoiceDictionaryDataProvider = new(() => _voiceDictionary.Value.Current);
         TranslationDictionaryDataProvider = new(() => _translationDictionary.Value.Current);
     }

@@ -1,6 +1,7 @@
 using NAudio.Wave;
 using Cydevex.Extensions.Audio.Recording;
 using Cydevex.Extensions.Audio.Wave;
+using Cydevex.Extensions.IO;
 
 namespace Cydevex.Extensions.Windows.Audio.Wave;
 
@@ -17,6 +18,7 @@ public sealed class WaveStreamEncoder : IStreamEncoder
     {
         _path = path;
         InputFormat = inputFormat;
+        path.AsFilePath().EnsureParentDirectoryExists();
         _waveFileWriter = new WaveFileWriter(path, inputFormat);
     }
 
