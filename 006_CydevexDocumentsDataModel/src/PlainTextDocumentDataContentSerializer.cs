@@ -45,6 +45,9 @@ public sealed class PlainTextDocumentDataContentSerializer
         // If detection finds nothing, Encoding.Default is used, which on .NET 8 is UTF-8; that
         // encoding is stored on the document so a later save writes it back the same way.
         var encoding = CharsetDetector.DetectFromFile(source)?.Detected?.Encoding ?? Encoding.Default;
+        // ASCII is a subset of UTF-8: an ASCII-only file is kept as UTF-8 without a BOM, so text
+        // added later survives the save.
+        if (encoding.CodePage == Encoding.ASCII.CodePage) encoding = new UTF8Encoding(false);
         var content = await File.ReadAllTextAsync(source, encoding, cancellationToken);
         return new PlainTextDocumentData(documentOrigin, content, encoding);
     }

@@ -50,6 +50,9 @@ public sealed class TextDocumentLoader : IDocumentDataLoader
         // to read but null is stored with the document.
         var result = CharsetDetector.DetectFromFile(documentOrigin.FilePath);
         var encoding = result?.Detected?.Encoding;
+        // ASCII is a subset of UTF-8: an ASCII-only file is kept as UTF-8 without a BOM, so the
+        // same bytes load and text added later survives the save.
+        if (encoding?.CodePage == Encoding.ASCII.CodePage) encoding = new UTF8Encoding(false);
 
         var text = await File.ReadAllTextAsync(documentOrigin.FilePath, encoding ?? Encoding.Default, cancellationToken);
         // Keeps the detected encoding (possibly null) so the document can be written back the same

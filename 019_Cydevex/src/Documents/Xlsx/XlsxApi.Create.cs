@@ -113,7 +113,8 @@ public static partial class XlsxApi
 				var row = table.Rows[rowIndex];
 				for (var columnIndex = 0; columnIndex < table.Columns.Count; columnIndex++)
 				{
-					worksheet.Cell(rowIndex + 1, columnIndex + 1).Value = row[columnIndex].TextValue;
+					// SetValue keeps the text as text; the Value setter would parse "4月1日" into a date.
+					worksheet.Cell(rowIndex + 1, columnIndex + 1).SetValue(row[columnIndex].TextValue);
 				}
 			}
 		}

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Serialization;
+using Reactive.Bindings.Extensions;
 
 namespace Cydevex.Extensions.Collections.Table;
 
@@ -24,11 +25,13 @@ public sealed class ObservableRow : ObservableCollection<ObservableCell>
         // Table.
         Table = table;
 
-        // Takes the column count at creation. Columns added later need EnsureColumnCount.
+        // Takes the column count at creation, then follows it, so a column added later gets a
+        // cell in this row.
         foreach (var column in Columns)
         {
             Add(new ObservableCell(table));
         }
+        Columns.ObserveProperty(x => x.Count).Subscribe(OnCountChanged).AddTo(_d);
     }
 
     /// <summary>

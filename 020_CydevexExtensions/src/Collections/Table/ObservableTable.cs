@@ -52,8 +52,8 @@ public sealed class ObservableTable : INotifyPropertyChanged
     }
 
     /// <summary>
-    /// Grows only. Rows are added first, then columns. Rows that existed before the new columns
-    /// have too few cells, so the loop pads every row.
+    /// Grows only. Rows are added first, then columns, which every row follows with its own
+    /// cells; the loop leaves such rows as they are.
     /// </summary>
     public void EnsureSize(int row, int column)
     {
