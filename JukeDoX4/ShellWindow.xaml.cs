@@ -16,9 +16,9 @@ public partial class ShellWindow : Window
     {
         _containerProvider = containerProvider;
         InitializeComponent();
-        // エディタ名と章選択名が変わるたびに、その名前のビューへ切り替える。空の名前は表示を消す。
-        documentEditor.SelectedEditor.ObserveOnDispatcher().Subscribe(x => Editor.Content = viewFactory.Create(x));
-        documentEditor.SelectedSelector.ObserveOnDispatcher().Subscribe(x => Selector.Content = viewFactory.Create(x));
+        // エディタ名と章選択名が変わるたびに、その名前のビューへ切り替える。同じ名前は同じビューを表示し直す。空の名前は表示を消す。
+        documentEditor.SelectedEditor.ObserveOnDispatcher().Subscribe(x => Editor.Content = viewFactory.GetOrCreate(x));
+        documentEditor.SelectedSelector.ObserveOnDispatcher().Subscribe(x => Selector.Content = viewFactory.GetOrCreate(x));
     }
 
     private void OnSettingClick(object sender, RoutedEventArgs e)

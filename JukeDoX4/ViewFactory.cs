@@ -12,6 +12,7 @@ public sealed class ViewFactory
 {
     private readonly IContainerProvider _containerProvider;
     private readonly Dictionary<string, Type> _viewTypes = new();
+    private readonly Dictionary<string, object?> _views = new();
 
     public ViewFactory(IContainerProvider containerProvider, IReadOnlyList<IModule> modules)
     {
@@ -21,6 +22,16 @@ public sealed class ViewFactory
         {
             if (typeof(FrameworkElement).IsAssignableFrom(type)) _viewTypes.TryAdd(type.Name, type);
         }
+    }
+
+    /// <summary>
+    /// 名前のビューを初回だけ作成し、以後は同じインスタンスを返します。名前が空か見つからない場合は null を返します。
+    /// </summary>
+    public object? GetOrCreate(string? name)
+    {
+        if (string.IsNullOrEmpty(name)) return null;
+        if (!_views.TryGetValue(name, out var view)) _views[name] = view = Create(name);
+        return view;
     }
 
     /// <summary>

@@ -93,8 +93,10 @@ public sealed partial class MostRecentlyUsed : IReadOnlyCollection<DocumentOrigi
     {
         if (InternalCollection.Contains(newItem))
         {
+            // The removed item's index is passed on, as RemoveTail does, for lists that follow this one by index.
+            var index = InternalCollection.TakeWhile(x => !x.Equals(newItem)).Count();
             InternalCollection.Remove(newItem);
-            var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, newItem);
+            var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, newItem, index);
             OnCollectionChanged(e);
         }
     }

@@ -10,6 +10,7 @@ using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
 using Cydevex.Documents.Editor;
 using Cydevex.Extensions.Collections.ObjectModel;
+using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Linq;
 using Cydevex.Extensions.Logging;
 using Cydevex.Extensions.WPF.Menus;
@@ -17,6 +18,7 @@ using Cydevex.Extensions.WPF.Prism.Ioc;
 using Cydevex.Extensions.WPF.ViewModels;
 using Cydevex.JukeDoX.FileList;
 using Cydevex.JukeDoX.FileList.Factory;
+using Cydevex.JukeDoX.FileList.MRU;
 using Cydevex.JukeDoX.Playback;
 using Cydevex.SourceGenerators.Disposable;
 using Cydevex.SourceGenerators.Logging;
@@ -33,7 +35,7 @@ namespace Cydevex.JukeDoX4.Documents.FileList
         private readonly FileListSelector _fileListSelector;
         private readonly FileListItemFactory _factory;
 
-        public FileListViewModel(FileListItemCollection fileListItemCollection, FileListSelector fileListSelector, IDocumentContext dataSelector, FileListItemFactory factory, FileListService fileListService, FileListItemService fileListItemService, CompositeVoiceRegistry voiceLanguageRegistry, IContainerProvider provider)
+        public FileListViewModel(FileListItemCollection fileListItemCollection, FileListSelector fileListSelector, IDocumentContext dataSelector, FileListItemFactory factory, FileListService fileListService, FileListItemService fileListItemService, CompositeVoiceRegistry voiceLanguageRegistry, MostRecentlyUsed mostRecentlyUsed, IContainerProvider provider)
         {
             _fileListItemCollection = fileListItemCollection;
             _fileListSelector = fileListSelector;
@@ -57,6 +59,9 @@ namespace Cydevex.JukeDoX4.Documents.FileList
                 (ICollection<IDisposable>)_d);
             IsLoading = factory.IsLoading.ToReadOnlyReactivePropertySlim(factory.IsLoading.Value).AddTo(_d);
             SelectFile = new ReactiveCommand<object>().WithSubscribe(OnSelectFile).AddTo(_d);
+            // The recent files follow the list newest first; the chosen one is opened again.
+            RecentFiles = mostRecentlyUsed.ToReadOnlyReactiveCollection(mostRecentlyUsed.ToCollectionChanged<DocumentOrigin>()).AddTo(_d);
+            OpenRecentFile = new ReactiveCommand<object>().WithSubscribe(OnOpenRecentFile).AddTo(_d);
 
             OpenFile = fileListService.OpenFile.ToReactiveCommand(d => d.AddTo(_d));
             OpenFolder=fileListService.OpenFolder.ToReactiveCommand(d => d.AddTo(_d));
@@ -104,6 +109,8 @@ namespace Cydevex.JukeDoX4.Documents.FileList
 
         public IReadOnlyList<MenuItemSource> ContextMenu { get; }
         public ReactiveCommand<object> SelectFile { get; }
+        public ReadOnlyReactiveCollection<DocumentOrigin> RecentFiles { get; }
+        public ReactiveCommand<object> OpenRecentFile { get; }
         public ReactiveCommand OpenFile { get; }
         public ReactiveCommand OpenFolder { get; }
         public ReactiveCommand CreateEmptyFile { get; }
@@ -262,6 +269,14 @@ namespace Cydevex.JukeDoX4.Documents.FileList
             else if(obj is FileListItem item)
             {
                 _fileListSelector.Select(item);
+            }
+        }
+
+        private void OnOpenRecentFile(object obj)
+        {
+            if (obj is DocumentOrigin documentOrigin)
+            {
+                _factory.OpenUsedAsync(documentOrigin, CancellationToken.None).FireAndForget();
             }
         }
 

@@ -63,6 +63,7 @@ public sealed partial class PlayListService : IFileListSaveService, IFileListLoa
             if (await JsonNode.ParseAsync(stream, cancellationToken: cancellationToken) is not JsonArray items) return;
 
             // Opened one after another so the list keeps the saved order.
+            FileListItem? selected = null;
             foreach (var item in items.OfType<JsonObject>())
             {
                 if (item["Path"].Deserialize<DocumentOrigin>(_options) is not { } origin) continue;
@@ -70,8 +71,14 @@ public sealed partial class PlayListService : IFileListSaveService, IFileListLoa
                 var fileListItem = await _factory.OpenSavedAsync(origin, item, cancellationToken);
                 if (item["Selected"]?.GetValue<bool>() == true)
                 {
-                    _fileListSelector.Select(fileListItem);
+                    selected = fileListItem;
                 }
+            }
+
+            // Selected once all items are open: each open is selected again when SelectNewOpenedFile is on.
+            if (selected is not null)
+            {
+                _fileListSelector.Select(selected);
             }
         }
         catch (Exception x)
