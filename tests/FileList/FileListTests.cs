@@ -280,4 +280,43 @@ public sealed class FileListTests : IDisposable
         for (var i = 0; i < cells.Length; i++) table.Rows[0][i].TextValue = cells[i];
         return table;
     }
+
+    [Fact]
+    public async Task The_saved_selection_stays_selected_when_later_entries_open_after_it()
+    {
+        var paths = new[] { "a.txt", "b.txt", "c.txt", "d.txt" }.Select(x => Path.Combine(_dir, x)).ToArray();
+        foreach (var path in paths) File.WriteAllText(path, Path.GetFileNameWithoutExtension(path));
+        var host = new FileListHost(_dir);
+        var items = await host.Factory.OpenFromPathAsync(paths, CancellationToken.None);
+        host.Container.Resolve<FileListSelector>().Select(items[1]);
+        host.Container.Resolve<IFileListSaveService>().Save();
+
+        var next = new FileListHost(_dir);
+        await next.Container.Resolve<IFileListLoadService>().LoadAsync(CancellationToken.None);
+
+        Assert.Equal(4, next.List.Count);
+        Assert.Equal(new DocumentOrigin(paths[1]), next.Container.Resolve<FileListSelector>().Selected.Value?.DocumentOrigin);
+    }
+
+    [Fact]
+    public async Task A_recent_file_chosen_on_the_file_list_opens_again()
+    {
+        var (a, b) = (Path.Combine(_dir, "a.txt"), Path.Combine(_dir, "b.txt"));
+        File.WriteAllText(a, "a");
+        File.WriteAllText(b, "b");
+        var host = new FileListHost(_dir);
+        var recent = host.Container.Resolve<MostRecentlyUsed>();
+        await host.Factory.OpenFromPathAsync([a], CancellationToken.None);
+        await host.Factory.OpenFromPathAsync([b], CancellationToken.None);
+        recent.Save();
+
+        var next = new FileListHost(_dir);
+        await next.Container.Resolve<MostRecentlyUsed>().LoadAsync(CancellationToken.None);
+        var viewModel = next.Container.Resolve<FileListViewModel>();
+        viewModel.OpenRecentFile.Execute(viewModel.RecentFiles[1]);
+
+        await FileListHost.WaitUntil(() => next.List.Count == 1 && next.List[0].Data.Value is not null);
+        Assert.Equal("a", Assert.IsType<PlainTextDocumentData>(next.List[0].Data.Value).Content.Value);
+        Assert.Equal([new DocumentOrigin(a), new DocumentOrigin(b)], viewModel.RecentFiles);
+    }
 }
