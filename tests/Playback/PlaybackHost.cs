@@ -37,6 +37,7 @@ using Cydevex.Voices.Playback;
 using Cydevex.Voices.Setting;
 using Cydevex.Voices.Tags;
 using Cydevex.Voices.TokenHandlers;
+using JukeDoX4.Tests.Engines;
 using JukeDoX4.Tests.FileList;
 
 namespace JukeDoX4.Tests.Playback;
@@ -54,30 +55,6 @@ internal sealed class PlaybackHost : IDisposable
     /// The engine stand-in speaks one character in 0.12 s at speed 5, 22050 Hz, 16-bit mono.
     /// </summary>
     public const int BytesPerCharacter = 2 * (int)(22050 * 0.12);
-
-    private sealed class Grades(Grade grade) : IProductGradeProvider<Grade>
-    {
-        public IReadOnlyReactiveProperty<Grade> ProductGrade { get; } = new ReactivePropertySlim<Grade>(grade);
-    }
-
-    /// <summary>
-    /// Every FineSpeech voice while the grade has FineSpeech.
-    /// </summary>
-    private sealed class GradeUseMode : IFsVoiceUseMode
-    {
-        public GradeUseMode(IProductGradeProvider<Grade> grades)
-        {
-            IsSupported = grades.ProductGrade.Select(x => x.FunctionVoiceFinespeech).ToReadOnlyReactivePropertySlim(grades.ProductGrade.Value.FunctionVoiceFinespeech);
-            Checker = IsSupported.Select(Checker1).ToReadOnlyReactivePropertySlim(Checker1(IsSupported.Value));
-            static FsVoiceChecker Checker1(bool supported) => _ => supported;
-        }
-
-        public IReadOnlyReactiveProperty<bool> IsSupported { get; }
-
-        public IReadOnlyReactiveProperty<FsVoiceChecker> Checker { get; }
-
-        public IReadOnlyReactiveProperty<bool> Available => IsSupported;
-    }
 
     static PlaybackHost()
     {
@@ -98,39 +75,7 @@ internal sealed class PlaybackHost : IDisposable
         container.RegisterSingleton<ILockProcessService, LockProcessService>();
         container.RegisterInstance<IPlayerFactory>(new SoundDevicePlayerFactory(speed));
 
-        var voices = Directory.CreateDirectory(Path.Combine(folder, "dic")).FullName;
-        foreach (var file in FsVoiceFactory.GetTemplates(_ => true).Select(x => x.FileName).Append("AFS3TL03.DIC").Append("prdbdic3.bin"))
-            File.WriteAllBytes(Path.Combine(voices, file), []);
-        container.ServiceCollection(services =>
-        {
-            services.AddSingleton<IProductGradeProvider<Grade>>(new Grades(grade));
-            services.AddSingleton<IFsVoiceUseMode, GradeUseMode>();
-            services.AddSingleton<ITagFunctionLock, DefaultTagFunctionLock>();
-            services.AddJsonOption<VoiceOption, VoiceOptionOwner>();
-            services.AddJsonOption<FsVoiceEngineOption, FsVoiceEngineOptionOwner>();
-            services.AddJsonOption<FsSetting, FsSettingOwner>();
-            services.AddSingleton<SapiDataStoreProvider>();
-            services.AddSingleton<MuteDataStoreProvider>();
-            services.AddSingletonMany<FineSpeechDataStoreProvider, IVoiceDataStoreEventHandler>();
-            services.AddSingleton<LanguageVoiceProvider>();
-            services.AddSingletonMany<FsVoiceProvider, IVoiceProvider>();
-            services.AddSingleton<CompositeVoiceRegistry>();
-            services.AddSingleton<FsVoiceSynthesizeSystem>();
-            services.AddSingleton<FsVoiceSynthesizer>();
-            services.AddSingletonMany<FsTokenHandler, ITokenHandler>();
-            services.AddSingletonMany<TagSvChange, ITag>();
-            services.AddSingletonMany<KindTag, ITag>();
-            services.AddSingletonMany<SpeedTag, ITag>();
-            services.AddSingleton<ITagRegistry, TagRegistry>();
-            services.AddSingleton<ReadingTokenizer>();
-            services.AddSingleton<ITokenHandlerRegistry, TokenHandlerRegistry>();
-            services.AddSingleton<ReadingBuilder>();
-        });
-        container.Resolve<FsVoiceEngineOptionOwner>().CurrentValue = new FsVoiceEngineOption
-        {
-            DllFile = new SpecialPath(Path.Combine(AppContext.BaseDirectory, "voice", "fs", "AFS3AT3.DLL")),
-            VoiceDirectory = new SpecialPath(voices),
-        };
+        FineSpeechEngineTests.AddFineSpeech(container, folder, grade);
         container.Resolve<PlaybackOptionOwner>().CurrentValue = new PlaybackOption
         {
             HistoryFile = new SpecialPath(Path.Combine(folder, "jukedox4.play-history")),

@@ -90,18 +90,15 @@ public sealed class FineSpeechEngineTests : IDisposable
 
     /// <summary>
     /// What the start registers for FineSpeech, with the engine and a voice folder of empty voice
-    /// files in the settings.
+    /// files in the settings; the use mode follows the test's grade.
     /// </summary>
-    private DryIocContainerExtension Start(Grade grade)
+    internal static void AddFineSpeech(IContainerExtension container, string folder, Grade grade)
     {
-        var voices = Directory.CreateDirectory(Path.Combine(_dir, "dic")).FullName;
+        var voices = Directory.CreateDirectory(Path.Combine(folder, "dic")).FullName;
         foreach (var file in FsVoiceFactory.GetTemplates(_ => true).Select(x => x.FileName).Append("AFS3TL03.DIC").Append("prdbdic3.bin"))
             File.WriteAllBytes(Path.Combine(voices, file), []);
-
-        var container = new DryIocContainerExtension();
         container.ServiceCollection(services =>
         {
-            services.AddSingleton(new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions()));
             services.AddSingleton<IProductGradeProvider<Grade>>(new Grades(grade));
             services.AddSingleton<IFsVoiceUseMode, GradeUseMode>();
             services.AddSingleton<ITagFunctionLock, DefaultTagFunctionLock>();
@@ -130,6 +127,13 @@ public sealed class FineSpeechEngineTests : IDisposable
             DllFile = new SpecialPath(Path.Combine(AppContext.BaseDirectory, "voice", "fs", "AFS3AT3.DLL")),
             VoiceDirectory = new SpecialPath(voices),
         };
+    }
+
+    private DryIocContainerExtension Start(Grade grade)
+    {
+        var container = new DryIocContainerExtension();
+        container.ServiceCollection(services => services.AddSingleton(new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions())));
+        AddFineSpeech(container, _dir, grade);
         _containers.Add(container);
         return container;
     }
