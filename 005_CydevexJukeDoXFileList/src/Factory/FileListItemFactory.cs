@@ -139,8 +139,14 @@ public sealed partial class FileListItemFactory : IDisposable
             // The item sits in Loading only while Initialize runs. The scheduler-aware add and
             // remove are used because this code runs on a pool thread.
             Loading.AddOnScheduler(fileListItem);
-            await fileListItem.Initialize(cancellationToken);
-            Loading.RemoveOnScheduler(fileListItem);
+            try
+            {
+                await fileListItem.Initialize(cancellationToken);
+            }
+            finally
+            {
+                Loading.RemoveOnScheduler(fileListItem);
+            }
 
             return fileListItem;
         }, cancellationToken).ConfigureAwait(false);
