@@ -117,12 +117,12 @@ public sealed partial class FileListItem : IDisposable
 
         // A saved edited copy takes precedence. The original is loaded only when no copy exists or
         // it fails to load.
-        if (await TryLoadModifying())
+        if (await TryLoadModifying(cancellationToken))
         {
             return;
         }
 
-        await TryLoad();
+        await TryLoad(cancellationToken);
     }
 
     public void Reload()
@@ -234,7 +234,7 @@ public sealed partial class FileListItem : IDisposable
             ?.GetCandidate();
     }
 
-    private async Task<bool> TryLoadModifying()
+    private async Task<bool> TryLoadModifying(CancellationToken cancellationToken)
     {
         // The lock keeps loads from interleaving their swaps of Data.
         using var l = await _locker.LockAsync();
@@ -243,7 +243,7 @@ public sealed partial class FileListItem : IDisposable
         {
             if (path.Exists())
             {
-                var cts = new CancellationTokenSource();
+                using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                 try
                 {
                     if (await _modifiedFileSerializer.Deserialize(DocumentOrigin, path, cts.Token) is { } data)
@@ -272,11 +272,13 @@ public sealed partial class FileListItem : IDisposable
         return false;
     }
 
-    private async ValueTask<bool> TryLoad()
+    private ValueTask<bool> TryLoad() => TryLoad(CancellationToken.None);
+
+    private async ValueTask<bool> TryLoad(CancellationToken cancellationToken)
     {
         using var l = await _locker.LockAsync();
         using var _ = Loading.ProcessStart();
-        var cts = new CancellationTokenSource();
+        using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
         if (await GetLoader(cts.Token) is not { } loader)
         {
             return false;
