@@ -22,11 +22,12 @@ public partial class FileListItemCollection : IReadonlyObservableList<FileListIt
     {
         _list = new ObservableLockList<FileListItem>();
 
-        // Recomputed over the whole list whenever any element's Selected emits. The list is still
-        // empty here, so the initial value is false.
+        // Recomputed over the whole list whenever any element's Selected emits or the list changes.
+        // The list is still empty here, so the initial value is false.
         AnySelected = _list
             .ObserveElementObservableProperty(x => x.Selected)
             .Select(_ => _list.Any(i => i.Selected.Value))
+            .Merge(_list.CollectionChangedAsObservable().Select(_ => _list.Any(i => i.Selected.Value)))
             .ToReadOnlyReactivePropertySlim(_list.Any(x => x.Selected.Value))
             .AddTo(_d);
 
@@ -35,6 +36,7 @@ public partial class FileListItemCollection : IReadonlyObservableList<FileListIt
         AllSelected = _list
             .ObserveElementObservableProperty(x => x.Selected)
             .Select(_ => _list.All(i => i.Selected.Value))
+            .Merge(_list.CollectionChangedAsObservable().Select(_ => _list.All(i => i.Selected.Value)))
             .ToReadOnlyReactivePropertySlim(_list.All(x => x.Selected.Value))
             .AddTo(_d);
     }
