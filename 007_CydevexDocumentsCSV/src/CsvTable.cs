@@ -97,9 +97,9 @@ public static class CsvTable
 
         await using var file = File.Create(filePath);
         await using var writer = new StreamWriter(file, new UTF8Encoding(true));
-        // CsvHelper takes the default delimiter from the culture's list separator, so the output
-        // delimiter can differ from the invariant comma used to parse the content.
-        await using var csvWriter = new CsvWriter(writer, new CsvConfiguration(CultureInfo.CurrentCulture), false);
+        // CsvHelper takes the default delimiter from the culture's list separator, so the invariant
+        // culture is used to keep the output delimiter the same comma used to parse the content.
+        await using var csvWriter = new CsvWriter(writer, new CsvConfiguration(CultureInfo.InvariantCulture), false);
         while (await csvReader.ReadAsync())
         {
             if (csvReader.Parser.Record == null)
