@@ -45,7 +45,7 @@ public static class Daisy2
             // archive.
             if (Path.GetExtension(path).Equals(".zip", StringComparison.InvariantCultureIgnoreCase))
             {
-                using var zip = ZipFile.OpenRead(path);
+                using var zip = ZipFile.Open(path, ZipArchiveMode.Read, Encoding.GetEncoding(932));
                 return FindNcc(zip).Select(f => new DocumentOrigin(path, f)).ToArray();
             }
         }
