@@ -137,8 +137,8 @@ public sealed class DirectoryDaisy2 : IDaisy2
 
         public Uri? GetNccUri()
         {
-            // new Uri throws for a relative path, so root must be absolute.
-            return new Uri(Path.Combine(root, "ncc.html"));
+            // new Uri throws for a relative path, so the path is made absolute first.
+            return new Uri(Path.GetFullPath(Path.Combine(root, "ncc.html")));
         }
 
         public Stream? OpenMasterSmil()
