@@ -81,7 +81,10 @@ public sealed class NccHeadItemCollection() : IEnumerable<INccHeadChild>
 
                 if (metadata.Name is not null && MetadataAttributeAccessor<Daisy2NccMetadata>.Find(metadata.Name) is {} name)
                 {
-                    result.KnownMetadata.Add(name, metadata);
+                    if (!result.KnownMetadata.TryAdd(name, metadata))
+                    {
+                        result.OtherMetadata.Add(metadata);
+                    }
                 }
                 else
                 {
