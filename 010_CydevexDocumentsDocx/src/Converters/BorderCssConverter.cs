@@ -46,7 +46,7 @@ internal static class BorderCssConverter
     public static string GetCssBorderSizeValue(uint borderSize, BorderValues borderValues)
     {
         var size = GetCssBorderSizeValueCore(borderSize, borderValues);
-        return $"{size:0.00}pt";
+        return size.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "pt";
     }
 
     /// <summary>
