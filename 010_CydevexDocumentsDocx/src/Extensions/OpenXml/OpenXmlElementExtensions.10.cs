@@ -438,7 +438,8 @@ public static partial class OpenXmlElementExtensions
             switch (underlineValue)
             {
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Single: // 一重
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    var struck = ((properties?.CalculatedStrike()).Strike() ?? false) || ((properties?.CalculatedDoubleStrike()).DoubleStrike() ?? false);
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Words: // 単語ごと
                     yield return new KeyValuePair<string, string>("text-decoration", "underline");
