@@ -87,7 +87,7 @@ public static partial class OpenXmlElementExtensions
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LefttoRightTopToBottomRotated
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeftRotated
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomLeftToRightRotated
-                        or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LeftToRightTopToBottom2010
+                        or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.TopToBottomRightToLeft2010
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.BottomToTopLeftToRight2010
                         or DocumentFormat.OpenXml.Wordprocessing.TextDirectionValues.LeftToRightTopToBottomRotated2010
@@ -134,7 +134,7 @@ public static partial class OpenXmlElementExtensions
         // Only an explicit true separator adds a rule. A missing or unset attribute is treated as
         // no separator.
         if (columns.Separator() is true)
-            yield return new KeyValuePair<string, string>("\tcolumn-rule", "column-rule: 1px single black;");
+            yield return new KeyValuePair<string, string>("column-rule", "1px solid black");
     }
 
     /// <summary>
