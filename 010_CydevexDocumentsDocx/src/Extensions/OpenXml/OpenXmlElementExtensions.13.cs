@@ -214,10 +214,11 @@ public static partial class OpenXmlElementExtensions
     }
 
     /// <summary>
-    /// Any style whose outline level parses counts as an outline, including level 0; the style
-    /// itself must not be null here, since OutlineLevel is called as an extension on it.
+    /// Any style whose outline level parses to 0..8 counts as an outline, including level 0; level 9
+    /// marks body text. The style itself must not be null here, since OutlineLevel is called as an
+    /// extension on it.
     /// </summary>
-    public static bool IsOutline(this Style s) => s.OutlineLevel() is not null;
+    public static bool IsOutline(this Style s) => s.OutlineLevel() is int level && level < 9;
 
     // 1. Method to get the symbol character as an HTML hex entity (e.g., "&#xF020;")
     public static string? Char(this SymbolChar symbolChar) =>
