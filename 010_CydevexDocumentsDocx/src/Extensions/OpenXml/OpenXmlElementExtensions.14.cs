@@ -279,7 +279,7 @@ public static partial class OpenXmlElementExtensions
         if (width is null) yield break;
 
         // Dxa width is in twentieths of a point. For example, 2880 becomes "144.00pt".
-        var pt = $"{width.Value / 20.0:0.00}pt";
+        var pt = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
         yield return new KeyValuePair<string, string>("width", pt);
     }
 
