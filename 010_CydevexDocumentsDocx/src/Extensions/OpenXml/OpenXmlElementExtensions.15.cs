@@ -354,9 +354,9 @@ public static partial class OpenXmlElementExtensions
             // false".
             if (e == null) return null;
             
-            // Only the value On counts as true. Off yields false, and a missing value yields null.
+            // The value On, or a missing value, counts as true. Off yields false.
             return e.Val is not { HasValue: true } ? 
-                null : (bool?)(e.Val.Value == OnOffOnlyValues.On);
+                true : (bool?)(e.Val.Value == OnOffOnlyValues.On);
         }
 
         // Null for a missing element or value; any present string is returned as is, including an
