@@ -138,7 +138,7 @@ public static partial class OpenXmlElementExtensions
             if(insideBorder is null)
             {
                 insideBorder = properties?.BottomAncestorOrDefault<Table>()
-                    ?.TableProperties()?.TableBorders?.InsideHorizontalBorder;
+                    ?.TableProperties()?.TableBorders?.InsideVerticalBorder;
             }
 
             return insideBorder;
@@ -160,7 +160,7 @@ public static partial class OpenXmlElementExtensions
             if(insideBorder is null)
             {
                 insideBorder = properties?.BottomAncestorOrDefault<Table>()
-                    ?.TableProperties()?.TableBorders?.InsideHorizontalBorder;
+                    ?.TableProperties()?.TableBorders?.InsideVerticalBorder;
             }
 
             return insideBorder;
@@ -220,13 +220,13 @@ public static partial class OpenXmlElementExtensions
 
             if(insideBorder is null)
             {
-                insideBorder = properties?.TableCellBorders?.LeftBorder;
+                insideBorder = properties?.TableCellBorders?.RightBorder;
             }
 
             if(insideBorder is null)
             {
                 insideBorder = properties?.BottomAncestorOrDefault<Table>()
-                    ?.TableProperties()?.TableBorders?.InsideHorizontalBorder;
+                    ?.TableProperties()?.TableBorders?.InsideVerticalBorder;
             }
 
             return insideBorder;
@@ -242,13 +242,13 @@ public static partial class OpenXmlElementExtensions
 
             if(insideBorder is null)
             {
-                insideBorder = properties?.TableCellBorders?.LeftBorder;
+                insideBorder = properties?.TableCellBorders?.RightBorder;
             }
 
             if(insideBorder is null)
             {
                 insideBorder = properties?.BottomAncestorOrDefault<Table>()
-                    ?.TableProperties()?.TableBorders?.InsideHorizontalBorder;
+                    ?.TableProperties()?.TableBorders?.InsideVerticalBorder;
             }
 
             return insideBorder;
