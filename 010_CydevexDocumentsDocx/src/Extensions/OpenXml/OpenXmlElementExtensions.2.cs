@@ -732,9 +732,9 @@ public static partial class OpenXmlElementExtensions
     /// <summary>
     /// Resolves the effective Level for a paragraph's numbering. A style linked through the
     /// abstract definition takes priority over the instance's own levels: NumberingStyleLink is
-    /// tried first, then StyleLink. When either style has numbering properties, the lookup restarts
-    /// from that style's properties, using its instance and level reference instead of the ones on
-    /// this element. Each missing link in the chain returns null.
+    /// tried first, then StyleLink. When either style has numbering properties leading to another
+    /// abstract definition, the level is taken from that style's instance, using the style's level
+    /// reference or else the one on this element. Each missing link in the chain returns null.
     /// </summary>
     public static Level? Level(
         this NumberingProperties numbering
@@ -786,19 +786,30 @@ public static partial class OpenXmlElementExtensions
 
         if (numberingStyleLink_style?.StyleParagraphProperties?.NumberingProperties != null)
         {
-            return numberingStyleLink_style.StyleParagraphProperties.NumberingProperties.Level();
+            return LinkedStyleLevel(numberingStyleLink_style.StyleParagraphProperties.NumberingProperties, levelId.Value);
         }
 
         var styleLink_style = abstract_.StyleLink.Resolve();
 
-        if (styleLink_style?.StyleParagraphProperties?.NumberingProperties != null)
+        if (styleLink_style?.StyleParagraphProperties?.NumberingProperties != null
+            && styleLink_style.StyleParagraphProperties.NumberingProperties.NumberingInstance()?.AbstractNum() != abstract_)
         {
-            return styleLink_style.StyleParagraphProperties.NumberingProperties.Level();
+            return LinkedStyleLevel(styleLink_style.StyleParagraphProperties.NumberingProperties, levelId.Value);
         }
 
         // Falls back to the instance's own levels, overrides included, only when neither linked
-        // style supplies numbering properties.
+        // style supplies numbering properties leading elsewhere.
         return instance.Level(levelId.Value);
+    }
+
+    private static Level? LinkedStyleLevel(
+        NumberingProperties styleNumbering,
+        int                 levelId
+    )
+    {
+        var styleLevelId = NumberingLevelReference(NumberingLevelReference(styleNumbering));
+
+        return styleNumbering.NumberingInstance()?.Level(styleLevelId ?? levelId);
     }
 
     /// <summary>
