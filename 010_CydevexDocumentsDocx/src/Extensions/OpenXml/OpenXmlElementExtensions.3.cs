@@ -524,9 +524,10 @@ public static partial class OpenXmlElementExtensions
 
         if (content is not null)
         {
-            // The content value is wrapped in double quotes to form a CSS string; a level text
-            // that itself holds a double quote or backslash is passed through unescaped.
-            yield return new KeyValuePair<string, string>(OpenXmlElementCss.Content, $"\"{content}\"");
+            // The content value is wrapped in double quotes to form a CSS string; any double quote
+            // or backslash in the level text is escaped first.
+            var escapedContent = content.Replace("\\", "\\\\").Replace("\"", "\\\"");
+            yield return new KeyValuePair<string, string>(OpenXmlElementCss.Content, $"\"{escapedContent}\"");
         }
 
         if (display is not null)
