@@ -173,8 +173,8 @@ public static partial class OpenXmlElementExtensions
       if (paragraphMarkRunProperties == null) return null;
 
       var specVanishes = paragraphMarkRunProperties.Elements<SpecVanish>();
-      // Counts a SpecVanish element whose Val is absent or false.
-      return specVanishes.Any(v => v.Val == null || v.Val.Value == false);
+      // Counts a SpecVanish element whose Val is absent or true.
+      return specVanishes.Any(v => v.Val == null || v.Val.Value == true);
    }
 
    /// <summary>
