@@ -86,8 +86,8 @@ public static partial class OpenXmlElementExtensions
                 }
                 else if (spacingBetweenLines.Before() is { } before)
                 {
-                    // A Before of 480 gives 480 / 240 = 2, emitted as "2.00pt".
-                    var spacingPt = before / 240.0;
+                    // A Before of 480 gives 480 / 20 = 24, emitted as "24.00pt".
+                    var spacingPt = before / 20.0;
                     yield return new KeyValuePair<string, string>("margin-top", $"{spacingPt:0.00}pt");
                 }
             }
@@ -111,8 +111,8 @@ public static partial class OpenXmlElementExtensions
                 }
                 else if (spacingBetweenLines.After() is { } after)
                 {
-                    // An After of 120 gives "0.50pt".
-                    var spacingPt = after / 240.0;
+                    // An After of 120 gives "6.00pt".
+                    var spacingPt = after / 20.0;
                     yield return new KeyValuePair<string, string>("margin-bottom", $"{spacingPt:0.00}pt");  
                 }
             }
@@ -258,9 +258,9 @@ public static partial class OpenXmlElementExtensions
             // When the paragraph references no style, the document's default paragraph style is
             // used instead.
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            // The document defaults are reached through ParagraphProperties, so this is null when
+            // The document defaults are reached through the paragraph, so they also apply when
             // the paragraph has no properties element.
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.AdjustRightIndent ??
@@ -276,7 +276,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.AutoSpaceDE ??
@@ -292,7 +292,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.AutoSpaceDN ??
@@ -308,7 +308,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.BiDi ??
@@ -332,11 +332,11 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
-            // This chain starts at the numbering level's style. It does not read the direct
-            // paragraph properties or the numbering level's paragraph properties.
             return
+                paragraphProperties?.ContextualSpacing ??
+                numPrevPProps?.ContextualSpacing ??
                 numStyle?.StyleParagraphProperties?.ContextualSpacing ??
                 paraStyle?.StyleParagraphProperties?.ContextualSpacing ??
                 docProperty?.ContextualSpacing;
@@ -356,7 +356,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.FrameProperties ??
@@ -372,7 +372,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.Indentation ??
@@ -388,7 +388,7 @@ public static partial class OpenXmlElementExtensions
             var numPrevPProps = p.ResolveNumberingProperties().Level()?.PreviousParagraphProperties;
             var numStyle = p.ResolveNumberingProperties().Level()?.Style();
             var paraStyle = paragraphProperties?.Style() ?? p.DefaultParagraphStyle();
-            var docProperty = paragraphProperties?.GetDocumentDefaultParagraphProperties();
+            var docProperty = p.GetDocumentDefaultParagraphProperties();
 
             return
                 paragraphProperties?.Justification ??
