@@ -37,11 +37,9 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        // The document defaults are reached through pp, so a paragraph with no ParagraphProperties
-        // element gets null here. For such a paragraph the last step of the chain can never supply
-        // a value, even when the document defines defaults.
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        // The document defaults are reached through the paragraph itself, so a paragraph with no
+        // ParagraphProperties element still gets the defaults the document defines.
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // The chain returns the first element object found, not a merged value. For example, a
         // KeepLines element on the style wins whole over one in the defaults, and an explicit
@@ -77,8 +75,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.KeepNext ??
@@ -110,8 +107,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.Kinsoku ??
@@ -143,8 +139,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.MirrorIndents ??
@@ -171,8 +166,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // NumberingProperties is looked up without the numbering level or the numbering style,
         // since every other resolver reaches those through this method and consulting them here
@@ -203,8 +197,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // The outline level follows the same five-step order as the other resolvers. Null means no
         // level defines it, and the caller decides what that implies.
@@ -238,8 +231,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.OverflowPunctuation ??
@@ -271,8 +263,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.PageBreakBefore ??
@@ -304,8 +295,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // Borders resolve as a whole element: the first level that has a ParagraphBorders wins
         // entirely. Sides it leaves unset are not filled in from lower levels.
@@ -393,8 +383,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // Shading follows the same whole-element rule: fill and pattern come from one level only,
         // never combined across levels.
@@ -428,8 +417,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.SnapToGrid ??
@@ -461,8 +449,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         // Spacing is likewise taken whole from the first level that defines it. A paragraph that
         // sets only the space before therefore hides the line spacing defined by its style, unless
@@ -497,8 +484,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.SuppressAutoHyphens ??
@@ -530,8 +516,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.SuppressLineNumbers ??
@@ -563,8 +548,7 @@ public static partial class OpenXmlElementExtensions
                            ?.Style() ??
                             p.DefaultParagraphStyle();
 
-        var defaultProperty = pp
-                              ?.GetDocumentDefaultParagraphProperties();
+        var defaultProperty = p.GetDocumentDefaultParagraphProperties();
 
         return pp
                ?.SuppressOverlap ??
