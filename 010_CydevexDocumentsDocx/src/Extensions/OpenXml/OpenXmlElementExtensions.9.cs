@@ -294,8 +294,8 @@ public static partial class OpenXmlElementExtensions
     /// <returns></returns>
     public static bool? ItalicComplexScript(this DocumentFormat.OpenXml.Wordprocessing.ItalicComplexScript e)
     {
-        // An element with no value returns null instead of true, unlike Italic.
-        return e is { Val: { HasValue: true } val } ? val.Value : null;
+        // Present without a value means on; only an absent element gives null.
+        return e == null ? null : e.Val is { HasValue: true } val ? val.Value : true;
     }
 
     /// <summary>
@@ -611,8 +611,8 @@ public static partial class OpenXmlElementExtensions
     /// <returns></returns>
     public static bool? Vanish(this DocumentFormat.OpenXml.Wordprocessing.Vanish e)
     {
-        // Unlike the other on/off readers, an element with no value returns null instead of true.
-        return e is { Val: { HasValue: true } val } ? val.Value : null;
+        // Present without a value means on; only an absent element gives null.
+        return e == null ? null : e.Val is { HasValue: true } val ? val.Value : true;
         
     }
     
