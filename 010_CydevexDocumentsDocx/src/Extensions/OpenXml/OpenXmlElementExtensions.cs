@@ -133,7 +133,7 @@ public static partial class OpenXmlElementExtensions
             .Elements<Style>()
             .Where( s => s.Type?.HasValue ?? false )
             .Where( s => s.Type.InnerText == "paragraph" )
-            .LastOrDefault( s => s.Default().HasValue );
+            .LastOrDefault( s => s.Default() ?? false );
     }
 
     //-------------------------------------------------------------------------
