@@ -1023,7 +1023,7 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
 
     /// <summary>
     /// Embedded images are inlined as data URIs through the cache. Linked images use the external
-    /// relationship's absolute URI. The embed id wins when both are present, and null means no img
+    /// relationship's URI, in absolute form when it has one. The embed id wins when both are present, and null means no img
     /// is produced.
     /// </summary>
     internal static string? ResolveSrcAttribute(Blip b, DocxImageReaderMemoryCache memoryCache)
@@ -1041,7 +1041,8 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
             if (relationId is not null)
             {
                 var relationship = b.GetMainDocumentPart()?.GetExternalRelationship(relationId);
-                return relationship?.Uri.AbsoluteUri;
+                var uri = relationship?.Uri;
+                return uri is null ? null : uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.OriginalString;
             }
         }
 
