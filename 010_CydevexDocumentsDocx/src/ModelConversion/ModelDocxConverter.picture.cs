@@ -40,9 +40,9 @@ public partial class ModelDocxConverter
 
             if (blip.Link() is { } extLink && blip.GetMainDocumentPart()?.GetExternalRelationship(extLink) is { } extRelation)
             {
-                // The absolute URI is returned, so the external relationship's URI must be
-                // absolute.
-                return extRelation.Uri.AbsoluteUri;
+                // The absolute URI is returned when the external relationship's URI is
+                // absolute; a relative one is kept as written.
+                return extRelation.Uri.IsAbsoluteUri ? extRelation.Uri.AbsoluteUri : extRelation.Uri.OriginalString;
             }
 
             return null;
