@@ -54,8 +54,8 @@ public sealed record DtBookEpub2ContentDocument : IEpub2ContentDocument
     /// </summary>
     public IEnumerable<TextById> GetTextPerId(Epub2RubyMode rubyMode)
     {
-        // body must be a direct child of the root element, or First throws.
-        IElement content = Document.DocumentElement.Children.First(x => x.LocalName == "body");
+        // book must be a direct child of the root element, or First throws.
+        IElement content = Document.DocumentElement.Children.First(x => x.LocalName == "book");
 
         Epub2ContentWalkerState state = new(rubyMode);
 
