@@ -638,7 +638,7 @@ namespace Cydevex.Documents.EPUB2.Content
             string id = element.Id;
             if (id != null)
                 state.NewId(id);
-            return element.ChildNodes;
+            return [];
         }
 
         private IEnumerable<INode> OnHr(IElement element, Epub2ContentWalkerState state)
@@ -951,7 +951,7 @@ namespace Cydevex.Documents.EPUB2.Content
             string id = element.Id;
             if (id != null)
                 state.NewId(id);
-            return element.ChildNodes;
+            return [];
         }
 
         private IEnumerable<INode> OnSelect(IElement element, Epub2ContentWalkerState state)
@@ -999,7 +999,7 @@ namespace Cydevex.Documents.EPUB2.Content
             string id = element.Id;
             if (id != null)
                 state.NewId(id);
-            return element.ChildNodes;
+            return [];
         }
 
         private IEnumerable<INode> OnSub(IElement element, Epub2ContentWalkerState state)
