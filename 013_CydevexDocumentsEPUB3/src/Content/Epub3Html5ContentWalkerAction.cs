@@ -7,7 +7,7 @@ namespace Cydevex.Documents.EPUB3.Content
 {
 	/// <summary>
 	/// Maps each HTML element to what it adds to the reading text. On enter, every listed element
-	/// records its id and returns its children; br and hr also write a break. On leave, block-level
+	/// records its id and, except script and style, returns its children; br and hr also write a break. On leave, block-level
 	/// elements write a block end after their content. Inline elements, table rows and cells, form
 	/// controls, and most embedded elements write nothing on leave, so text in adjacent inline
 	/// elements runs together with no separator. Ruby is the only element whose children are
@@ -1137,7 +1137,7 @@ namespace Cydevex.Documents.EPUB3.Content
 		{
 			if (element.Id is { } id)
 				state.NewId(id);
-			return element.ChildNodes;
+			return Enumerable.Empty<INode>();
 		}
 
 		private IEnumerable<INode> OnSection(IElement element, Epub3Html5ContentWalkerState state)
@@ -1186,7 +1186,7 @@ namespace Cydevex.Documents.EPUB3.Content
 		{
 			if (element.Id is { } id)
 				state.NewId(id);
-			return element.ChildNodes;
+			return Enumerable.Empty<INode>();
 		}
 
 		private IEnumerable<INode> OnSub(IElement element, Epub3Html5ContentWalkerState state)
