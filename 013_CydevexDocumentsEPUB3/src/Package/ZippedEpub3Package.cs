@@ -8,7 +8,7 @@ using XmlParser = AngleSharp.Xml.Parser.XmlParser;
 
 namespace Cydevex.Documents.EPUB3.Package;
 
-public sealed record ZippedEpub3Package : IEpub3Package
+public sealed record ZippedEpub3Package : IEpub3Package, IDisposable
 {
     private static readonly Uri baseUri = new Uri("http://example.com");
 
