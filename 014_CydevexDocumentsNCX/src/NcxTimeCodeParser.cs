@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Cydevex.Documents.NCX;
 
@@ -51,7 +52,7 @@ internal static class NcxTimeCodeParser
         var values = timecode.Split(':');
         var hs = long.Parse(values[0]);
         var mins = long.Parse(values[1]);
-        var ss = double.Parse(values[2]);
+        var ss = double.Parse(values[2], CultureInfo.InvariantCulture);
         // For "1:02:03.5" this gives 36,000,000,000 + 1,200,000,000 + 35,000,000 = 37,235,000,000
         // ticks.
         var ticks = (long)((hs * hCoefficient) + (mins * minCoefficient) + (ss * sCoefficient));
@@ -63,7 +64,7 @@ internal static class NcxTimeCodeParser
     {
         var values = timecode.Split(':');
         var mins = long.Parse(values[0]);
-        var ss = double.Parse(values[1]);
+        var ss = double.Parse(values[1], CultureInfo.InvariantCulture);
         var ticks = (long)((mins * minCoefficient) + (ss * sCoefficient));
 
         return TimeSpan.FromTicks(ticks);
@@ -73,7 +74,7 @@ internal static class NcxTimeCodeParser
     {
         var valueAndCoefficient = GetCoefficient(timecode);
         var coefficient = valueAndCoefficient.coefficient;
-        var ticks = (long)(double.Parse(valueAndCoefficient.value) * coefficient);
+        var ticks = (long)(double.Parse(valueAndCoefficient.value, CultureInfo.InvariantCulture) * coefficient);
 
         return TimeSpan.FromTicks(ticks);
     }
