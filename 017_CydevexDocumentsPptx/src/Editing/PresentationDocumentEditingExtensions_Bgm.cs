@@ -62,6 +62,7 @@ public static partial class PresentationDocumentEditingExtensions
 
         var shape = AddBgmAudioShape(slidePart, audioReferenceRelationship, mediaReferenceRelationship);
         AddOrMakeBgmAudioEffect(slidePart, shape, appVolume);
+        AddBgmCommand(slidePart, shape);
         ResetAnimationId(slidePart);
     }
 
@@ -247,8 +248,10 @@ public static partial class PresentationDocumentEditingExtensions
         audio.CommonMediaNode.CommonTimeNode.Display = false;
         audio.CommonMediaNode.CommonTimeNode.StartConditionList = new StartConditionList(
             new Condition { Delay = "indefinite" });
+        // Ends only on a stop-audio event, as PowerPoint writes for audio played across slides;
+        // an end on the next slide would cut the music off when the slide advances.
         audio.CommonMediaNode.CommonTimeNode.EndConditionList = new EndConditionList(
-            new Condition { Event = TriggerEventValues.OnMediaBookmark, Delay = "0", TargetElement = new()
+            new Condition { Event = TriggerEventValues.OnStopAudio, Delay = "0", TargetElement = new()
             {
                 SlideTarget = new()
             }});
@@ -298,9 +301,9 @@ public static partial class PresentationDocumentEditingExtensions
                         new Condition(
                             new TimeNode { Val = 2U })
                         {
-                            // Second start condition fires when time node 2 ends; 2 is the id
+                            // Second start condition fires when time node 2 begins; 2 is the id
                             // given to a newly created main sequence.
-                            Event = TriggerEventValues.OnEnd,
+                            Event = TriggerEventValues.OnBegin,
                             Delay = "0"
                         }
                     ),
