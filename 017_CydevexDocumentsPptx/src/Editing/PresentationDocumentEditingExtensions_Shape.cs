@@ -262,9 +262,8 @@ public static partial class PresentationDocumentEditingExtensions
 
                 var runs = paragraph.Elements<Run>().ToArray();
 
-                // Returns from the whole method, so later paragraphs are skipped as soon as one
-                // has no runs.
-                if (runs.Length == 0) return;
+                // A paragraph with no runs is skipped and the next paragraph is processed.
+                if (runs.Length == 0) continue;
                 var run = runs[0];
                 run.Text ??= new Text();
                 run.Text.Text = txt;
@@ -325,7 +324,7 @@ public static partial class PresentationDocumentEditingExtensions
                 string txt = texts[i];
 
                 var runs = paragraph.Elements<Run>().ToArray();
-                if (runs.Length == 0) return;
+                if (runs.Length == 0) continue;
 
                 var run = runs[0];
                 run.Text ??= new Text();
