@@ -128,6 +128,6 @@ public sealed record SmilRef : ISmilSequenceItem, ISmilItem, IXmlSerializable, I
                 element.GetAttribute("type"),
                 element.GetAttribute("title"),
                 element.GetAttribute("alt"),
-                element.GetAttribute("clip-begin"),
-                element.GetAttribute("clip-end"));
+                element.GetAttribute(SmilCompatibilityHelper.ClipBegin(compatibility).ToString()),
+                element.GetAttribute(SmilCompatibilityHelper.ClipEnd(compatibility).ToString()));
 }
