@@ -38,7 +38,9 @@ public sealed record SmilTextStream : ISmilSequenceItem, ISmilParallelItem, ISmi
     public string? Id { get; set; }
 
     public XElement ToXml(SmilCompatibility compatibility) =>
-        new XElement("textstream", ToAttributes().ToArray());
+        new XElement("textstream", ToAttributes().ToArray(),
+                     ClipBegin is null ? null : new XAttribute(SmilCompatibilityHelper.ClipBegin(compatibility), ClipBegin),
+                     ClipEnd is null ? null : new XAttribute(SmilCompatibilityHelper.ClipEnd(compatibility), ClipEnd));
 
     private IEnumerable<object> ToAttributes()
     {
