@@ -31,7 +31,7 @@ public static class ExcelCellPosition
         var column = GetColumnName(excelpos);
         var line = GetRowName(excelpos);
 
-        var columnNumber = ToIntIndex(column);
+        var columnNumber = ToIntIndex(column.ToUpperInvariant());
         // Rows are one-based, so "AB10" gives (27, 9). A cell name with no trailing digits makes
         // int.Parse throw.
         var rowNumber = int.Parse(line) - 1;
