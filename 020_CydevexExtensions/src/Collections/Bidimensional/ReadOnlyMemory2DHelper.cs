@@ -767,9 +767,9 @@ namespace Cydevex.Extensions.Collections.Bidimensional {
             var flattenedLength = memory.Span.Length.ToInt64();
             var width = memory.Width;
             var height = memory.Height;
-            // Only the upper bound is checked here, so an index at or past the cell count returns
-            // Invalid. The result is not passed through IsValid.
-            if (index >= flattenedLength) return Position2D.Invalid;
+            // Both bounds are checked here, so a negative index or one at or past the cell count
+            // returns Invalid. The result is not passed through IsValid.
+            if (index < 0 || index >= flattenedLength) return Position2D.Invalid;
 
             switch (priority) {
                 // Inverse of Index for HorizontalFirst. Example on a 4-wide, 3-high grid read left
