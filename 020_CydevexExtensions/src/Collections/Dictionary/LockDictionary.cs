@@ -108,17 +108,17 @@ public class LockDictionary<TKey, T> : IDictionary<TKey, T>
         }
     }
 
-    public ICollection<TKey> Keys { get { lock (_syncRoot) return _dictionary.Keys; } }
-    public ICollection<T> Values { get { lock (_syncRoot) return _dictionary.Values; } }
+    public ICollection<TKey> Keys { get { lock (_syncRoot) return new List<TKey>(_dictionary.Keys).AsReadOnly(); } }
+    public ICollection<T> Values { get { lock (_syncRoot) return new List<T>(_dictionary.Values).AsReadOnly(); } }
 
 
-    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => _dictionary.GetEnumerator();
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
     public IEnumerator<KeyValuePair<TKey, T>> GetEnumerator()
     {
         lock (_syncRoot)
         {
-            return _dictionary.GetEnumerator();
+            return new List<KeyValuePair<TKey, T>>(_dictionary).GetEnumerator();
         }
     }
 }
