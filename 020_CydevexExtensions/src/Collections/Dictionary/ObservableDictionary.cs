@@ -62,7 +62,7 @@ public class ObservableDictionary<TKey, TValue>
 
     public bool Remove(KeyValuePair<TKey, TValue> item)
     {
-        var r = _inner.Remove(item.Key);
+        var r = ((ICollection<KeyValuePair<TKey, TValue>>)_inner).Remove(item);
         // Raised only when an entry was actually removed. A missing key is silent.
         if (r)
         {
@@ -139,11 +139,11 @@ public class ObservableDictionary<TKey, TValue>
             var isFirstCall = isFirst;
             isFirst = false;
 
-            // Compares with the key type's Equals and reads the dictionary at delivery time
+            // Compares with the dictionary's comparer and reads the dictionary at delivery time
             // instead of using the event's value.
             var observable
                 = this.DictionaryChangedAsObservable()
-                    .Where(e => e.Key.Equals(key))
+                    .Where(e => _inner.Comparer.Equals(e.Key, key))
                     .Select(_ => func(this));
 
             if (isPushCurrentValueAtFirst && isFirstCall)
@@ -226,7 +226,7 @@ public class ObservableStringKeyDictionary<TValue>
 
     public bool Remove(KeyValuePair<string, TValue> item)
     {
-        var r = _inner.Remove(item.Key);
+        var r = ((ICollection<KeyValuePair<string, TValue>>)_inner).Remove(item);
         if (r)
         {
             OnPropertyChanged($"Item[{item.Key}]");
@@ -302,11 +302,11 @@ public class ObservableStringKeyDictionary<TValue>
             var isFirstCall = isFirst;
             isFirst = false;
 
-            // Matches the bare key, its "Item[key]" path, or a null or empty name, which by
-            // convention means every property changed.
+            // Matches the bare key, its "Item[key]" path, the "Item[]" name raised by Clear, or a
+            // null or empty name, which by convention means every property changed.
             var observable
                 = this.PropertyChangedAsObservable()
-                    .Where(e => e.PropertyName == key || e.PropertyName == propPath || string.IsNullOrEmpty(e.PropertyName))
+                    .Where(e => e.PropertyName == key || e.PropertyName == propPath || e.PropertyName == "Item[]" || string.IsNullOrEmpty(e.PropertyName))
                     .Select(_ => func(this));
 
             if (isPushCurrentValueAtFirst && isFirstCall)
