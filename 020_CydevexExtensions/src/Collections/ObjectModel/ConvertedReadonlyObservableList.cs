@@ -189,8 +189,9 @@ public sealed class ConvertedReadonlyObservableList<TSourceElement, TElement>
     {
         lock (_syncRoot)
         {
-            // Reset converts the whole source again, and the old converted items are dropped
-            // without being disposed.
+            // Reset converts the whole source again, and the old converted items that are not in
+            // the new list are disposed after notification when element disposal is on.
+            var oldItems = _innerList.ToList();
             _innerList.Clear();
             var converted = _source.Select(_converter).ToList();
             _innerList.AddRange(converted);
@@ -198,6 +199,10 @@ public sealed class ConvertedReadonlyObservableList<TSourceElement, TElement>
             PropertyChanged?.Invoke(this, ObservableListEventArgsCache.CountPropertyChanged);
             PropertyChanged?.Invoke(this, ObservableListEventArgsCache.IndexerPropertyChanged);
             CollectionChanged?.Invoke(this, ObservableListEventArgsCache.ResetCollectionChanged);
+
+            if (_disposeElement)
+                foreach (var item in oldItems.Where(x => !converted.Contains(x)))
+                    (item as IDisposable)?.Dispose();
         }
     }
 
