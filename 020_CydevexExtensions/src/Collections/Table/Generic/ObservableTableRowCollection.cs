@@ -39,7 +39,7 @@ public class ObservableTableRowCollection<T> : ObservableCollection<ObservableTa
         {
             return;
         }
-        RemoveAt(index);
+        Columns.RemoveAt(index);
     }
 
     /// <summary>
