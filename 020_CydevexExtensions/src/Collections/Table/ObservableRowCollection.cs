@@ -45,7 +45,7 @@ public sealed class ObservableRowCollection : ObservableCollection<ObservableRow
             return;
         }
 
-        RemoveAt(index);
+        Columns.RemoveAt(index);
     }
 
     /// <summary>
