@@ -164,7 +164,7 @@ namespace Cydevex.Extensions.Collections.Table
             {
                 return false;
             }
-            return _innerObject.Remove(highpass.Key);
+            return RemoveCore(highpass.Key);
         }
 
         /// <summary>
@@ -305,10 +305,9 @@ namespace Cydevex.Extensions.Collections.Table
         private bool RemoveCore(ObservableTableColumn<T> itemKey)
         {
             int index = GetIndex(itemKey);
-            var oldcolumn = Columns[index];
-            if (_innerObject.Remove(itemKey))
+            if (_innerObject.Remove(itemKey, out var oldcell))
             {
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, oldcolumn, index));
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, oldcell, index));
                 return true;
             }
             return false;
@@ -446,7 +445,8 @@ namespace Cydevex.Extensions.Collections.Table
         {
             // Move only changes column order; the cells stay keyed by column, so the dictionary
             // needs no update and the event is forwarded with the same indexes.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, obj.NewItems!, obj.NewStartingIndex, obj.OldStartingIndex));
+            var movedCells = obj.NewItems!.OfType<ObservableTableColumn<T>>().Select(column => _innerObject[column]).ToArray();
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, movedCells, obj.NewStartingIndex, obj.OldStartingIndex));
         }
 
         private void OnColumnReset()
