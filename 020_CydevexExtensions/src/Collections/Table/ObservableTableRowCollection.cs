@@ -40,7 +40,7 @@ public class ObservableTableRowCollection<T> : ObservableCollection<ObservableTa
             return;
         }
 
-        RemoveAt(index);
+        Columns.RemoveAt(index);
     }
 
     /// <summary>
