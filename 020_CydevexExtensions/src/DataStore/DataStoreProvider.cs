@@ -57,13 +57,18 @@ namespace Cydevex.Extensions.DataStore
                 if (Contexts.IsEmpty())
                 {
                     // コンテキストが空のうちにキャッシュを閉じる
-                    if (dataStoreContext.SaveOnClose)
+                    try
                     {
-                        Current.SaveChanges();
+                        if (dataStoreContext.SaveOnClose)
+                        {
+                            Current.SaveChanges();
+                        }
                     }
-
-                    Current.Dispose();
-                    Current = null;
+                    finally
+                    {
+                        Current.Dispose();
+                        Current = null;
+                    }
                 }
             }
         }
