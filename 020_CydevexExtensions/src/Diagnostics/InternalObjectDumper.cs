@@ -183,7 +183,7 @@ sealed class InternalObjectDumper
 
         // For non-generic collections the item type resolves to object, so each item's runtime
         // type is used to reflect its members.
-        if (t == typeof(object))
+        if (t == typeof(object) && item != null)
         {
             t = item.GetType();
         }
