@@ -33,7 +33,7 @@ public readonly struct FilePath : IEquatable<FilePath>, IComparable<FilePath>, I
         this.IsValid = FullPath.IsNotNullOrEmpty() && !PathHelper.ContainsInvalidChar(FullPath);
         // True only when normalization changed nothing but letter case. For example, "b.txt"
         // resolves against the current directory and so is not absolute.
-        this.IsAbsolute = StringComparer.InvariantCultureIgnoreCase.Equals(OriginalPath, FullPath);
+        this.IsAbsolute = FullPath is not null && StringComparer.InvariantCultureIgnoreCase.Equals(OriginalPath, FullPath);
     }
 
     /// <summary>
