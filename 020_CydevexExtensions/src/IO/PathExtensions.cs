@@ -61,7 +61,7 @@ public sealed class FilePathJsonConverter : JsonConverter<FilePath>
 
     public override void WriteAsPropertyName(Utf8JsonWriter writer, FilePath value, JsonSerializerOptions options)
     {
-        writer.WriteStringValue(value.OriginalPath);
+        writer.WritePropertyName(value.OriginalPath ?? string.Empty);
     }
 }
 
@@ -258,7 +258,8 @@ public static class PathHelper
     {
         // True when path is basePath or lies beneath it. A relative route starting with ".."
         // counts as outside.
-        return Path.GetRelativePath(basePath, path).StartsWith("..") is false;
+        var relative = Path.GetRelativePath(basePath, path);
+        return relative.StartsWith("..") is false && Path.IsPathRooted(relative) is false;
     }
 
     public static string GetAlternativeDirectoryPath(string path)
