@@ -44,8 +44,8 @@ public sealed record Iso639(string Code, string Name, string Part1, string Part2
 
     /// <summary>
     /// Code is empty and this entry is not in All, so IsKnown is false for it and Find never
-    /// returns it. An empty Code would otherwise count as contained in every search string during
-    /// the partial pass.
+    /// returns it. An empty Code would otherwise match any search string that is empty or starts
+    /// with a separator during the partial pass.
     /// </summary>
     [JsonIgnore] public static Iso639 Empty { get; } = new("", "", "", "", "", "", "");
     /// <summary>
@@ -261,8 +261,8 @@ public sealed record Iso639(string Code, string Name, string Part1, string Part2
     [JsonIgnore] public static Iso639 yo { get; } = new("yo", "yor", "yor", "ヨルバ語", "Yoruba");
     [JsonIgnore] public static Iso639 za { get; } = new("za", "zha", "zha", "チュワン語", "Zhuang; Chuang");
     [JsonIgnore] public static Iso639 zu { get; } = new("zu", "zul", "zul", "ズールー語", "Zulu");
-    [JsonIgnore] public static Iso639 fil { get; } = new("fil", "fil", "フィリピン語", "Filipino; Pilipino");
-    [JsonIgnore] public static Iso639 tlh { get; } = new("tlh", "tlh", "クリンゴン語", "Klingon; tlhIngan-Hol");
+    [JsonIgnore] public static Iso639 fil { get; } = new("fil", "fil", "Filipino; Pilipino", "フィリピン語");
+    [JsonIgnore] public static Iso639 tlh { get; } = new("tlh", "tlh", "Klingon; tlhIngan-Hol", "クリンゴン語");
     [JsonIgnore] public static Iso639 kmr { get; } = new("kmr", "クルド語");
     [JsonIgnore] public static Iso639 lzh { get; } = new("lzh", "中国語(漢文)");
     [JsonIgnore] public static Iso639 mww { get; } = new("mww", "白苗語");
@@ -694,7 +694,7 @@ public sealed record Iso639(string Code, string Name, string Part1, string Part2
     public static Iso639? Find(string code, string name)
     {
         // codeが完全一致
-        var finds = All.Values.FirstOrDefault(kv => kv.Code.Equals(code, StringComparison.OrdinalIgnoreCase));
+        var finds = All.FirstOrDefault(kv => kv.Key.Equals(code, StringComparison.OrdinalIgnoreCase)).Value;
         // The search runs in four passes and stops at the first hit. Within a pass, the first
         // match in All's enumeration order wins, and because Values repeats instances the same
         // entry can be checked several times. The two exact passes ignore case. A null argument
@@ -708,17 +708,17 @@ public sealed record Iso639(string Code, string Name, string Part1, string Part2
         if (finds is not null) return finds;
 
         // codeが部分一致
-        finds = All.Values.FirstOrDefault(kv => code.Contains(kv.Code));
-        // The test runs the other way round: it asks whether the given code contains an entry's
-        // code, using case-sensitive ordinal comparison. "en-US" returns en, because no entry
-        // enumerated before it has a code that occurs in that string. "EN-US" finds nothing in
+        finds = All.Values.FirstOrDefault(kv => code.Split('-', '_')[0] == kv.Code);
+        // The test takes the part of the given code before the first '-' or '_' and compares it
+        // with an entry's code, using case-sensitive ordinal comparison. "en-US" returns en.
+        // "EN-US" finds nothing in
         // this pass. A null code throws here unless an earlier pass already matched. An empty code
         // matches nothing, since every Code in All is non-empty.
         if (finds is not null) return finds;
 
         // nameが部分一致
         finds = All.Values.FirstOrDefault(kv => name.Contains(kv.Name));
-        // This uses the same reversed, case-sensitive test on the name, so a longer text that
+        // This uses a reversed, case-sensitive containment test on the name, so a longer text that
         // contains an entry's full name matches. For example, "ドイツ語版" gives de. A null name throws
         // here unless an earlier pass already matched.
         if (finds is not null) return finds;
