@@ -212,7 +212,7 @@ public sealed class LanguageTag : IEquatable<LanguageTag>, IComparable<LanguageT
         if (string.Equals(Value, other.Value, StringComparison.InvariantCultureIgnoreCase))
             return true;
         // Chinese tags are also equal when they resolve to the same alias, for example "zh-TW" and
-        // "zh-Hant". GetHashCode hashes Value alone, so such pairs can hash differently.
+        // "zh-Hant". GetHashCode hashes the resolved alias value, so such pairs hash alike.
         if (this.ResolveAlias().Value.Equals(other.ResolveAlias().Value, StringComparison.InvariantCultureIgnoreCase))
             return true;
         return false;
@@ -244,7 +244,7 @@ public sealed class LanguageTag : IEquatable<LanguageTag>, IComparable<LanguageT
     /// <returns>
     /// A hash code for the current <see cref="T:System.Object" />.
     /// </returns>
-    public override int GetHashCode() => StringComparer.InvariantCultureIgnoreCase.GetHashCode(Value);
+    public override int GetHashCode() => StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.ResolveAlias().Value);
 
     public bool LanguageEquals(LanguageTag? other)
     {

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 namespace Cydevex.Extensions.Languages;
 
 /// <summary>
-/// Delegates to LanguageTag.Equals, so alias-equal Chinese tags compare equal here even though
-/// their hash codes may differ.
+/// Delegates to LanguageTag.Equals, so alias-equal Chinese tags compare equal here and hash alike.
 /// </summary>
 public sealed class LanguageTagEqualityComparer : IEqualityComparer<LanguageTag>
 {
