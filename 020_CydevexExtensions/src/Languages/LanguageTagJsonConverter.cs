@@ -30,11 +30,11 @@ public sealed class LanguageTagJsonConverter : JsonConverter<LanguageTag>
         if (element.ValueKind != JsonValueKind.Object)
             throw new JsonException();
 
-        // Original is required and must not be null, though Parse may produce tags whose Original
-        // is null; writing such a tag emits null and reading it back throws.
+        // Original is required but may be null, since Parse may produce tags whose Original is null;
+        // writing such a tag emits null and reading it back restores null.
         var originalProp = element.GetProperty(nameof(LanguageTag.Original));
         var originalValue = originalProp.GetString();
-        if (originalValue is null)
+        if (originalValue is null && originalProp.ValueKind != JsonValueKind.Null)
             throw new JsonException();
 
         // Language is required; Script and Region may be absent or null.
