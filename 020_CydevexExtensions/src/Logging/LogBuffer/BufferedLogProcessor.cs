@@ -68,7 +68,7 @@ public class BufferedLogProcessor : IAsyncLogProcessor, IDisposable
         {
             _channel!.Writer.Complete();
             _cancellationTokenSource.Dispose();
-            _writeLoop.Dispose();
+            _writeLoop.GetAwaiter().GetResult();
 
             LogBuffer.Dispose();
         }
