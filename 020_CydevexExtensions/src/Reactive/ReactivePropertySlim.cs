@@ -29,6 +29,8 @@ public static class ReactivePropertySlim
                 if (!IsDisposed)
                     Value = obj;
             });
+            // The base Dispose completes its observers, so the source subscription is released through any reference type.
+            this.Subscribe(_ => { }, () => _disposable?.Dispose());
         }
 
         /// <summary>
