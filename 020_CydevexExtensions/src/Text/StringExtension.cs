@@ -49,7 +49,7 @@ public static class StringExtension
 
         while (true)
         {
-            var found = self.LastIndexOf(content, initialOffset, length, comparison);
+            var found = self.LastIndexOf(content, initialOffset + length - 1, length, comparison);
 
             if (found == -1)
                 yield break;
