@@ -100,7 +100,7 @@ public static class StringSegmentExtensions
     }
 
     public static bool Contains(this in StringSegment self, string content, StringComparison stringComparison)
-        => self.Buffer?.IndexOf(content, self.Offset, self.Length, stringComparison) != -1;
+        => (self.Buffer?.IndexOf(content, self.Offset, self.Length, stringComparison) ?? -1) != -1;
 
     /// <summary>
     /// This is a position test only. It is true when both segments lie on equal buffers, start at
