@@ -127,8 +127,8 @@ public sealed class ContinuedNewLineFinder : ITextFinder
                 // 先頭位置が見つかっているなら.
                 if (start != -1)
                 {
-                    // The run is only measured when a non-newline character follows it. A run that
-                    // reaches the end of the segment is never returned.
+                    // The run is measured here when a non-newline character follows it. A run that
+                    // reaches the end of the segment is checked after the loop.
                     var result = span.Slice(start, i - start);
 
                     // 最初の見つけてた連続置は, \r\n単独でないなら見つけた箇所を返して終了する.
@@ -145,6 +145,19 @@ public sealed class ContinuedNewLineFinder : ITextFinder
                 
                 // 先頭位置は初期化しておく検出対象から開始位置をずらす.
                 start = -1;
+            }
+        }
+        
+        if (start != -1)
+        {
+            var result = span[start..];
+            if (result.Length >= 2 && !result.SequenceEqual("\r\n"))
+            {
+                found = new Microsoft.Extensions.Primitives.StringSegment(
+                    check.Buffer,
+                    check.Offset + start,
+                    result.Length);
+                return true;
             }
         }
         
@@ -202,6 +215,19 @@ public sealed class ContinuedNewLineFinder : ITextFinder
                 
                 // 先頭位置は初期化しておく検出対象から開始位置をずらす.
                 start = -1;
+            }
+        }
+        
+        if (start != -1)
+        {
+            var result = span[..(start + 1)];
+            if (result.Length >= 2 && !result.SequenceEqual("\r\n"))
+            {
+                found = new Microsoft.Extensions.Primitives.StringSegment(
+                    check.Buffer,
+                    check.Offset,
+                    result.Length);
+                return true;
             }
         }
         
