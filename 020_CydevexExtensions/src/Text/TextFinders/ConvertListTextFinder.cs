@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 
 namespace Cydevex.Extensions.Text.TextFinders;
 
@@ -80,10 +81,10 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            var index = check.IndexOf(pattern, StringComparison);
+            var index = FindMatch(check.AsSpan(), pattern, StringComparison, out var matchLength);
             if (index >= 0)
             {
-                var result = check.Subsegment(index, pattern.Length);
+                var result = check.Subsegment(index, matchLength);
                 // A match at the segment start cannot be beaten, so the search stops early.
                 if (result.Offset == check.Offset)
                 {
@@ -163,6 +164,21 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
         return false;
+    }
+
+    private static int FindMatch(ReadOnlySpan<char> source, string value, StringComparison comparison, out int matchLength)
+    {
+        var (compareInfo, options) = comparison switch
+        {
+            StringComparison.CurrentCulture => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.None),
+            StringComparison.CurrentCultureIgnoreCase => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.IgnoreCase),
+            StringComparison.InvariantCulture => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.None),
+            StringComparison.InvariantCultureIgnoreCase => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.IgnoreCase),
+            StringComparison.Ordinal => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.Ordinal),
+            StringComparison.OrdinalIgnoreCase => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.OrdinalIgnoreCase),
+            _ => throw new ArgumentException("Unsupported string comparison.", nameof(comparison)),
+        };
+        return compareInfo.IndexOf(source, value, options, out matchLength);
     }
 
     bool ITextFinder<T>.StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, out T? context)
