@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 
 namespace Cydevex.Extensions.Text.TextFinders;
 
@@ -55,13 +56,14 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool Find(scoped in Microsoft.Extensions.Primitives.StringSegment check, out Microsoft.Extensions.Primitives.StringSegment found, [NotNullWhen(true)] out T? context)
     {
-        var index = check.IndexOf(StringPattern, StringComparison);
+        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var index = compareInfo.IndexOf(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength);
 
         if (index >= 0)
         {
             // Subsegment keeps the result relative to the original buffer, so the returned offset
             // is absolute.
-            found = check.Subsegment(index, StringPattern.Length);
+            found = check.Subsegment(index, matchLength);
             // Pattern is returned as the context even when it is a default value, despite the
             // NotNullWhen annotation.
             context = Pattern;
@@ -89,6 +91,21 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
         return false;
+    }
+
+    private static CompareInfo GetCompareInfo(StringComparison comparison, out CompareOptions options)
+    {
+        options = comparison switch
+        {
+            StringComparison.CurrentCulture or StringComparison.InvariantCulture => CompareOptions.None,
+            StringComparison.CurrentCultureIgnoreCase or StringComparison.InvariantCultureIgnoreCase => CompareOptions.IgnoreCase,
+            StringComparison.Ordinal => CompareOptions.Ordinal,
+            StringComparison.OrdinalIgnoreCase => CompareOptions.OrdinalIgnoreCase,
+            _ => throw new ArgumentException("Unsupported string comparison.", nameof(comparison))
+        };
+        return comparison is StringComparison.CurrentCulture or StringComparison.CurrentCultureIgnoreCase
+            ? CultureInfo.CurrentCulture.CompareInfo
+            : CultureInfo.InvariantCulture.CompareInfo;
     }
 
     bool ITextFinder<T>.StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, out T? context)
