@@ -9,6 +9,11 @@ public sealed class NewLineFinder : ITextFinder
     public bool StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed)
     {
         var span = check.AsSpan();
+        if (span.IsEmpty)
+        {
+            consumed = 0;
+            return false;
+        }
         // Reading index 0 requires a non-empty segment.
         switch (span[0])
         {
@@ -37,6 +42,11 @@ public sealed class NewLineFinder : ITextFinder
     public bool EndsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed)
     {
         var span = check.AsSpan();
+        if (span.IsEmpty)
+        {
+            consumed = 0;
+            return false;
+        }
         // Reading the last index requires a non-empty segment.
         switch (span[^1])
         {
