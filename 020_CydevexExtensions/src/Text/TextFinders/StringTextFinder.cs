@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using Microsoft.Extensions.Primitives;
 
 namespace Cydevex.Extensions.Text.TextFinders;
@@ -20,10 +21,12 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool StartsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
-        if (check.StartsWith(Pattern, Comparison))
+        var compareInfo = GetCompareInfo(out var options);
+
+        if (compareInfo.IsPrefix(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
-            consumed = Pattern.Length;
+            consumed = matchLength;
             return true;
         }
         else
@@ -36,10 +39,12 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool EndsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
-        if (check.EndsWith(Pattern, Comparison))
+        var compareInfo = GetCompareInfo(out var options);
+
+        if (compareInfo.IsSuffix(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
-            consumed = Pattern.Length;
+            consumed = matchLength;
             return true;
         }
         else
@@ -52,11 +57,12 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool Find(in StringSegment check, out StringSegment found, [NotNullWhen(true)] out string? context)
     {
-        var index = check.IndexOf(Pattern, Comparison);
+        var compareInfo = GetCompareInfo(out var options);
+        var index = compareInfo.IndexOf(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength);
         
         if (index >= 0)
         {
-            found = check.Subsegment(index, Pattern.Length);
+            found = check.Subsegment(index, matchLength);
             context = Pattern;
             return true;
         }
@@ -72,11 +78,12 @@ public sealed class StringTextFinder : ITextFinder<string>
     {
         // LastIndexOf gives the start of the last occurrence relative to the segment, so
         // Subsegment can use it directly.
-        var index = check.LastIndexOf(Pattern, Comparison);
+        var compareInfo = GetCompareInfo(out var options);
+        var index = compareInfo.LastIndexOf(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength);
         
         if (index >= 0)
         {
-            found = check.Subsegment(index, Pattern.Length);
+            found = check.Subsegment(index, matchLength);
             context = Pattern;
             return true;
         }
@@ -85,6 +92,33 @@ public sealed class StringTextFinder : ITextFinder<string>
             found = default;
             context = null;
             return false;
+        }
+    }
+
+    private CompareInfo GetCompareInfo(out CompareOptions options)
+    {
+        switch (Comparison)
+        {
+            case StringComparison.CurrentCulture:
+                options = CompareOptions.None;
+                return CultureInfo.CurrentCulture.CompareInfo;
+            case StringComparison.CurrentCultureIgnoreCase:
+                options = CompareOptions.IgnoreCase;
+                return CultureInfo.CurrentCulture.CompareInfo;
+            case StringComparison.InvariantCulture:
+                options = CompareOptions.None;
+                return CultureInfo.InvariantCulture.CompareInfo;
+            case StringComparison.InvariantCultureIgnoreCase:
+                options = CompareOptions.IgnoreCase;
+                return CultureInfo.InvariantCulture.CompareInfo;
+            case StringComparison.Ordinal:
+                options = CompareOptions.Ordinal;
+                return CultureInfo.InvariantCulture.CompareInfo;
+            case StringComparison.OrdinalIgnoreCase:
+                options = CompareOptions.OrdinalIgnoreCase;
+                return CultureInfo.InvariantCulture.CompareInfo;
+            default:
+                throw new ArgumentException("Unsupported string comparison.", nameof(Comparison));
         }
     }
 }
