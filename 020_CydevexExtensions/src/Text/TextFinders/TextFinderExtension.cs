@@ -16,7 +16,7 @@ public static class TextFinderExtension
         {
             var continuation = text.MoveStartPositionToEndOf(found);
             // The length check keeps a zero-length match from looping forever on an empty rest.
-            while (continuation.Length > 0 && textFinder.StartsWith(continuation,out var consumed))
+            while (continuation.Length > 0 && textFinder.StartsWith(continuation,out var consumed) && consumed > 0)
             {
                 continuation = continuation.MoveStartPosition(consumed);
             }
@@ -40,7 +40,7 @@ public static class TextFinderExtension
         if (textFinder.FindLast(text, out found))
         {
             var continuation = text.MoveEndPositionToStartOf(found);
-            while (continuation.Length > 0 && textFinder.EndsWith(continuation,out var consumed))
+            while (continuation.Length > 0 && textFinder.EndsWith(continuation,out var consumed) && consumed > 0)
             {
                 // Negative move pulls the end back by the length of the match just consumed.
                 continuation = continuation.MoveEndPosition(-consumed);
@@ -63,7 +63,7 @@ public static class TextFinderExtension
             var continuation = text.MoveStartPositionToEndOf(found);
             // The cast calls the non-generic StartsWith; context keeps the value from the first
             // match only.
-            while (continuation.Length > 0 && ((ITextFinder)textFinder).StartsWith(continuation,out var consumed))
+            while (continuation.Length > 0 && ((ITextFinder)textFinder).StartsWith(continuation,out var consumed) && consumed > 0)
             {
                 continuation = continuation.MoveStartPosition(consumed);
             }
@@ -86,7 +86,7 @@ public static class TextFinderExtension
         {
             var continuation = text.MoveEndPositionToStartOf(found);
             // context stays from the last match, not from the earlier matches merged before it.
-            while (continuation.Length > 0 && ((ITextFinder)textFinder).EndsWith(continuation,out var consumed))
+            while (continuation.Length > 0 && ((ITextFinder)textFinder).EndsWith(continuation,out var consumed) && consumed > 0)
             {
                 continuation = continuation.MoveEndPosition(-consumed);
             }
@@ -166,7 +166,8 @@ public static class TextFinderExtension
             yield return found;
             if (found.IsNullOrEmpty())
             {
-                src = src.MoveStartPosition(1);
+                src = src.MoveStartPositionToEndOf(found);
+                if (src.Length > 0) src = src.MoveStartPosition(1);
             }
             else
             {
@@ -186,7 +187,8 @@ public static class TextFinderExtension
             yield return found;
             if (found.IsNullOrEmpty())
             {
-                src = src.MoveEndPosition(-1);
+                src = src.MoveEndPositionToStartOf(found);
+                if (src.Length > 0) src = src.MoveEndPosition(-1);
             }
             else
             {
@@ -217,7 +219,12 @@ public static class TextFinderExtension
 
             if (found.IsNullOrEmpty())
             {
-                rest = rest.MoveStartPosition(1);
+                rest = rest.MoveStartPositionToEndOf(found);
+                if (rest.Length > 0)
+                {
+                    yield return new PatternMatchToken<ITextFinder>(rest.Subsegment(0, 1), false, null);
+                    rest = rest.MoveStartPosition(1);
+                }
             }
             else
             {
@@ -252,7 +259,12 @@ public static class TextFinderExtension
 
             if (found.IsNullOrEmpty())
             {
-                rest = rest.MoveStartPosition(1);
+                rest = rest.MoveStartPositionToEndOf(found);
+                if (rest.Length > 0)
+                {
+                    yield return new PatternMatchToken<T>(rest.Subsegment(0, 1), false, default);
+                    rest = rest.MoveStartPosition(1);
+                }
             }
             else
             {
