@@ -59,7 +59,10 @@ public static class TreeWalker<TElement, TState, TAction>
 
             // A node closes its parent only if it is that parent's last child; leaving a deepest
             // last child can close several ancestors in one pass.
-            if (!current.Equals(lastChild))
+            var isLastChild = typeof(TElement).IsValueType
+                ? current!.Equals(lastChild)
+                : object.ReferenceEquals(current, lastChild);
+            if (!isLastChild)
                 break;
 
             state.LeaveStack.Pop();
