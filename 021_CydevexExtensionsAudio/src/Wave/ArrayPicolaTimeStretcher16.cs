@@ -58,13 +58,18 @@ public static class ArrayPicolaTimeStretcher16
 
         // Fills the first window. If the source is shorter than the window, the source is left
         // untouched, the loop is skipped and the input is copied out unchanged.
-        SourceToTemp(ref sourceSpan, tempSpan);
+        var filled = !SourceToTemp(ref sourceSpan, tempSpan);
         var totalWriteSize = 0;
 
         var err = 0.0;
-        while (sourceSpan.Length > 0)
+        while (filled && sourceSpan.Length > 0)
         {
             var pitch = YinPitchDetectionImpl16.GetPitchIndex(tempSpan, sampleRate);
+            if (pitch < 0)
+            {
+                // Without a detected pitch, the longest period is used.
+                pitch = min;
+            }
             // Writes one pitch period first. The crossfaded copy of it is then left in temp, so
             // that period is heard twice.
             totalWriteSize += TempToOut(tempSpan, ref destSpan, pitch);
@@ -108,13 +113,18 @@ public static class ArrayPicolaTimeStretcher16
         var destSpan = MemoryMarshal.Cast<byte, short>(sourceBuffer.AsSpan());
         var tempSpan = MemoryMarshal.Cast<byte, short>(tempBuffer.AsSpan());
 
-        SourceToTemp(ref sourceSpan, tempSpan);
+        var filled = !SourceToTemp(ref sourceSpan, tempSpan);
         var totalWriteSize = 0;
 
         var err = 0.0;
-        while (sourceSpan.Length > 0)
+        while (filled && sourceSpan.Length > 0)
         {
             var pitch = YinPitchDetectionImpl16.GetPitchIndex(tempSpan, sampleRate);
+            if (pitch < 0)
+            {
+                // Without a detected pitch, the longest period is used.
+                pitch = min;
+            }
 
             // Fades the first period into the second so that removing the first period leaves no
             // seam.
@@ -128,6 +138,7 @@ public static class ArrayPicolaTimeStretcher16
             var next = DeleteTemp(tempSpan, pitch);
             if (SourceToTemp(ref sourceSpan, next))
             {
+                totalWriteSize += TempToOut(tempSpan, ref destSpan, tempSpan.Length - pitch);
                 break;
             }
 
@@ -229,6 +240,7 @@ public static class ArrayPicolaTimeStretcher16
 
         if (SourceToTemp(ref source, next))
         {
+            writeSize += TempToOut(temp, ref output, temp.Length - remain);
             return true;
         }
 
