@@ -18,6 +18,8 @@ public static class Filter {
         float cutOffFrequency = 6000,
         float q = 0.3f) {
         var filter = BiQuadFilter.LowPassFilter(sampleRate, cutOffFrequency, q);
+        var pending = -1;
+        Span<byte> pair = stackalloc byte[2];
 
         while (true) {
             // When no data is ready the loop spins straight back to TryRead without waiting.
@@ -26,17 +28,30 @@ public static class Filter {
             if (result.IsCanceled) break;
 
             foreach (var buf in result.Buffer) {
-                // Each segment is cast on its own, so a sample split across two segments is not
-                // joined.
-                ReadOnlySpan<short> readSpan = MemoryMarshal.Cast<byte, short>(buf.Span);
-                var writeSpan = MemoryMarshal.Cast<byte, short>(writer.GetSpan(buf.Length));
+                // A sample split across two segments is joined from the byte kept in pending.
+                var bytes = buf.Span;
+                if (pending >= 0 && !bytes.IsEmpty) {
+                    pair[0] = (byte)pending;
+                    pair[1] = bytes[0];
+                    MemoryMarshal.Cast<byte, short>(writer.GetSpan(2))[0] =
+                        ToShort(filter.Transform(ToSingle(MemoryMarshal.Read<short>(pair))));
+                    writer.Advance(2);
+                    bytes = bytes.Slice(1);
+                    pending = -1;
+                }
+
+                var even = bytes.Length & ~1;
+                if (bytes.Length != even) pending = bytes[even];
+
+                ReadOnlySpan<short> readSpan = MemoryMarshal.Cast<byte, short>(bytes.Slice(0, even));
+                var writeSpan = MemoryMarshal.Cast<byte, short>(writer.GetSpan(even));
 
                 for (var i = 0; i < readSpan.Length; i++) writeSpan[i] = ToShort(filter.Transform(ToSingle(readSpan[i])));
 
-                writer.Advance(buf.Length);
+                writer.Advance(even);
             }
 
-            // Marks the whole buffer as consumed, because every segment was written out.
+            // Marks the whole buffer as consumed, because every segment was written out or kept in pending.
             pipe.AdvanceTo(result.Buffer.End);
 
             if (result.IsCompleted) break;
