@@ -54,11 +54,11 @@ public static class LagecyPicolaTimeStretcher {
         var tempSpan = MemoryMarshal.Cast<byte, short>(tempByteSpan);
         // Input shorter than the window leaves the loop skipped and the source is written out as
         // is.
-        SourceToTemp(ref readSource, tempSpan);
+        var sourceTooShort = SourceToTemp(ref readSource, tempSpan);
 
         var writeSize = 0;
         double error = 0;
-        while (readSource.Length > 0) {
+        while (!sourceTooShort && readSource.Length > 0) {
             // Without a detected pitch, the longest period is used.
             var pitch = YinPitchDetector.GetPitchIndex(tempSpan, 0.1f, 0.1f).GetValueOrDefault(pitchMinLength);
 
@@ -104,8 +104,8 @@ public static class LagecyPicolaTimeStretcher {
 
         var writeSize = 0;
         double error = 0;
-        SourceToTemp(ref readSource, tempSpan);
-        while (readSource.Length > 0) {
+        var sourceTooShort = SourceToTemp(ref readSource, tempSpan);
+        while (!sourceTooShort && readSource.Length > 0) {
             var pitch = YinPitchDetector.GetPitchIndex(tempSpan, 0.1f, 0.1f).GetValueOrDefault(pitchMinLength);
 
             // Do Overlap & Add
@@ -120,7 +120,10 @@ public static class LagecyPicolaTimeStretcher {
 
             // A true result means not enough input was left to refill the window, so the loop
             // ends.
-            if (SourceToTemp(ref readSource, temp)) break;
+            if (SourceToTemp(ref readSource, temp)) {
+                writeSize += TempToOut(tempSpan, writer, tempSpan.Length - temp.Length);
+                break;
+            }
 
             var lcp = GetLcp(pitch, compRate, ref error);
 
@@ -190,7 +193,10 @@ public static class LagecyPicolaTimeStretcher {
         writeSize += TempToOut(temp, writer, lcpRemain);
         var temp2 = DeleteTemp(temp, lcpRemain);
 
-        if (SourceToTemp(ref source, temp2)) return true;
+        if (SourceToTemp(ref source, temp2)) {
+            writeSize += TempToOut(temp, writer, temp.Length - lcpRemain);
+            return true;
+        }
 
         return false;
     }
