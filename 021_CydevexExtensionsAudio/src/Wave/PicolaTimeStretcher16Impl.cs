@@ -110,8 +110,8 @@ internal static class PicolaTimeStretcher16Impl
             var tempDeleted = DeleteTemp(tempSpan, pitch);
             {
                 // The refill reports true when the remaining input cannot fill the freed tail; the
-                // loop then exits with the window contents not written.
-                if (SourceToTemp(ref input, tempDeleted)) break; //残りのサンプルが足りなかったらとっとと抜けるんや
+                // loop then exits after the kept window contents are written.
+                if (SourceToTemp(ref input, tempDeleted)) { outputWriteSize += TempToOut(tempSpan, ref outputSpan, tempSpan.Length - pitch); break; } //残りのサンプルが足りなかったらとっとと抜けるんや
             }
 
             var lcp = GetLcp(pitch, compRate, ref err);
@@ -184,7 +184,7 @@ internal static class PicolaTimeStretcher16Impl
         writeSize += TempToOut(temp, ref output, size);
         var tempDeleted = DeleteTemp(temp, size);
         {
-            if (SourceToTemp(ref source, tempDeleted)) return true; //残りのサンプルが足りなかったらとっとと抜けるんや
+            if (SourceToTemp(ref source, tempDeleted)) { writeSize += TempToOut(temp, ref output, temp.Length - size); return true; } //残りのサンプルが足りなかったらとっとと抜けるんや
         }
 
         return false;
