@@ -75,8 +75,8 @@ public static class PipePicolaTimeStretcher
         } while (!PointerOperate(pipeReader, writer, temp, lcp, out remainSize));
 
         var span = MemoryMarshal.AsBytes(temp);
-        // On loop exit, remainSize is the number of bytes read into whichever tail was last
-        // refilled. The bytes written start at the window's beginning, not at that tail.
+        // On loop exit, remainSize counts the valid bytes from the window's beginning, including
+        // any retained samples before the last refilled tail.
         writer.Write(span.Slice(0, remainSize));
         ArrayPool<byte>.Shared.Return(pool);
     }
@@ -111,9 +111,9 @@ public static class PipePicolaTimeStretcher
             var tempDeleted = PadLeft(temp, pitch);
             if (SourceToTemp(pipeReader, tempDeleted, out var w))
             {
-                // w is a count of bytes read into the tail, but the slice starts at offset 0 of
-                // the window.
-                writer.Write(MemoryMarshal.AsBytes(temp).Slice(0, w));
+                // w is a count of bytes read into the tail, so the retained samples before the
+                // tail are added to it.
+                writer.Write(MemoryMarshal.AsBytes(temp).Slice(0, (temp.Length - pitch) * bytesPerSample + w));
                 ArrayPool<byte>.Shared.Return(pool);
                 return;//残りのサンプルが足りなかったらとっとと抜けるんや
             }
@@ -179,7 +179,10 @@ public static class PipePicolaTimeStretcher
         writer.Write(MemoryMarshal.AsBytes(temp.Slice(0, size)));
         var tempDeleted = PadLeft(temp, size);
         if (SourceToTemp(pipeReader, tempDeleted, out remainSize))
+        {
+            remainSize += (temp.Length - size) * bytesPerSample;
             return true; //残りのサンプルが足りなかったらとっとと抜けるんや
+        }
 
         // When the window refills fully, no partial remainder is outstanding.
         remainSize = 0;
