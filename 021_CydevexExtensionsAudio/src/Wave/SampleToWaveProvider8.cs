@@ -50,9 +50,8 @@ internal class SampleToWaveProvider8 : IWaveProvider
 
 
     /// <summary>
-    /// Maps [-1,1] to [1,255]; for example, 0.5 gives 63, which becomes 191. Casting a negative
-    /// float to byte has unspecified results in C#.
+    /// Maps [-1,1] to [1,255]; for example, 0.5 gives 63, which becomes 191.
     /// </summary>
-    private static byte SampleTo8BitPcm(float f) => (byte)(128 + (byte)(f * 127f));
+    private static byte SampleTo8BitPcm(float f) => (byte)(128 + (int)(f * 127f));
 
 }
