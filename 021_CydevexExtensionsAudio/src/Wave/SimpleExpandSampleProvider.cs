@@ -62,6 +62,13 @@ public sealed class SimpleExpandSampleProvider : ISampleProvider
     private void Expand(ReadOnlySpan<float> inSpan, Span<float> outSpan)
     {
         var minFrameIndex = GetMinimumDiffFrameIndex(inSpan);
+        if (minFrameIndex < 0)
+        {
+            // A single frame has no pair to average, so it is repeated once.
+            inSpan.CopyTo(outSpan[_frameLength..]);
+            inSpan.CopyTo(outSpan);
+            return;
+        }
         // The tail after the chosen pair is moved one frame later first, before ExpandCore
         // overwrites that region.
         var restSpan = inSpan[(_frameLength * minFrameIndex + _frameLength * 2)..^0];
