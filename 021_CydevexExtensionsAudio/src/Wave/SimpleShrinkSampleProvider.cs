@@ -38,7 +38,7 @@ public sealed class SimpleShrinkSampleProvider : ISampleProvider
             var (array, arrayOffset, _) = _cache.GetBuffer();
             var readSize = _source.Read(array, arrayOffset, rFrameSize);
             _cache.AdvanceWriter(readSize);
-            if (readSize >= rFrameSize)
+            if (readSize >= rFrameSize && _framesToProcess > 1)
             {
                 var readSpan = _cache.GetReadSpan(rFrameSize);
                 var writeSpan = _cache.GetWriteSpan()[..wFrameSize];//一サイクル分の長さで渡す
