@@ -32,10 +32,10 @@ public sealed class VolumeWaveStream : WaveStream
     }
 
     /// <summary>
-    /// This reports the source format, which differs from the bytes Read returns whenever the
+    /// This reports the format of the bytes Read returns, which is 16-bit PCM whenever the
     /// default 16-bit branch above was used.
     /// </summary>
-    public override WaveFormat WaveFormat => _sourceStream.WaveFormat;
+    public override WaveFormat WaveFormat => _waveProvider.WaveFormat;
 
     public override long Length => _sourceStream.Length;
 
