@@ -37,6 +37,8 @@ public sealed class WaveProviderStack : WaveStream, IWaveProvider
     /// Position and Length refer to the source stream's bytes, not to Top's output format.
     /// </summary>
     public override long Position { get => _stream.Position; set => _stream.Position = value; }
+    public override TimeSpan TotalTime => _stream.TotalTime;
+    public override TimeSpan CurrentTime { get => _stream.CurrentTime; set => _stream.CurrentTime = value; }
 
     public float Volume {
         get => _volumeSampleProvider.Volume;
