@@ -14,7 +14,7 @@ internal static class YinPitchDetectionImpl16
     public static double GetPitchFrequency(ReadOnlySpan<short> source, int sampleRate)
     {
         // 1.判定条件
-        int[] yinBuffer = Step1(source.Length);
+        double[] yinBuffer = Step1(source.Length);
 
         // 2.差分関数
         Step2(yinBuffer, source);
@@ -40,7 +40,7 @@ internal static class YinPitchDetectionImpl16
     public static int GetPitchIndex(ReadOnlySpan<short> source, int sampleRate)
     {
         // 1.判定条件
-        int[] yinBuffer = Step1(source.Length);
+        double[] yinBuffer = Step1(source.Length);
 
         // 2.差分関数
         Step2(yinBuffer, source);
@@ -67,7 +67,7 @@ internal static class YinPitchDetectionImpl16
 
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static int[] Step1(int sampleCount)
+    static double[] Step1(int sampleCount)
     {
         int bufferSizeCalculation = 1;
         while (bufferSizeCalculation < sampleCount)
@@ -77,11 +77,11 @@ internal static class YinPitchDetectionImpl16
 
         bufferSizeCalculation = bufferSizeCalculation / 2;
 
-        return new int[bufferSizeCalculation / 2];
+        return new double[bufferSizeCalculation / 2];
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static void Step2(Span<int> yinBuffer, ReadOnlySpan<short> source)
+    static void Step2(Span<double> yinBuffer, ReadOnlySpan<short> source)
     {
         for (int i = 0; i < yinBuffer.Length; ++i)
         {
@@ -95,37 +95,37 @@ internal static class YinPitchDetectionImpl16
             for (int i = 0; i < yinBuffer.Length; ++i)
             {
                 var delta = source[i] - source[i + tau];
-                // Integer sums of squared 16-bit differences can exceed int range for loud or long
-                // blocks.
-                yinBuffer[tau] += (delta * delta);
+                // Sums of squared 16-bit differences are kept in double so loud or long blocks stay
+                // in range.
+                yinBuffer[tau] += ((double)delta * delta);
             }
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static void Step3(Span<int> yinBuffer)
+    static void Step3(Span<double> yinBuffer)
     {
         yinBuffer[0] = 1;
         yinBuffer[1] = 1;
-        var runningSum = 0;
+        double runningSum = 0;
         for (int tau = 1; tau < yinBuffer.Length; ++tau)
         {
             runningSum += yinBuffer[tau];
-            // tau / runningSum is integer division, so each value becomes 0 or stays unchanged
-            // whenever runningSum is at least tau.
+            // tau / runningSum is floating-point division, so each value is normalized by the
+            // cumulative mean.
             yinBuffer[tau] *= (tau / runningSum);
         }
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static int? Step4(ReadOnlySpan<int> yinBuffer)
+    static int? Step4(ReadOnlySpan<double> yinBuffer)
     {
         double probability = 0;
         int tau = 0;
 
         for (tau = 2; tau < yinBuffer.Length; ++tau)
         {
-            // Comparing an int with threshold 0.1 means only values of 0 pass this test.
+            // Values below threshold 0.1 pass this test.
             if (yinBuffer[tau] < threshold)
             {
                 // Moves on to the bottom of the dip, not the first value that crosses the
@@ -155,7 +155,7 @@ internal static class YinPitchDetectionImpl16
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    static double Step5(ReadOnlySpan<int> yinBuffer, int tau)
+    static double Step5(ReadOnlySpan<double> yinBuffer, int tau)
     {
         int x0 = 0;
         int x2 = 0;
@@ -205,11 +205,10 @@ internal static class YinPitchDetectionImpl16
         }
         else
         {
-            int s0 = yinBuffer[x0];
-            int s1 = yinBuffer[tau];
-            int s2 = yinBuffer[x2];
-            // Parabolic vertex offset; in this int version the division truncates, and a zero
-            // denominator throws.
+            double s0 = yinBuffer[x0];
+            double s1 = yinBuffer[tau];
+            double s2 = yinBuffer[x2];
+            // Parabolic vertex offset.
             betterTau = tau + ((s2 - s0) / (2 * ((2 * s1) - s2 - s0)));
         }
 
