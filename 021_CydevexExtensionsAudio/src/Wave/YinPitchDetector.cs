@@ -14,8 +14,8 @@ public static class YinPitchDetector
     public static int? GetPitchIndex(ReadOnlySpan<short> shortAudioBuffer, float threshold = 0.1f,
         float probabilityThreshold = 0.1f)
     {
-        // Whole buffer goes on the stack, so very long inputs can exhaust stack space.
-        Span<float> floatAudioBuffer = stackalloc float[shortAudioBuffer.Length];
+        // Whole buffer goes on the heap, so very long inputs cannot exhaust stack space.
+        Span<float> floatAudioBuffer = new float[shortAudioBuffer.Length];
         for (int i = 0; i < floatAudioBuffer.Length; i++)
         {
             // Scales 16-bit samples to roughly -1..1; -32768 maps slightly below -1.
@@ -28,7 +28,7 @@ public static class YinPitchDetector
     public static float? DetectPitch(ReadOnlySpan<short> shortAudioBuffer
         , int sampleRate = 44100, float threshold = 0.1f, float probabilityThreshold = 0.1f)
     {
-        Span<float> floatAudioBuffer = stackalloc float[shortAudioBuffer.Length];
+        Span<float> floatAudioBuffer = new float[shortAudioBuffer.Length];
         for (int i = 0; i < floatAudioBuffer.Length; i++)
         {
             floatAudioBuffer[i] = shortAudioBuffer[i] / 32767f;
@@ -74,7 +74,7 @@ public static class YinPitchDetector
     {
         // The lag buffer is a quarter of the next power of two, so lag plus index stays inside the
         // input.
-        Span<float> yinBuffer = stackalloc float[GetYinBufferSize(inputBuffer.Length)];
+        Span<float> yinBuffer = new float[GetYinBufferSize(inputBuffer.Length)];
 
         FillDefferToYinBuffer(inputBuffer, yinBuffer);
         ApplyEnvelope(yinBuffer);
