@@ -24,13 +24,20 @@ namespace Cydevex.Extensions.MorphologicalAnalysis
         [ThreadStatic]
         private static JapaneseTokenizer _threadStaticTokenizer = default!;
 
+        [ThreadStatic]
+        private static JapaneseTokenizerMode _threadStaticMode;
+
         public static IEnumerable<KuromojiToken> Tokenize(
             StringSegment stringSegment,
             JapaneseTokenizerMode mode = JapaneseTokenizerMode.NORMAL)
         {
-            // The mode is used only by the first call on a thread; later calls on that thread
-            // reuse this tokenizer whatever mode they pass.
-            _threadStaticTokenizer ??= new JapaneseTokenizer(TextReader.Null, default, false, mode);
+            // The tokenizer is reused by later calls on the same thread while they pass the same
+            // mode; a different mode creates a new tokenizer for that mode.
+            if (_threadStaticTokenizer is null || _threadStaticMode != mode)
+            {
+                _threadStaticTokenizer = new JapaneseTokenizer(TextReader.Null, default, false, mode);
+                _threadStaticMode = mode;
+            }
             _threadStaticReader ??= new ReusableStringSegmentReader();
 
             return KuromojiTokenizer.Tokenize(stringSegment, _threadStaticReader, _threadStaticTokenizer);
