@@ -38,7 +38,7 @@ public static class UninstallInfo {
         const RegistryValueKind validKind = RegistryValueKind.String;
         const string installLocationKey = "InstallLocation";
         // Only REG_SZ values are accepted, and any other kind yields null.
-        if (key.GetValueKind(installLocationKey) is not validKind)
+        if (key.GetValue(installLocationKey) is null || key.GetValueKind(installLocationKey) is not validKind)
             return null;
 
         if (key.GetValue(installLocationKey) as string is { } installLocation)
