@@ -13,6 +13,8 @@ public static class ItemsControlAutoScrollBehavior
 {
     public static readonly DependencyProperty AutoScrollProperty = DependencyProperty.RegisterAttached("AutoScroll", typeof(bool), typeof(ItemsControlAutoScrollBehavior), new PropertyMetadata(false, AutoScrollChanged));
 
+    private static readonly DependencyProperty ScrollHandlerProperty = DependencyProperty.RegisterAttached("ScrollHandler", typeof(NotifyCollectionChangedEventHandler), typeof(ItemsControlAutoScrollBehavior), new PropertyMetadata(null));
+
     private static void AutoScrollChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is ItemsControl itemsControl)
@@ -28,7 +30,9 @@ public static class ItemsControlAutoScrollBehavior
                 // ItemsSource or are added directly.
                 if (itemsControl.Items is INotifyCollectionChanged items)
                 {
-                    items.CollectionChanged += Scroll;
+                    var handler = new NotifyCollectionChangedEventHandler(Scroll);
+                    itemsControl.SetValue(ScrollHandlerProperty, handler);
+                    items.CollectionChanged += handler;
                 }
             }
 
@@ -38,7 +42,11 @@ public static class ItemsControlAutoScrollBehavior
                 {
                     if (itemsControl.Items is INotifyCollectionChanged items)
                     {
-                        items.CollectionChanged -= Scroll;
+                        if (itemsControl.GetValue(ScrollHandlerProperty) is NotifyCollectionChangedEventHandler handler)
+                        {
+                            items.CollectionChanged -= handler;
+                            itemsControl.ClearValue(ScrollHandlerProperty);
+                        }
                     }
                 }
             }
