@@ -41,12 +41,35 @@ public static class ManualMediaElementBehavior
 
     private static void Enable(MediaElement mediaElement)
     {
+        mediaElement.Loaded += OnLoaded;
+        mediaElement.Unloaded += OnUnloaded;
         var dp = DependencyPropertyDescriptor.FromProperty(MediaElement.SourceProperty, typeof(MediaElement));
         dp.AddValueChanged(mediaElement, Handler);
     }
 
+    private static void OnLoaded(object sender, RoutedEventArgs e)
+    {
+        if (sender is MediaElement mediaElement)
+        {
+            var dp = DependencyPropertyDescriptor.FromProperty(MediaElement.SourceProperty, typeof(MediaElement));
+            dp.RemoveValueChanged(mediaElement, Handler);
+            dp.AddValueChanged(mediaElement, Handler);
+        }
+    }
+
+    private static void OnUnloaded(object sender, RoutedEventArgs e)
+    {
+        if (sender is MediaElement mediaElement)
+        {
+            var dp = DependencyPropertyDescriptor.FromProperty(MediaElement.SourceProperty, typeof(MediaElement));
+            dp.RemoveValueChanged(mediaElement, Handler);
+        }
+    }
+
     private static void Disable(MediaElement mediaElement)
     {
+        mediaElement.Loaded -= OnLoaded;
+        mediaElement.Unloaded -= OnUnloaded;
         var dp = DependencyPropertyDescriptor.FromProperty(MediaElement.SourceProperty, typeof(MediaElement));
         dp.RemoveValueChanged(mediaElement, Handler);
     }
