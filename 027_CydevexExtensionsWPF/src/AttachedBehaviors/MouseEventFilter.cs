@@ -10,30 +10,30 @@ namespace Cydevex.Extensions.WPF.AttachedBehaviors;
 public static class MouseEventFilter
 {
     /// <summary>
-    /// The registered name is the field name with "DependencyProperty" removed:
+    /// The registered name is the field name with "Property" removed:
     /// FilterPreviewMouseDownEventProperty becomes FilterPreviewMouseDownEvent. It must equal the
     /// Get/Set accessor names for XAML to resolve the attribute.
     /// </summary>
     public static readonly DependencyProperty FilterPreviewMouseDownEventProperty
-       = DependencyProperty.RegisterAttached(nameof(FilterPreviewMouseDownEventProperty).Replace(nameof(DependencyProperty), ""),
+       = DependencyProperty.RegisterAttached(nameof(FilterPreviewMouseDownEventProperty).Replace("Property", ""),
            typeof(bool),
            typeof(MouseEventFilter),
            new PropertyMetadata(false, FilterPreviewMouseDownChanged));
 
     public static readonly DependencyProperty FilterPreviewMouseUpEventProperty
-        = DependencyProperty.RegisterAttached(nameof(FilterPreviewMouseUpEventProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(FilterPreviewMouseUpEventProperty).Replace("Property", ""),
             typeof(bool),
             typeof(MouseEventFilter),
             new PropertyMetadata(false, FilterPreviewMouseUpChanged));
 
     public static readonly DependencyProperty FilterMouseDownEventProperty
-       = DependencyProperty.RegisterAttached(nameof(FilterMouseDownEventProperty).Replace(nameof(DependencyProperty), ""),
+       = DependencyProperty.RegisterAttached(nameof(FilterMouseDownEventProperty).Replace("Property", ""),
            typeof(bool),
            typeof(MouseEventFilter),
            new PropertyMetadata(false, FilterMouseDownChanged));
 
     public static readonly DependencyProperty FilterMouseUpEventProperty
-        = DependencyProperty.RegisterAttached(nameof(FilterMouseUpEventProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(FilterMouseUpEventProperty).Replace("Property", ""),
             typeof(bool),
             typeof(MouseEventFilter),
             new PropertyMetadata(false, FilterMouseUpChanged));
