@@ -10,24 +10,24 @@ namespace Cydevex.Extensions.WPF.AttachedBehaviors;
 public static class MouseEventHelper
 {
     /// <summary>
-    /// The registered name is the field name minus "DependencyProperty", e.g.
+    /// The registered name is the field name minus "Property", e.g.
     /// PreviewMouseDownCommandProperty registers as PreviewMouseDownCommand. Renaming a field
     /// therefore renames the XAML attribute, and the accessors must follow.
     /// </summary>
     public static readonly DependencyProperty PreviewMouseDownCommandProperty
-        = DependencyProperty.RegisterAttached(nameof(PreviewMouseDownCommandProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(PreviewMouseDownCommandProperty).Replace("Property", ""),
             typeof(ICommand),
             typeof(MouseEventHelper),
             new PropertyMetadata(null, PreviewMouseDownCommandChanged));
 
     public static readonly DependencyProperty PreviewMouseUpCommandProperty
-        = DependencyProperty.RegisterAttached(nameof(PreviewMouseUpCommandProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(PreviewMouseUpCommandProperty).Replace("Property", ""),
             typeof(ICommand),
             typeof(MouseEventHelper),
             new PropertyMetadata(null, PreviewMouseUpCommandChanged));
 
     public static readonly DependencyProperty MouseDownCommandProperty
-        = DependencyProperty.RegisterAttached(nameof(MouseDownCommandProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(MouseDownCommandProperty).Replace("Property", ""),
             typeof(ICommand),
             typeof(MouseEventHelper),
             new PropertyMetadata(null, MouseDownCommandChanged));
@@ -37,13 +37,13 @@ public static class MouseEventHelper
     /// so a changed parameter applies to the next click without re-subscribing.
     /// </summary>
     public static readonly DependencyProperty MouseDownCommandParameterProperty
-        = DependencyProperty.RegisterAttached(nameof(MouseDownCommandParameterProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(MouseDownCommandParameterProperty).Replace("Property", ""),
             typeof(object),
             typeof(MouseEventHelper),
             new PropertyMetadata(null));
 
     public static readonly DependencyProperty MouseUpCommandProperty
-        = DependencyProperty.RegisterAttached(nameof(MouseUpCommandProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(MouseUpCommandProperty).Replace("Property", ""),
             typeof(ICommand),
             typeof(MouseEventHelper),
             new PropertyMetadata(null, MouseUpCommandChanged));
@@ -53,19 +53,19 @@ public static class MouseEventHelper
     /// so XAML must use MouseUpCommandParamter.
     /// </summary>
     public static readonly DependencyProperty MouseUpCommandParamterProperty
-        = DependencyProperty.RegisterAttached(nameof(MouseUpCommandParamterProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(MouseUpCommandParamterProperty).Replace("Property", ""),
             typeof(object),
             typeof(MouseEventHelper),
             new PropertyMetadata(null));
 
     public static readonly DependencyProperty DoubleClickCommandProperty
-        = DependencyProperty.RegisterAttached(nameof(DoubleClickCommandProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(DoubleClickCommandProperty).Replace("Property", ""),
             typeof(ICommand),
             typeof(MouseEventHelper),
             new PropertyMetadata(null, PropertyChangedCallback));
 
     public static readonly DependencyProperty DoubleClickCommandParameterProperty
-        = DependencyProperty.RegisterAttached(nameof(DoubleClickCommandParameterProperty).Replace(nameof(DependencyProperty), ""),
+        = DependencyProperty.RegisterAttached(nameof(DoubleClickCommandParameterProperty).Replace("Property", ""),
             typeof(object),
             typeof(MouseEventHelper),
             new PropertyMetadata(null));
