@@ -15,6 +15,8 @@ public static class ObservableTableBinder
     public static readonly DependencyProperty ObservableTableProperty = DependencyProperty.RegisterAttached("ObservableTable", typeof(ObservableTable), typeof(ObservableTableBinder),
                                                                                                              new PropertyMetadata(null, ObservableTableChanged));
 
+    private static readonly DependencyProperty CopyColumnHandlerProperty = DependencyProperty.RegisterAttached("CopyColumnHandler", typeof(NotifyCollectionChangedEventHandler), typeof(ObservableTableBinder));
+
     public static void SetObservableTable(DependencyObject element, ObservableTable value)
     {
         element.SetValue(ObservableTableProperty, value);
@@ -49,12 +51,17 @@ public static class ObservableTableBinder
 
         if (oldTable != null)
         {
-            oldTable.Columns.CollectionChanged -= CopyColumn;
+            if (dataGrid.GetValue(CopyColumnHandlerProperty) is NotifyCollectionChangedEventHandler oldHandler)
+            {
+                oldTable.Columns.CollectionChanged -= oldHandler;
+            }
         }
 
         if (newTable != null)
         {
-            newTable.Columns.CollectionChanged += CopyColumn;
+            NotifyCollectionChangedEventHandler handler = CopyColumn;
+            newTable.Columns.CollectionChanged += handler;
+            dataGrid.SetValue(CopyColumnHandlerProperty, handler);
             // Builds immediately so the grid matches the new table before any column change
             // arrives.
             SetColumn(dataGrid, newTable.Columns);
