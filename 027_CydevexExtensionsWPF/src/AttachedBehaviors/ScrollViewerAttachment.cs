@@ -97,21 +97,22 @@ public static class ScrollViewerAttachment
         }
         else
         {
-            sv.PreviewMouseWheel += PreviewMouseWheelHandler;
+            sv.PreviewMouseWheel -= PreviewMouseWheelHandler;
+            if (mode == ScrollViewerWheelMode.OnlyVisible)
+                sv.PreviewMouseWheel += PreviewMouseWheelHandler;
         }
 
         return;
 
-        // The handler captures the mode, and each call builds a new handler, so the removal for
-        // Normal mode does not match a handler added before.
-        void PreviewMouseWheelHandler(object sender, MouseWheelEventArgs e)
+        // The handler captures nothing, so every call yields an equal handler and the removal for
+        // Normal mode matches a handler added before.
+        static void PreviewMouseWheelHandler(object sender, MouseWheelEventArgs e)
         {
-            if (sender is not ScrollViewer) return;
+            if (sender is not ScrollViewer viewer) return;
             // Before each wheel event, the viewer handles the wheel only while its vertical scroll
             // bar shows, so otherwise the event can reach an outer scroll area.
-            if (mode == ScrollViewerWheelMode.OnlyVisible)
-                HandlesMouseWheelScrollingPropInfo.SetValue(sv,
-                    sv.ComputedVerticalScrollBarVisibility == Visibility.Visible);
+            HandlesMouseWheelScrollingPropInfo.SetValue(viewer,
+                viewer.ComputedVerticalScrollBarVisibility == Visibility.Visible);
         }
     }
 
