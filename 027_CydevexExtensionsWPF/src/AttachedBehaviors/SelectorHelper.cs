@@ -27,8 +27,8 @@ public static class SelectorHelper
     {
         if (d is Selector selector)
         {
-            // A command attaches the handler and null detaches it; removal before adding could
-            // keep repeated sets from subscribing twice.
+            // A command attaches the handler and null detaches it; removal before adding keeps
+            // repeated sets from subscribing twice.
             if (e.NewValue is ICommand)
                 Attach(selector);
             else
@@ -38,6 +38,7 @@ public static class SelectorHelper
 
     private static void Attach(Selector selector)
     {
+        selector.SelectionChanged -= SelectorOnSelectionChanged;
         selector.SelectionChanged += SelectorOnSelectionChanged;
     }
 
