@@ -12,12 +12,19 @@ public static class SliderCommand
 
     private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        // Every new command adds another ValueChanged handler and none is ever removed; the
-        // closure keeps the command it was created with.
+        // A single ValueChanged handler is kept per slider; it reads the current command when it runs.
         if (d is Slider s)
-            if (e.NewValue is ICommand command)
-                s.ValueChanged +=
-                    (_, args) => { if (command.CanExecute(args.NewValue)) command.Execute(args.NewValue); };
+        {
+            s.ValueChanged -= OnSliderValueChanged;
+            if (e.NewValue is ICommand)
+                s.ValueChanged += OnSliderValueChanged;
+        }
+    }
+
+    private static void OnSliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> args)
+    {
+        if (sender is Slider s && GetOnValueChanged(s) is ICommand command && command.CanExecute(args.NewValue))
+            command.Execute(args.NewValue);
     }
 
     public static void SetOnValueChanged(DependencyObject element, ICommand value)
