@@ -26,6 +26,34 @@ public sealed class RoutedEventBinding: Behavior<FrameworkElement>
     public bool        SetHandled   { get; set; } = true;
     public RoutedEvent RoutedEvent { get; set; }
 
+    private RoutedEventHandler _handler;
+    private RoutedEvent        _handlerEvent;
+
+    protected override void OnAttached()
+    {
+        base.OnAttached();
+        if (Command != null)
+        {
+            SetHandler(Command);
+        }
+    }
+
+    protected override void OnDetaching()
+    {
+        RemoveCurrentHandler();
+        base.OnDetaching();
+    }
+
+    private void RemoveCurrentHandler()
+    {
+        if (_handler != null && AssociatedObject != null)
+        {
+            AssociatedObject.RemoveHandler(_handlerEvent, _handler);
+        }
+        _handler      = null;
+        _handlerEvent = null;
+    }
+
     private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is RoutedEventBinding bind)
@@ -34,20 +62,26 @@ public sealed class RoutedEventBinding: Behavior<FrameworkElement>
             {
                 bind.SetHandler(com);
             }
+            else
+            {
+                bind.RemoveCurrentHandler();
+            }
         }
     }
 
     /// <summary>
-    /// Runs only when Command changes to a non-null command; RoutedEvent must already be set by
+    /// Runs when Command changes to a non-null command or the behavior attaches; RoutedEvent must already be set by
     /// then, or nothing is subscribed.
     /// </summary>
     private void SetHandler(ICommand command)
     {
-        if (RoutedEvent != null)
+        RemoveCurrentHandler();
+        if (RoutedEvent != null && AssociatedObject != null)
         {
             // The final true (handledEventsToo) makes the handler fire even when an earlier
             // handler already marked the event handled.
-            AssociatedObject.AddHandler(RoutedEvent, new RoutedEventHandler((sender, args) =>
+            _handlerEvent = RoutedEvent;
+            _handler = new RoutedEventHandler((sender, args) =>
                 {
                     if (command.CanExecute(args))
                     {
@@ -58,8 +92,8 @@ public sealed class RoutedEventBinding: Behavior<FrameworkElement>
                     {
                         args.Handled = true;
                     }
-                }),
-                true);
+                });
+            AssociatedObject.AddHandler(RoutedEvent, _handler, true);
         }
     }
 }
