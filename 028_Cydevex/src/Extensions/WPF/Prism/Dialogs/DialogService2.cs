@@ -66,15 +66,25 @@ public static partial class DialogService2
                 OnDialogOpened(dialogWindow, dialogContent, viewModel);
 
                 // ShowDialog blocks until the window closes; by then OnClosed has run, so
-                // getResult reads a view model that has already had OnDialogClosed called and may
-                // already be disposed.
+                // getResult reads a view model that has already had OnDialogClosed called; a view
+                // model that is IDisposable is disposed only after the closed callback has run.
                 dialogWindow.ShowDialog();
 
                 return getResult(viewModel);
             }
             finally
             {
-                closed?.Invoke(viewModel);
+                try
+                {
+                    closed?.Invoke(viewModel);
+                }
+                finally
+                {
+                    if (viewModel is IDisposable disposableViewModel)
+                    {
+                        disposableViewModel.Dispose();
+                    }
+                }
             }
         }
         catch (Exception e)
@@ -131,11 +141,6 @@ public static partial class DialogService2
             // before a view model that is IDisposable is disposed.
             dialogWindow.DataContext = null;
             dialogWindow.Content = null;
-
-            if (viewModel is IDisposable disposableViewModel)
-            {
-                disposableViewModel.Dispose();
-            }
         }
 
         dialogWindow.Loaded += OnLoaded;
