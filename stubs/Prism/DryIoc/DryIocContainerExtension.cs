@@ -127,7 +127,7 @@ public sealed class DryIocContainerExtension : IContainerExtension, global::DryI
     public object Resolve(Type type, string name) =>
         TryResolve(type, name, out var value)
             ? value!
-            : throw new InvalidOperationException($"{type} ({name ?? "no name"}) is not registered and cannot be constructed.");
+            : throw new ContainerResolutionException($"{type} ({name ?? "no name"}) is not registered and cannot be constructed.");
 
     #endregion
 

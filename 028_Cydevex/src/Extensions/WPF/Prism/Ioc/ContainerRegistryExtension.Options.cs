@@ -50,8 +50,20 @@ namespace Cydevex.Extensions.WPF.Prism.Ioc
         }
 
         /// <summary>
-        /// Every lookup goes to the Prism container's Resolve.
+        /// Every lookup goes to the Prism container's Resolve; a service that is not registered and
+        /// cannot be resolved gives null, while a registered one that fails to build still throws.
         /// </summary>
-        public object GetService(global::System.Type serviceType) => _containerProvider.Resolve(serviceType);
+        public object GetService(global::System.Type serviceType)
+        {
+            try
+            {
+                return _containerProvider.Resolve(serviceType);
+            }
+            catch (global::Prism.Ioc.ContainerResolutionException)
+                when (!(_containerProvider is global::Prism.Ioc.IContainerRegistry registry && registry.IsRegistered(serviceType)))
+            {
+                return null!;
+            }
+        }
     }
 }
