@@ -193,7 +193,7 @@ public sealed partial class FileListItemService
 
         var file = fileListItem;
         // The item being removed is still in the collection here, so its position decides the new
-        // selection: removing index 3 selects index 2, while index 0 falls back to the first item.
+        // selection: removing index 3 selects index 2, while index 0 selects the item after it.
         if (FileListSelector.Selected.Value != file) {
             // 選択中以外では削除の前に選択の変更は行わない. ルビの編集の場合に
             // 編集中のファイルが読み込み直されないように.
@@ -206,7 +206,7 @@ public sealed partial class FileListItemService
         if (index >= 1) {
             FileListSelector.Select(FileListItemCollection[index - 1]);
         } else {
-            FileListSelector.Select(FileListItemCollection.FirstOrDefault());
+            FileListSelector.Select(FileListItemCollection.ElementAtOrDefault(1));
         }
 
         FileListItemCollection.TryRemove(file);
