@@ -301,7 +301,7 @@ public sealed partial class FileListService : IFileListCommands
         if (target is null) return;
 
         // Select the neighbour above before removing, so the selector never holds an entry that is
-        // gone. At index 0, or when the entry is not found, the first entry is selected instead.
+        // gone. At index 0, or when the entry is not found, the first other entry is selected instead.
         var index = _fileListItemCollection.IndexOf(target);
         if (index >= 1)
         {
@@ -309,7 +309,7 @@ public sealed partial class FileListService : IFileListCommands
         }
         else
         {
-            _fileListSelector.Select(_fileListItemCollection.FirstOrDefault());
+            _fileListSelector.Select(_fileListItemCollection.FirstOrDefault(x => !ReferenceEquals(x, target)));
         }
         _fileListItemCollection.TryRemove(new[] { target });
     }
