@@ -117,11 +117,11 @@ public static class DataGridEditCommonInputBehavior
             return;
 
 
-        // Html is checked before plain text, so content carrying both formats goes to the CSV
+        // CSV is checked before plain text, so content carrying both formats goes to the CSV
         // path.
-        if (Clipboard.ContainsText(TextDataFormat.Html))
+        if (Clipboard.ContainsText(TextDataFormat.CommaSeparatedValue))
         {
-            // csv is html format
+            // csv format
             e.CanExecute = true;
 
             return;
@@ -139,11 +139,11 @@ public static class DataGridEditCommonInputBehavior
 
         if (sender is System.Windows.Controls.DataGrid dataGrid)
         {
-            if (Clipboard.ContainsText(TextDataFormat.Html))
+            if (Clipboard.ContainsText(TextDataFormat.CommaSeparatedValue))
             {
-                // csv is html format
-                var x = Clipboard.GetText(TextDataFormat.Html);
-                // The HTML clipboard text is handed as-is to the CSV reader.
+                // csv format
+                var x = Clipboard.GetText(TextDataFormat.CommaSeparatedValue);
+                // The CSV clipboard text is handed as-is to the CSV reader.
                 PasteCsv(x,
                          dataGrid);
 
@@ -192,14 +192,15 @@ public static class DataGridEditCommonInputBehavior
                     // past the last column is dropped, and a short record leaves the rest of the
                     // row as it was. For example, starting at column 2 of a 5-cell row, a 4-field
                     // record fills columns 2, 3 and 4 and drops the fourth field.
-                    for (Int32 a = columnBeginIndex; a < row.Row.Count; a++)
+                    for (Int32 a = columnBeginIndex; a < dataGrid.Columns.Count; a++)
                     {
                         if (b >= reader.Parser.Record.Length)
                         {
                             break;
                         }
 
-                        row[a].TextValue = reader.Parser.Record[b];
+                        if (GetObservableCell(new DataGridCellInfo(row, dataGrid.ColumnFromDisplayIndex(a))) is { } cell)
+                            cell.TextValue = reader.Parser.Record[b];
                         b++;
                     }
                 }
@@ -208,14 +209,15 @@ public static class DataGridEditCommonInputBehavior
                     if (dataGrid.Items[i] is ObservableRow observableRow)
                     {
                         Int32 b = 0;
-                        for (Int32 a = columnBeginIndex; a < observableRow.Count; a++)
+                        for (Int32 a = columnBeginIndex; a < dataGrid.Columns.Count; a++)
                         {
                             if (b >= reader.Parser.Record.Length)
                             {
                                 break;
                             }
 
-                            observableRow[a].TextValue = reader.Parser.Record[b];
+                            if (GetObservableCell(new DataGridCellInfo(observableRow, dataGrid.ColumnFromDisplayIndex(a))) is { } cell)
+                                cell.TextValue = reader.Parser.Record[b];
 
                             b++;
                         }
