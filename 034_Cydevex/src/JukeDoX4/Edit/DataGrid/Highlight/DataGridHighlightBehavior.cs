@@ -52,6 +52,23 @@ public sealed class DataGridHighlightBehavior : Behavior<DataGrid>
 
     protected override void OnDetaching()
     {
+        var highlight = Highlight;
+
+        if (highlight is not null)
+        {
+            Finalize(dataGridHighlight: highlight);
+        }
+
+        lock (_lockObject)
+        {
+            foreach (var cell in _highlightCells)
+            {
+                cell.SetValue(dp: DataGridCellHighlighting.IsHighlightingProperty, value: false);
+            }
+
+            _highlightCells.Clear();
+        }
+
         base.OnDetaching();
     }
 
