@@ -23,6 +23,23 @@ public static class DataGridPositionBehavior
             propertyChangedCallback: ReceiverChanged)
     );
 
+    private static readonly DependencyProperty MoveSubscriptionProperty = DependencyProperty.RegisterAttached(
+        name: "MoveSubscription",
+        propertyType: typeof(object),
+        ownerType: typeof(DataGridPositionBehavior));
+
+    private sealed class MoveSubscription
+    {
+        private readonly DataGrid dataGrid;
+
+        public MoveSubscription(DataGrid dataGrid)
+        {
+            this.dataGrid = dataGrid;
+        }
+
+        public void Handle(object sender, EventArgs<Position2D> args) => OnMoveRequested(dataGrid, args);
+    }
+
     private static void ReceiverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         // Only DataGrid hosts react; setting the property on anything else does nothing.
@@ -31,11 +48,19 @@ public static class DataGridPositionBehavior
             return;
         }
 
+        if (e.OldValue is DataGridPosition oldPosition
+            && dataGrid.GetValue(MoveSubscriptionProperty) is MoveSubscription oldSubscription)
+        {
+            oldPosition.MoveRequested -= oldSubscription.Handle;
+            dataGrid.ClearValue(MoveSubscriptionProperty);
+        }
+
         if (e.NewValue is DataGridPosition dataGridPosition)
         {
-            // The lambda captures the grid and is never removed, so replacing or clearing the
-            // receiver leaves the old one still moving this grid.
-            dataGridPosition.MoveRequested += (sender, args) => OnMoveRequested(dataGrid, args);
+            // The subscription is kept on the grid so it can be removed when the receiver changes.
+            var subscription = new MoveSubscription(dataGrid);
+            dataGrid.SetValue(MoveSubscriptionProperty, subscription);
+            dataGridPosition.MoveRequested += subscription.Handle;
         }
     }
 
@@ -62,12 +87,11 @@ public static class DataGridPositionBehavior
 
                 if (dataGridColumn is not null)
                 {
-                    // Items reflects sorting and filtering, so the current cell uses the displayed
-                    // item at that index while the scroll uses the source row; they differ once
-                    // the view is sorted.
+                    // Items reflects sorting and filtering, so the current cell uses the same source
+                    // row as the scroll, found among the displayed items.
                     var items = dataGrid.Items.OfType<object>();
                     
-                    var rowItem = items.ElementAtOrDefault(index: args.Value.RowIndex);
+                    var rowItem = items.FirstOrDefault(item => ReferenceEquals(item, row));
 
                     if (rowItem is not null)
                     {
