@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using ICSharpCode.AvalonEdit;
 using Cydevex.Extensions.Text.Tags;
@@ -14,6 +15,11 @@ public static class TagInputHandler
     public static readonly DependencyProperty TagInputSubscriberProperty
         = DependencyProperty.RegisterAttached("TagInputSubscriber", typeof(ITagInputSubscriber), typeof(TagInputHandler),
             new PropertyMetadata(null, PropertyChangedCallback)
+        );
+
+    private static readonly DependencyProperty TagInputEventHandlerProperty
+        = DependencyProperty.RegisterAttached("TagInputEventHandler", typeof(EventHandler<TagInputEventArgs>), typeof(TagInputHandler),
+            new PropertyMetadata(null)
         );
 
     /// <summary>
@@ -44,9 +50,14 @@ public static class TagInputHandler
             return;
 
         // Assigning SelectedText replaces the selection, or inserts at the caret when nothing is
-        // selected. The handler is attached each time a new subscriber is set and is never
-        // removed, so a previous subscriber keeps writing into this editor.
+        // selected. The handler is kept on the editor so it is removed from the previous subscriber.
+        if (e.OldValue is ITagInputSubscriber oldObservable && editor.GetValue(TagInputEventHandlerProperty) is EventHandler<TagInputEventArgs> oldHandler)
+            oldObservable.TagInput -= oldHandler;
         if (e.NewValue is ITagInputSubscriber observable)
-            observable.TagInput += (_, args) => editor.SelectedText = args.TagValue.Input;
+        {
+            EventHandler<TagInputEventArgs> handler = (_, args) => editor.SelectedText = args.TagValue.Input;
+            editor.SetValue(TagInputEventHandlerProperty, handler);
+            observable.TagInput += handler;
+        }
     }
 }
