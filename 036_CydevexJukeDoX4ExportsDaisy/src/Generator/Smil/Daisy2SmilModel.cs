@@ -68,8 +68,8 @@ public sealed class Daisy2SmilModel
                 DcIdentifier = identifier,
                 NccGenerator = generator,
                 DcFormat = "Daisy 2.02",
-                NccTotalElapsedTime = NccTotalElapsedTime.ToString("hh\\:mm\\:ss"),
-                NccTimeInThisSmil = runtime.ToString("hh\\:mm\\:ss"),
+                NccTotalElapsedTime = FormatClock(NccTotalElapsedTime),
+                NccTimeInThisSmil = FormatClock(runtime),
             },
         };
         var seq = new SmilSeq(Uri)
@@ -130,5 +130,10 @@ public sealed class Daisy2SmilModel
         // File.Create overwrites an existing file.
         await using var stream = File.Create(fullPath);
         await elm.SaveAsync(stream, SaveOptions.None, cancellationToken);
+    }
+
+    private static string FormatClock(TimeSpan t)
+    {
+        return $"{(long)t.TotalHours:00}:{t.Minutes:00}:{t.Seconds:00}";
     }
 }
