@@ -169,15 +169,10 @@ public sealed partial class CompositePlaybackService : IPlayService
 
         // 最新の履歴
         const string noHistory = "再生履歴が存在しません。";
-        // The Count observation pushes its current value on subscription, so the History-based
-        // initial value only stands until then.
-        var hasHistory = saveService.SaveModel.ObserveProperty(x => x.Count, true)
-            .Select(x => x > 0)
-            .ToReadOnlyReactivePropertySlim(History.Count > 0)
-            .AddTo(_d);
-        // SaveModel[0] is read only when hasHistory is true, so the index is in range at that
-        // moment. The initial value uses FirstOrDefault for the same reason.
-        var latest = hasHistory.Select(x => x ? saveService.SaveModel[0] : null)
+        // The first entry is read again on every change to SaveModel. FirstOrDefault yields null
+        // when it is empty, and the initial value uses FirstOrDefault for the same reason.
+        var latest = saveService.SaveModel.CollectionChangedAsObservable()
+            .Select(_ => saveService.SaveModel.FirstOrDefault())
             .ToReadOnlyReactivePropertySlim(saveService.SaveModel.FirstOrDefault())
             .AddTo(_d);
         var hasLatest = latest.Select(x => x is not null)
