@@ -249,9 +249,9 @@ public sealed class FilePlay
         bool isBackward = result.NextPlayback is NextPlayback.Previous or NextPlayback.PreviousPause;
         PlayDirection direction = isBackward ? PlayDirection.FromLastOfLastChapter : PlayDirection.FromFirstOfFirstChapter;
 
-        // Finish, NextDocument and PreviousDocument always leave the file, whatever the position
-        // in the list, so the file list can act on them.
-        if (result.NextPlayback == NextPlayback.Finish)
+        // Finish, DelegateFileListPlay, NextDocument and PreviousDocument always leave the file,
+        // whatever the position in the list, so the file list can act on them.
+        if (result.NextPlayback is NextPlayback.Finish or NextPlayback.DelegateFileListPlay)
         {
             return new ChapterMoveResult(true, 0, result.NextPlayback, direction, previousChapter);
         }
