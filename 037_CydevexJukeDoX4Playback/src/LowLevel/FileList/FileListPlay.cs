@@ -30,8 +30,8 @@ public sealed class FileListPlay(PlaybackService playbackService,
 
         var playDirection         = PlayDirection.FromFirstOfFirstChapter;
         var lastMoveIsPreviousDocument = false;
-        // Runs until MoveFileList reports Finish; with looping on, it only ends on a Finish result
-        // or when the play call itself ends, for example through the token.
+        // Runs until MoveFileList reports Finish; with looping on, it only ends on a Finish result,
+        // when the play call itself ends, or when the token is cancelled between items.
         while (true)
         {
             var playResult = await _filePlay.PlayByFileType(indexed, playDirection, parameter, playPoint, token);
@@ -40,6 +40,8 @@ public sealed class FileListPlay(PlaybackService playbackService,
             {
                 return new(moveResult.NextPlayback, PlaybackResultErrorCode.NoError, playResult);
             }
+
+            token.ThrowIfCancellationRequested();
 
             indexed           = moveResult.NextItem;
             playDirection     = moveResult.PlayDirection;
