@@ -79,6 +79,7 @@ public sealed partial class RecordingSaveFileOption : IDisposable
 			formatOption.SelectedCodec,
 			_settingBindingProxy.ObserveProperty(x => x.AlwaysFixSavePath, true),
 			ToSavePath)
+			.Skip(1)
 			.Subscribe(OnSaveFileChanging)
 			.AddTo(_d);
 
