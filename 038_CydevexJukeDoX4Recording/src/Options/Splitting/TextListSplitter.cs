@@ -61,7 +61,7 @@ public sealed class TextListSplitter : SplitterBase, IRecordingSplitter
 
 
     /// <summary> 読み上げテキストの分割オブジェクトを取得 </summary>
-    public ITextFinder GetCutter() => new StringListTextFinder(Value, StringComparison.InvariantCulture);
+    public ITextFinder GetCutter() => new StringListTextFinder(Value, StringComparison.Ordinal);
 
 
     /// <summary> 文字列化 </summary>
