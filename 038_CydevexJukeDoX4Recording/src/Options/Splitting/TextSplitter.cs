@@ -54,7 +54,7 @@ public sealed class TextSplitter : SplitterBase, IRecordingSplitter
 
 
     /// <summary> 読み上げテキストの分割オブジェクトを取得 </summary>
-    public ITextFinder GetCutter() => new StringTextFinder(Value, StringComparison.InvariantCulture);
+    public ITextFinder GetCutter() => new StringTextFinder(Value, StringComparison.Ordinal);
 
 
     /// <summary> 文字列化 </summary>
