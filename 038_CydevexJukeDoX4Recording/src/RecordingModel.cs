@@ -394,6 +394,10 @@ public sealed partial class RecordingModel : IDisposable
                         state.Clear();
                         await unit.RestoreState(state, this._readingBuilder, cancellationToken);
                     }
+                    if (item.Text.IsNullOrWhiteSpace())
+                    {
+                        continue;
+                    }
                     var tokens = this._readingBuilder.Run(item.Text, state, cancellationToken).ConfigureAwait(false);
                     await foreach (var data in tokens)
                     {
