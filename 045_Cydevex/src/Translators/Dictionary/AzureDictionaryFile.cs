@@ -30,8 +30,8 @@ public static partial class AzureDictionaryFile
     private static Func<string, IEnumerable<AzureTranslationEntry>> GetReader(string file)
     {
         var ext = Path.GetExtension(file);
-        // The extension check is case-sensitive, so a file ending in ".CSV" is read as XML.
-        if (ext.EndsWith(".csv"))
+        // The extension check ignores case, so a file ending in ".CSV" is read as CSV.
+        if (ext.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
         {
             _logger.OnInformation()?.ZLogInformation($"CSVモード");
 
