@@ -30,6 +30,7 @@ public sealed partial class AzureTranslator : ITranslator
 {
     private readonly IAzureTranslationFunctionLock _functionLock;
     private readonly IOptionsOwner<AzureTranslatorSetting> _settingManager;
+    private int _availabilityVersion;
 
     public AzureTranslator(
         IAzureTranslationFunctionLock functionLock,
@@ -150,7 +151,9 @@ public sealed partial class AzureTranslator : ITranslator
     {
         // InternalAvailability changes only after the check completes; until then the previous
         // value stays visible.
+        var version = Interlocked.Increment(ref _availabilityVersion);
         var status = await ToAzureAvailability(enabled, profile);
+        if (version != Volatile.Read(ref _availabilityVersion)) return;
         InternalAvailability.Value = status;
     }
 
