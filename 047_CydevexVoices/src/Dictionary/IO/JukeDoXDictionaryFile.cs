@@ -45,7 +45,7 @@ public sealed class JukeDoXDictionaryFile : IDictionaryFileReader, IDictionaryFi
     /// one bad line never fails the whole file.
     /// </summary>
     private static IEnumerable<IImportableDictionaryEntry> GetEntries(string text)
-        => text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)
+        => text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries)
             .Select(FromLine)
             .Where(e => e != null)!;
 
