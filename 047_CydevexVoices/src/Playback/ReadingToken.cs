@@ -19,6 +19,7 @@ public sealed record ReadingToken
         _innerToken = innerToken;
         // Locked only when the inner token is a pattern match whose Matched is true.
         this._locked = this.InnerToken is IPatternMatchToken { Matched: true };
+        this._isJapanese = RegexPatterns.JapaneseRegex().IsMatch(this.StringSegment.AsSpan(start: 0, length: Math.Min(this.StringSegment.AsSpan().Length, 40)));
         // The end flags are computed independently, so one segment can be a block end, a line end
         // and a sentence end at once.
         this._isBlockEnd = TextFinders.ContinuedNewLineFinder.EndsWith(this.StringSegment, out _, out _);
