@@ -114,9 +114,9 @@ public sealed class AzureTokenHandler : IAudioTokenHandler
 
             // For Japanese, a blank JapaneseEngine option never falls through to NoJapaneseEngine.
             // That branch is only for languages other than Japanese.
-            if (language.LanguageEquals(Iso639.ja) && VoiceOption.JapaneseEngine.IsNotNullOrWhiteSpace())
+            if (language.LanguageEquals(Iso639.ja))
             {
-                if (EngineEquals(VoiceOption.JapaneseEngine))
+                if (VoiceOption.JapaneseEngine.IsNotNullOrWhiteSpace() && EngineEquals(VoiceOption.JapaneseEngine))
                 {
                     return 0x40400000;
                 }
