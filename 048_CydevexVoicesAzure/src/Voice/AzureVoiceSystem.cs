@@ -66,6 +66,7 @@ public sealed class AzureVoiceSystem : IDisposable
     [IgnoreDataMember] private readonly ILogger<AzureVoiceSystem> _logger = LogManager.CreateLogger<AzureVoiceSystem>();
     [IgnoreDataMember] private readonly CompositeDisposable _d = new();
     [IgnoreDataMember] private bool disposedValue;
+    [IgnoreDataMember] private int _checkVersion;
 
     public AzureVoiceSystem(IAzureFunctionLock functionLock, AzureVoiceOptionOwner setting, IOptionsMonitor<AzureVoiceConfiguration> configuration, AzureVoiceCloudProfiles profiles, HttpClient httpClient, AzureVoiceProvider azureVoiceProvider)
     {
@@ -85,7 +86,7 @@ public sealed class AzureVoiceSystem : IDisposable
         // Re-derived when the feature lock, the selected profile name or the profile collection
         // changes. The seed value gives Init the current state before every source has emitted.
         Init = functionLock.Enabled
-            .CombineLatest(configurationChanged, profiles.Profiles.CollectionChangedAsObservable(), (b, option, _) => new InitPack(b, option, profiles))
+            .CombineLatest(configurationChanged, profiles.Profiles.CollectionChangedAsObservable().Select(_ => Unit.Default).StartWith(Unit.Default), (b, option, _) => new InitPack(b, option, profiles))
             .ToReadOnlyReactivePropertySlim(new InitPack(functionLock.Enabled.Value, configuration.CurrentValue, profiles))
             .AddTo(_d);
 
@@ -147,7 +148,9 @@ public sealed class AzureVoiceSystem : IDisposable
     /// </summary>
     private async void OnNext(InitPack init, IAzureVoiceCloudProfile? profile)
     {
+        var version = Interlocked.Increment(ref _checkVersion);
         var check = await CheckAsync(init, profile);
+        if (version != Volatile.Read(ref _checkVersion)) return;
         
         AzureVoices.Value = check.Voices;
         // Can be true while Available is false, because a failed test synthesis still returns the
