@@ -86,13 +86,18 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
 
     private static async Task SynthesizeAsync(FsWrapper fsWrapper, FsSetting setting, StringSegment source, PipeWriter sink, CancellationToken cancellationToken)
     {
-        fsWrapper.ApplySettings(setting);
-        fsWrapper.SynthesizeText(source.Value ?? "", sink, cancellationToken);
-
-        // Completing the writer is what lets the next stage end. Without it, the stretcher or the
-        // copy to the caller's writer would wait forever.
-        await sink.CompleteAsync()
-            .ConfigureAwait(false);
+        try
+        {
+            fsWrapper.ApplySettings(setting);
+            fsWrapper.SynthesizeText(source.Value ?? "", sink, cancellationToken);
+        }
+        finally
+        {
+            // Completing the writer is what lets the next stage end. Without it, the stretcher or the
+            // copy to the caller's writer would wait forever.
+            await sink.CompleteAsync()
+                .ConfigureAwait(false);
+        }
     }
 
     private static async Task FastModeAsync(float ratio, PipeReader? reader, PipeWriter writer, CancellationToken cancellationToken)
@@ -200,7 +205,7 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
         foreach (var s in sequence)
         {
             var voice = _synthesizeSystem.FsVoices.Value.FirstOrDefault(x => x.Is(currentSetting.Name));
-            if (!currentSetting.UseSapiDictionary)
+            if (!currentSetting.UseSapiDictionary && !s.IsSetting)
             {
                 yield return s;
             }
