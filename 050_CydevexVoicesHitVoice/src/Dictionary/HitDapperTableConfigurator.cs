@@ -101,8 +101,7 @@ CREATE TABLE IF NOT EXISTS   "HitVoiceEntry" (
         }
 
         /// <summary>
-        /// SQLite returns integers as long, so a stored value may not match int and fall through to
-        /// the default branch.
+        /// SQLite returns integers as long, so a stored value is accepted as either int or long.
         /// </summary>
         public override HitVoiceHinshi Parse(object value)
         {
@@ -115,6 +114,10 @@ CREATE TABLE IF NOT EXISTS   "HitVoiceEntry" (
                 // Any int is cast without range check, so unknown numbers yield an undefined enum
                 // value.
                 return (HitVoiceHinshi)intValue;
+            }
+            else if (value is long longValue)
+            {
+                return (HitVoiceHinshi)longValue;
             }
             else
             {
