@@ -28,7 +28,7 @@ public static class HitVoiceDicPattern
     /// <summary>
     /// 読みのチェック用
     /// </summary>
-    private static readonly string checkPtn = $"((?:{largeKanaSet}{smallKanaSet}*’?)|(?:[｜／]))+";
+    private static readonly string checkPtn = $"\\A((?:{largeKanaSet}{smallKanaSet}*’?)|(?:[｜／]))+\\z";
     private static readonly Regex checkRegex = new Regex(checkPtn, RegexOptions.Compiled);
     /// <summary>
     /// 区切りができているかどうか調査
