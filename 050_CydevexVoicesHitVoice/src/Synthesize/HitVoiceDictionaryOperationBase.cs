@@ -35,16 +35,37 @@ public abstract class HitVoiceDictionaryOperationBase<TErrorHandler> : IHitVoice
 
         _dll = dll;
         _dataFolderPath = dataFolderPath;
-        // If opening fails and HandleError throws, the semaphore stays taken, because Dispose
-        // never runs on a constructor that threw.
-        var result = _dll.HVDicOpen(_dataFolderPath);
-        _errorHandler.HandleError(result);
+        // If opening or registration fails, the dictionary is closed and the semaphore released
+        // here, because Dispose never runs on a constructor that threw.
+        try
+        {
+            var result = _dll.HVDicOpen(_dataFolderPath);
+            _errorHandler.HandleError(result);
 
-        Opening = true;
-        // Each freshly opened dictionary receives the default entry; an existing entry is only
-        // logged.
-        RegisterDefaultEntry();
+            Opening = true;
+            // Each freshly opened dictionary receives the default entry; an existing entry is only
+            // logged.
+            RegisterDefaultEntry();
+        }
+        catch
+        {
+            try
+            {
+                if (Opening)
+                {
+                    _dll.HVDicClose(0);
+                    Opening = false;
+                }
+            }
+            finally
+            {
+                SemaphoreSlim.Release();
+            }
+            throw;
+        }
     }
+
+    private bool _disposed;
 
     public bool Opening { get; private set; }
     public void RegWord(DictionaryWord dictionaryWord)
@@ -200,6 +221,11 @@ public abstract class HitVoiceDictionaryOperationBase<TErrorHandler> : IHitVoice
     /// <inheritdoc/>
     public void Dispose()
     {
+        if (_disposed)
+        {
+            return;
+        }
+        _disposed = true;
         try
         {
             if (Opening)
