@@ -619,7 +619,7 @@ namespace Cydevex.Voices.HitVoice.Synthesize
                 {
                     var parameter = Convert.ToInt32(value[i].Item1.TotalMilliseconds);
                     var level = value[i].Item2;
-                    var result = Dll.HVSetEffectParam(i, parameter, level);
+                    var result = Dll.HVSetEffectParam(i + 1, parameter, level);
                     ErrorHandler.HandleError(result, null);
                 }
             }
