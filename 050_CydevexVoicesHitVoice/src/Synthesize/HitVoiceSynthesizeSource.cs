@@ -98,6 +98,7 @@ public sealed record HitVoiceSynthesizeSource
     {
         Symbol = symbol;
 
+        Text = token.StringSegment;
         TagToken = token;
 
         Mode = HitVoiceSynthesizeSourceMode.Symbol;
