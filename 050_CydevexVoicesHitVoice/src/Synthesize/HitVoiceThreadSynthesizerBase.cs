@@ -710,12 +710,11 @@ namespace Cydevex.Voices.HitVoice.Synthesize
                 {
                     _errorHandler.HandleError(result1);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Here the writer is completed without the exception, so the reader sees a
-                    // normal end of the stream and the error is lost; WaveOutSym instead forwards
-                    // it.
-                    writer.Complete();
+                    // The engine error is forwarded to the reader through the pipe, as in
+                    // WaveOutSym.
+                    writer.Complete(ex);
                     return;
                 }
 
