@@ -1,5 +1,6 @@
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Runtime.Serialization;
 using Reactive.Bindings;
 using Reactive.Bindings.Extensions;
@@ -30,6 +31,8 @@ public sealed class PInvokeHitVoiceSynthesizeEngine : IHitVoiceSynthesizeEngine,
     [IgnoreDataMember] private bool disposedValue;
 
     [IgnoreDataMember] private readonly CompositeDisposable _d = new CompositeDisposable();
+    [IgnoreDataMember] private readonly Subject<V3InitPack> _v3Refresh = new Subject<V3InitPack>();
+    [IgnoreDataMember] private readonly Subject<V4InitPack> _v4Refresh = new Subject<V4InitPack>();
 
     public PInvokeHitVoiceSynthesizeEngine(
         IHitVoiceV3FunctionLock v3FunctionLock,
@@ -63,9 +66,9 @@ public sealed class PInvokeHitVoiceSynthesizeEngine : IHitVoiceSynthesizeEngine,
         )).AddTo(_d);
         // Every change of voice mode or engine config builds a new synthesizer for that
         // generation.
-        InternalV3Synthesizer = v3Init.Select(GetV3Client)
+        InternalV3Synthesizer = v3Init.Merge(_v3Refresh).Select(GetV3Client)
             .DisposePreviousValue().ToReactivePropertySlim().AddTo(_d);
-        InternalV4Synthesizer = v4Init.Select(GetV4Client)
+        InternalV4Synthesizer = v4Init.Merge(_v4Refresh).Select(GetV4Client)
             .DisposePreviousValue().ToReactivePropertySlim().AddTo(_d);
         // True while at least one generation has a synthesizer loaded.
         Available = V3Synthesizer.CombineLatest(
@@ -141,15 +144,15 @@ public sealed class PInvokeHitVoiceSynthesizeEngine : IHitVoiceSynthesizeEngine,
 
     public Task RefreshV3(HitVoiceV3EngineConfig currentValue, HitVoiceV3UseMode voiceModeValue, CancellationToken none)
     {
-        // Replaces the synthesizer outside the config pipeline. The next mode or config change
+        // Replaces the synthesizer through the config pipeline. The next mode or config change
         // replaces it again.
-        InternalV3Synthesizer.Value = GetV3Client(new(voiceModeValue, currentValue));
+        _v3Refresh.OnNext(new(voiceModeValue, currentValue));
         return Task.CompletedTask;
     }
 
     public Task RefreshV4(HitVoiceV4EngineConfig currentValue, HitVoiceV4UseMode voiceModeValue, CancellationToken none)
     {
-        InternalV4Synthesizer.Value = GetV4Client(new(voiceModeValue, currentValue));
+        _v4Refresh.OnNext(new(voiceModeValue, currentValue));
         return Task.CompletedTask;
     }
 
