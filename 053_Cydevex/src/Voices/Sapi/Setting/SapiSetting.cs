@@ -144,6 +144,10 @@ public sealed record SapiSetting
 
             // 元の調整値が1.0fだった場合に10を返す。
             var ratio1 = ratio + 1.0f;
+            if (ratio1 <= 0.0f)
+            {
+                return 0;
+            }
 
             // Offsets smaller than 0.05 either way return 10 without using the logarithm.
             if (Math.Abs(ratio1 - 1.0) < 0.05)
