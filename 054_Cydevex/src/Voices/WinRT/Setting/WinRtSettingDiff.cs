@@ -65,7 +65,7 @@ public sealed record WinRtSettingDiff
     /// </summary>
     public WinRtSetting Apply(WinRtSetting setting)
     {
-        var res = new WinRtSetting
+        var res = setting with
         {
             Id = Id ?? setting.Id,
             Volume = Volume ?? setting.Volume,
