@@ -74,18 +74,18 @@ namespace Cydevex.Voices.WinRT.Synthesize
         /// </summary>
         private static async Task SynthesizeCore(IEnumerable<WinRtSynthesizeSource> source, WinRtSetting settings, PipeWriter writer, LockBag<string> format, CancellationToken cancellationToken)
         {
-            // One synthesizer is kept per thread, so its options are set again on every call.
-            var speechSynthesizer = ThreadStaticStorage<SpeechSynthesizer>.Get(() => new SpeechSynthesizer());
+            // A synthesizer is created for each call, so its options are set on every call.
+            using var speechSynthesizer = new SpeechSynthesizer();
             speechSynthesizer.Options.AudioVolume = settings.Volume;
             speechSynthesizer.Options.AudioPitch = settings.Pitch;
             speechSynthesizer.Options.SpeakingRate = settings.Rate;
             speechSynthesizer.Voice = GetVoice(settings.Id).VoiceInformation;
 
             var readBuffer = ArrayPool<byte>.Shared.Rent(128 * 1024);
+            var first = true;
             try
             {
                 var setting = settings;
-                var first = true;
 
                 foreach (var synthesizeSource in source)
                 {
@@ -150,6 +150,15 @@ namespace Cydevex.Voices.WinRT.Synthesize
                     await format.SetValue("audio/wav").ConfigureAwait(false);
                 }
                 await writer.CompleteAsync().ConfigureAwait(false);
+            }
+            catch
+            {
+                if (first)
+                {
+                    await format.SetValue("audio/wav").ConfigureAwait(false);
+                }
+                await writer.CompleteAsync().ConfigureAwait(false);
+                throw;
             }
             finally
             {
