@@ -295,18 +295,18 @@ public class ObservableStringKeyDictionary<TValue>
 
         TValue? func(ObservableStringKeyDictionary<TValue> d) => d.TryGetValue(key, out var v) ? v : default;
 
-        // Built once per call, and it must match the names raised by Add, Remove and the indexer.
-        var propPath = $"Item[{key}]";
         return Observable.Defer<TValue>(() =>
         {
             var isFirstCall = isFirst;
             isFirst = false;
 
-            // Matches the bare key, its "Item[key]" path, the "Item[]" name raised by Clear, or a
-            // null or empty name, which by convention means every property changed.
+            // Matches the bare key or its "Item[key]" path under the dictionary's comparer, the
+            // "Item[]" name raised by Clear, or a null or empty name, which by convention means
+            // every property changed.
             var observable
                 = this.PropertyChangedAsObservable()
-                    .Where(e => e.PropertyName == key || e.PropertyName == propPath || e.PropertyName == "Item[]" || string.IsNullOrEmpty(e.PropertyName))
+                    .Where(e => string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == "Item[]" || _inner.Comparer.Equals(e.PropertyName, key)
+                                || e.PropertyName.StartsWith("Item[") && e.PropertyName.EndsWith(']') && _inner.Comparer.Equals(e.PropertyName[5..^1], key))
                     .Select(_ => func(this));
 
             if (isPushCurrentValueAtFirst && isFirstCall)
