@@ -1,6 +1,10 @@
+using System.Collections;
+using System.Collections.ObjectModel;
 using Cydevex.Extensions.Collections.Bidimensional;
+using Cydevex.Extensions.Collections.Dictionary;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.Collections.Table;
+using Cydevex.Extensions.Diagnostics;
 using Cydevex.Extensions.Threading;
 using CommunityToolkit.HighPerformance;
 using Reactive.Bindings;
@@ -61,5 +65,62 @@ public sealed class CollectionTests
         Assert.False(second.IsCompleted);
         first.Dispose();
         (await second).Dispose();
+    }
+
+    [Fact]
+    public void Lower_case_cell_names_and_negative_flat_indexes_give_positions_or_Invalid()
+    {
+        Assert.Equal((27, 9), ExcelCellPosition.ToExcelPosition("ab10"));
+
+        var table = new ObservableTable();
+        table.EnsureSize(2, 3);
+        var memory = table.ToReadOnlyMemory2D();
+        Assert.Equal(Position2D.Invalid, memory.Goto(-1, TableOrientationPriority.HorizontalFirst, TableHorizontalOrientation.LeftToRight, TableVerticalOrientation.TopToBottom));
+    }
+
+    [Fact]
+    public void A_pair_with_another_value_is_not_removed_and_observers_hear_equal_keys_and_clear()
+    {
+        var dictionary = new ObservableDictionary<string, int>(StringComparer.OrdinalIgnoreCase) { ["a"] = 1 };
+        var seen = new List<int>();
+        using var _ = dictionary.ObserveKey("a", false).Subscribe(seen.Add);
+
+        Assert.False(dictionary.Remove(new KeyValuePair<string, int>("a", 2)));
+        dictionary["A"] = 3;
+        Assert.Equal([3], seen);
+
+        var strings = new ObservableStringKeyDictionary<int> { ["a"] = 1 };
+        var last = -1;
+        using var __ = strings.ObserveKey("a", false).Subscribe(x => last = x);
+        strings.Clear();
+        Assert.Equal(0, last);
+    }
+
+    private sealed class Item : IDisposable
+    {
+        public bool Disposed { get; private set; }
+        public void Dispose() => Disposed = true;
+    }
+
+    [Fact]
+    public void A_source_reset_disposes_only_the_converted_items_that_are_gone()
+    {
+        var source = new ObservableCollection<int> { 1 };
+        using var converted = source.ToConverted(_ => new Item());
+        var old = converted[0];
+        source.Clear();
+        Assert.True(old.Disposed);
+
+        var kept = new Item();
+        var list = new ObservableList<Item> { kept };
+        using var same = list.ToConverted(x => x);
+        list.Reset();
+        Assert.False(kept.Disposed);
+    }
+
+    [Fact]
+    public void A_null_item_of_a_non_generic_collection_is_dumped_as_null()
+    {
+        Assert.Contains("System.Object 1 = null", ObjectDumper.Dump<object>(new ArrayList { "a", null }));
     }
 }
