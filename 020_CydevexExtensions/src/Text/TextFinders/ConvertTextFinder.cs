@@ -26,12 +26,13 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
-        if (check.StartsWith(StringPattern, StringComparison))
+        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        if (compareInfo.IsPrefix(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
-            // Consumed is the pattern's length, not the length of the matched text. These can
-            // differ under culture-sensitive comparison.
-            consumed = StringPattern.Length;
+            // Consumed is the length of the matched text, which can differ from the pattern's
+            // length under culture-sensitive comparison.
+            consumed = matchLength;
             return true;
         }
 
@@ -42,10 +43,11 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool EndsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
-        if (check.EndsWith(StringPattern, StringComparison))
+        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        if (compareInfo.IsSuffix(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
-            consumed = StringPattern.Length;
+            consumed = matchLength;
             return true;
         }
 
@@ -77,13 +79,13 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
     
     public bool FindLast(scoped in Microsoft.Extensions.Primitives.StringSegment check, out Microsoft.Extensions.Primitives.StringSegment found, [NotNullWhen(true)] out T? context)
     {
-        // LastIndexOf gives the start of the last occurrence, so the found segment ends at index
-        // plus pattern length.
-        var index = check.LastIndexOf(StringPattern, StringComparison);
+        // LastIndexOf gives the start and length of the last occurrence.
+        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var index = compareInfo.LastIndexOf(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength);
 
         if (index >= 0)
         {
-            found = check.Subsegment(index, StringPattern.Length);
+            found = check.Subsegment(index, matchLength);
             context = Pattern;
             return true;
         }
