@@ -35,12 +35,13 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         {
             // The converter is invoked on every call, once per item, with no caching.
             var pattern = Converter.Invoke(item);
-            if (check.StartsWith(pattern, StringComparison))
+            var (compareInfo, options) = GetCompare(StringComparison);
+            if (compareInfo.IsPrefix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = item;
-                // Consumed is the converted pattern's length. Under culture-aware comparison this
-                // length may differ from the text actually matched.
-                consumed = pattern.Length;
+                // Consumed is the length of the text actually matched, which under culture-aware
+                // comparison may differ from the converted pattern's length.
+                consumed = matchLength;
                 return true;
             }
         }
@@ -55,10 +56,11 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            if (check.EndsWith(pattern, StringComparison))
+            var (compareInfo, options) = GetCompare(StringComparison);
+            if (compareInfo.IsSuffix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = item;
-                consumed = pattern.Length;
+                consumed = matchLength;
                 return true;
             }
         }
@@ -130,10 +132,11 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            var index = check.LastIndexOf(pattern, StringComparison);
+            var (compareInfo, options) = GetCompare(StringComparison);
+            var index = compareInfo.LastIndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
-                var result = check.Subsegment(index, pattern.Length);
+                var result = check.Subsegment(index, matchLength);
                 // A match ending exactly at the segment end is the best possible result, so the
                 // loop stops.
                 if (result.EndIndex() == check.EndIndex())
@@ -168,7 +171,13 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
 
     private static int FindMatch(ReadOnlySpan<char> source, string value, StringComparison comparison, out int matchLength)
     {
-        var (compareInfo, options) = comparison switch
+        var (compareInfo, options) = GetCompare(comparison);
+        return compareInfo.IndexOf(source, value, options, out matchLength);
+    }
+
+    private static (CompareInfo, CompareOptions) GetCompare(StringComparison comparison)
+    {
+        return comparison switch
         {
             StringComparison.CurrentCulture => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.None),
             StringComparison.CurrentCultureIgnoreCase => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.IgnoreCase),
@@ -178,7 +187,6 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
             StringComparison.OrdinalIgnoreCase => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.OrdinalIgnoreCase),
             _ => throw new ArgumentException("Unsupported string comparison.", nameof(comparison)),
         };
-        return compareInfo.IndexOf(source, value, options, out matchLength);
     }
 
     bool ITextFinder<T>.StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, out T? context)
