@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using Microsoft.Extensions.Primitives;
 
 namespace Cydevex.Extensions.Text.TextFinders;
@@ -24,10 +25,11 @@ public sealed class StringListTextFinder : ITextFinder<string>
     {
         foreach (var pattern in Pattern)
         {
-            if (check.StartsWith(pattern, Comparison))
+            var compareInfo = GetCompareInfo(out var options);
+            if (compareInfo.IsPrefix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = pattern;
-                consumed = pattern.Length;
+                consumed = matchLength;
                 return true;
             }
         }
@@ -40,10 +42,11 @@ public sealed class StringListTextFinder : ITextFinder<string>
     {
         foreach (var pattern in Pattern)
         {
-            if (check.EndsWith(pattern, Comparison))
+            var compareInfo = GetCompareInfo(out var options);
+            if (compareInfo.IsSuffix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = pattern;
-                consumed = pattern.Length;
+                consumed = matchLength;
                 return true;
             }
         }
@@ -60,10 +63,11 @@ public sealed class StringListTextFinder : ITextFinder<string>
         {
             // Each pattern is searched separately, and the earliest offset over all patterns is
             // kept; a tie keeps the earlier listed pattern.
-            var index = check.IndexOf(pattern, Comparison);
+            var compareInfo = GetCompareInfo(out var options);
+            var index = compareInfo.IndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
-                var f = check.Subsegment(index, pattern.Length);
+                var f = check.Subsegment(index, matchLength);
                 // A match at the segment start cannot be beaten, so the search stops early.
                 if (f.Offset == check.Offset)
                 {
@@ -103,10 +107,11 @@ public sealed class StringListTextFinder : ITextFinder<string>
         context = null;
         foreach (var pattern in Pattern)
         {
-            var index = check.LastIndexOf(pattern, Comparison);
+            var compareInfo = GetCompareInfo(out var options);
+            var index = compareInfo.LastIndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
-                var f = check.Subsegment(index, pattern.Length);
+                var f = check.Subsegment(index, matchLength);
                 // A match ending at the segment end cannot be beaten by a later-ending one, so the
                 // search stops early.
                 if (f.EndIndex() == check.EndIndex())
@@ -138,5 +143,20 @@ public sealed class StringListTextFinder : ITextFinder<string>
             context = null;
             return false;
         }        
+    }
+
+    private CompareInfo GetCompareInfo(out CompareOptions options)
+    {
+        options = Comparison switch
+        {
+            StringComparison.CurrentCulture or StringComparison.InvariantCulture => CompareOptions.None,
+            StringComparison.CurrentCultureIgnoreCase or StringComparison.InvariantCultureIgnoreCase => CompareOptions.IgnoreCase,
+            StringComparison.Ordinal => CompareOptions.Ordinal,
+            StringComparison.OrdinalIgnoreCase => CompareOptions.OrdinalIgnoreCase,
+            _ => throw new ArgumentException("Unsupported string comparison.", nameof(Comparison))
+        };
+        return Comparison is StringComparison.CurrentCulture or StringComparison.CurrentCultureIgnoreCase
+            ? CultureInfo.CurrentCulture.CompareInfo
+            : CultureInfo.InvariantCulture.CompareInfo;
     }
 }
