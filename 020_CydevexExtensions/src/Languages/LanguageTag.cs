@@ -149,7 +149,7 @@ public sealed class LanguageTag : IEquatable<LanguageTag>, IComparable<LanguageT
 
     internal static Iso639? MatchLanguage(string s)
     {
-        var rev = Iso639.All.Values.FirstOrDefault(kv => kv.Code.Equals(s, StringComparison.OrdinalIgnoreCase));
+        var rev = Iso639.All.FirstOrDefault(kv => kv.Key.Equals(s, StringComparison.OrdinalIgnoreCase)).Value;
         if (rev is not null)
             return rev;
         // Fallback substring matches take the first hit in All's order, so a long segment can map
