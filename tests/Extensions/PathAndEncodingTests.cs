@@ -39,6 +39,16 @@ public sealed class PathAndEncodingTests : IDisposable
         Assert.Equal(4, back.Positions[new DocumentOrigin("/a/d.txt")]);
     }
 
+    [Fact]
+    public void File_paths_round_trip_through_json_as_dictionary_keys()
+    {
+        var positions = new Dictionary<FilePath, int> { [Path.Combine(_dir, "a.txt")] = 1 };
+
+        var back = JsonSerializer.Deserialize<Dictionary<FilePath, int>>(JsonSerializer.Serialize(positions))!;
+
+        Assert.Equal(1, back[Path.Combine(_dir, "a.txt")]);
+    }
+
     [Theory]
     [InlineData("shift_jis")]
     [InlineData("utf-8")]
