@@ -11,7 +11,7 @@ namespace Cydevex.Extensions.WPF.AttachedBehaviors;
 public static class SelectorScrollToSelectedBehavior
 {
     public static readonly DependencyProperty ScrollToSelectedProperty =
-        DependencyProperty.RegisterAttached(nameof(ScrollToSelectedProperty).Replace(nameof(DependencyProperty), ""), typeof(bool), typeof(SelectorScrollToSelectedBehavior), new PropertyMetadata(false, ScrollSelectedToChanged));
+        DependencyProperty.RegisterAttached(nameof(ScrollToSelectedProperty).Replace("Property", ""), typeof(bool), typeof(SelectorScrollToSelectedBehavior), new PropertyMetadata(false, ScrollSelectedToChanged));
 
     /// <summary>
     /// Subscribes only when the value flips from false to true and unsubscribes when it flips back.
