@@ -772,9 +772,8 @@ public sealed class Daisy2Generator : IDisposable
             nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.PageSpecial.GetName(), Content = "0" });
             // This counts every navigation entry, including the cover.
             nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TocItems.GetName(), Content = _nccModel.Navigations.Count.ToString() });
-            // "hh" is the hours component only. A total of 24 hours or more loses its days, so
-            // 25:10:00 is written as 01:10:00.
-            nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TotalTime.GetName(), Content = totalElapsedTime.ToString("hh\\:mm\\:ss"), Scheme = "hh:mm:ss" });
+            // The hours count whole days too, so 25:10:00 is written as it is.
+            nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TotalTime.GetName(), Content = $"{(long)totalElapsedTime.TotalHours:00}:{totalElapsedTime.Minutes:00}:{totalElapsedTime.Seconds:00}", Scheme = "hh:mm:ss" });
         }
 
         foreach (var (navigation, i) in _nccModel.Navigations.WithIndex())
@@ -820,7 +819,7 @@ public sealed class Daisy2Generator : IDisposable
         }
 
         var totalElapsedTime = _smil.Aggregate(TimeSpan.Zero, (t, model) => t + model.NccTimeInThisSmil);
-        document.Metadata.Add(new SmilMetadata { Name = MasterSmilMetadata.TotalElapsedTime.GetName(), Content = totalElapsedTime.ToString("hh\\:mm\\:ss") });
+        document.Metadata.Add(new SmilMetadata { Name = MasterSmilMetadata.TotalElapsedTime.GetName(), Content = $"{(long)totalElapsedTime.TotalHours:00}:{totalElapsedTime.Minutes:00}:{totalElapsedTime.Seconds:00}" });
 
         var xDocument = document.ToXml();
         await using var stream = File.Create(Path.Combine(SaveFolder, "master.smil"));
