@@ -57,6 +57,16 @@ public sealed class DaisyExportTests : IDisposable
     }
 
     [Fact]
+    public async Task A_total_elapsed_time_of_a_day_or_more_is_written_in_whole_hours()
+    {
+        var smil = new Daisy2SmilModel(new Uri("http://localhost/chapter-9.smil")) { NccTotalElapsedTime = new TimeSpan(1, 1, 30, 5) };
+        await smil.Generate(_dir, "本", "book-1", "JukeDoX4", CancellationToken.None);
+
+        var meta = XDocument.Load(Path.Combine(_dir, "chapter-9.smil")).Descendants().Single(x => (string?)x.Attribute("name") == "ncc:totalElapsedTime");
+        Assert.Equal("25:30:05", (string?)meta.Attribute("content"));
+    }
+
+    [Fact]
     public async Task A_book_is_exported_as_daisy2_with_a_heading_per_chapter()
     {
         if (!OperatingSystem.IsWindows()) return;
