@@ -76,6 +76,21 @@ public sealed class PlaybackTests : IDisposable
     }
 
     [Fact]
+    public void The_latest_history_label_follows_each_new_save()
+    {
+        using var host = new PlaybackHost(_dir, Grade.Free with { FunctionVoiceFinespeech = true });
+        var saved = host.Container.Resolve<LastPositionSaveService>().SaveModel;
+        var latest = host.Container.Resolve<CompositePlaybackService>().PlayLatestHistory.State;
+
+        foreach (var type in new[] { PlaybackType.FileListSingle, PlaybackType.TextEditorPlay })
+        {
+            var position = new LastPlayPosition(type, null, null, null, null, null, null, null, null);
+            saved.Insert(0, position);
+            Assert.Equal(position.ToDescription(), latest.Value);
+        }
+    }
+
+    [Fact]
     public async Task A_table_is_read_cell_by_cell_in_rows()
     {
         using var host = new PlaybackHost(_dir, Grade.Free with { FunctionVoiceFinespeech = true });
