@@ -110,6 +110,24 @@ public sealed class RecordingTests : IDisposable
     }
 
     [Fact]
+    public async Task With_the_initial_fix_on_a_new_recording_does_not_take_the_name_of_an_existing_file()
+    {
+        using var host = new PlaybackHost(_dir, Grade.Free with { FunctionRecording = true, FunctionVoiceFinespeech = true });
+        var item = await PlaybackTests.OpenBook(host, _dir);
+        var book = (OutlineDocumentData)item.Data.Value!;
+        host.Container.Resolve<RecordingSettingOwner>().InitialFixSavePath = true;
+        string taken;
+        using (var model = CreateModel(host, new OutlineTextRecordingSource(item, book, book.Chapters)))
+            taken = model.SaveFileOption.SaveFile.Value;
+        Directory.CreateDirectory(Path.GetDirectoryName(taken)!);
+        File.WriteAllText(taken, "");
+
+        using var next = CreateModel(host, new OutlineTextRecordingSource(item, book, book.Chapters));
+        Assert.NotEqual(taken, next.SaveFileOption.SaveFile.Value);
+        Assert.False(next.SaveFileOption.OverWriting.Value);
+    }
+
+    [Fact]
     public void The_question_exclamation_and_single_quote_splitters_cut_at_their_own_marks()
     {
         Assert.Equal(["本当？", "はい！です"], RecordingSplitter.SplitText("本当？はい！です", [RecordingSplitters.Question]).Select(x => x.Value));
