@@ -15,15 +15,25 @@ public static class PositionBehavior
 		DependencyProperty.RegisterAttached(
 			"Receiver", typeof(TextEditorPosition), typeof(PositionBehavior), new PropertyMetadata(null, ReceiverChanged));
 
+	private static readonly DependencyProperty MoveHandlerProperty =
+		DependencyProperty.RegisterAttached(
+			"MoveHandler", typeof(EventHandler<EventArgs<StringSegment>>), typeof(PositionBehavior));
+
 	private static void ReceiverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 	{
 		if (d is not ICSharpCode.AvalonEdit.TextEditor textEditor)
 			return;
 
+		// The handler is kept on the editor so it is removed from the previous receiver.
+		if (e.OldValue is TextEditorPosition oldValue && textEditor.GetValue(MoveHandlerProperty) is EventHandler<EventArgs<StringSegment>> oldHandler)
+			oldValue.MoveRequested -= oldHandler;
+
 		if (e.NewValue is not TextEditorPosition newValue)
 			return;
 
-		newValue.MoveRequested += (_, args) => SetPosition(textEditor, args.Value);
+		EventHandler<EventArgs<StringSegment>> handler = (_, args) => SetPosition(textEditor, args.Value);
+		textEditor.SetValue(MoveHandlerProperty, handler);
+		newValue.MoveRequested += handler;
 	}
 
 	public static void SetReceiver(DependencyObject element, TextEditorPosition? value)
