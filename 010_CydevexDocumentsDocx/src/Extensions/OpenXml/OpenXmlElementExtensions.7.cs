@@ -19,10 +19,9 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             // With no paragraph properties, or no style reference on them, this falls back to the
             // document's default paragraph style.
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            // This stays null whenever the paragraph has no ParagraphProperties element, so in
-            // that case the document defaults are never consulted, even though the default style
-            // above still is.
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            // The document defaults are reached through the paragraph, so they also apply when
+            // it has no ParagraphProperties element.
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             // The order of precedence is: direct formatting, the numbering level's paragraph
             // properties, the numbering level's style, the paragraph's own (or default) style, and
@@ -43,7 +42,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.TextAlignment
                     ?? numLevelParagraphProperties?.TextAlignment
@@ -59,7 +58,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.TextBoxTightWrap
                     ?? numLevelParagraphProperties?.TextBoxTightWrap
@@ -75,7 +74,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.TextDirection
                     ?? numLevelParagraphProperties?.TextDirection
@@ -91,7 +90,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.TopLinePunctuation
                     ?? numLevelParagraphProperties?.TopLinePunctuation
@@ -107,7 +106,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.WidowControl
                     ?? numLevelParagraphProperties?.WidowControl
@@ -123,7 +122,7 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
             var numLevelParagraphProperties = numberingLevel?.PreviousParagraphProperties;
             var paragraphStyle = numberingLevel.Style();
             var styleParagraphProperty = paragraphProperty?.Style() ?? p.DefaultParagraphStyle();
-            var defaultParagraphProperty = paragraphProperty?.GetDocumentDefaultParagraphProperties();
+            var defaultParagraphProperty = p.GetDocumentDefaultParagraphProperties();
 
             return paragraphProperty?.WordWrap
                     ?? numLevelParagraphProperties?.WordWrap
