@@ -198,9 +198,9 @@ public partial class ModelDocxConverter : DocxConverterBase<ModelConversionState
 
     private void OnEnterParagraph(Paragraph e, ModelConversionState state)
     {
-        // A paragraph with an outline level opens a chapter before its own paragraph starts,
-        // titled with its trimmed text.
-        if (e.ResolveOutlineLevel().OutlineLevel() is { } lv)
+        // A paragraph with an outline level 0..8 opens a chapter before its own paragraph starts,
+        // titled with its trimmed text; level 9 marks body text.
+        if (e.ResolveOutlineLevel().OutlineLevel() is { } lv and < 9)
         {
             var text = DocxApi.ConvertToText(e).Trim();
             state.NewChapter(lv, text);
