@@ -243,7 +243,7 @@ public static partial class OpenXmlElementExtensions
         if (fontSize is not null)
         {
             // Font size is stored in half-points, so 24 becomes "12pt".
-            yield return new KeyValuePair<string, string>("font-size", fontSize?.Pipe(x => $"{x / 2}pt"));
+            yield return new KeyValuePair<string, string>("font-size", fontSize?.Pipe(x => FormattableString.Invariant($"{x / 2}pt")));
         }
     }
 
@@ -328,7 +328,7 @@ public static partial class OpenXmlElementExtensions
             // Position is in half-points, and a positive value raises the text. CSS top moves the
             // box down for positive values, so the sign is flipped. For example, 6 gives "top:
             // -3pt" and -4 gives "top: 2pt".
-            yield return new KeyValuePair<string, string>("top", $"{-position.Value / 2}pt");
+            yield return new KeyValuePair<string, string>("top", FormattableString.Invariant($"{-position.Value / 2}pt"));
         }
     }
 
@@ -395,7 +395,7 @@ public static partial class OpenXmlElementExtensions
             // Spacing is in twentieths of a point. Dividing by 20.0 keeps fractions, so 30 becomes
             // "1.5pt" and -20 becomes "-1pt".
             var s1 = calculatedSpacing.Value / 20.0;
-            yield return new KeyValuePair<string, string>("letter-spacing", $"{s1}pt");
+            yield return new KeyValuePair<string, string>("letter-spacing", FormattableString.Invariant($"{s1}pt"));
         }
     }
 
