@@ -165,12 +165,12 @@ public static partial class OpenXmlElementExtensions
 
         // Side margins become auto so the fixed-width container centres. Only the top and bottom
         // page margins carry over as real lengths.
-        yield return new KeyValuePair<string, string>("width", $"{contentWidthCss:0.00}in");
+        yield return new KeyValuePair<string, string>("width", FormattableString.Invariant($"{contentWidthCss:0.00}in"));
         yield return new KeyValuePair<string, string>("height", "auto");
         yield return new KeyValuePair<string, string>("margin-left", "auto");
         yield return new KeyValuePair<string, string>("margin-right", "auto");
-        yield return new KeyValuePair<string, string>("margin-top", $"{margTCss:0.00}in");
-        yield return new KeyValuePair<string, string>("margin-bottom", $"{margBCss:0.00}in");
+        yield return new KeyValuePair<string, string>("margin-top", FormattableString.Invariant($"{margTCss:0.00}in"));
+        yield return new KeyValuePair<string, string>("margin-bottom", FormattableString.Invariant($"{margBCss:0.00}in"));
         yield break;
     }
 
