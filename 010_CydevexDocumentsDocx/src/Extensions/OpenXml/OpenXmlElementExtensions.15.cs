@@ -125,7 +125,7 @@ public static partial class OpenXmlElementExtensions
             if (type != TableWidthUnitValues.Dxa) yield break;
 
             // Widths are in twentieths of a point, so 360 becomes "18.00pt".
-            var value = $"{width.Value / 20.0:0.00}pt";
+            var value = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
 
             yield return new KeyValuePair<string, string>("padding", value);
         }
@@ -162,7 +162,7 @@ public static partial class OpenXmlElementExtensions
                 ? "right" : "left";
                     
             // Same conversion as the spacing: 720 twentieths becomes "36.00pt".
-            var value = $"{width.Value / 20.0:0.00}pt";
+            var value = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
 
             // For a right-anchored table, "margin-left: auto" pushes it to the right edge, and the
             // indentation becomes the gap on the right.
