@@ -267,7 +267,7 @@ public static partial class OpenXmlElementExtensions
                     {
                         var h1 = v1 / 20.0;
 
-                        yield return new KeyValuePair<string, string>("min-height", $"{h1:0.00}pt");
+                        yield return new KeyValuePair<string, string>("min-height", FormattableString.Invariant($"{h1:0.00}pt"));
                     }
                     break;
                 }
@@ -278,7 +278,7 @@ public static partial class OpenXmlElementExtensions
                     {
                         var h2 = v2 / 20.0;
 
-                        yield return new KeyValuePair<string, string>("height", $"{h2:0.00}pt");
+                        yield return new KeyValuePair<string, string>("height", FormattableString.Invariant($"{h2:0.00}pt"));
                     }
                     break;
                 }
