@@ -318,7 +318,7 @@ public static partial class OpenXmlElementExtensions
         }
 
         // Dxa spacing is in twentieths of a point, so a width of 240 gives "12.00pt".
-        var value = $"{width.Value / 20.0:0.00}pt";
+        var value = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
 
         yield return new KeyValuePair<string, string>($"margin-{x}", value);
     }
@@ -381,7 +381,7 @@ public static partial class OpenXmlElementExtensions
         }
 
         // Same dxa conversion as the leading side: 120 becomes "6.00pt".
-        var value = $"{width.Value / 20.0:0.00}pt";
+        var value = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
 
         yield return new KeyValuePair<string, string>($"margin-{x}", value);
     }
@@ -406,7 +406,7 @@ public static partial class OpenXmlElementExtensions
         }
 
         // Dxa value in twentieths of a point: 100 becomes "5.00pt".
-        var value = $"{width.Value / 20.0:0.00}pt";
+        var value = FormattableString.Invariant($"{width.Value / 20.0:0.00}pt");
 
         yield return new KeyValuePair<string, string>($"margin-{x}", value);
     }
@@ -447,13 +447,13 @@ public static partial class OpenXmlElementExtensions
         {
             var px = width.Value / 50.0;
 
-            return $"{px:0.00}%";
+            return FormattableString.Invariant($"{px:0.00}%");
         }
 
         // Any other unit that reaches here is treated as dxa, twentieths of a point, so 1440
         // becomes "72.00pt".
         var value = width.Value / 20.0;
 
-        return $"{value:0.00}pt";
+        return FormattableString.Invariant($"{value:0.00}pt");
     }
 }
