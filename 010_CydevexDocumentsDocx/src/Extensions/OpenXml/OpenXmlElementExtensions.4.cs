@@ -240,7 +240,7 @@ public static partial class OpenXmlElementExtensions
 
       // Sizes are in half-points, and the largest one wins. A maximum of 24 becomes 12pt.
       var maximum = sizes.Select(x => x).Max() / 2;
-      yield return new KeyValuePair<String, String>("font-size", $"{maximum}pt");
+      yield return new KeyValuePair<String, String>("font-size", FormattableString.Invariant($"{maximum}pt"));
    }
 
    public static IEnumerable<KeyValuePair<String, String>> CssAdjustRightIndent(this Paragraph properties)
@@ -321,47 +321,47 @@ public static partial class OpenXmlElementExtensions
          if (!bidi)
          {
             // CSS is always left-to-right regardless of inline direction.
-            yield return new KeyValuePair<String, String>("margin-left", $"{valueToUse:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-right", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{valueToUse:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{right:0.00}in"));
          }
          else
          {
             // In a right-to-left paragraph the Word start side is the right edge, so the start and
             // end values swap CSS sides.
-            yield return new KeyValuePair<String, String>("margin-right", $"{valueToUse:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-left", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{valueToUse:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{right:0.00}in"));
          }
          // Emits the positive hanging amount with the hanging keyword rather than a negative
          // text-indent.
-         yield return new KeyValuePair<String, String>("text-indent", $"{hanging.Value:0.00}in hanging");
+         yield return new KeyValuePair<String, String>("text-indent", FormattableString.Invariant($"{hanging.Value:0.00}in hanging"));
       }
       else if (firstLine != null)
       {
          if (!bidi)
          {
             // CSS is always left-to-right regardless of inline direction.
-            yield return new KeyValuePair<String, String>("margin-left", $"{left:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-right", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{left:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{right:0.00}in"));
          }
          else
          {
-            yield return new KeyValuePair<String, String>("margin-right", $"{left:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-left", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{left:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{right:0.00}in"));
          }
-         yield return new KeyValuePair<String, String>("text-indent", $"{firstLine.Value:0.00}in");
+         yield return new KeyValuePair<String, String>("text-indent", FormattableString.Invariant($"{firstLine.Value:0.00}in"));
       }
       else
       {
          if (!bidi)
          {
             // CSS is always left-to-right regardless of inline direction.
-            yield return new KeyValuePair<String, String>("margin-left", $"{left:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-right", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{left:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{right:0.00}in"));
          }
          else
          {
-            yield return new KeyValuePair<String, String>("margin-right", $"{left:0.00}in");
-            yield return new KeyValuePair<String, String>("margin-left", $"{right:0.00}in");
+            yield return new KeyValuePair<String, String>("margin-right", FormattableString.Invariant($"{left:0.00}in"));
+            yield return new KeyValuePair<String, String>("margin-left", FormattableString.Invariant($"{right:0.00}in"));
          }
       }
    }
