@@ -82,13 +82,13 @@ public static partial class OpenXmlElementExtensions
                     // BeforeLines is treated as hundredths of a line and mapped to em, so 150
                     // becomes "1.50em".
                     var spacingEm = spacingBefore / 100.0;
-                    yield return new KeyValuePair<string, string>("margin-top", $"{spacingEm:0.00}em");
+                    yield return new KeyValuePair<string, string>("margin-top", FormattableString.Invariant($"{spacingEm:0.00}em"));
                 }
                 else if (spacingBetweenLines.Before() is { } before)
                 {
                     // A Before of 480 gives 480 / 20 = 24, emitted as "24.00pt".
                     var spacingPt = before / 20.0;
-                    yield return new KeyValuePair<string, string>("margin-top", $"{spacingPt:0.00}pt");
+                    yield return new KeyValuePair<string, string>("margin-top", FormattableString.Invariant($"{spacingPt:0.00}pt"));
                 }
             }
         }
@@ -106,14 +106,14 @@ public static partial class OpenXmlElementExtensions
                 {
                     // An AfterLines of 50 becomes "0.50em".
                     var spacingEm = spacingAfter / 100.0;
-                    yield return new KeyValuePair<string, string>("margin-bottom", $"{spacingEm:0.00}em");
+                    yield return new KeyValuePair<string, string>("margin-bottom", FormattableString.Invariant($"{spacingEm:0.00}em"));
                     
                 }
                 else if (spacingBetweenLines.After() is { } after)
                 {
                     // An After of 120 gives "6.00pt".
                     var spacingPt = after / 20.0;
-                    yield return new KeyValuePair<string, string>("margin-bottom", $"{spacingPt:0.00}pt");  
+                    yield return new KeyValuePair<string, string>("margin-bottom", FormattableString.Invariant($"{spacingPt:0.00}pt"));  
                 }
             }
         }
