@@ -442,7 +442,7 @@ public static partial class OpenXmlElementExtensions
         {
             var size = space.Value;
             // Spacing is printed with two decimals, so a space of 4 becomes "4.00pt".
-            return $"{size:0.00}pt";
+            return FormattableString.Invariant($"{size:0.00}pt");
         }
 
         return default;
