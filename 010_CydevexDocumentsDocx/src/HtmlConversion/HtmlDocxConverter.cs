@@ -1069,12 +1069,12 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
 
         if (sp.Transform2D?.Extents.WidthInPt() is { } width)
         {
-            svg.SetAttribute(PropertyNames.Width, $"{width:0.00}pt");
+            svg.SetAttribute(PropertyNames.Width, FormattableString.Invariant($"{width:0.00}pt"));
         }
 
         if (sp.Transform2D?.Extents.HeightInPt() is { } height)
         {
-            svg.SetAttribute(PropertyNames.Height, $"{height:0.00}pt");
+            svg.SetAttribute(PropertyNames.Height, FormattableString.Invariant($"{height:0.00}pt"));
         }
 
         var offsetX = sp.Transform2D?.Offset.OffsetX() ?? 0;
@@ -1109,12 +1109,12 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
     {
         if (e.Extent.WidthInPt() is { } width)
         {
-            element.SetAttribute(PropertyNames.Width, $"{width:0.00}pt");
+            element.SetAttribute(PropertyNames.Width, FormattableString.Invariant($"{width:0.00}pt"));
         }
 
         if (e.Extent.HeightInPt() is { } height)
         {
-            element.SetAttribute(PropertyNames.Height, $"{height:0.00}pt");
+            element.SetAttribute(PropertyNames.Height, FormattableString.Invariant($"{height:0.00}pt"));
         }
     }
 
@@ -1122,24 +1122,24 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
     {
         if (e.Extent.WidthInPt() is { } width)
         {
-            element.SetAttribute(PropertyNames.Width, $"{width:0.00}pt");
+            element.SetAttribute(PropertyNames.Width, FormattableString.Invariant($"{width:0.00}pt"));
         }
 
         if (e.Extent.HeightInPt() is { } height)
         {
-            element.SetAttribute(PropertyNames.Height, $"{height:0.00}pt");
+            element.SetAttribute(PropertyNames.Height, FormattableString.Invariant($"{height:0.00}pt"));
         }
 
         element.SetAttribute(PropertyNames.Position, "absolute");
 
         if (e.SimplePosition.XInPt() is { } x)
         {
-            element.SetAttribute(PropertyNames.Left, $"{x:0.00}pt");
+            element.SetAttribute(PropertyNames.Left, FormattableString.Invariant($"{x:0.00}pt"));
         }
 
         if (e.SimplePosition.YInPt() is { } y)
         {
-            element.SetAttribute(PropertyNames.Top, $"{y:0.00}pt");
+            element.SetAttribute(PropertyNames.Top, FormattableString.Invariant($"{y:0.00}pt"));
         }
     }
 
@@ -1218,7 +1218,7 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
         {
             HorizontalPositionAlignment.Outside => "0%",
             HorizontalPositionAlignment.Inside => "0%",
-            _ => $"{horizontalOffset:0.00}pt"
+            _ => FormattableString.Invariant($"{horizontalOffset:0.00}pt")
         };
 
         element.SetAttribute(horizontalProperty, left);
@@ -1254,7 +1254,7 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
         {
             VerticalPositionAlignment.Bottom => "0%",
             VerticalPositionAlignment.Inside => "0%",
-            _ => $"{verticalOffset:0.00}pt"
+            _ => FormattableString.Invariant($"{verticalOffset:0.00}pt")
         };
 
         element.SetAttribute(top, t);
