@@ -1,10 +1,14 @@
+using AngleSharp.Css.Dom;
 using AngleSharp.Dom;
+using System.Globalization;
 using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using Cydevex.Documents.DataModel;
 using Cydevex.Documents.DataModel.Chapter;
 using Cydevex.Documents.DataModel.Metadata;
 using Cydevex.Documents.DataModel.Ruby;
 using Cydevex.Documents.Docx;
+using Cydevex.Documents.Docx.Extensions.OpenXml;
 using Cydevex.Extensions.IO;
 
 namespace JukeDoX4.Tests.OpenXml;
@@ -61,5 +65,49 @@ public class DocxTests
         {
             directory.Delete(true);
         }
+    }
+
+    [Fact]
+    public void ResolvesDocumentDefaultsForParagraphWithoutProperties()
+    {
+        using var stream = new MemoryStream(OpenXmlTestFiles.CreateStyledDocx());
+        using var document = WordprocessingDocument.Open(stream, false);
+        var bare = document.MainDocumentPart!.Document.Body!.Elements<W.Paragraph>().First();
+
+        Assert.NotNull(bare.ResolveJustification());
+        Assert.NotNull(bare.ResolveKeepNext());
+        Assert.NotNull(bare.ResolveTextAlignment());
+    }
+
+    [Theory]
+    [InlineData("ja-JP")]
+    [InlineData("de-DE")]
+    public void ConvertsSpacingDecorationAndTableBordersToCss(string culture)
+    {
+        using var stream = new MemoryStream(OpenXmlTestFiles.CreateStyledDocx());
+        using var document = WordprocessingDocument.Open(stream, false);
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try
+        {
+            var html = DocxApi.ConvertToHtml(document);
+            Assert.Equal("24pt", html.QuerySelectorAll("p").First(x => x.TextContent == "段落前").GetStyle().GetPropertyValue("margin-top"));
+            Assert.Contains("line-through", html.QuerySelectorAll("span").First(x => x.TextContent == "消して下線").GetAttribute("style"));
+            Assert.Contains("border-right", html.QuerySelector("td")!.GetAttribute("style"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
+
+    [Fact]
+    public void BodyTextOutlineLevelOpensNoChapter()
+    {
+        using var stream = new MemoryStream(OpenXmlTestFiles.CreateStyledDocx());
+        using var document = WordprocessingDocument.Open(stream, false);
+
+        var chapters = DocxApi.ConvertToModel(document).EnumerateChapters().Where(x => x.Level is not null);
+        Assert.Empty(chapters);
     }
 }

@@ -48,6 +48,41 @@ internal static class OpenXmlTestFiles
     }
 
     /// <summary>
+    /// Document defaults (centred, keep with next, centred on the line) under a paragraph with no
+    /// properties, a paragraph with 24pt (480 twips) before it, a struck and underlined run, a
+    /// paragraph whose outline level 9 marks body text, and a two-cell table with only an inside
+    /// vertical border.
+    /// </summary>
+    internal static byte[] CreateStyledDocx()
+    {
+        var stream = new MemoryStream();
+        using (var document = WordprocessingDocument.Create(stream, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+        {
+            var main = document.AddMainDocumentPart();
+            main.Document = new W.Document(new W.Body(
+                new W.Paragraph(new W.Run(new W.Text("既定"))),
+                new W.Paragraph(new W.ParagraphProperties(new W.SpacingBetweenLines { Before = "480" }), new W.Run(new W.Text("段落前"))),
+                new W.Paragraph(new W.Run(new W.RunProperties(new W.Strike(), new W.Underline { Val = W.UnderlineValues.Single }), new W.Text("消して下線"))),
+                new W.Paragraph(new W.ParagraphProperties(new W.OutlineLevel { Val = 9 }), new W.Run(new W.Text("本文扱い"))),
+                new W.Table(
+                    new W.TableProperties(new W.TableBorders(new W.InsideVerticalBorder { Val = W.BorderValues.Single, Size = 8 })),
+                    new W.TableRow(
+                        new W.TableCell(Width(), new W.Paragraph(new W.Run(new W.Text("左")))),
+                        new W.TableCell(Width(), new W.Paragraph(new W.Run(new W.Text("右")))))),
+                new W.SectionProperties(new W.PageSize { Width = 11906, Height = 16838 })));
+            main.AddNewPart<StyleDefinitionsPart>().Styles = new W.Styles(new W.DocDefaults(
+                new W.ParagraphPropertiesDefault(new W.ParagraphPropertiesBaseStyle(
+                    new W.KeepNext(),
+                    new W.Justification { Val = W.JustificationValues.Center },
+                    new W.TextAlignment { Val = W.VerticalTextAlignmentValues.Center }))));
+        }
+        return stream.ToArray();
+    }
+
+    private static W.TableCellProperties Width()
+        => new(new W.TableCellWidth { Width = "2000", Type = W.TableWidthUnitValues.Dxa });
+
+    /// <summary>
     /// One slide (id 256) with a title shape (id 2) and a two-paragraph body shape (id 3), and a
     /// notes slide whose body placeholder holds "ノート".
     /// </summary>
