@@ -40,7 +40,7 @@ public sealed class OldJukeDoXDictionaryFile : IDictionaryFileReader, IDictionar
     }
 
     private static IEnumerable<IImportableDictionaryEntry> GetEntries(string text)
-        => text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)
+        => text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries)
             .Select(FromLine)
             .Where(e => e != null)!;
 
