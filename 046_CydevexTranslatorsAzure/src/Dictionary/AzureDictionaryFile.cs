@@ -25,8 +25,8 @@ public static partial class AzureDictionaryFile
 
     private static Func<string, IEnumerable<AzureTranslationEntry>> GetReader(string file)
     {
-        // The check is case-sensitive, so ".CSV" and files with no extension go to the XML reader.
-        if (Path.GetExtension(file).EndsWith(".csv"))
+        // The check ignores case, so ".CSV" is read as CSV; files with no extension go to the XML reader.
+        if (Path.GetExtension(file).EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
         {
             StaticLogger.OnInformation()?.ZLogInformation($"CSVモード");
             return AzureDictionaryCsvFile.ReadCsv;
