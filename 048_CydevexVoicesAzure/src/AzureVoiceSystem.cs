@@ -44,6 +44,7 @@ public sealed partial class AzureVoiceSystem : IDisposable
     private readonly CompositeDisposable _d = [];
     private readonly HttpClient _httpClient;
     private readonly AzureVoiceProvider _azureVoiceProvider;
+    private int _checkVersion;
 
     #endregion
 
@@ -176,12 +177,14 @@ public sealed partial class AzureVoiceSystem : IDisposable
     #region Private Methods
 
     /// <summary>
-    /// Each trigger starts its own check, and the four properties take the result of whichever
-    /// check finishes last.
+    /// Each trigger starts its own check, and the four properties take the result of the check
+    /// started last; an older check that finishes later is ignored.
     /// </summary>
     private async void OnNext(InitPack init, IAzureVoiceCloudProfile? profile)
     {
+        var version = Interlocked.Increment(ref _checkVersion);
         var b = await CheckAsync(init, profile);
+        if (version != Volatile.Read(ref _checkVersion)) return;
 
         AzureVoices.Value = b.Voices;
         // This can be true while Available is false, when voices were listed but the test
