@@ -75,6 +75,7 @@ public sealed record SapiSetting
 
             // The shared speed is an offset around zero, and adding 1 turns it into a rate.
             float normalizedVolume = (ratio) + 1.0f;
+            if (normalizedVolume <= 0.0f) return 0;
             // A ratio within 0.05 of zero keeps the default speed of 10.
             if(Math.Abs(normalizedVolume - 1.0) < 0.05) return 10;
 
