@@ -62,9 +62,9 @@ public static class LowLevelSapiSynthesizer
 
     private static async Task SynthesizeTask(IEnumerable<SapiSynthesizeSource> source, SapiSetting setting, PipeWriter writer, CancellationToken cancellationToken)
     {
-        // One synthesizer is reused per thread, so settings from an earlier call persist and must
-        // be reapplied before speaking.
-        var synthesizer = ThreadStaticStorage<SpeechSynthesizer>.Get(() => new SpeechSynthesizer());
+        // A synthesizer is created for each call, so a call that starts on the thread freed by
+        // another call's await does not share it.
+        using var synthesizer = new SpeechSynthesizer();
         UpdateSettings(synthesizer, setting);
         synthesizer.SetOutputToAudioStream(writer.AsStream(), AudioInfo);
 
