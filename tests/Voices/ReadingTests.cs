@@ -75,6 +75,15 @@ public sealed class ReadingTests
         Assert.Same(tag, tag.TokenizeEolMultiLang().Single());
     }
 
+    [Fact]
+    public void Japanese_text_split_off_a_tag_is_cut_by_the_japanese_rules()
+    {
+        var text = NewTokenizer().TokenizeTag(new ReadingToken("<SVS5>今日は晴れ。明日は雨")).Last();
+
+        Assert.True(text.IsJapanese);
+        Assert.Equal(["今日は晴れ。", "明日は雨"], text.TokenizeByLanguage().Select(x => x.StringSegment.Value));
+    }
+
     private static readonly Guid SpeedGuid = new("7D1C2A50-6B3E-4E6F-9C4B-000000000001");
 
     private sealed class SpeedTagHandler : ITokenHandler
