@@ -167,6 +167,19 @@ public sealed class UserDictionaryTests : IDisposable
     }
 
     [Fact]
+    public async Task Comma_and_space_files_with_either_line_ending_read_each_line_as_one_entry()
+    {
+        foreach (var newLine in new[] { "\r\n", "\n" })
+        {
+            var comma = await new JukeDoXDictionaryFile().ReadAsync(Write("comma.txt", $"猫,ねこ{newLine}犬,いぬ{newLine}"), CancellationToken.None);
+            var space = await new OldJukeDoXDictionaryFile().ReadAsync(Write("space.txt", $"猫 ねこ{newLine}犬 いぬ{newLine}"), CancellationToken.None);
+
+            Assert.Equal(["ねこ", "いぬ"], comma.Select(x => x.ToIntermediate().GetReading()));
+            Assert.Equal(["ねこ", "いぬ"], space.Select(x => x.ToIntermediate().GetReading()));
+        }
+    }
+
+    [Fact]
     public void Mute_and_sapi_words_are_added_removed_and_brought_back_by_undo()
     {
         using (var context = _provider.Open(true))
