@@ -47,4 +47,10 @@ public sealed class SapiTokenHandlerTests : IDisposable
 
         Assert.Equal(["一文目です。", "二文目です。"], items);
     }
+
+    [Fact]
+    public void SlowestSharedSpeedGivesTheSlowestSapiSpeed()
+    {
+        Assert.Equal(0, new SapiSetting().Apply(new VoiceOption { UseSpeed = true, Speed = -1f }).Speed);
+    }
 }
