@@ -45,5 +45,14 @@ public sealed class TranslationDictionaryTests : IDisposable
         Assert.Equal(["cat/en/ja", "dog/en/ja", "犬/ja/en", "猫/ja/en"], AzureDictionaryFile.ReadAuto(template).Select(Key).Order(StringComparer.Ordinal));
     }
 
+    [Fact]
+    public void A_csv_dictionary_with_an_upper_case_extension_is_read_as_csv()
+    {
+        var csv = Path.Combine(_dir, "WORDS.CSV");
+        File.WriteAllText(csv, "ja,en\n猫,cat\n");
+
+        Assert.Equal(["cat/en/ja", "猫/ja/en"], AzureDictionaryFile.ReadAuto(csv).Select(Key).Order(StringComparer.Ordinal));
+    }
+
     private static string Key(AzureTranslationEntry entry) => $"{entry.TranslateFrom}/{entry.TranslateFromLanguage.Value}/{entry.TranslateToLanguage.Value}";
 }
