@@ -112,7 +112,7 @@ public static class Daisy3
     /// </summary>
     private static IEnumerable<DocumentOrigin> FindInZip(string path)
     {
-        using var zip = ZipFile.OpenRead(path);
+        using var zip = ZipFile.Open(path, ZipArchiveMode.Read, Encoding.GetEncoding(932));
         return FindOpfEntry(zip).Where(opf =>
         {
             return FindNcxEntry(zip, opf) is not null;
