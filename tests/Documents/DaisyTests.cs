@@ -8,6 +8,7 @@ using Cydevex.Documents.NCX;
 using Cydevex.Documents.SMIL;
 using Cydevex.Extensions.IO;
 using Cydevex.Extensions.Languages;
+using Cydevex.Extensions.Text;
 
 namespace JukeDoX4.Tests.Documents;
 
@@ -158,5 +159,71 @@ public sealed class DaisyTests : IDisposable
         var audio = Assert.Single(written.Descendants("audio"));
         Assert.Equal("npt=1.500s", audio.Attribute("clip-end")?.Value);
         Assert.Equal(["x1", "x2"], written.Descendants("text").Select(x => x.Attribute("id")?.Value));
+    }
+
+    [Fact]
+    public void A_daisy2_ncc_may_repeat_a_known_metadata_name()
+    {
+        _dir.Write("ncc.html", Daisy2Ncc.Replace("<title>", """<meta name="dc:creator" content="A"/><meta name="dc:creator" content="B"/><title>"""));
+        _dir.Write("a.smil", Daisy2Smil);
+        _dir.Write("content.html", Daisy2Content);
+
+        using var book = Daisy2.Open(Assert.Single(Daisy2.Find(_dir.Path)));
+
+        Assert.Equal(["A", "B"], book.NccDocument.Metadata.OfType<NccMeta>().Where(x => x.Name == "dc:creator").Select(x => x.Content).Order());
+    }
+
+    [Fact]
+    public void Zipped_daisy_books_with_shift_jis_entry_names_open_from_what_find_returns()
+    {
+        var daisy2 = ZipShiftJis("daisy2.zip", ("本/ncc.html", Daisy2Ncc), ("本/a.smil", Daisy2Smil), ("本/content.html", Daisy2Content));
+        var daisy3 = ZipShiftJis("daisy3.zip", ("本/book.opf", Daisy3Opf), ("本/book.ncx", Daisy3Ncx), ("本/a.smil", Daisy3Smil), ("本/content.xml", Daisy3Content));
+
+        using var book2 = Daisy2.Open(Assert.Single(Daisy2.Find(daisy2)));
+        var origin3 = Assert.Single(Daisy3.Find(daisy3));
+
+        Assert.Equal(new DocumentOrigin(daisy3, "本/book.opf"), origin3);
+        Assert.Equal(["First text.", "Second text."], book2.GetTextByChapter().Select(x => x.Text.Trim()));
+        Assert.Equal(["", "First text.", "Second text."], Daisy3.Open(origin3).GetTextByChapter().Select(x => x.Text));
+    }
+
+    private string ZipShiftJis(string name, params (string Entry, string Content)[] entries)
+    {
+        CodePageInitializer.Initialize();
+        var path = Path.Combine(_dir.Path, name);
+        using var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create, System.Text.Encoding.GetEncoding(932));
+        foreach (var (entry, content) in entries)
+        {
+            using var writer = new StreamWriter(zip.CreateEntry(entry).Open());
+            writer.Write(content);
+        }
+        return path;
+    }
+
+    [Fact]
+    public void Clip_values_of_a_ref_and_a_textstream_are_read_and_written_back_under_daisy3_names()
+    {
+        var xml = new XmlParser().ParseDocument("""<smil><head/><body><seq><ref id="r" src="a.txt" clipBegin="1s" clipEnd="2s"/><textstream id="t" src="b.rt" clipBegin="3s" clipEnd="4s"/></seq></body></smil>""");
+        ((AngleSharp.Dom.Document)xml).BaseUrl = new AngleSharp.Dom.Url(new Uri(Path.Combine(_dir.Path, "a.smil")).AbsoluteUri);
+
+        var written = SmilDocument.Parse(xml, SmilCompatibility.Daisy3).Body.ToXml(SmilCompatibility.Daisy3).Single();
+
+        Assert.Equal(["1s", "2s", "3s", "4s"], written.Descendants().Where(x => x.Name.LocalName is "ref" or "textstream")
+            .SelectMany(x => new[] { x.Attribute("clipBegin")?.Value, x.Attribute("clipEnd")?.Value }));
+    }
+
+    [Fact]
+    public void Ncx_clip_values_are_read_with_a_decimal_dot_whatever_the_current_culture()
+    {
+        var xml = new XmlParser().ParseDocument("""<audio src="a.mp3" clipBegin="0:00:01.5" clipEnd="2.25s"/>""");
+        ((AngleSharp.Dom.Document)xml).BaseUrl = new AngleSharp.Dom.Url(new Uri(Path.Combine(_dir.Path, "book.ncx")).AbsoluteUri);
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var audio = NcxAudio.Parse(xml.DocumentElement);
+            Assert.Equal((1.5, 2.25), (audio!.ClipBegin.TotalSeconds, audio.ClipEnd.TotalSeconds));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 }
