@@ -1,6 +1,10 @@
+using AngleSharp.Html.Parser;
+using AngleSharp.Xml.Parser;
 using Cydevex.Documents.EPUB;
 using Cydevex.Documents.EPUB2;
+using Cydevex.Documents.EPUB2.Content;
 using Cydevex.Documents.EPUB3;
+using Cydevex.Documents.EPUB3.Content;
 
 namespace JukeDoX4.Tests.Documents;
 
@@ -95,5 +99,16 @@ public sealed class EpubTests : IDisposable
         Assert.Contains(expected, chapters[0].Text);
         Assert.Contains("終わり。", chapters[1].Text);
         Assert.Equal(("漢字", "かんじ"), book.GetRubies().Select(x => (x.RubyBase, x.RubyContent)).Single());
+    }
+
+    [Fact]
+    public void Content_documents_give_only_their_reading_text()
+    {
+        var html = new HtmlParser().ParseDocument("<html><head><title>本</title></head><body><style>p{color:red}</style><p id=\"a\">本文。</p><script>var x = 1;</script></body></html>");
+        var dtbook = new XmlParser().ParseDocument("""<dtbook xmlns="http://www.daisy.org/z3986/2005/dtbook/"><head><meta name="dc:Title" content="本"/></head><book><bodymatter><p id="a">本文。</p></bodymatter></book></dtbook>""");
+
+        Assert.Equal("本文。", string.Concat(new XhtmlEpub2ContentDocument(html).GetTextPerId(Epub2RubyMode.Word).Select(x => x.Text)).Trim());
+        Assert.Equal("本文。", string.Concat(new HtmlEpub3ContentDocument(html).GetTextPerId(Epub3RubyMode.Word).Select(x => x.Text)).Trim());
+        Assert.Equal("本文。", string.Concat(new DtBookEpub2ContentDocument(dtbook).GetTextPerId(Epub2RubyMode.Word).Select(x => x.Text)).Trim());
     }
 }
