@@ -72,6 +72,19 @@ public sealed class TextDocumentTests : IDisposable
     }
 
     [Fact]
+    public async Task A_new_csv_is_written_with_commas_whatever_the_current_culture()
+    {
+        var path = Path.Combine(_dir.Path, "new.csv");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { await CsvTable.Create(path, "a,b\r\nc,d\r\n", CancellationToken.None); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+        using var data = await CsvTable.ReadAsync(new DocumentOrigin(path), false, CancellationToken.None);
+        Assert.Equal(["a", "b", "c", "d"], data.Table.Rows.SelectMany(x => x).Select(x => x.TextValue));
+    }
+
+    [Fact]
     public async Task A_mail_is_read_into_header_body_and_metadata()
     {
         var path = _dir.Write("mail.eml",
