@@ -33,4 +33,21 @@ public class PptxTests
             Assert.Equal(["変更一", "変更二"], document.GetSlideInfo().Single().Shapes.Single(x => x.Id == 3).Texts);
         }
     }
+
+    [Fact]
+    public void A_shape_text_edit_goes_on_past_an_empty_paragraph()
+    {
+        var stream = new MemoryStream();
+        stream.Write(OpenXmlTestFiles.CreatePptx());
+        using (var document = PresentationDocument.Open(stream, true))
+        {
+            var body = document.PresentationPart!.SlideParts.Single().Slide.Descendants<DocumentFormat.OpenXml.Presentation.TextBody>().ElementAt(1);
+            body.InsertBefore(new DocumentFormat.OpenXml.Drawing.Paragraph(), body.GetFirstChild<DocumentFormat.OpenXml.Drawing.Paragraph>());
+            Assert.True(PresentationDocumentEditingExtensions.EditShapeText(document, 256u, new ShapeInfo(3, ["", "変更一", "変更二"]), new ShapeTextEditOption()));
+            PresentationDocumentEditingExtensions.Save(document);
+        }
+
+        using var saved = PresentationDocument.Open(new MemoryStream(stream.ToArray()), false);
+        Assert.Equal(["", "変更一", "変更二"], saved.GetSlideInfo().Single().Shapes.Single(x => x.Id == 3).Texts);
+    }
 }
