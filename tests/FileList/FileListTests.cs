@@ -319,4 +319,18 @@ public sealed class FileListTests : IDisposable
         Assert.Equal("a", Assert.IsType<PlainTextDocumentData>(next.List[0].Data.Value).Content.Value);
         Assert.Equal([new DocumentOrigin(a), new DocumentOrigin(b)], viewModel.RecentFiles);
     }
+
+    [Fact]
+    public async Task Any_and_all_selected_follow_the_removal_of_items()
+    {
+        var host = new FileListHost(_dir);
+        var items = await host.Factory.OpenFromPathAsync([Write("a.txt", "a"), Write("b.txt", "b")], CancellationToken.None);
+        items[0].Selected.Value = true;
+        items[1].Selected.Value = false;
+
+        host.List.TryRemove(items[1]);
+        Assert.True(host.List.AllSelected.Value);
+        host.List.TryRemove(items[0]);
+        Assert.False(host.List.AnySelected.Value);
+    }
 }
