@@ -317,7 +317,9 @@ public sealed class FileListTests : IDisposable
 
         await FileListHost.WaitUntil(() => next.List.Count == 1 && next.List[0].Data.Value is not null);
         Assert.Equal("a", Assert.IsType<PlainTextDocumentData>(next.List[0].Data.Value).Content.Value);
-        Assert.Equal([new DocumentOrigin(a), new DocumentOrigin(b)], viewModel.RecentFiles);
+        // The recent list follows the open on another thread, so it is read once it has settled.
+        await FileListHost.WaitUntil(() => viewModel.RecentFiles.Count == 2 && viewModel.RecentFiles[0] == new DocumentOrigin(a));
+        Assert.Equal([new DocumentOrigin(a), new DocumentOrigin(b)], viewModel.RecentFiles.ToArray());
     }
 
     [Fact]
