@@ -54,13 +54,13 @@ internal static class PicolaTimeStretcher16Impl
         var outputSpan = MemoryMarshal.Cast<byte, short>(output.AsSpan());
         var tempSpan = MemoryMarshal.Cast<byte, short>(temp.AsSpan());
 
-        // If the source is shorter than the window, nothing is loaded, and the loop still runs
-        // once on the zeroed window.
-        SourceToTemp(ref input, tempSpan);
+        // If the source is shorter than the window, nothing is loaded, the loop is skipped and the
+        // source is copied out unchanged.
+        var tooShort = SourceToTemp(ref input, tempSpan);
 
         var outputWriteSize = 0;
         var err = 0d;//誤差保持
-        while (input.Length > 0)
+        while (!tooShort && input.Length > 0)
         {
             var pitch = pd.DetectPitchIndex(tempSpan, sampleRate);
             // The first period goes out unchanged; it is then blended with the second period
@@ -96,11 +96,11 @@ internal static class PicolaTimeStretcher16Impl
         var outputSpan = MemoryMarshal.Cast<byte, short>(output.AsSpan());
         var tempSpan = MemoryMarshal.Cast<byte, short>(temp.AsSpan());
 
-        SourceToTemp(ref input, tempSpan);
+        var tooShort = SourceToTemp(ref input, tempSpan);
 
         var outputWriteSize = 0;
         var err = 0d;//誤差保持
-        while (input.Length > 0)
+        while (!tooShort && input.Length > 0)
         {
 
             var pitch = pd.DetectPitchIndex(tempSpan, sampleRate);
