@@ -57,9 +57,13 @@ public static class PipePicolaTimeStretcher
         var pool = ArrayPool<byte>.Shared.Rent(poolSize);
         var temp = MemoryMarshal.Cast<byte, short>(pool.AsSpan(0, poolSize));
 
-        // The read result is ignored; if the input is shorter than the window, the leftover is the
-        // zero-filled rest of the window.
-        SourceToTemp(pipeReader, temp, out _);//一個目はコピーしとく
+        // If the input is shorter than the window, what was read is written out unchanged.
+        if (SourceToTemp(pipeReader, temp, out var firstSize))//一個目はコピーしとく
+        {
+            writer.Write(MemoryMarshal.AsBytes(temp).Slice(0, firstSize));
+            ArrayPool<byte>.Shared.Return(pool);
+            return;
+        }
 
         var err = 0d;//誤差保持
         int lcp;
@@ -97,7 +101,12 @@ public static class PipePicolaTimeStretcher
         var pool = ArrayPool<byte>.Shared.Rent(poolSize);
         var temp = MemoryMarshal.Cast<byte, short>(pool.AsSpan(0, poolSize));
 
-        SourceToTemp(pipeReader, temp, out _);//一個目はコピーしとく
+        if (SourceToTemp(pipeReader, temp, out var firstSize))//一個目はコピーしとく
+        {
+            writer.Write(MemoryMarshal.AsBytes(temp).Slice(0, firstSize));
+            ArrayPool<byte>.Shared.Return(pool);
+            return;
+        }
 
         var err = 0d;//誤差保持
         int lcp;
