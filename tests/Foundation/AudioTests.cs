@@ -37,6 +37,31 @@ public class AudioTests
         Assert.Equal(0, stretched.Length % 2);
     }
 
+    private static byte[] PipeStretch(byte[] source, float ratio)
+    {
+        var pipe = new Pipe(new PipeOptions(pauseWriterThreshold: 0));
+        pipe.Writer.Write(source);
+        pipe.Writer.Complete();
+        var output = new ArrayBufferWriter<byte>();
+
+        PipePicolaTimeStretcher.Stretch(pipe.Reader, output, ratio, SampleRate);
+
+        return output.WrittenSpan.ToArray();
+    }
+
+    [Theory]
+    [InlineData(2.0f)]
+    [InlineData(0.5f)]
+    public void Pipe_picola_changes_the_length_by_the_ratio_and_keeps_the_end_of_the_tone(float ratio)
+    {
+        var source = Tone(150, 2);
+
+        var stretched = PipeStretch(source, ratio);
+
+        Assert.Equal(source.Length / ratio, stretched.Length, source.Length / ratio * 0.05);
+        Assert.Equal(source[^40..], stretched[^40..]);
+    }
+
     [Fact]
     public void Yin_detects_the_pitch_of_a_generated_tone()
     {
