@@ -62,6 +62,22 @@ public class AudioTests
         Assert.Equal(source[^40..], stretched[^40..]);
     }
 
+    [Theory]
+    [InlineData(2.0f)]
+    [InlineData(0.5f)]
+    public void Picola_time_stretch_returns_a_clip_shorter_than_its_window_unchanged(float ratio)
+    {
+        var source = Tone(150, 0.02);
+
+        var writer = new ArrayBufferWriter<byte>();
+        LagecyPicolaTimeStretcher.Stretch(source, writer, ratio, SampleRate);
+
+        Assert.Equal(source, PipeStretch(source, ratio));
+        Assert.Equal(source, new PicolaTimeStretcher(new YinPitchDetection()).Stretch(source, SampleRate, ratio));
+        Assert.Equal(source, ArrayPicolaTimeStretcher16.Stretch(source, ratio, SampleRate));
+        Assert.Equal(source, writer.WrittenSpan.ToArray());
+    }
+
     [Fact]
     public void Yin_detects_the_pitch_of_a_generated_tone()
     {
