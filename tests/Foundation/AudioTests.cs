@@ -78,6 +78,20 @@ public class AudioTests
         Assert.Equal(source, writer.WrittenSpan.ToArray());
     }
 
+    [Theory]
+    [InlineData(2.0f)]
+    [InlineData(0.5f)]
+    public void Array_picola_stretches_a_tone_followed_by_unvoiced_noise_by_the_ratio(float ratio)
+    {
+        var random = new Random(1);
+        var noise = Enumerable.Range(0, SampleRate).SelectMany(_ => BitConverter.GetBytes((short)random.Next(-2000, 2000)));
+        var source = Tone(150, 1).Concat(noise).ToArray();
+
+        var stretched = ArrayPicolaTimeStretcher16.Stretch(source, ratio, SampleRate);
+
+        Assert.Equal(source.Length / ratio, stretched.Length, source.Length / ratio * 0.05);
+    }
+
     [Fact]
     public void Yin_detects_the_pitch_of_a_generated_tone()
     {
