@@ -93,6 +93,30 @@ public class AudioTests
     }
 
     [Fact]
+    public async Task Low_pass_filter_gives_the_same_samples_when_reads_end_inside_a_sample()
+    {
+        var source = Tone(3000, 0.5);
+        var whole = new Pipe(new PipeOptions(pauseWriterThreshold: 0));
+        await whole.Writer.WriteAsync(source);
+        await whole.Writer.CompleteAsync();
+        var expected = new ArrayBufferWriter<byte>();
+        Filter.LowPassFilter(whole.Reader, expected, SampleRate, 6000, 0.3f);
+        // Each write waits until the filter has consumed it, so every read holds one 71-byte chunk.
+        var chunked = new Pipe(new PipeOptions(pauseWriterThreshold: 1, resumeWriterThreshold: 1));
+        var actual = new ArrayBufferWriter<byte>();
+        var filtering = Task.Run(() => Filter.LowPassFilter(chunked.Reader, actual, SampleRate, 6000, 0.3f));
+
+        foreach (var chunk in source.Chunk(71))
+        {
+            await chunked.Writer.WriteAsync(chunk);
+        }
+        await chunked.Writer.CompleteAsync();
+        await filtering;
+
+        Assert.Equal(expected.WrittenSpan.ToArray(), actual.WrittenSpan.ToArray());
+    }
+
+    [Fact]
     public void Yin_detects_the_pitch_of_a_generated_tone()
     {
         var samples = Tone(200, 0.1).Chunk(2).Select(x => BitConverter.ToInt16(x)).ToArray();
