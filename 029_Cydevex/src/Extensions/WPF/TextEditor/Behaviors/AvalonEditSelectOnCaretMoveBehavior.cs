@@ -393,9 +393,9 @@ public sealed partial class AvalonEditSelectOnCaretMoveBehavior : Behavior<ICSha
 
         if (caret > 0)
         {
-            var c2 = text[caret - 1];
+            var previous = text[caret - 1];
 
-            if (c2 == '>')
+            if (previous == '>')
             {
                 return TextRange.Invalid;
             }

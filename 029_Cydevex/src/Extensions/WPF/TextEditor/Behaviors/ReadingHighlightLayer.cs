@@ -100,8 +100,8 @@ public sealed class ReadingHighlightLayer : UIElement, IWeakEventListener
 					CornerRadius = _textArea.SelectionCornerRadius
 				};
 
-				foreach (var segment2 in selection.Segments)
-					backgroundGeometryBuilder.AddSegment(_textView, segment2);
+				foreach (var selectionSegment in selection.Segments)
+					backgroundGeometryBuilder.AddSegment(_textView, selectionSegment);
 
 				if (backgroundGeometryBuilder.CreateGeometry() is { } geometry)
 					drawingContext.DrawGeometry(background, selectionBorder, geometry);
