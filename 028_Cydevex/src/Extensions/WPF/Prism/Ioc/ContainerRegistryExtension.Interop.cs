@@ -21,7 +21,7 @@ namespace Cydevex.Extensions.WPF.Prism.Ioc
         /// <summary>
         /// 应用程序容器应当添加所有的应用程序依赖服务。
         /// </summary>
-        public static T1 ServiceCollection<T1>(this T1 containerRegistry, global::System.Action<global::Microsoft.Extensions.DependencyInjection.ServiceCollection> action) where T1 : global::Prism.Ioc.IContainerRegistry
+        public static TContainerRegistry ServiceCollection<TContainerRegistry>(this TContainerRegistry containerRegistry, global::System.Action<global::Microsoft.Extensions.DependencyInjection.ServiceCollection> action) where TContainerRegistry : global::Prism.Ioc.IContainerRegistry
         {
             // A fresh collection on each call, so nothing carries over between calls.
             var collection = new global::Microsoft.Extensions.DependencyInjection.ServiceCollection();
