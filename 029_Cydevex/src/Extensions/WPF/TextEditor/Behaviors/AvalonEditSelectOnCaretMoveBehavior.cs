@@ -304,7 +304,6 @@ public sealed partial class AvalonEditSelectOnCaretMoveBehavior : Behavior<ICSha
     {
         var text = AssociatedObject.Text;
         var caretIndex = AssociatedObject.CaretOffset;
-        var selection = AssociatedObject.TextArea.Selection;
         var selectionStart = AssociatedObject.SelectionStart;
         var selectionLength = AssociatedObject.SelectionLength;
 
