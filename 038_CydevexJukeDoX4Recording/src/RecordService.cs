@@ -72,43 +72,43 @@ public sealed class RecordService
 
         // RecordFile receives its item as a parameter, so it needs only permission and an idle
         // state, not a selection.
-        var c1 = new[] { canRecord, canAddJob }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordFile = new[] { canRecord, canAddJob }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c2 = dataSelector.SelectedDocument.Select(x => x != null).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasSelectedDocument = dataSelector.SelectedDocument.Select(x => x != null).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         // Switch follows the ChapterContent stream of whichever chapter is selected now and drops
         // the previous chapter's stream when the selection changes. A null chapter maps to an
         // empty string, so the flag turns false and RecordTextChapter is disabled.
-        var c3 = textDocumentContext.SelectedTextChapter.Select(SelectChapterContent).Switch().Select(x => x.IsNotNullOrEmpty()).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasChapterContent = textDocumentContext.SelectedTextChapter.Select(SelectChapterContent).Switch().Select(x => x.IsNotNullOrEmpty()).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         var checkedTextChapters = _chapterSelector.CheckedTextChapters;
 
         // isPushCurrentValueAtFirst makes the flag start from the current count instead of waiting
         // for the first change. For example, 0 checked chapters gives false and 3 gives true.
-        var c6 = checkedTextChapters.ObserveProperty(x => x.Count, isPushCurrentValueAtFirst: true).Select(x => x > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasCheckedTextChapters = checkedTextChapters.ObserveProperty(x => x.Count, isPushCurrentValueAtFirst: true).Select(x => x > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         // Both a null and an empty text give false.
-        var c7 = _chapterSelector.Text.Select(x => x is not null && x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasText = _chapterSelector.Text.Select(x => x is not null && x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
         // A null AfterCaret value is not handled here. Only the length decides the result.
-        var c8 = _chapterSelector.AfterCaret.Select(x => x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c9 = _chapterSelector.SelectedText.Select(x => x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasTextAfterCaret = _chapterSelector.AfterCaret.Select(x => x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasSelectedText = _chapterSelector.SelectedText.Select(x => x.Length > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         _ = tableSelector.TableChapters.ObserveProperty(x => x.Count, isPushCurrentValueAtFirst: true).Select(x => x > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c11 = tableSelector.SelectedTableChapter.Select(x => x is not null).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasSelectedTableChapter = tableSelector.SelectedTableChapter.Select(x => x is not null).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         var checkedTables = tableSelector.CheckedTableChapters;
 
         // The current count is pushed first, so the command state is correct before any table
         // chapter is checked or unchecked.
-        var c13 = checkedTables.ObserveProperty(x => x.Count, isPushCurrentValueAtFirst: true).Select(x => x > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var hasCheckedTableChapters = checkedTables.ObserveProperty(x => x.Count, isPushCurrentValueAtFirst: true).Select(x => x > 0).ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         // CombineLatest emits only after both the selected chapter and the current position have
         // produced a value. A null chapter or a position that its Table rejects gives false.
         // RecordCell and RecordFromCell both depend on this flag.
-        var c15 = _tableSelector.SelectedTableChapter.CombineLatest(_tableSelector.CurrentPosition, (table, pos) => table?.Table.IsValid(pos) ?? false).ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var isCurrentCellValid = _tableSelector.SelectedTableChapter.CombineLatest(_tableSelector.CurrentPosition, (table, pos) => table?.Table.IsValid(pos) ?? false).ToReadOnlyReactivePropertySlim().AddTo(this._d);
         // True when at least one selected position is valid for the selected table. A null list,
         // an empty list or a null table gives false.
-        var c16 = _tableSelector.SelectedTableChapter.CombineLatest(_tableSelector.SelectedPositions, (table, list) =>
+        var hasValidSelectedCell = _tableSelector.SelectedTableChapter.CombineLatest(_tableSelector.SelectedPositions, (table, list) =>
         {
             if (list is null)
             {
@@ -120,73 +120,73 @@ public sealed class RecordService
 
         // Each command combines permission, the idle state and its own content flag. All of them
         // must be true for the command to be enabled.
-        var c17 = new[] { canRecord, canAddJob, c6 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c18 = new[] { canRecord, canAddJob, c2 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordCheckedTextChapters = new[] { canRecord, canAddJob, hasCheckedTextChapters }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordSelectedFile = new[] { canRecord, canAddJob, hasSelectedDocument }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c20 = new[] { canRecord, canAddJob, c3 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c21 = new[] { canRecord, canAddJob, c7 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c22 = new[] { canRecord, canAddJob, c8 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c23 = new[] { canRecord, canAddJob, c9 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordTextChapter = new[] { canRecord, canAddJob, hasChapterContent }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordEditingText = new[] { canRecord, canAddJob, hasText }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordTextAfterCaret = new[] { canRecord, canAddJob, hasTextAfterCaret }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordSelectedText = new[] { canRecord, canAddJob, hasSelectedText }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c24 = new[] { canRecord, canAddJob, c11 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c25 = new[] { canRecord, canAddJob, c13 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordSelectedTableChapter = new[] { canRecord, canAddJob, hasSelectedTableChapter }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordCheckedTableChapter = new[] { canRecord, canAddJob, hasCheckedTableChapters }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
-        var c26 = new[] { canRecord, canAddJob, c11 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c27 = new[] { canRecord, canAddJob, c15 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c28 = new[] { canRecord, canAddJob, c15 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
-        var c29 = new[] { canRecord, canAddJob, c16 }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordEditingTable = new[] { canRecord, canAddJob, hasSelectedTableChapter }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordCell = new[] { canRecord, canAddJob, isCurrentCellValid }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordFromCell = new[] { canRecord, canAddJob, isCurrentCellValid }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
+        var canRecordSelectedCell = new[] { canRecord, canAddJob, hasValidSelectedCell }.CombineLatestValuesAreAllTrue().ToReadOnlyReactivePropertySlim().AddTo(this._d);
 
         this.RecordFile
-        = new ParameterizedModelProcedure<FileListItem>(c1, this.RecordSpecifiedFileCore)
+        = new ParameterizedModelProcedure<FileListItem>(canRecordFile, this.RecordSpecifiedFileCore)
             .AddTo(this._d);
 
 
         this.RecordSelectedFile
-        = new ModelProcedure(c18, this.RecordFileCore)
+        = new ModelProcedure(canRecordSelectedFile, this.RecordFileCore)
             .AddTo(this._d);
 
         this.RecordTextChapter
-        = new ModelProcedure(c20, this.RecordTextChapterCore)
+        = new ModelProcedure(canRecordTextChapter, this.RecordTextChapterCore)
             .AddTo(this._d);
 
         this.RecordCheckedTextChapters
-        = new ModelProcedure(c17, this.RecordCheckedTextChaptersCore)
+        = new ModelProcedure(canRecordCheckedTextChapters, this.RecordCheckedTextChaptersCore)
             .AddTo(this._d);
 
         this.RecordEditingText
-        = new ModelProcedure(c21, this.RecordEditingTextCore)
+        = new ModelProcedure(canRecordEditingText, this.RecordEditingTextCore)
             .AddTo(this._d);
 
         this.RecordTextAfterCaret
-        = new ModelProcedure(c22, this.RecordTextAfterCaretCore)
+        = new ModelProcedure(canRecordTextAfterCaret, this.RecordTextAfterCaretCore)
             .AddTo(this._d);
 
         this.RecordSelectedText
-        = new ModelProcedure(c23, this.RecordSelectedTextCore)
+        = new ModelProcedure(canRecordSelectedText, this.RecordSelectedTextCore)
             .AddTo(this._d);
 
         this.RecordSelectedTableChapter
-        = new ModelProcedure(c24, this.RecordSelectedTableChapterCore)
+        = new ModelProcedure(canRecordSelectedTableChapter, this.RecordSelectedTableChapterCore)
             .AddTo(this._d);
 
         this.RecordCheckedTableChapter
-        = new ModelProcedure(c25, this.RecordCheckedTableChapterCore)
+        = new ModelProcedure(canRecordCheckedTableChapter, this.RecordCheckedTableChapterCore)
             .AddTo(this._d);
 
         this.RecordEditingTable
-        = new ModelProcedure(c26, this.RecordEditingTableCore)
+        = new ModelProcedure(canRecordEditingTable, this.RecordEditingTableCore)
             .AddTo(this._d);
 
         this.RecordCell
-        = new ModelProcedure(c27, this.RecordCellCore)
+        = new ModelProcedure(canRecordCell, this.RecordCellCore)
             .AddTo(this._d);
 
         this.RecordFromCell
-        = new ModelProcedure(c28, this.RecordFromCellCore)
+        = new ModelProcedure(canRecordFromCell, this.RecordFromCellCore)
             .AddTo(this._d);
 
         this.RecordSelectedCell
-        = new ModelProcedure(c29, this.RecordSelectedCellCore)
+        = new ModelProcedure(canRecordSelectedCell, this.RecordSelectedCellCore)
             .AddTo(this._d);
     }
 

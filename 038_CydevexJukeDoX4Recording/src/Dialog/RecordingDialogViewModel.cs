@@ -307,28 +307,28 @@ public sealed partial class RecordingDialogViewModel
             }
         }
 
-        var result2 = await Model.Save();
+        var saveResult = await Model.Save();
         // A canceled or incomplete run returns here, so it never shows a notice and never closes
         // the dialog.
-        if (result2.Canceled)
+        if (saveResult.Canceled)
         {
             return;
         }
 
-        if (result2.Completed == false)
+        if (saveResult.Completed == false)
         {
             return;
         }
 
         // Both arguments go into the notice so its activation can identify the message and the
         // saved path.
-        if (result2.Recorded && NotifyOnFinished.Value)
+        if (saveResult.Recorded && NotifyOnFinished.Value)
         {
             new ToastContentBuilder()
                 .AddText("録音が完了しました。")
-                .AddText(result2.Saved)
+                .AddText(saveResult.Saved)
                 .AddArgument(RecordingNotification.MessageKey, RecordingNotification.RecordingFinished)
-                .AddArgument(RecordingNotification.PathKey, result2.Saved)
+                .AddArgument(RecordingNotification.PathKey, saveResult.Saved)
                 .Show();
         }
 
@@ -371,19 +371,19 @@ public sealed partial class RecordingDialogViewModel
 
     private void AddSplitterTextListItem()
     {
-        var tmp = SplitterTextListNewItem.Value;
-        if (tmp is not null && tmp.IsNotNullOrEmpty() && !SplitterTextList.Contains(tmp))
+        var newItem = SplitterTextListNewItem.Value;
+        if (newItem is not null && newItem.IsNotNullOrEmpty() && !SplitterTextList.Contains(newItem))
         {
-            SplitterTextList.AddOnScheduler(tmp);
+            SplitterTextList.AddOnScheduler(newItem);
         }
     }
 
     private void RemoveSplitterTextListItem()
     {
-        var tmp = SplitterTextListNewItem.Value;
-        if (tmp is not null && tmp.IsNotNullOrEmpty() && SplitterTextList.Contains(tmp))
+        var newItem = SplitterTextListNewItem.Value;
+        if (newItem is not null && newItem.IsNotNullOrEmpty() && SplitterTextList.Contains(newItem))
         {
-            SplitterTextList.RemoveOnScheduler(tmp);
+            SplitterTextList.RemoveOnScheduler(newItem);
         }
     }
 
@@ -554,8 +554,8 @@ public sealed partial class RecordingDialogViewModel
     /// </summary>
     private void OnNext(RecordingSplitterViewModel? obj)
     {
-        var tmp = obj?.RecordingSplitter;
-        if (tmp is TextSplitter textSplitter)
+        var selectedSplitter = obj?.RecordingSplitter;
+        if (selectedSplitter is TextSplitter textSplitter)
         {
             SplitterName.Value = textSplitter.Name;
             SplitterText.Value = textSplitter.Value;
@@ -569,7 +569,7 @@ public sealed partial class RecordingDialogViewModel
                 SplitterEditTab.Value = 0;
             }
         }
-        else if (tmp is TextListSplitter textListSplitter)
+        else if (selectedSplitter is TextListSplitter textListSplitter)
         {
             SplitterName.Value = textListSplitter.Name;
             // The list is filled only when empty, so entries already being edited are never
@@ -586,7 +586,7 @@ public sealed partial class RecordingDialogViewModel
                 SplitterEditTab.Value = 1;
             }
         }
-        else if (tmp is RegexSplitter regexSplitter)
+        else if (selectedSplitter is RegexSplitter regexSplitter)
         {
             SplitterName.Value = regexSplitter.Name;
             SplitterRegex.Value = regexSplitter.Value;

@@ -176,8 +176,8 @@ public sealed class TableRecordingSource : IRecordingSource
                         // Builds the reading order of the whole table and starts at fromPosition.
                         // If fromPosition is not among the table's cells, SkipWhile consumes
                         // everything and the result is empty.
-                        var positions2 = Position2D.Order(table.Table.All(), parameter.TableOrientationPriority, parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation).SkipWhile(x => !x.Equals(fromPosition)).ToReadOnlyList();
-                        return SplitTable(table, positions2, this.DocumentData, this.DateTime, fileProperty, parameter);
+                        var orderedPositions = Position2D.Order(table.Table.All(), parameter.TableOrientationPriority, parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation).SkipWhile(x => !x.Equals(fromPosition)).ToReadOnlyList();
+                        return SplitTable(table, orderedPositions, this.DocumentData, this.DateTime, fileProperty, parameter);
                     default:
                         // These positions are in table order, not reading order. ExtractText
                         // applies the reading order later.
@@ -337,8 +337,8 @@ public sealed class TableRecordingSource : IRecordingSource
         {
             // Reading order is decided only by the table orientation options in the parameter. The
             // order of the positions passed in does not matter.
-            var positions2 = Position2D.Order(positions, parameter.TableOrientationPriority, parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation);
-            foreach (var position in positions2)
+            var orderedPositions = Position2D.Order(positions, parameter.TableOrientationPriority, parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation);
+            foreach (var position in orderedPositions)
             {
                 var cell = table.GetCell(position);
                 // Missing cells and cells that are empty or whitespace are dropped here. They
