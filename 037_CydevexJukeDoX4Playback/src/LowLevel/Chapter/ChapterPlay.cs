@@ -96,15 +96,15 @@ public sealed partial class ChapterPlay
          PlayPoint playPoint,
          CancellationToken token)
         {
-            var t = parameter.GetPlayTextRange(chapter) ?? chapter.ChapterContent.Value;
+            var textRange = parameter.GetPlayTextRange(chapter) ?? chapter.ChapterContent.Value;
 
             var beforeChapters = GetAllChapters(documentData, chapter);
 
-            var s = await ReadingUnits(t, beforeChapters, PlaybackParameter.FromFile(fileListItem), parameter, token).ToArrayAsync(token);
+            var readingUnits = await ReadingUnits(textRange, beforeChapters, PlaybackParameter.FromFile(fileListItem), parameter, token).ToArrayAsync(token);
 
             // Empty text hands off to file-level playback, while an empty table moves to the next
             // chapter.
-            if (s.IsEmpty())
+            if (readingUnits.IsEmpty())
             {
                 return new(NextPlayback.DelegateFilePlay, PlaybackResultErrorCode.ReadingEmpty, chapter
                     , new SequentialPlayResult(PlaybackMessageKind.None, NextPlayback.None, PlaybackResultErrorCode.ReadingEmpty));
@@ -112,24 +112,24 @@ public sealed partial class ChapterPlay
 
             var position = new TextPositionMover(fileListItem, chapter, parameter, _fileListSelector, _textDocumentContext);
 
-            var play = new SequentialPlay(s, _playerFactory, _initializer,
+            var play = new SequentialPlay(readingUnits, _playerFactory, _initializer,
                 new TextPlayDisplayService(_textDocumentContext, parameter), position,
                 parameter);
 
-            var t1 = play.SequenceIndex;
+            var sequenceIndex = play.SequenceIndex;
 
             // Pick the first unit to speak. Use the saved start only when this is the start
             // chapter and it maps to an offset of zero or more. Backward play from a later chapter
             // starts at the last unit: ^1 on 5 units gives 4. Anything else starts at unit 0.
             var index = (chapter.Equals(playPoint.StartChapter), playPoint.TextStartIndex, playDirection) switch
             {
-                (true, Index sIndex, _) when Format(sIndex, t, s) is >= 0 and var offset => offset,
-                (_, _, PlayDirection.FromLastOfLastChapter) => new Index(1, true).GetOffset(s.Length),
+                (true, Index sIndex, _) when Format(sIndex, textRange, readingUnits) is >= 0 and var offset => offset,
+                (_, _, PlayDirection.FromLastOfLastChapter) => new Index(1, true).GetOffset(readingUnits.Length),
                 _ => 0
             };
 
             // Set before registration and start, so the first unit spoken is the chosen one.
-            t1.Value = index;
+            sequenceIndex.Value = index;
 
             // The registration is disposed when this method returns, which is after play has
             // finished.
@@ -215,26 +215,26 @@ public sealed partial class ChapterPlay
         /// whitespace is skipped so the offset lands on spoken text. Any failure is logged and
         /// falls back to unit 0.
         /// </summary>
-        private int Format(Index startIndex, StringSegment t, IReadOnlyList<TextReadingUnit> r)
+        private int Format(Index startIndex, StringSegment text, IReadOnlyList<TextReadingUnit> readingUnits)
         {
             try
             {
 
-                if (t.Buffer == null)
+                if (text.Buffer == null)
                 {
                     return 0;
                 }
-                // The offset is relative to t.Buffer, so it lines up with the offsets held by the
+                // The offset is relative to text.Buffer, so it lines up with the offsets held by the
                 // reading units.
-                var inputTextOffsetIndex = startIndex.GetOffset(t.Buffer.Length);
+                var inputTextOffsetIndex = startIndex.GetOffset(text.Buffer.Length);
 
                 // This loop has no end check; running past the buffer throws and is handled by the
                 // catch below.
-                for (; char.IsWhiteSpace(t.Buffer[inputTextOffsetIndex]); inputTextOffsetIndex++)
+                for (; char.IsWhiteSpace(text.Buffer[inputTextOffsetIndex]); inputTextOffsetIndex++)
                 {
                 }
 
-                return r.GetIndexFromOffset(inputTextOffsetIndex);
+                return readingUnits.GetIndexFromOffset(inputTextOffsetIndex);
             }
             catch (Exception e)
             {
@@ -249,15 +249,15 @@ public sealed partial class ChapterPlay
         /// AsMemory2D below relies on that count. A null playItems marks every cell as playable.
         /// Cells outside it are still emitted but flagged.
         /// </summary>
-        private IEnumerable<IReadingUnit> ReadingUnits(ObservableTable t, IReadOnlyList<Position2D> playItems, PlaybackParameter playbackParameter)
+        private IEnumerable<IReadingUnit> ReadingUnits(ObservableTable table, IReadOnlyList<Position2D> playItems, PlaybackParameter playbackParameter)
         {
-            for (var rowIndex = 0; rowIndex < t.Rows.Count; rowIndex++)
+            for (var rowIndex = 0; rowIndex < table.Rows.Count; rowIndex++)
             {
-                var tableRow = t.Rows[rowIndex];
+                var tableRow = table.Rows[rowIndex];
 
-                for (var columnIndex = 0; columnIndex < t.Columns.Count; columnIndex++)
+                for (var columnIndex = 0; columnIndex < table.Columns.Count; columnIndex++)
                 {
-                    var column = t.Columns[columnIndex];
+                    var column = table.Columns[columnIndex];
 
                     var cell = tableRow.GetCell(column.Name);
 
@@ -276,25 +276,25 @@ public sealed partial class ChapterPlay
         {
              _playbackService.EnableTableMove(true);
 
-            var t = chapter.Table;
+            var table = chapter.Table;
 
-            var s = ReadingUnits(t, parameter.GetPlayCells(chapter), PlaybackParameter.FromFile(fileListItem)).ToArray();
+            var readingUnits = ReadingUnits(table, parameter.GetPlayCells(chapter), PlaybackParameter.FromFile(fileListItem)).ToArray();
 
-            if (s.IsNullOrEmpty() )
+            if (readingUnits.IsNullOrEmpty() )
             {
                 return new(NextPlayback.NextChapter, PlaybackResultErrorCode.ReadingEmpty, chapter, null, new TablePlayResult(null));
             }
 
             // Reshape is valid only because ReadingUnits emitted exactly rows × columns units in
             // row-major order.
-            ReadOnlyMemory2D<IReadingUnit> a = s.AsMemory().AsMemory2D(t.Rows.Count, t.Columns.Count);
+            ReadOnlyMemory2D<IReadingUnit> unitGrid = readingUnits.AsMemory().AsMemory2D(table.Rows.Count, table.Columns.Count);
 
             var position = new TablePositionMover(fileListItem, chapter, parameter, _fileListSelector, _tableSelector);
 
-            var play = new TablePlay(a, _playerFactory, _initializer
+            var play = new TablePlay(unitGrid, _playerFactory, _initializer
                 , new TablePlayDisplayService(_tableSelector, parameter), position,
                 parameter);
-            var t1 = play.InternalPosition;
+            var internalPosition = play.InternalPosition;
 
             // A saved cell is reused only on the start chapter and only if it lies inside the
             // grid. Otherwise play starts at the first or last cell for the configured
@@ -302,10 +302,10 @@ public sealed partial class ChapterPlay
             var index = (chapter.Equals(playPoint.StartChapter), playPoint?.TableStartCell, playDirection) switch
             {
                 (true, { } sIndex, _) when sIndex.IsValid(play.Memory2D.Span) => sIndex,
-                (_, _, PlayDirection.FromLastOfLastChapter) => a.MoveToLast(parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation),
-                _ => a.MoveToFirst(parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation)
+                (_, _, PlayDirection.FromLastOfLastChapter) => unitGrid.MoveToLast(parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation),
+                _ => unitGrid.MoveToFirst(parameter.TableHorizontalOrientation, parameter.TableVerticalOrientation)
             };
-            t1.Value = index;
+            internalPosition.Value = index;
 
             using var _ = _playbackService.RegisterPlayback(play);
 
