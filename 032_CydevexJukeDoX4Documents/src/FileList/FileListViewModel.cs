@@ -228,8 +228,8 @@ namespace Cydevex.JukeDoX4.Documents.FileList
             // The submenu header follows the current selection. It falls back to a fixed text when
             // no file is selected.
             var header=_fileListSelector.Selected.Select(x=>x?.DocumentOrigin.FileName??"ファイルが選択されていません");
-            var items2=CreateFileContextMenu().ToReadOnlyList().ToReadOnlyObservableList();
-            yield return new MenuItemSource(header,items2);
+            var fileMenuItems=CreateFileContextMenu().ToReadOnlyList().ToReadOnlyObservableList();
+            yield return new MenuItemSource(header,fileMenuItems);
         }
         private System.Collections.Generic.IEnumerable<MenuItemSource> CreateFileContextMenu()
         {
