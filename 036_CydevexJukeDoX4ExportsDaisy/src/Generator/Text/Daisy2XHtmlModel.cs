@@ -189,8 +189,7 @@ public sealed class Daisy2XHtmlModel(Uri uri, LanguageTag language)
         // top-level body child.
         if (parent is not null)
         {
-            Daisy2XhtmlElementModel parent2 = parent;
-            parent2.ChildrenContainer.Add(elementModel.RootElement);
+            parent.ChildrenContainer.Add(elementModel.RootElement);
             return elementModel;
         }
 
