@@ -47,7 +47,7 @@ public sealed class VoicesModule : IModule, IStaticModule, IInitializer
     if (settings.LanguageVoices.Count <= 0)
       settings.Clear(voiceRegistry);
 
-    using IDataStoreContext store = ((IDataStoreProvider)containerProvider.Resolve<IVoiceDictionaryDataStoreProvider>()).Open(true);
+    using IDataStoreContext store = containerProvider.Resolve<IVoiceDictionaryDataStoreProvider>().Open(true);
     store.Current.Initialize();
   }
 
