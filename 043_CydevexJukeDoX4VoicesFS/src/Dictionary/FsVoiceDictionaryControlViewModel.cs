@@ -207,10 +207,10 @@ public sealed partial class FsVoiceDictionaryControlViewModel : BindableBase, ID
         // Return early when the dialog yields no files.
         if (imports?.Length <= 0) return;
         IDictionaryImportService import = new VoiceDictionaryImportService(_dataStoreContext);
-        var imports2 = await import.Convert(imports, CancellationToken.None).ToArrayAsync();
-        var imports3 = _dictionaryImportDialogService.ShowSelectImportActionDialog(imports2);
+        var importEntries = await import.Convert(imports, CancellationToken.None).ToArrayAsync();
+        var selected = _dictionaryImportDialogService.ShowSelectImportActionDialog(importEntries);
         // A null result from the action dialog imports nothing.
-        if (imports3 is not null) await import.Import(imports3, CancellationToken.None);
+        if (selected is not null) await import.Import(selected, CancellationToken.None);
     }
 
     private void Search(string word, bool enabled)

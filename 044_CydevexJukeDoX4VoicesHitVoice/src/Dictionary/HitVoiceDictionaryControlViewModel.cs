@@ -180,22 +180,22 @@ public sealed partial class HitVoiceDictionaryControlViewModel : BindableBase, I
             return;
         // Exports every entry from Items, not the filtered view or only the selected ones, copied
         // to an array before the await.
-        HitVoiceEntry[] array = this.Editor.Items.Select(x => x.Entity).ToArray();
-        await this._dictionaryFileWriter.WriteAsync(array, fileName, CancellationToken.None);
+        HitVoiceEntry[] entries = this.Editor.Items.Select(x => x.Entity).ToArray();
+        await this._dictionaryFileWriter.WriteAsync(entries, fileName, CancellationToken.None);
     }
 
     private async void OnShowImport()
     {
-        IImportableDictionaryEntry[] array = await this._dictionaryImportDialogService.OpenDictionaryExportFile().ToArrayAsync(default(CancellationToken));
+        IImportableDictionaryEntry[] entries = await this._dictionaryImportDialogService.OpenDictionaryExportFile().ToArrayAsync(default(CancellationToken));
         // An empty result ends here, before any conversion or dialog.
-        if (array != null && array.Length <= 0)
+        if (entries != null && entries.Length <= 0)
             return;
         // The import service writes into the same data store the editor lists.
         IDictionaryImportService service = new HitVoiceDictionaryImportService(this._dataStoreContext);
-        IImportEntry[] array1 = await service.Convert(array, CancellationToken.None).ToArrayAsync(default(CancellationToken));
+        IImportEntry[] importEntries = await service.Convert(entries, CancellationToken.None).ToArrayAsync(default(CancellationToken));
         // A null result means the user cancelled, so nothing is imported.
-        IReadOnlyList<IImportEntry> readOnlyList = this._dictionaryImportDialogService.ShowSelectImportActionDialog(array1);
-        if (readOnlyList != null)
-            await service.Import(readOnlyList, CancellationToken.None);
+        IReadOnlyList<IImportEntry> selected = this._dictionaryImportDialogService.ShowSelectImportActionDialog(importEntries);
+        if (selected != null)
+            await service.Import(selected, CancellationToken.None);
     }
 }

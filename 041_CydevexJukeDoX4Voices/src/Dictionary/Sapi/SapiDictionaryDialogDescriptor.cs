@@ -53,9 +53,9 @@ public sealed class SapiDictionaryDialogDescriptor : IDictionaryDescriptor
 		IDictionaryImportService importService = new SapiDictionaryImportService(db);
 		// The converted entries are collected into an array before the dialog opens, so the user
 		// chooses from a complete list.
-		IImportEntry[] entries2 = await importService.Convert(entries, CancellationToken.None).ToArrayAsync();
+		IImportEntry[] importEntries = await importService.Convert(entries, CancellationToken.None).ToArrayAsync();
 		// A null result means nothing is imported or saved.
-		IReadOnlyList<IImportEntry>? selected = _dictionaryImportDialogService.ShowSelectImportActionDialog(entries2);
+		IReadOnlyList<IImportEntry>? selected = _dictionaryImportDialogService.ShowSelectImportActionDialog(importEntries);
 		if (selected != null)
 		{
 			await importService.Import(selected, CancellationToken.None);

@@ -34,9 +34,9 @@ public sealed partial class AzureTranslationModule : IModule, IStaticModule, IIn
 
 		// The store handle is released when this method returns, so it stays open only for the
 		// initialization below.
-		using var d_tds = containerProvider.Resolve<ITranslationDictionaryDataStoreProvider>().Open(true);
+		using var dataStoreContext = containerProvider.Resolve<ITranslationDictionaryDataStoreProvider>().Open(true);
 
-		d_tds.Current.Initialize();
+		dataStoreContext.Current.Initialize();
 	}
 
 	/// <summary>
