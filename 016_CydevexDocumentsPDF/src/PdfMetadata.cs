@@ -3,6 +3,7 @@ using Cydevex.Documents.DataModel.Metadata;
 namespace Cydevex.Documents.PDF;
 
 /// <summary>
-/// Key names a document-information field such as Title or CreationDate.
+/// Represents a metadata entry extracted from a PDF document.
 /// </summary>
-public record PdfMetadata(string Key, string Value) : IMetadataProperty;
+/// <param name="Name">The name of the metadata field (e.g., "Title", "Author", "CreationDate").</param>
+public sealed record PdfMetadata(string Name, string Value) : IMetadata;
