@@ -39,14 +39,14 @@ namespace Cydevex.Documents.Pptx.Editing
             // order gives markup PowerPoint may reject.
             var nonVisualGroupShapeProperties = CreateNonVsualGroupShapeProperty();
             var groupeShapeProperty = CreateGroupeShapeProperty();
-            var shape1 = CreateShape1();
-            var shape2 = CreateShape2();
-            var shape3 = CreateShape3(slideNum);
+            var slideImageShape = CreateSlideImageShape();
+            var notesBodyShape = CreateNotesBodyShape();
+            var slideNumberShape = CreateSlideNumberShape(slideNum);
             shapeTree.Append(nonVisualGroupShapeProperties);
             shapeTree.Append(groupeShapeProperty);
-            shapeTree.Append(shape1);
-            shapeTree.Append(shape2);
-            shapeTree.Append(shape3);
+            shapeTree.Append(slideImageShape);
+            shapeTree.Append(notesBodyShape);
+            shapeTree.Append(slideNumberShape);
             var commonSlideDataExtensionList = new CommonSlideDataExtensionList();
             // The extension Uri is a fresh braced GUID on every call, so two notes pages built by
             // this method never share an extension Uri.
@@ -101,7 +101,7 @@ namespace Cydevex.Documents.Pptx.Editing
             groupShapeProperties.Append(transformGroup);
             return groupShapeProperties;
         }
-        private static Shape CreateShape1()
+        private static Shape CreateSlideImageShape()
         {
             var shape = new Shape();
             var nonVisualShapeProperties2 = new NonVisualShapeProperties();
@@ -124,7 +124,7 @@ namespace Cydevex.Documents.Pptx.Editing
             shape.Append(shapeProperties2);
             return shape;
         }
-        private static Shape CreateShape2()
+        private static Shape CreateNotesBodyShape()
         {
             var shape = new Shape();
             var nonVisualShapeProperties3 = new NonVisualShapeProperties();
@@ -161,7 +161,7 @@ namespace Cydevex.Documents.Pptx.Editing
             shape.Append(textBody);
             return shape;
         }
-        private static Shape CreateShape3(string slideNum)
+        private static Shape CreateSlideNumberShape(string slideNum)
         {
             var shape = new Shape();
             var nonVisualShapeProperties4 = new NonVisualShapeProperties();
