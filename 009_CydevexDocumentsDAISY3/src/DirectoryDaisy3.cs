@@ -169,10 +169,10 @@ public sealed class DirectoryDaisy3 : IDaisy3
         
         for (var i = 0; i < matching.Length; i++)
         {
-            var (key, i2) = matching[i];
-            yield return new GroupedSmil(prevKey, items.Slice(prevIndex, i2 - prevIndex));
+            var (key, index) = matching[i];
+            yield return new GroupedSmil(prevKey, items.Slice(prevIndex, index - prevIndex));
             prevKey = key;
-            prevIndex = i2;
+            prevIndex = index;
         }
         
         yield return new GroupedSmil(prevKey, items.Slice(prevIndex, items.Length - prevIndex));
