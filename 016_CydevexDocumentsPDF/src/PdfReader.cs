@@ -124,8 +124,7 @@ public static partial class PdfReader
             var str = encoding.GetString(bytes);
 
             // A malformed packet throws here and fails the whole Read call.
-            var document1 = XDocument.Parse(str);
-            return Xmp.ReadMetadata(document1);
+            return Xmp.ReadMetadata(XDocument.Parse(str));
         }
 
         return [];
