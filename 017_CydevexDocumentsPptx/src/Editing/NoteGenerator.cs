@@ -76,7 +76,7 @@ namespace Cydevex.Documents.Pptx.Editing
             var nonVisualGroupShapeProperties = new NonVisualGroupShapeProperties();
             // The group itself takes id 1, so the shapes below start at 2; ids must stay unique
             // within this tree.
-            var nonVisualDrawingProperties = new NonVisualDrawingProperties() { Id = (UInt32Value)1U, Name = "" };
+            var nonVisualDrawingProperties = new NonVisualDrawingProperties() { Id = 1U, Name = "" };
             var nonVisualGroupShapeDrawingProperties = new NonVisualGroupShapeDrawingProperties();
             var applicationNonVisualDrawingProperties = new ApplicationNonVisualDrawingProperties();
             nonVisualGroupShapeProperties.Append(nonVisualDrawingProperties);
@@ -105,7 +105,7 @@ namespace Cydevex.Documents.Pptx.Editing
         {
             var shape = new Shape();
             var nonVisualShapeProperties2 = new NonVisualShapeProperties();
-            var nonVisualDrawingProperties2 = new NonVisualDrawingProperties() { Id = (UInt32Value)2U, Name = "スライド イメージ プレースホルダー 1" };
+            var nonVisualDrawingProperties2 = new NonVisualDrawingProperties() { Id = 2U, Name = "スライド イメージ プレースホルダー 1" };
             var nonVisualShapeDrawingProperties2 = new NonVisualShapeDrawingProperties();
             // Rotation and aspect locks apply only to the slide image, so the thumbnail keeps the
             // slide's proportions.
@@ -128,13 +128,13 @@ namespace Cydevex.Documents.Pptx.Editing
         {
             var shape = new Shape();
             var nonVisualShapeProperties3 = new NonVisualShapeProperties();
-            var nonVisualDrawingProperties3 = new NonVisualDrawingProperties() { Id = (UInt32Value)3U, Name = "ノート プレースホルダー 2" };
+            var nonVisualDrawingProperties3 = new NonVisualDrawingProperties() { Id = 3U, Name = "ノート プレースホルダー 2" };
             var nonVisualShapeDrawingProperties3 = new NonVisualShapeDrawingProperties();
             var shapeLocks2 = new ShapeLocks() { NoGrouping = true };
             nonVisualShapeDrawingProperties3.Append(shapeLocks2);
             var applicationNonVisualDrawingProperties3 = new ApplicationNonVisualDrawingProperties();
             // Index 1 ties this body to the notes master's body placeholder.
-            var placeholderShape2 = new PlaceholderShape() { Type = PlaceholderValues.Body, Index = (UInt32Value)1U };
+            var placeholderShape2 = new PlaceholderShape() { Type = PlaceholderValues.Body, Index = 1U };
             applicationNonVisualDrawingProperties3.Append(placeholderShape2);
             nonVisualShapeProperties3.Append(nonVisualDrawingProperties3);
             nonVisualShapeProperties3.Append(nonVisualShapeDrawingProperties3);
@@ -165,14 +165,14 @@ namespace Cydevex.Documents.Pptx.Editing
         {
             var shape = new Shape();
             var nonVisualShapeProperties4 = new NonVisualShapeProperties();
-            var nonVisualDrawingProperties4 = new NonVisualDrawingProperties() { Id = (UInt32Value)4U, Name = "スライド番号プレースホルダー 3" };
+            var nonVisualDrawingProperties4 = new NonVisualDrawingProperties() { Id = 4U, Name = "スライド番号プレースホルダー 3" };
             var nonVisualShapeDrawingProperties4 = new NonVisualShapeDrawingProperties();
             var shapeLocks3 = new ShapeLocks() { NoGrouping = true };
             nonVisualShapeDrawingProperties4.Append(shapeLocks3);
             var applicationNonVisualDrawingProperties4 = new ApplicationNonVisualDrawingProperties();
             // Index 5 and quarter size tie this shape to the notes master's slide-number
             // placeholder.
-            var placeholderShape3 = new PlaceholderShape() { Type = PlaceholderValues.SlideNumber, Size = PlaceholderSizeValues.Quarter, Index = (UInt32Value)5U };
+            var placeholderShape3 = new PlaceholderShape() { Type = PlaceholderValues.SlideNumber, Size = PlaceholderSizeValues.Quarter, Index = 5U };
             applicationNonVisualDrawingProperties4.Append(placeholderShape3);
             nonVisualShapeProperties4.Append(nonVisualDrawingProperties4);
             nonVisualShapeProperties4.Append(nonVisualShapeDrawingProperties4);
