@@ -8,7 +8,7 @@ public static partial class DocxDefaultStyles
     /// Yields the fixed style set lazily, so each enumeration builds new, unattached Style elements
     /// that can be appended to a fresh styles part.
     /// </summary>
-    public static IEnumerable<DocumentFormat.OpenXml.Wordprocessing.Style> DefalutStyles()
+    public static IEnumerable<DocumentFormat.OpenXml.Wordprocessing.Style> DefaultStyles()
     {
         // Shared run properties for every style. FontSize is in half-points, so "20" gives 10 pt
         // text, and Color is a hex RGB value.
