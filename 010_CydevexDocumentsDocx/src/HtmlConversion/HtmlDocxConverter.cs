@@ -343,16 +343,16 @@ public class HtmlDocxConverter : DocxConverterBase<HtmlConversionState>
                 return;
             }
 
-            var tmp = state.Current;
-            while (tmp.ParentElement != section)
+            var openElement = state.Current;
+            while (openElement.ParentElement != section)
             {
-                column.Push(tmp);
-                if (tmp.ParentElement is null)
+                column.Push(openElement);
+                if (openElement.ParentElement is null)
                 {
                     break;
                 }
 
-                tmp = tmp.ParentElement;
+                openElement = openElement.ParentElement;
             }
 
             var element = state.CreateElement(TagNames.Br, @break);
