@@ -332,8 +332,7 @@ public static partial class OpenXmlElementExtensions
         if (e.Line == null) return null;
         if (e.Line is { } val && val.HasValue)
         {
-            var res = double.TryParse(val.Value, out var result);
-            if (!res) return null;
+            if (!double.TryParse(val.Value, out var result)) return null;
             return result;
         }
         return null;
