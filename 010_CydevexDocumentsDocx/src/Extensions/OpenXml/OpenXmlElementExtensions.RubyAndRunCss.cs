@@ -354,9 +354,9 @@ public static partial class OpenXmlElementExtensions
         if (shadingPattern is not null && colorValue is not null && fillValue is not null)
         {
             // The pattern mixes the foreground colour with the fill to give one background colour.
-            var c1 = ShadingConverter.ResolveShadingColor(shadingPattern.Value, colorValue, fillValue);
-            var c2 = ColorConverter.ConvertBackground(c1);
-            yield return new KeyValuePair<string, string>("background", c2);
+            var shadingColor = ShadingConverter.ResolveShadingColor(shadingPattern.Value, colorValue, fillValue);
+            var background = ColorConverter.ConvertBackground(shadingColor);
+            yield return new KeyValuePair<string, string>("background", background);
         }
     }
 
@@ -394,8 +394,8 @@ public static partial class OpenXmlElementExtensions
         {
             // Spacing is in twentieths of a point. Dividing by 20.0 keeps fractions, so 30 becomes
             // "1.5pt" and -20 becomes "-1pt".
-            var s1 = calculatedSpacing.Value / 20.0;
-            yield return new KeyValuePair<string, string>("letter-spacing", FormattableString.Invariant($"{s1}pt"));
+            var spacingInPt = calculatedSpacing.Value / 20.0;
+            yield return new KeyValuePair<string, string>("letter-spacing", FormattableString.Invariant($"{spacingInPt}pt"));
         }
     }
 
@@ -430,8 +430,8 @@ public static partial class OpenXmlElementExtensions
     public static IEnumerable<KeyValuePair<string, string>> CssUnderline(this DocumentFormat.OpenXml.Wordprocessing.RunProperties? properties)
     {
         var calculatedUnderline = properties?.CalculatedUnderline();
-        var u1 = calculatedUnderline.Underline();
-        if (u1 is { } underlineValue)
+        var underline = calculatedUnderline.Underline();
+        if (underline is { } underlineValue)
         {
             // Styles with no matching CSS line style share the nearest plain form: heavy and wavy
             // kinds become a simple underline, and dash-dot kinds become dashed.

@@ -263,22 +263,22 @@ public static partial class OpenXmlElementExtensions
                 {
                     // Without a numeric value, no height entry is produced even though a rule is
                     // set.
-                    if (height is uint v1)
+                    if (height is uint minHeight)
                     {
-                        var h1 = v1 / 20.0;
+                        var minHeightInPt = minHeight / 20.0;
 
-                        yield return new KeyValuePair<string, string>("min-height", FormattableString.Invariant($"{h1:0.00}pt"));
+                        yield return new KeyValuePair<string, string>("min-height", FormattableString.Invariant($"{minHeightInPt:0.00}pt"));
                     }
                     break;
                 }
             // Exact fixes the row at the stored size, so it maps to height.
             case HeightRuleValues.Exact:
                 {
-                    if (height is uint v2)
+                    if (height is uint exactHeight)
                     {
-                        var h2 = v2 / 20.0;
+                        var heightInPt = exactHeight / 20.0;
 
-                        yield return new KeyValuePair<string, string>("height", FormattableString.Invariant($"{h2:0.00}pt"));
+                        yield return new KeyValuePair<string, string>("height", FormattableString.Invariant($"{heightInPt:0.00}pt"));
                     }
                     break;
                 }
