@@ -46,12 +46,12 @@ public sealed class LowLevelAzureSynthesizer
         var toHighCutPipe = setting.HighCutFilter ? new Pipe() : null;
         var toSinkPipe = new Pipe();
 
-        var t1 = Task.Run(() => DecodeTask(decoded, toFastPipe?.Writer ?? toHighCutPipe?.Writer ?? toSinkPipe.Writer, cancellationToken), cancellationToken);
-        var t2 = Task.Run(() => FastTask(setting.Fast, sampleRate, toFastPipe?.Reader, toHighCutPipe?.Writer ?? toSinkPipe.Writer), cancellationToken);
-        var t3 = Task.Run(() => HighCutTask(sampleRate, toHighCutPipe?.Reader, toSinkPipe.Writer), cancellationToken);
-        var t4 = Task.Run(() => toSinkPipe.Reader.CopyToAsync(writer, cancellationToken), cancellationToken);
+        var decodeTask = Task.Run(() => DecodeTask(decoded, toFastPipe?.Writer ?? toHighCutPipe?.Writer ?? toSinkPipe.Writer, cancellationToken), cancellationToken);
+        var fastTask = Task.Run(() => FastTask(setting.Fast, sampleRate, toFastPipe?.Reader, toHighCutPipe?.Writer ?? toSinkPipe.Writer), cancellationToken);
+        var highCutTask = Task.Run(() => HighCutTask(sampleRate, toHighCutPipe?.Reader, toSinkPipe.Writer), cancellationToken);
+        var sinkTask = Task.Run(() => toSinkPipe.Reader.CopyToAsync(writer, cancellationToken), cancellationToken);
 
-        await Task.WhenAll(t1, t2, t3, t4).ConfigureAwait(false);
+        await Task.WhenAll(decodeTask, fastTask, highCutTask, sinkTask).ConfigureAwait(false);
     }
 
     /// <summary>

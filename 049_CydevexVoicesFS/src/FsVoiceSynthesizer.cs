@@ -39,13 +39,13 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
     {
         // The stages are lazy and chained, so each one runs only as the loop below pulls items.
         // Each stage tracks setting changes on its own, starting from the same initial setting.
-        var s0 = ApplyMuteDictionary(source, setting);
-        var s1 = ApplyFsDictionary(s0, setting);
-        var s2 = ApplySapiDictionary(s1, setting);
-        var s3 = ConcatContinuedText(s2);
+        var afterMute = ApplyMuteDictionary(source, setting);
+        var afterFsDictionary = ApplyFsDictionary(afterMute, setting);
+        var afterSapiDictionary = ApplySapiDictionary(afterFsDictionary, setting);
+        var joined = ConcatContinuedText(afterSapiDictionary);
 
         var currentSetting = setting;
-        foreach (var s in s3)
+        foreach (var s in joined)
         {
             if (s.IsText)
             {
@@ -75,11 +75,11 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
             // The synthesizer writes into the stretch pipe when one exists, otherwise straight
             // into the sink pipe. All three stages run at once so that each pipe is drained while
             // it is being filled.
-            var t0 = Task.Run(() => SynthesizeAsync(fsWrapper, setting, source, fastPipe?.Writer ?? sinkPipe.Writer, cancellationToken), cancellationToken);
-            var t1 = Task.Run(() => FastModeAsync(setting.Fast, fastPipe?.Reader, sinkPipe.Writer, cancellationToken), cancellationToken);
-            var t2 = Task.Run(() => sinkPipe.Reader.CopyToAsync(writer, cancellationToken), cancellationToken);
+            var synthesizeTask = Task.Run(() => SynthesizeAsync(fsWrapper, setting, source, fastPipe?.Writer ?? sinkPipe.Writer, cancellationToken), cancellationToken);
+            var fastTask = Task.Run(() => FastModeAsync(setting.Fast, fastPipe?.Reader, sinkPipe.Writer, cancellationToken), cancellationToken);
+            var sinkTask = Task.Run(() => sinkPipe.Reader.CopyToAsync(writer, cancellationToken), cancellationToken);
 
-            await Task.WhenAll([t0, t1, t2])
+            await Task.WhenAll([synthesizeTask, fastTask, sinkTask])
                 .ConfigureAwait(false);
         }
     }
@@ -168,14 +168,14 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
         IEnumerable<FsVoiceSynthesizeSource> sequence,
         FsSetting initialSetting)
     {
-        var dict1 = _fineSpeechDataStoreProvider.GetEntries()
+        var fsEntries = _fineSpeechDataStoreProvider.GetEntries()
             .Proxy(x => x.Word);
 
         foreach (var s in sequence)
         {
             if (s.IsText)
             {
-                foreach (var token in s.Text.Value.Tokenize(dict1, StringComparison.InvariantCulture))
+                foreach (var token in s.Text.Value.Tokenize(fsEntries, StringComparison.InvariantCulture))
                 {
                     if (token.Matched)
                     {

@@ -331,45 +331,45 @@ public sealed partial class HitVoiceSynthesizer
             // start from the state before the tag.
             if (item != null && item.IsTag && item.TagToken is TagVK.Token)
             {
-                var set0 = currentSetting;
+                var settingBefore = currentSetting;
                 // The tag string is built before the diff is applied. Whether VT is dropped for V4
                 // therefore depends on the voice in effect up to this tag.
-                var s1 = GetTagStringSegment(item.TagToken, set0);
+                var tagText = GetTagStringSegment(item.TagToken, settingBefore);
                 currentSetting = item.SettingDiffAfter.ApplyTo(currentSetting);
 
                 yield return item with
                 {
-                    Text = s1,
+                    Text = tagText,
                     Original = item,
-                    StartState = set0 with { Kind = currentSetting.Kind },
+                    StartState = settingBefore with { Kind = currentSetting.Kind },
                     AfterState = currentSetting,
                 };
             }
             else if (item != null && item.IsTag && item.TagToken is TagSvChange.Token)
             {
-                var set0 = currentSetting;
-                var s1 = GetTagStringSegment(item.TagToken, set0);
+                var settingBefore = currentSetting;
+                var tagText = GetTagStringSegment(item.TagToken, settingBefore);
                 currentSetting = item.SettingDiffAfter.ApplyTo(currentSetting);
 
                 yield return item with
                 {
-                    Text = s1,
+                    Text = tagText,
                     Original = item,
-                    StartState = set0 with { Kind = currentSetting.Kind },
+                    StartState = settingBefore with { Kind = currentSetting.Kind },
                     AfterState = currentSetting,
                 };
             }
             else if (item != null && item.IsTag)
             {
-                var set0 = currentSetting;
-                var s1 = GetTagStringSegment(item.TagToken, set0);
+                var settingBefore = currentSetting;
+                var tagText = GetTagStringSegment(item.TagToken, settingBefore);
                 currentSetting = item.SettingDiffAfter.ApplyTo(currentSetting);
 
                 yield return item with
                 {
-                    Text = s1,
+                    Text = tagText,
                     Original = item,
-                    StartState = set0,
+                    StartState = settingBefore,
                     AfterState = currentSetting,
                 };
             }
