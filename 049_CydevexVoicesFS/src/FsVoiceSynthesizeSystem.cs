@@ -256,15 +256,15 @@ namespace Cydevex.Voices.FS
             // Voices are searched only after a DLL is found. With a null base, each search walks
             // the default folders on its own, so the DLL and the voice folder may come from
             // different folders.
-            var v1 = FindDll(baseFolder);
-            if (v1 != null)
+            var dllFile = FindDll(baseFolder);
+            if (dllFile != null)
             {
-                var v2 = FindVoice(baseFolder);
-                if(v2!=null && ValidateDll(v1) && ValidateVoice(v2))
+                var voiceDirectory = FindVoice(baseFolder);
+                if(voiceDirectory!=null && ValidateDll(dllFile) && ValidateVoice(voiceDirectory))
                 {
                     // If _engineOption publishes this new value, InitInfo picks it up and the
                     // engine reloads.
-                    _engineOption.CurrentValue = _engineOption.CurrentValue with { DllFile=new SpecialPath(v1), VoiceDirectory=new SpecialPath(v2) };
+                    _engineOption.CurrentValue = _engineOption.CurrentValue with { DllFile=new SpecialPath(dllFile), VoiceDirectory=new SpecialPath(voiceDirectory) };
                     return true;
                 }
             }

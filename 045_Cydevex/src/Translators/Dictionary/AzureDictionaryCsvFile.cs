@@ -121,11 +121,11 @@ public static partial class AzureDictionaryCsvFile
     {
         // Entries are merged into rows before anything is written, so the CSV has one row per
         // group of linked terms rather than one row per entry.
-        var temp = new Temp();
+        var termRows = new TermRows();
 
         foreach (var entry in entries)
         {
-            temp.Add(entry);
+            termRows.Add(entry);
         }
 
         // The output is written as UTF-8 with a byte order mark, and any existing file is
@@ -141,11 +141,11 @@ public static partial class AzureDictionaryCsvFile
         }
         csv.NextRecord();
 
-        foreach (var temp2 in temp.Table)
+        foreach (var row in termRows.Table)
         {
-            foreach (var languageTag2 in languages)
+            foreach (var language in languages)
             {
-                if (temp2.TryGetValue(languageTag2, out var value))
+                if (row.TryGetValue(language, out var value))
                 {
                     csv.WriteField(value);
                 }
@@ -165,7 +165,7 @@ public static partial class AzureDictionaryCsvFile
     /// source term, otherwise the first row that holds its target term, and otherwise it starts a
     /// new row.
     /// </summary>
-    sealed class Temp
+    sealed class TermRows
     {
         public List<Dictionary<LanguageTag, String>> Table { get; } = [];
 

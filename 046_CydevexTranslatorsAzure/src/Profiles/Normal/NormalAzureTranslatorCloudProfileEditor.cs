@@ -58,9 +58,9 @@ public sealed partial class NormalAzureTranslatorCloudProfileEditor : Observable
         UseAccessToken = new ReactivePropertySlim<bool>().AddTo(_d);
         Errors = new ReactiveCollection<string>();
 
-        // hoge turns the profile collection into a stream, so CanAdd is recomputed when profiles
+        // currentProfiles turns the profile collection into a stream, so CanAdd is recomputed when profiles
         // are added or removed. The duplicate-name rule depends on that list.
-        var hoge = Profiles.Profiles.ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>();
+        var currentProfiles = Profiles.Profiles.ToReadOnlyReactivePropertySlim<IAzureTranslatorCloudProfile>();
         // CanAdd reflects only the offline rules. The network checks run only in CheckAsync and
         // AddAsync.
         CanAdd = Observable.CombineLatest(
@@ -71,7 +71,7 @@ public sealed partial class NormalAzureTranslatorCloudProfileEditor : Observable
             TranslatorEndPoint,
             AccessKey,
             UseAccessToken,
-            hoge,
+            currentProfiles,
             (string name,
                         string region,
                         string accessEndPoint,
