@@ -70,7 +70,7 @@ public class AudioTests
         var source = Tone(150, 0.02);
 
         var writer = new ArrayBufferWriter<byte>();
-        LagecyPicolaTimeStretcher.Stretch(source, writer, ratio, SampleRate);
+        LegacyPicolaTimeStretcher.Stretch(source, writer, ratio, SampleRate);
 
         Assert.Equal(source, PipeStretch(source, ratio));
         Assert.Equal(source, new PicolaTimeStretcher(new YinPitchDetection()).Stretch(source, SampleRate, ratio));

@@ -8,7 +8,7 @@ namespace Cydevex.Extensions.Audio.Wave;
 /// <summary>
 /// Changes speed without changing pitch by cross-fading pitch periods over 16-bit mono samples.
 /// </summary>
-public static class LagecyPicolaTimeStretcher {
+public static class LegacyPicolaTimeStretcher {
     private static readonly int bytesPerSample = 2;
     private static readonly int PitchMinHz = 60;
 
