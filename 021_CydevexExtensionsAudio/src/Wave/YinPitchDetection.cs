@@ -19,7 +19,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
         for (int i = 0; i < data.Length; i++)
         {
             // Scales 16-bit samples into roughly -1..1; short.MinValue maps just below -1.
-            floatArray[i] = (float)data[i] / (float)short.MaxValue;
+            floatArray[i] = (float)data[i] / short.MaxValue;
         }
         float? betterTau = YinPitchDetectionImplOrigin.GetBetterTau(floatArray, 0.1f, 0.1f);
         // -1 means no period was found, which matches what YinPitchDetectionImpl16 returns on
@@ -39,7 +39,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
         float[] floatArray2 = new float[data.Length];
         for (int i2 = 0; i2 < data.Length; i2++)
         {
-            floatArray2[i2] = (float)data[i2] / (float)short.MaxValue;
+            floatArray2[i2] = (float)data[i2] / short.MaxValue;
         }
         float? pitch2 = YinPitchDetectionImplOrigin.DetectPitch(floatArray2, 0.1f, sampleRate, 0.1f);
         // 0 means no pitch was found, which matches the failure value of GetPitchFrequency.
