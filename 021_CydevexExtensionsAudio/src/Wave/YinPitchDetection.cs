@@ -13,7 +13,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
 
     public int DetectPitchIndex(ReadOnlySpan<short> data, int sampleRate)
     {
-        int pitch1 = YinPitchDetectionImpl16.GetPitchIndex(data, sampleRate);
+        int ngIndex = YinPitchDetectionImpl16.GetPitchIndex(data, sampleRate);
 
         float[] floatArray = new float[data.Length];
         for (int i = 0; i < data.Length; i++)
@@ -29,24 +29,24 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
         {
             okIndex = Convert.ToInt32(Math.Round(betterTau.Value));
         }
-        _logger.OnTrace()?.LogTrace($" okIndex = {okIndex}, ngIndex = {pitch1}, missmatch = {pitch1 != okIndex}");
+        _logger.OnTrace()?.LogTrace($" okIndex = {okIndex}, ngIndex = {ngIndex}, missmatch = {ngIndex != okIndex}");
         return okIndex;
     }
 
     public double DetectPitchFrequency(ReadOnlySpan<short> data, int sampleRate)
     {
         double pitch = YinPitchDetectionImpl16.GetPitchFrequency(data, sampleRate);
-        float[] floatArray2 = new float[data.Length];
-        for (int i2 = 0; i2 < data.Length; i2++)
+        float[] floatArray = new float[data.Length];
+        for (int i = 0; i < data.Length; i++)
         {
-            floatArray2[i2] = (float)data[i2] / short.MaxValue;
+            floatArray[i] = (float)data[i] / short.MaxValue;
         }
-        float? pitch2 = YinPitchDetectionImplOrigin.DetectPitch(floatArray2, 0.1f, sampleRate, 0.1f);
+        float? originPitch = YinPitchDetectionImplOrigin.DetectPitch(floatArray, 0.1f, sampleRate, 0.1f);
         // 0 means no pitch was found, which matches the failure value of GetPitchFrequency.
         double okPitch = 0;
-        if (pitch2.HasValue)
+        if (originPitch.HasValue)
         {
-            okPitch = Convert.ToDouble(pitch2.Value);
+            okPitch = Convert.ToDouble(originPitch.Value);
         }
         // Any difference greater than double.Epsilon is logged as a mismatch, so floating-point
         // rounding alone will usually be flagged.
@@ -56,7 +56,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
 
     public int DetectPitchIndex(ReadOnlySpan<double> data, int sampleRate)
     {
-        int pitch1 = YinPitchDetectionImpl32D.GetPitchIndex(data, sampleRate);
+        int ngIndex = YinPitchDetectionImpl32D.GetPitchIndex(data, sampleRate);
 
         float[] floatArray = new float[data.Length];
         for (int i = 0; i < data.Length; i++)
@@ -71,7 +71,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
             okIndex = Convert.ToInt32(Math.Round(betterTau.Value));
         }
 
-        _logger.OnTrace()?.LogTrace($" okIndex = {okIndex}, ngIndex = {pitch1}, missmatch = {okIndex != pitch1}");
+        _logger.OnTrace()?.LogTrace($" okIndex = {okIndex}, ngIndex = {ngIndex}, missmatch = {okIndex != ngIndex}");
         return okIndex;
     }
 
@@ -85,11 +85,11 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
             floatArray[i] = Convert.ToSingle(data[i]);
         }
 
-        float? pitch2 = YinPitchDetectionImplOrigin.DetectPitch(floatArray, 0.1f, sampleRate, 0.1f);
+        float? originPitch = YinPitchDetectionImplOrigin.DetectPitch(floatArray, 0.1f, sampleRate, 0.1f);
         double okPitch = 0;
-        if (pitch2.HasValue)
+        if (originPitch.HasValue)
         {
-            okPitch = Convert.ToDouble(pitch2.Value);
+            okPitch = Convert.ToDouble(originPitch.Value);
         }
 
         _logger.OnTrace()?.LogTrace($" okPitch = {okPitch}, ngPitch = {pitch}, missmatch = {Math.Abs(okPitch - pitch) > double.Epsilon}");
