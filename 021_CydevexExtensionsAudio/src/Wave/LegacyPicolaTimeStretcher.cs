@@ -221,9 +221,8 @@ public static class LegacyPicolaTimeStretcher {
         var writeLength = temp.Length - deleteLength;
 
         temp[deleteLength..].CopyTo(temp[..writeLength]);
-        var temp2 = temp[writeLength..];
 
-        return temp2;
+        return temp[writeLength..];
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
