@@ -45,7 +45,7 @@ public class ConcatFileWaveProvider : IWaveProvider
         // finished; a short result means end of all files.
         while (true)
         {
-            var r = this.Read2(buffer, o, c);
+            var r = this.ReadCurrentOrNext(buffer, o, c);
 
             if (r <= 0)
             {
@@ -69,7 +69,7 @@ public class ConcatFileWaveProvider : IWaveProvider
         }
     }
 
-    private int Read2(byte[] buffer, int offset, int count)
+    private int ReadCurrentOrNext(byte[] buffer, int offset, int count)
     {
         if (this.ReadCurrent(buffer, offset, count, out var r1))
         {
@@ -93,7 +93,7 @@ public class ConcatFileWaveProvider : IWaveProvider
 
     private bool ReadNext(byte[] buffer, int offset, int count, out int read)
     {
-        // Once past the last file, returns true with 0 so the loop in Read2 stops.
+        // Once past the last file, returns true with 0 so the loop in ReadCurrentOrNext stops.
         if (this.FileIndex >= this.Files.Length)
         {
             read = 0;
