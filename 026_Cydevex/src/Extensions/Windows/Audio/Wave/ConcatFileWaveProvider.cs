@@ -141,7 +141,6 @@ public class ConcatFileWaveProvider : IWaveProvider
             return 0;
         }
 
-        var r = this.WaveProvider.Read(buffer, offset, count);
-        return r;
+        return this.WaveProvider.Read(buffer, offset, count);
     }
 }
