@@ -75,7 +75,7 @@ internal static class PicolaTimeStretcher16Impl
         outputWriteSize += TempToOut(input, ref outputSpan);
 
         // outputWriteSize counts samples, so it is doubled to get bytes.
-        return output.Take(outputWriteSize * 2).ToArray();
+        return output.Take(outputWriteSize * bytesPerSample).ToArray();
     }
 
     static byte[] Shrink(byte[] source, float fastRatio, int sampleRate, IPitchDetector16 pd)
@@ -120,7 +120,7 @@ internal static class PicolaTimeStretcher16Impl
         }
         // Any leftover input shorter than the window is copied through unchanged.
         outputWriteSize += TempToOut(input, ref outputSpan);
-        return output.Take(outputWriteSize * 2).ToArray();
+        return output.Take(outputWriteSize * bytesPerSample).ToArray();
     }
 
     //可変rateを0-inf (1/infは0に近似する)
