@@ -1,4 +1,4 @@
-// Stands in for a sound output device where the machine has none: 026 PlayerFactory creates
+// Stands in for a sound output device where the machine has none: Cydevex.Extensions.Windows.Audio's PlayerFactory creates
 // NAudio's WasapiOut, DirectSoundOut or WaveOutEvent, which need a sound card. These players
 // consume the audio as a sound card would: the provider is read in blocks of 100 ms at real-time
 // pace (or faster, by the factory's speed factor), Pause holds the reading, Stop ends it, and

@@ -1,4 +1,4 @@
-// Stands in for the CsWin32 output: the Windows.Win32.PInvoke members that 025 Volumes calls (kernel32 volume functions).
+// Stands in for the CsWin32 output: the Windows.Win32.PInvoke members that Cydevex.Extensions.Windows' Volumes calls (kernel32 volume functions).
 using System.Runtime.InteropServices;
 using Windows.Win32.Foundation;
 

@@ -40,7 +40,7 @@ namespace JukeDoX4.Tests.Modules;
 
 /// <summary>
 /// Reading a text with a translate tag: the Azure translation module's tag, token handler, target
-/// provider and lock over the translator of 046 and the Azure Translator stand-in. The engine at the
+/// provider and lock over the translator of Cydevex.Translators.Azure and the Azure Translator stand-in. The engine at the
 /// end of the reading records what it is asked to say, in which language.
 /// </summary>
 public sealed class TranslationModuleTests : IDisposable
