@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
 
 namespace Cydevex.Extensions.Text.TextFinders;
 
@@ -31,11 +30,11 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
     /// </summary>
     public bool StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         foreach (var item in Pattern)
         {
             // The converter is invoked on every call, once per item, with no caching.
             var pattern = Converter.Invoke(item);
-            var (compareInfo, options) = GetCompare(StringComparison);
             if (compareInfo.IsPrefix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = item;
@@ -53,10 +52,10 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
 
     public bool EndsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            var (compareInfo, options) = GetCompare(StringComparison);
             if (compareInfo.IsSuffix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = item;
@@ -80,10 +79,11 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
 
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            var index = FindMatch(check.AsSpan(), pattern, StringComparison, out var matchLength);
+            var index = compareInfo.IndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
                 var result = check.Subsegment(index, matchLength);
@@ -129,10 +129,10 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
 
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         foreach (var item in Pattern)
         {
             var pattern = Converter.Invoke(item);
-            var (compareInfo, options) = GetCompare(StringComparison);
             var index = compareInfo.LastIndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
@@ -167,26 +167,6 @@ public sealed class ConvertListTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
         return false;
-    }
-
-    private static int FindMatch(ReadOnlySpan<char> source, string value, StringComparison comparison, out int matchLength)
-    {
-        var (compareInfo, options) = GetCompare(comparison);
-        return compareInfo.IndexOf(source, value, options, out matchLength);
-    }
-
-    private static (CompareInfo, CompareOptions) GetCompare(StringComparison comparison)
-    {
-        return comparison switch
-        {
-            StringComparison.CurrentCulture => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.None),
-            StringComparison.CurrentCultureIgnoreCase => (CultureInfo.CurrentCulture.CompareInfo, CompareOptions.IgnoreCase),
-            StringComparison.InvariantCulture => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.None),
-            StringComparison.InvariantCultureIgnoreCase => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.IgnoreCase),
-            StringComparison.Ordinal => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.Ordinal),
-            StringComparison.OrdinalIgnoreCase => (CultureInfo.InvariantCulture.CompareInfo, CompareOptions.OrdinalIgnoreCase),
-            _ => throw new ArgumentException("Unsupported string comparison.", nameof(comparison)),
-        };
     }
 
     bool ITextFinder<T>.StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, out T? context)

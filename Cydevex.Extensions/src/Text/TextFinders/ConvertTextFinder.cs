@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
 
 namespace Cydevex.Extensions.Text.TextFinders;
 
@@ -26,7 +25,7 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
-        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         if (compareInfo.IsPrefix(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
@@ -43,7 +42,7 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool EndsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, [NotNullWhen(true)] out T? context)
     {
-        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         if (compareInfo.IsSuffix(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength))
         {
             context = Pattern;
@@ -58,7 +57,7 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
 
     public bool Find(scoped in Microsoft.Extensions.Primitives.StringSegment check, out Microsoft.Extensions.Primitives.StringSegment found, [NotNullWhen(true)] out T? context)
     {
-        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         var index = compareInfo.IndexOf(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength);
 
         if (index >= 0)
@@ -80,7 +79,7 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
     public bool FindLast(scoped in Microsoft.Extensions.Primitives.StringSegment check, out Microsoft.Extensions.Primitives.StringSegment found, [NotNullWhen(true)] out T? context)
     {
         // LastIndexOf gives the start and length of the last occurrence.
-        var compareInfo = GetCompareInfo(StringComparison, out var options);
+        var compareInfo = StringTextFinder.GetCompareInfo(StringComparison, out var options);
         var index = compareInfo.LastIndexOf(check.AsSpan(), StringPattern.AsSpan(), options, out var matchLength);
 
         if (index >= 0)
@@ -93,21 +92,6 @@ public sealed class ConvertTextFinder<T> : ITextFinder<T>
         found = default;
         context = default;
         return false;
-    }
-
-    private static CompareInfo GetCompareInfo(StringComparison comparison, out CompareOptions options)
-    {
-        options = comparison switch
-        {
-            StringComparison.CurrentCulture or StringComparison.InvariantCulture => CompareOptions.None,
-            StringComparison.CurrentCultureIgnoreCase or StringComparison.InvariantCultureIgnoreCase => CompareOptions.IgnoreCase,
-            StringComparison.Ordinal => CompareOptions.Ordinal,
-            StringComparison.OrdinalIgnoreCase => CompareOptions.OrdinalIgnoreCase,
-            _ => throw new ArgumentException("Unsupported string comparison.", nameof(comparison))
-        };
-        return comparison is StringComparison.CurrentCulture or StringComparison.CurrentCultureIgnoreCase
-            ? CultureInfo.CurrentCulture.CompareInfo
-            : CultureInfo.InvariantCulture.CompareInfo;
     }
 
     bool ITextFinder<T>.StartsWith(scoped in Microsoft.Extensions.Primitives.StringSegment check, out int consumed, out T? context)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
 using Microsoft.Extensions.Primitives;
 
 namespace Cydevex.Extensions.Text.TextFinders;
@@ -23,9 +22,9 @@ public sealed class StringListTextFinder : ITextFinder<string>
 
     public bool StartsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
+        var compareInfo = StringTextFinder.GetCompareInfo(Comparison, out var options);
         foreach (var pattern in Pattern)
         {
-            var compareInfo = GetCompareInfo(out var options);
             if (compareInfo.IsPrefix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = pattern;
@@ -40,9 +39,9 @@ public sealed class StringListTextFinder : ITextFinder<string>
 
     public bool EndsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
+        var compareInfo = StringTextFinder.GetCompareInfo(Comparison, out var options);
         foreach (var pattern in Pattern)
         {
-            var compareInfo = GetCompareInfo(out var options);
             if (compareInfo.IsSuffix(check.AsSpan(), pattern, options, out var matchLength))
             {
                 context = pattern;
@@ -59,11 +58,11 @@ public sealed class StringListTextFinder : ITextFinder<string>
     {
         found = default;
         context = null;
+        var compareInfo = StringTextFinder.GetCompareInfo(Comparison, out var options);
         foreach (var pattern in Pattern)
         {
             // Each pattern is searched separately, and the earliest offset over all patterns is
             // kept; a tie keeps the earlier listed pattern.
-            var compareInfo = GetCompareInfo(out var options);
             var index = compareInfo.IndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
@@ -105,9 +104,9 @@ public sealed class StringListTextFinder : ITextFinder<string>
     {
         found = default;
         context = null;
+        var compareInfo = StringTextFinder.GetCompareInfo(Comparison, out var options);
         foreach (var pattern in Pattern)
         {
-            var compareInfo = GetCompareInfo(out var options);
             var index = compareInfo.LastIndexOf(check.AsSpan(), pattern, options, out var matchLength);
             if (index >= 0)
             {
@@ -143,20 +142,5 @@ public sealed class StringListTextFinder : ITextFinder<string>
             context = null;
             return false;
         }        
-    }
-
-    private CompareInfo GetCompareInfo(out CompareOptions options)
-    {
-        options = Comparison switch
-        {
-            StringComparison.CurrentCulture or StringComparison.InvariantCulture => CompareOptions.None,
-            StringComparison.CurrentCultureIgnoreCase or StringComparison.InvariantCultureIgnoreCase => CompareOptions.IgnoreCase,
-            StringComparison.Ordinal => CompareOptions.Ordinal,
-            StringComparison.OrdinalIgnoreCase => CompareOptions.OrdinalIgnoreCase,
-            _ => throw new ArgumentException("Unsupported string comparison.", nameof(Comparison))
-        };
-        return Comparison is StringComparison.CurrentCulture or StringComparison.CurrentCultureIgnoreCase
-            ? CultureInfo.CurrentCulture.CompareInfo
-            : CultureInfo.InvariantCulture.CompareInfo;
     }
 }

@@ -21,7 +21,7 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool StartsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
-        var compareInfo = GetCompareInfo(out var options);
+        var compareInfo = GetCompareInfo(Comparison, out var options);
 
         if (compareInfo.IsPrefix(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength))
         {
@@ -39,7 +39,7 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool EndsWith(in StringSegment check, out int consumed, [NotNullWhen(true)] out string? context)
     {
-        var compareInfo = GetCompareInfo(out var options);
+        var compareInfo = GetCompareInfo(Comparison, out var options);
 
         if (compareInfo.IsSuffix(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength))
         {
@@ -57,7 +57,7 @@ public sealed class StringTextFinder : ITextFinder<string>
 
     public bool Find(in StringSegment check, out StringSegment found, [NotNullWhen(true)] out string? context)
     {
-        var compareInfo = GetCompareInfo(out var options);
+        var compareInfo = GetCompareInfo(Comparison, out var options);
         var index = compareInfo.IndexOf(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength);
         
         if (index >= 0)
@@ -78,7 +78,7 @@ public sealed class StringTextFinder : ITextFinder<string>
     {
         // LastIndexOf gives the start of the last occurrence relative to the segment, so
         // Subsegment can use it directly.
-        var compareInfo = GetCompareInfo(out var options);
+        var compareInfo = GetCompareInfo(Comparison, out var options);
         var index = compareInfo.LastIndexOf(check.AsSpan(), Pattern.AsSpan(), options, out var matchLength);
         
         if (index >= 0)
@@ -95,9 +95,12 @@ public sealed class StringTextFinder : ITextFinder<string>
         }
     }
 
-    private CompareInfo GetCompareInfo(out CompareOptions options)
+    /// <summary>
+    /// The culture and options that a StringComparison stands for, so a match reports its own length.
+    /// </summary>
+    internal static CompareInfo GetCompareInfo(StringComparison comparison, out CompareOptions options)
     {
-        switch (Comparison)
+        switch (comparison)
         {
             case StringComparison.CurrentCulture:
                 options = CompareOptions.None;
@@ -118,7 +121,7 @@ public sealed class StringTextFinder : ITextFinder<string>
                 options = CompareOptions.OrdinalIgnoreCase;
                 return CultureInfo.InvariantCulture.CompareInfo;
             default:
-                throw new ArgumentException("Unsupported string comparison.", nameof(Comparison));
+                throw new ArgumentException("Unsupported string comparison.", nameof(comparison));
         }
     }
 }
