@@ -23,22 +23,10 @@ public static class DataGridPositionBehavior
             propertyChangedCallback: ReceiverChanged)
     );
 
-    private static readonly DependencyProperty MoveSubscriptionProperty = DependencyProperty.RegisterAttached(
-        name: "MoveSubscription",
-        propertyType: typeof(object),
+    private static readonly DependencyProperty MoveHandlerProperty = DependencyProperty.RegisterAttached(
+        name: "MoveHandler",
+        propertyType: typeof(EventHandler<EventArgs<Position2D>>),
         ownerType: typeof(DataGridPositionBehavior));
-
-    private sealed class MoveSubscription
-    {
-        private readonly DataGrid dataGrid;
-
-        public MoveSubscription(DataGrid dataGrid)
-        {
-            this.dataGrid = dataGrid;
-        }
-
-        public void Handle(object sender, EventArgs<Position2D> args) => OnMoveRequested(dataGrid, args);
-    }
 
     private static void ReceiverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
@@ -49,18 +37,18 @@ public static class DataGridPositionBehavior
         }
 
         if (e.OldValue is DataGridPosition oldPosition
-            && dataGrid.GetValue(MoveSubscriptionProperty) is MoveSubscription oldSubscription)
+            && dataGrid.GetValue(MoveHandlerProperty) is EventHandler<EventArgs<Position2D>> oldHandler)
         {
-            oldPosition.MoveRequested -= oldSubscription.Handle;
-            dataGrid.ClearValue(MoveSubscriptionProperty);
+            oldPosition.MoveRequested -= oldHandler;
+            dataGrid.ClearValue(MoveHandlerProperty);
         }
 
         if (e.NewValue is DataGridPosition dataGridPosition)
         {
-            // The subscription is kept on the grid so it can be removed when the receiver changes.
-            var subscription = new MoveSubscription(dataGrid);
-            dataGrid.SetValue(MoveSubscriptionProperty, subscription);
-            dataGridPosition.MoveRequested += subscription.Handle;
+            // The handler is kept on the grid so it can be removed when the receiver changes.
+            EventHandler<EventArgs<Position2D>> handler = (_, args) => OnMoveRequested(dataGrid, args);
+            dataGrid.SetValue(MoveHandlerProperty, handler);
+            dataGridPosition.MoveRequested += handler;
         }
     }
 
