@@ -773,7 +773,7 @@ public sealed class Daisy2Generator : IDisposable
             // This counts every navigation entry, including the cover.
             nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TocItems.GetName(), Content = _nccModel.Navigations.Count.ToString() });
             // The hours count whole days too, so 25:10:00 is written as it is.
-            nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TotalTime.GetName(), Content = $"{(long)totalElapsedTime.TotalHours:00}:{totalElapsedTime.Minutes:00}:{totalElapsedTime.Seconds:00}", Scheme = "hh:mm:ss" });
+            nccDocument.Metadata.Add(new NccMeta { Name = Daisy2NccMetadata.TotalTime.GetName(), Content = Daisy2SmilModel.FormatClock(totalElapsedTime), Scheme = "hh:mm:ss" });
         }
 
         foreach (var (navigation, i) in _nccModel.Navigations.WithIndex())
@@ -819,7 +819,7 @@ public sealed class Daisy2Generator : IDisposable
         }
 
         var totalElapsedTime = _smil.Aggregate(TimeSpan.Zero, (t, model) => t + model.NccTimeInThisSmil);
-        document.Metadata.Add(new SmilMetadata { Name = MasterSmilMetadata.TotalElapsedTime.GetName(), Content = $"{(long)totalElapsedTime.TotalHours:00}:{totalElapsedTime.Minutes:00}:{totalElapsedTime.Seconds:00}" });
+        document.Metadata.Add(new SmilMetadata { Name = MasterSmilMetadata.TotalElapsedTime.GetName(), Content = Daisy2SmilModel.FormatClock(totalElapsedTime) });
 
         var xDocument = document.ToXml();
         await using var stream = File.Create(Path.Combine(SaveFolder, "master.smil"));

@@ -132,7 +132,10 @@ public sealed class Daisy2SmilModel
         await elm.SaveAsync(stream, SaveOptions.None, cancellationToken);
     }
 
-    private static string FormatClock(TimeSpan t)
+    /// <summary>
+    /// hh:mm:ss whose hours count whole days too, so 25:10:00 stays as it is.
+    /// </summary>
+    internal static string FormatClock(TimeSpan t)
     {
         return $"{(long)t.TotalHours:00}:{t.Minutes:00}:{t.Seconds:00}";
     }
