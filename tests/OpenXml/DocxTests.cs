@@ -93,6 +93,7 @@ public class DocxTests
             var html = DocxApi.ConvertToHtml(document);
             Assert.Equal("24pt", html.QuerySelectorAll("p").First(x => x.TextContent == "段落前").GetStyle().GetPropertyValue("margin-top"));
             Assert.Contains("line-through", html.QuerySelectorAll("span").First(x => x.TextContent == "消して下線").GetAttribute("style"));
+            Assert.Contains("line-through", html.QuerySelectorAll("span").First(x => x.TextContent == "消して波線").GetAttribute("style"));
             Assert.Contains("border-right", html.QuerySelector("td")!.GetAttribute("style"));
         }
         finally

@@ -435,14 +435,14 @@ public static partial class OpenXmlElementExtensions
         {
             // Styles with no matching CSS line style share the nearest plain form: heavy and wavy
             // kinds become a simple underline, and dash-dot kinds become dashed.
+            var struck = ((properties?.CalculatedStrike()).Strike() ?? false) || ((properties?.CalculatedDoubleStrike()).DoubleStrike() ?? false);
             switch (underlineValue)
             {
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Single: // 一重
-                    var struck = ((properties?.CalculatedStrike()).Strike() ?? false) || ((properties?.CalculatedDoubleStrike()).DoubleStrike() ?? false);
                     yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Words: // 単語ごと
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Double: // 二重
                     // Line styles such as double, dotted and dashed are drawn as a bottom border,
@@ -450,7 +450,7 @@ public static partial class OpenXmlElementExtensions
                     yield return new KeyValuePair<string, string>("border-bottom-style", "double");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Thick: // 太線
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Dotted: // 点線
                     yield return new KeyValuePair<string, string>("border-bottom-style", "dotted");
@@ -483,13 +483,13 @@ public static partial class OpenXmlElementExtensions
                     yield return new KeyValuePair<string, string>("border-bottom-style", "dashed");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Wave: // 波線
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.WavyHeavy: // 太波線
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.WavyDouble: // 二重波線
-                    yield return new KeyValuePair<string, string>("text-decoration", "underline");
+                    yield return new KeyValuePair<string, string>("text-decoration", struck ? "underline line-through" : "underline");
                     break;
                 case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None: // なし
                     yield return new KeyValuePair<string, string>("text-decoration", "notset");
