@@ -94,6 +94,7 @@ public class DocxTests
             Assert.Equal("24pt", html.QuerySelectorAll("p").First(x => x.TextContent == "段落前").GetStyle().GetPropertyValue("margin-top"));
             Assert.Contains("line-through", html.QuerySelectorAll("span").First(x => x.TextContent == "消して下線").GetAttribute("style"));
             Assert.Contains("line-through", html.QuerySelectorAll("span").First(x => x.TextContent == "消して波線").GetAttribute("style"));
+            Assert.Equal("page", html.QuerySelectorAll("p").First(x => x.TextContent == "改ページ").GetStyle().GetPropertyValue("break-before"));
             Assert.Contains("border-right", html.QuerySelector("td")!.GetAttribute("style"));
         }
         finally

@@ -50,8 +50,9 @@ internal static class OpenXmlTestFiles
     /// <summary>
     /// Document defaults (centred, keep with next, centred on the line) under a paragraph with no
     /// properties, a paragraph with 24pt (480 twips) before it, a struck and underlined run, a
-    /// struck run with a wavy underline, a paragraph whose outline level 9 marks body text, and a
-    /// two-cell table with only an inside vertical border.
+    /// struck run with a wavy underline, a paragraph with a bare page break before it, a
+    /// paragraph whose outline level 9 marks body text, and a two-cell table with only an inside
+    /// vertical border.
     /// </summary>
     internal static byte[] CreateStyledDocx()
     {
@@ -64,6 +65,7 @@ internal static class OpenXmlTestFiles
                 new W.Paragraph(new W.ParagraphProperties(new W.SpacingBetweenLines { Before = "480" }), new W.Run(new W.Text("段落前"))),
                 new W.Paragraph(new W.Run(new W.RunProperties(new W.Strike(), new W.Underline { Val = W.UnderlineValues.Single }), new W.Text("消して下線"))),
                 new W.Paragraph(new W.Run(new W.RunProperties(new W.Strike(), new W.Underline { Val = W.UnderlineValues.Wave }), new W.Text("消して波線"))),
+                new W.Paragraph(new W.ParagraphProperties(new W.PageBreakBefore()), new W.Run(new W.Text("改ページ"))),
                 new W.Paragraph(new W.ParagraphProperties(new W.OutlineLevel { Val = 9 }), new W.Run(new W.Text("本文扱い"))),
                 new W.Table(
                     new W.TableProperties(new W.TableBorders(new W.InsideVerticalBorder { Val = W.BorderValues.Single, Size = 8 })),

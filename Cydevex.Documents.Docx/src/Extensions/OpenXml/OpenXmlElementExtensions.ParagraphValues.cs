@@ -53,37 +53,37 @@ public static partial class OpenXmlElementExtensions
     }
 
     /// <summary>
-    /// Unlike Bold, an element without val gives null here rather than true.
+    /// Like Bold, an element without val gives true here; only an absent element gives null.
     /// </summary>
     public static bool? KeepLines(this KeepLines e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? KeepNext(this KeepNext e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? Kinsoku(this Kinsoku e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? MirrorIndents(this MirrorIndents e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
@@ -151,16 +151,16 @@ public static partial class OpenXmlElementExtensions
     public static bool? OverflowPunctuation(this OverflowPunctuation e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? PageBreakBefore(this PageBreakBefore e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
@@ -352,24 +352,24 @@ public static partial class OpenXmlElementExtensions
     public static bool? SuppressAutoHyphens(this SuppressAutoHyphens e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? SuppressLineNumbers(this SuppressLineNumbers e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? SuppressOverlap(this SuppressOverlap e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
@@ -443,24 +443,24 @@ public static partial class OpenXmlElementExtensions
     public static bool? TopLinePunctuation(this DocumentFormat.OpenXml.Wordprocessing.TopLinePunctuation e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? WidowControl(this DocumentFormat.OpenXml.Wordprocessing.WidowControl e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
     public static bool? WordWrap(this DocumentFormat.OpenXml.Wordprocessing.WordWrap e)
     {
         if (e == null) return null;
-        if (e.Val == null) return null;
-        if (!e.Val.HasValue) return null;
+        if (e.Val == null) return true;
+        if (!e.Val.HasValue) return true;
         return e.Val.Value;
     }
 
