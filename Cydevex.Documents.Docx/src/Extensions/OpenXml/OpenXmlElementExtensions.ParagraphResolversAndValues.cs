@@ -133,17 +133,17 @@ namespace Cydevex.Documents.Docx.Extensions.OpenXml
         }
 
         /// <summary>
-        /// The simple on/off accessors below return null when the element or its Val attribute is
-        /// absent, so callers can tell "not set" apart from false.
+        /// The simple on/off accessors below return null when the element is absent and true when it
+        /// has no Val attribute, so callers can tell "not set" apart from false.
         /// </summary>
         public static bool? AdjustRightIndent(this AdjustRightIndent? e)
-            => e?.Val?.HasValue is true ? e.Val.Value : null;
+            => e is null ? null : e.Val?.HasValue is true ? e.Val.Value : true;
         public static bool? AutoSpaceDE(this AutoSpaceDE? e)
-            => e?.Val?.HasValue is true ? e.Val.Value : null;
+            => e is null ? null : e.Val?.HasValue is true ? e.Val.Value : true;
         public static bool? AutoSpaceDN(this AutoSpaceDN? e)
-            => e?.Val?.HasValue is true ? e.Val.Value : null;
+            => e is null ? null : e.Val?.HasValue is true ? e.Val.Value : true;
         public static bool? ContextualSpacing(this ContextualSpacing? e)
-            => e?.Val?.HasValue is true ? e.Val.Value : null;
+            => e is null ? null : e.Val?.HasValue is true ? e.Val.Value : true;
         public static bool? AnchorLock(this FrameProperties? e)
             => e?.AnchorLock?.HasValue is true ? e.AnchorLock.Value : null;
         public static DropCapLocationValues? DropCap(this FrameProperties? e)
