@@ -150,8 +150,6 @@ public static partial class OpenXmlElementExtensions
     public static IEnumerable<KeyValuePair<string, string>> CssHideMark(
         this TableCellProperties? properties)
     {
-        // HideMark and the other on/off readers return null when Val is absent, so a bare element
-        // with no value emits no CSS.
         var hideMark = properties?.ResolveHideMark().HideMark();
 
         if (hideMark is true) yield return new KeyValuePair<string, string>("height", "auto");
@@ -391,7 +389,7 @@ public static partial class OpenXmlElementExtensions
 
     public static bool? HideMark(this HideMark? e)
     {
-        return e?.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : null;
+        return e is null ? null : e.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : true;
     }
 
     /// <summary>
@@ -407,12 +405,12 @@ public static partial class OpenXmlElementExtensions
 
     public static bool? NoWrap(this NoWrap? e)
     {
-        return e?.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : null;
+        return e is null ? null : e.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : true;
     }
 
     public static bool? TableCellFitText(this TableCellFitText? e)
     {
-        return e?.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : null;
+        return e is null ? null : e.Val?.HasValue is true ? e.Val.Value == OnOffOnlyValues.On : true;
     }
 
     public static bool? TableCellPropertiesChange(this TableCellPropertiesChange? e)
