@@ -48,9 +48,9 @@ public sealed class NccHeadItemCollection() : IEnumerable<INccHeadChild>
         switch (child)
         {
             case NccTitle title: Title = title; break;
-            // A second title replaces the first. A recognised name that is already present makes
-            // Dictionary.Add throw.
-            case NccMeta meta: if (meta.Name is not null && MetadataAttributeAccessor<Daisy2NccMetadata>.Find(meta.Name) is {} name){ KnownMetadata.Add(name,meta);} else { OtherMetadata.Add(meta); } break;
+            // A second title replaces the first. A recognised name that is already present goes to
+            // the other metadata, as in Parse.
+            case NccMeta meta: if (meta.Name is not null && MetadataAttributeAccessor<Daisy2NccMetadata>.Find(meta.Name) is {} name){ if (!KnownMetadata.TryAdd(name,meta)) { OtherMetadata.Add(meta); } } else { OtherMetadata.Add(meta); } break;
         }
     }
 
