@@ -62,6 +62,7 @@ public static class ArrayPicolaTimeStretcher16
         var totalWriteSize = 0;
 
         var err = 0.0;
+        var windowPending = filled;
         while (filled && sourceSpan.Length > 0)
         {
             var pitch = YinPitchDetectionImpl16.GetPitchIndex(tempSpan, sampleRate);
@@ -82,8 +83,14 @@ public static class ArrayPicolaTimeStretcher16
             var lcp = GetLcp(pitch, compRate, ref err);
             if (PointerOperate(ref sourceSpan, ref destSpan, tempSpan, lcp, ref totalWriteSize))
             {
+                windowPending = false;
                 break;
             }
+        }
+
+        if (windowPending)
+        {
+            totalWriteSize += TempToOut(tempSpan, ref destSpan);
         }
 
         totalWriteSize += TempToOut(sourceSpan, ref destSpan);
@@ -117,6 +124,7 @@ public static class ArrayPicolaTimeStretcher16
         var totalWriteSize = 0;
 
         var err = 0.0;
+        var windowPending = filled;
         while (filled && sourceSpan.Length > 0)
         {
             var pitch = YinPitchDetectionImpl16.GetPitchIndex(tempSpan, sampleRate);
@@ -139,14 +147,21 @@ public static class ArrayPicolaTimeStretcher16
             if (SourceToTemp(ref sourceSpan, next))
             {
                 totalWriteSize += TempToOut(tempSpan, ref destSpan, tempSpan.Length - pitch);
+                windowPending = false;
                 break;
             }
 
             var lcp = GetLcp(pitch, compRate, ref err);
             if (PointerOperate(ref sourceSpan, ref destSpan, tempSpan, lcp, ref totalWriteSize))
             {
+                windowPending = false;
                 break;
             }
+        }
+
+        if (windowPending)
+        {
+            totalWriteSize += TempToOut(tempSpan, ref destSpan);
         }
 
         // Appends whatever source samples are still left and never went into the window.
