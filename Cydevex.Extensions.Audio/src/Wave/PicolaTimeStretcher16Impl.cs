@@ -60,6 +60,7 @@ internal static class PicolaTimeStretcher16Impl
 
         var outputWriteSize = 0;
         var err = 0d;//誤差保持
+        var windowPending = !tooShort;
         while (!tooShort && input.Length > 0)
         {
             var pitch = pd.DetectPitchIndex(tempSpan, sampleRate);
@@ -70,8 +71,12 @@ internal static class PicolaTimeStretcher16Impl
             OverlapAdd(pitch, tempSpan[pitch..^0], tempSpan[0..^0]);
             var lcp = GetLcp(pitch, compRate, ref err);
             if (PointerOperate(ref input, ref outputSpan, tempSpan, lcp, ref outputWriteSize))
+            {
+                windowPending = false;
                 break;
+            }
         }
+        if (windowPending) outputWriteSize += TempToOut(tempSpan, ref outputSpan);
         outputWriteSize += TempToOut(input, ref outputSpan);
 
         // outputWriteSize counts samples, so it is doubled to get bytes.
@@ -100,6 +105,7 @@ internal static class PicolaTimeStretcher16Impl
 
         var outputWriteSize = 0;
         var err = 0d;//誤差保持
+        var windowPending = !tooShort;
         while (!tooShort && input.Length > 0)
         {
 
@@ -111,13 +117,17 @@ internal static class PicolaTimeStretcher16Impl
             {
                 // The refill reports true when the remaining input cannot fill the freed tail; the
                 // loop then exits after the kept window contents are written.
-                if (SourceToTemp(ref input, tempDeleted)) { outputWriteSize += TempToOut(tempSpan, ref outputSpan, tempSpan.Length - pitch); break; } //残りのサンプルが足りなかったらとっとと抜けるんや
+                if (SourceToTemp(ref input, tempDeleted)) { outputWriteSize += TempToOut(tempSpan, ref outputSpan, tempSpan.Length - pitch); windowPending = false; break; } //残りのサンプルが足りなかったらとっとと抜けるんや
             }
 
             var lcp = GetLcp(pitch, compRate, ref err);
             if (PointerOperate(ref input, ref outputSpan, tempSpan, lcp, ref outputWriteSize))
+            {
+                windowPending = false;
                 break;
+            }
         }
+        if (windowPending) outputWriteSize += TempToOut(tempSpan, ref outputSpan);
         // Any leftover input shorter than the window is copied through unchanged.
         outputWriteSize += TempToOut(input, ref outputSpan);
         return output.Take(outputWriteSize * bytesPerSample).ToArray();
