@@ -81,6 +81,22 @@ public class AudioTests
     [Theory]
     [InlineData(2.0f)]
     [InlineData(0.5f)]
+    public void Picola_time_stretch_keeps_a_clip_of_exactly_one_window(float ratio)
+    {
+        // The window is two periods of 60 Hz: 2 * 266 samples at 16000 Hz.
+        var source = Tone(150, 0.1)[..(2 * (SampleRate / 60) * 2)];
+
+        var writer = new ArrayBufferWriter<byte>();
+        LegacyPicolaTimeStretcher.Stretch(source, writer, ratio, SampleRate);
+
+        Assert.Equal(source, new PicolaTimeStretcher(new YinPitchDetection()).Stretch(source, SampleRate, ratio));
+        Assert.Equal(source, ArrayPicolaTimeStretcher16.Stretch(source, ratio, SampleRate));
+        Assert.Equal(source, writer.WrittenSpan.ToArray());
+    }
+
+    [Theory]
+    [InlineData(2.0f)]
+    [InlineData(0.5f)]
     public void Array_picola_stretches_a_tone_followed_by_unvoiced_noise_by_the_ratio(float ratio)
     {
         var random = new Random(1);

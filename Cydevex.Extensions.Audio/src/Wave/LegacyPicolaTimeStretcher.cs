@@ -58,6 +58,7 @@ public static class LegacyPicolaTimeStretcher {
 
         var writeSize = 0;
         double error = 0;
+        var windowPending = !sourceTooShort;
         while (!sourceTooShort && readSource.Length > 0) {
             // Without a detected pitch, the longest period is used.
             var pitch = YinPitchDetector.GetPitchIndex(tempSpan, 0.1f, 0.1f).GetValueOrDefault(pitchMinLength);
@@ -76,8 +77,13 @@ public static class LegacyPicolaTimeStretcher {
             // The comp rate scales how many samples are copied before the next cross-fade.
             var lcp = GetLcp(pitch, compRate, ref error);
 
-            if (PointerOperate(ref readSource, writer, tempSpan, lcp, ref writeSize)) break;
+            if (PointerOperate(ref readSource, writer, tempSpan, lcp, ref writeSize)) {
+                windowPending = false;
+                break;
+            }
         }
+
+        if (windowPending) writeSize += TempToOut(tempSpan, writer);
 
         // Whatever input is left after the last full window is written through without processing.
         writeSize += TempToOut(readSource, writer);
@@ -105,6 +111,7 @@ public static class LegacyPicolaTimeStretcher {
         var writeSize = 0;
         double error = 0;
         var sourceTooShort = SourceToTemp(ref readSource, tempSpan);
+        var windowPending = !sourceTooShort;
         while (!sourceTooShort && readSource.Length > 0) {
             var pitch = YinPitchDetector.GetPitchIndex(tempSpan, 0.1f, 0.1f).GetValueOrDefault(pitchMinLength);
 
@@ -122,13 +129,19 @@ public static class LegacyPicolaTimeStretcher {
             // ends.
             if (SourceToTemp(ref readSource, temp)) {
                 writeSize += TempToOut(tempSpan, writer, tempSpan.Length - temp.Length);
+                windowPending = false;
                 break;
             }
 
             var lcp = GetLcp(pitch, compRate, ref error);
 
-            if (PointerOperate(ref readSource, writer, tempSpan, lcp, ref writeSize)) break;
+            if (PointerOperate(ref readSource, writer, tempSpan, lcp, ref writeSize)) {
+                windowPending = false;
+                break;
+            }
         }
+
+        if (windowPending) writeSize += TempToOut(tempSpan, writer);
 
         writeSize += TempToOut(readSource, writer);
 
