@@ -49,6 +49,9 @@ public sealed class VolumeWaveStream : WaveStream
         set => _sourceStream.Position = value;
     }
 
+    public override TimeSpan TotalTime => _sourceStream.TotalTime;
+    public override TimeSpan CurrentTime { get => _sourceStream.CurrentTime; set => _sourceStream.CurrentTime = value; }
+
     public override int Read(byte[] buffer, int offset, int count)
     {
         return _waveProvider.Read(buffer, offset, count);
