@@ -22,8 +22,8 @@ public sealed class SimpleExpandSampleProvider : ISampleProvider
         // One frame is 50 ms of interleaved samples; at 44100 Hz stereo that is 4410 floats.
         _frameLength = Convert.ToInt32(_frameTime.TotalSeconds * WaveFormat.SampleRate) * WaveFormat.Channels;
         // With a ratio of 1.25 this gives 1/0.25 = 4 frames read per frame inserted. A ratio of 1
-        // or less gives an invalid count.
-        _framesToProcess = Convert.ToInt32(1 / (_ratio - 1));
+        // or less gives an invalid count. A ratio of 3 or more rounds to 0, so at least 1 is used.
+        _framesToProcess = Math.Max(1, Convert.ToInt32(1 / (_ratio - 1)));
         _cache = new FloatCache(_frameLength * _framesToProcess + _frameLength);
     }
 
