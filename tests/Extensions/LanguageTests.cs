@@ -15,6 +15,12 @@ public sealed class LanguageTests
     }
 
     [Fact]
+    public void An_unknown_language_subtag_is_not_taken_for_a_code_it_contains()
+    {
+        Assert.Equal("gsw", LanguageTag.Parse("gsw-CH").Language.Code);
+    }
+
+    [Fact]
     public void Equal_chinese_tags_hash_alike()
     {
         Assert.Single(new HashSet<LanguageTag> { LanguageTag.Parse("zh"), LanguageTag.Parse("zh-CN") });

@@ -152,11 +152,9 @@ public sealed class LanguageTag : IEquatable<LanguageTag>, IComparable<LanguageT
         var rev = Iso639.All.FirstOrDefault(kv => kv.Key.Equals(s, StringComparison.OrdinalIgnoreCase)).Value;
         if (rev is not null)
             return rev;
-        // Fallback substring matches take the first hit in All's order, so a long segment can map
-        // to whichever code it happens to contain first.
-        var codeContains = Iso639.All.Values.FirstOrDefault(kv => s.Contains(kv.Code));
-        if (codeContains is not null)
-            return codeContains;
+        var codeEquals = Iso639.All.Values.FirstOrDefault(kv => kv.Code.Equals(s, StringComparison.OrdinalIgnoreCase));
+        if (codeEquals is not null)
+            return codeEquals;
         var nameContains = Iso639.All.Values.FirstOrDefault(kv => s.Contains(kv.Name));
         if (nameContains is not null)
             return nameContains;
