@@ -104,7 +104,7 @@ namespace Cydevex.Extensions.Collections.Table
 
         public bool Remove(KeyValuePair<ObservableTableColumn<T>, ObservableTableCell<T>> item)
         {
-            return RemoveCore(item.Key);
+            return Contains(item) && RemoveCore(item.Key);
         }
 
         public void Add(ObservableTableColumn<T> key, ObservableTableCell<T> value)
