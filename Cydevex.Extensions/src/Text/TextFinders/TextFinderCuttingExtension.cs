@@ -115,7 +115,7 @@ public static class TextFinderCuttingExtension
     public static IEnumerable<int> GetCutPositions(this ITextFinder textFinder, StringSegment text, bool cutAtStart, bool cutAtEnd, bool merge)
     {
         int offset = 0;
-        while (true)
+        while (text.Length > 0)
         {
             var position = GetFirstCutPosition(textFinder, text, cutAtStart, cutAtEnd, merge);
             if (position < 0)
@@ -125,7 +125,8 @@ public static class TextFinderCuttingExtension
             yield return position + offset;
 
             // The text moves only up to the cut, so the next call can still see the match that
-            // starts there.
+            // starts there; a zero-length match at the start moves it forward by one instead.
+            position = Math.Max(position, 1);
             text = text.MoveStartPosition(position);
             offset += position;
         }
