@@ -9,12 +9,14 @@ public static class HyperLinkOpenFileSystem
     public static readonly DependencyProperty OpenAutoProperty = DependencyProperty.RegisterAttached("OpenAuto", typeof(bool), typeof(HyperLinkOpenFileSystem), new PropertyMetadata(false, PropertyChangedCallback));
 
     /// <summary>
-    /// Subscribes Click only when OpenAuto becomes true on a Hyperlink; other elements are ignored.
+    /// Subscribes Click when OpenAuto becomes true on a Hyperlink and unsubscribes it when false;
+    /// other elements are ignored.
     /// </summary>
     private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is System.Windows.Documents.Hyperlink link)
         {
+            link.Click -= HyperLinkClicked;
             if (e.NewValue is bool b && b)
             {
                 link.Click += HyperLinkClicked;
