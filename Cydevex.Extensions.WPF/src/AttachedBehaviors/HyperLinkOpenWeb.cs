@@ -12,6 +12,7 @@ public static class HyperLinkOpenWeb
     {
         if (d is System.Windows.Documents.Hyperlink link)
         {
+            link.RequestNavigate -= LinkOnRequestNavigate;
             if (e.NewValue is bool b && b)
             {
                 // RequestNavigate is raised only when the Hyperlink has a NavigateUri.
