@@ -38,67 +38,67 @@ public static class FileDropBehavior
 
     private static void OnFileDropCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        // The drag and drop handlers are attached only on the first assignment; later changes of
-        // the command are not picked up.
-        if (d is FrameworkElement element &&
-            e is { OldValue: null, NewValue: ICommand command })
+        // A single pair of drag and drop handlers is kept per element; they read the current command
+        // and file type when they run.
+        if (d is FrameworkElement element)
         {
-            // The file type is read once here, so it must be set before the command for the filter
-            // to apply.
-            FileType? fileType = GetFileType(d);
-            Initialize(element, command, fileType);
+            element.DragOver -= OnDragOver;
+            element.Drop -= OnDrop;
+            if (e.NewValue is ICommand)
+            {
+                element.AllowDrop = true;
+                element.DragOver += OnDragOver;
+                element.Drop += OnDrop;
+            }
         }
     }
 
-    private static void Initialize(FrameworkElement element, ICommand command, FileType? fileType)
+    // A drop is allowed if at least one path is a supported file or an existing directory;
+    // without a file type every file drop is allowed.
+    private static void OnDragOver(object sender, DragEventArgs e)
     {
-        element.AllowDrop = true;
-
-        // A drop is allowed if at least one path is a supported file or an existing directory;
-        // without a file type every file drop is allowed.
-        element.DragOver += (sender, e) =>
+        if (e.Handled)
         {
-            if (e.Handled)
-            {
-                return;
-            }
+            return;
+        }
 
-            // Reset first so that anything not matching below is refused.
-            e.Effects = DragDropEffects.None;
+        // Reset first so that anything not matching below is refused.
+        e.Effects = DragDropEffects.None;
 
-            if (e.Data.GetDataPresent(DataFormats.FileDrop, true) &&
-                e.Data.GetData(DataFormats.FileDrop) is string[] fileNames)
+        if (e.Data.GetDataPresent(DataFormats.FileDrop, true) &&
+            e.Data.GetData(DataFormats.FileDrop) is string[] fileNames)
+        {
+            var fileType = GetFileType((DependencyObject)sender);
+            if (fileType is not null)
             {
-                if (fileType is not null)
-                {
-                    if (fileNames.Any(x => fileType.IsSupported(x) || Directory.Exists(x)))
-                    {
-                        e.Effects = DragDropEffects.Move;
-                        e.Handled = true;
-                    }
-                }
-                else
+                if (fileNames.Any(x => fileType.IsSupported(x) || Directory.Exists(x)))
                 {
                     e.Effects = DragDropEffects.Move;
                     e.Handled = true;
                 }
             }
-        };
+            else
+            {
+                e.Effects = DragDropEffects.Move;
+                e.Handled = true;
+            }
+        }
+    }
 
-        element.Drop += (sender, e) =>
+    private static void OnDrop(object sender, DragEventArgs e)
+    {
+        if (e.Handled)
         {
-            if (e.Handled)
-            {
-                return;
-            }
+            return;
+        }
 
-            // The Drop handler does not check the file type again; all dropped paths are passed as
-            // one string array to the command.
-            if (e.Data.GetData(DataFormats.FileDrop) is string[] fileNames &&
-                command.CanExecute(fileNames))
-            {
-                command.Execute(fileNames);
-            }
-        };
+        // The Drop handler does not check the file type again; all dropped paths are passed as
+        // one string array to the command.
+        if (e.Data.GetData(DataFormats.FileDrop) is string[] fileNames &&
+            GetFileDropCommand((DependencyObject)sender) is ICommand command &&
+            command.CanExecute(fileNames))
+        {
+            command.Execute(fileNames);
+        }
     }
 }
