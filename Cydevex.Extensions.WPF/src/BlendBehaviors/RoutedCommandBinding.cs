@@ -37,6 +37,8 @@ namespace Cydevex.Extensions.WPF.BlendBehaviors
         /// </summary>
         public bool PassEventArgs { get; set; }
 
+        private CommandBinding? _commandBinding;
+
         
         /// <inheritdoc />
         /// <summary>
@@ -51,8 +53,18 @@ namespace Cydevex.Extensions.WPF.BlendBehaviors
             if (RoutedCommand is null) return;
             // The binding is added to the element's own CommandBindings, so it applies only when
             // the routed command reaches this element or its descendants.
-            var commandBinding = new CommandBinding(RoutedCommand, HandleExecuted, HandleCanExecute);
-            AssociatedObject.CommandBindings.Add(commandBinding);
+            _commandBinding = new CommandBinding(RoutedCommand, HandleExecuted, HandleCanExecute);
+            AssociatedObject.CommandBindings.Add(_commandBinding);
+        }
+
+        protected override void OnDetaching()
+        {
+            if (_commandBinding != null)
+            {
+                AssociatedObject.CommandBindings.Remove(_commandBinding);
+                _commandBinding = null;
+            }
+            base.OnDetaching();
         }
         
         
