@@ -33,6 +33,7 @@ public sealed class AzureSynthesizer : IDisposable
     private readonly SapiDataStoreProvider _sapiDataStoreProvider;
     private readonly MuteDataStoreProvider _muteDataStoreProvider;
     private readonly HttpClient _httpClient;
+    private int _availabilityVersion;
 
     [IgnoreDataMember]
     private bool disposedValue;
@@ -69,6 +70,7 @@ public sealed class AzureSynthesizer : IDisposable
                 // ReSharper disable once AsyncVoidMethod
                 async void ChangeProfileHandler(IAzureVoiceCloudProfile obj, AzureVoiceConfiguration option, bool enabled)
                 {
+                    var version = Interlocked.Increment(ref _availabilityVersion);
                     if (!enabled)
                     {
                         // Clearing the synthesizer makes Synthesize finish at once without writing
@@ -87,6 +89,7 @@ public sealed class AzureSynthesizer : IDisposable
                     var result = await obj.GetAvailability(_httpClient, option, CancellationToken.None);
                     // Availability changes only after the request returns, so the old value stays
                     // visible until then.
+                    if (version != Volatile.Read(ref _availabilityVersion)) return;
                     prop.Value = result;
                 }
 
