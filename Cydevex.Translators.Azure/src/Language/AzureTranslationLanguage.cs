@@ -19,6 +19,7 @@ public sealed partial class AzureTranslationLanguage : ITranslationLanguage
 {
     private readonly IAzureTranslationFunctionLock _functionLock;
     private readonly IOptionsOwner<AzureTranslatorSetting> _settingManager;
+    private int _languagesVersion;
 
     public AzureTranslationLanguage(
         IAzureTranslationFunctionLock functionLock,
@@ -103,15 +104,18 @@ public sealed partial class AzureTranslationLanguage : ITranslationLanguage
     /// </summary>
     private async void OnProfileChanged(bool enabled, IAzureTranslatorCloudProfile? profile)
     {
+        var version = Interlocked.Increment(ref _languagesVersion);
         if (!enabled || profile == null)
         {
             return;
         }
 
-        Languages.Value = await profile.LanguageAsync(CancellationToken.None)
+        var languages = await profile.LanguageAsync(CancellationToken.None)
             .AsTask()
             .ToObservable()
             .Select(x => x.Succeed ? x.Translated : null);
+        if (version != Volatile.Read(ref _languagesVersion)) return;
+        Languages.Value = languages;
     }
 
     /// <summary>
