@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading;
+using System.Threading.Channels;
 using System.Threading.Tasks;
 using Cydevex.Extensions.Audio.Wave;
 using Cydevex.Extensions.IO;
@@ -196,23 +197,33 @@ namespace Cydevex.Voices.WinRT.Synthesize
 
         private static async Task DecodeAsync(PipeReader reader, PipeWriter writer, IReadonlyLockBag<string> format, LockBag waveFormat, WinRtSetting settings, CancellationToken cancellationToken)
         {
-            if (settings.AlwaysUseCompatibleDecodeMode)
+            try
             {
-                await DecodeAsyncOnAv(reader, writer, waveFormat, cancellationToken);
-                return;
-            }
-
-            // This waits until the synthesis stage has published the content type.
-            var getValue = await format.GetValue();
-            switch (getValue)
-            {
-                case "audio/wav":
-                    await DecodeNaAsync(reader, writer, waveFormat, cancellationToken);
-                    return;
-
-                default:
+                if (settings.AlwaysUseCompatibleDecodeMode)
+                {
                     await DecodeAsyncOnAv(reader, writer, waveFormat, cancellationToken);
                     return;
+                }
+
+                // This waits until the synthesis stage has published the content type.
+                var getValue = await format.GetValue();
+                switch (getValue)
+                {
+                    case "audio/wav":
+                        await DecodeNaAsync(reader, writer, waveFormat, cancellationToken);
+                        return;
+
+                    default:
+                        await DecodeAsyncOnAv(reader, writer, waveFormat, cancellationToken);
+                        return;
+                }
+            }
+            catch (Exception e)
+            {
+                // The decoder may have published the format already, and a second SetValue throws.
+                try { await waveFormat.SetValue(new WaveFormat()).ConfigureAwait(false); } catch (ChannelClosedException) { }
+                await writer.CompleteAsync(e).ConfigureAwait(false);
+                throw;
             }
         }
 
@@ -232,7 +243,15 @@ namespace Cydevex.Voices.WinRT.Synthesize
             // sample rate.
             var waveFormat = await bag.GetValue();
 
-            PipePicolaTimeStretcher.Stretch(reader, writer, ratio, waveFormat.SampleRate);
+            try
+            {
+                PipePicolaTimeStretcher.Stretch(reader, writer, ratio, waveFormat.SampleRate);
+            }
+            catch (Exception e)
+            {
+                await writer.CompleteAsync(e).ConfigureAwait(false);
+                throw;
+            }
 
             await writer.CompleteAsync(null)
                 .ConfigureAwait(false);
@@ -254,7 +273,15 @@ namespace Cydevex.Voices.WinRT.Synthesize
 
             // Cutoff is 6000 Hz with 0.3 as the last filter argument, using the sample rate of the
             // decoded stream.
-            Filter.LowPassFilter(reader, writer, waveFormat.SampleRate, 6000, 0.3f);
+            try
+            {
+                Filter.LowPassFilter(reader, writer, waveFormat.SampleRate, 6000, 0.3f);
+            }
+            catch (Exception e)
+            {
+                await writer.CompleteAsync(e).ConfigureAwait(false);
+                throw;
+            }
 
             await writer.CompleteAsync(null)
                 .ConfigureAwait(false);
