@@ -7,7 +7,7 @@ namespace JukeDoX4.Tests.Extensions;
 
 public sealed class PathAndEncodingTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("ext020-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-ext-").FullName;
 
     public void Dispose() => Directory.Delete(_dir, true);
 

@@ -29,7 +29,7 @@ public sealed partial class SampleSettingOwner : OptionsOwner<SampleSetting>
 
 public sealed class SettingsTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("ext020-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-ext-").FullName;
 
     private string File1 => Path.Combine(_dir, "setting.json");
 

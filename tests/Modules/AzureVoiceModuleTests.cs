@@ -16,7 +16,7 @@ namespace JukeDoX4.Tests.Modules;
 public sealed class AzureVoiceModuleTests : IDisposable
 {
     private const string Key = "azure-voice-page-key";
-    private readonly string _dir = Directory.CreateTempSubdirectory("azure042-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-azure-").FullName;
     private readonly AzureSpeechServer _server = new(Key);
     private readonly HttpClient _httpClient = new();
 

@@ -17,7 +17,7 @@ namespace JukeDoX4.Tests.Modules;
 /// </summary>
 public sealed class DictionaryEditorContextTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("dictionary041-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-dictionary-").FullName;
 
     public void Dispose() => Directory.Delete(_dir, true);
 

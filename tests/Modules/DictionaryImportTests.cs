@@ -21,7 +21,7 @@ namespace JukeDoX4.Tests.Modules;
 /// </summary>
 public sealed class DictionaryImportTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("import040-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-import-").FullName;
     private readonly AzureTranslationDataStoreCache _cache = new();
 
     public void Dispose()

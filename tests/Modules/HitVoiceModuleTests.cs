@@ -19,7 +19,7 @@ namespace JukeDoX4.Tests.Modules;
 /// </summary>
 public sealed class HitVoiceModuleTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("hitvoice044-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-hitvoice-").FullName;
 
     public void Dispose() => Directory.Delete(_dir, true);
 

@@ -46,7 +46,7 @@ namespace JukeDoX4.Tests.Modules;
 public sealed class TranslationModuleTests : IDisposable
 {
     private const string Key = "translate-tag-key";
-    private readonly string _dir = Directory.CreateTempSubdirectory("translation040-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-translation-").FullName;
     private readonly AzureTranslatorServer _server = new(Key);
     private readonly List<DryIocContainerExtension> _containers = [];
 

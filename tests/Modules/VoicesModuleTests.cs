@@ -14,7 +14,7 @@ namespace JukeDoX4.Tests.Modules;
 /// </summary>
 public sealed class VoicesModuleTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("voices041-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-voices-").FullName;
 
     public void Dispose() => Directory.Delete(_dir, true);
 

@@ -25,7 +25,7 @@ namespace JukeDoX4.Tests.Playback;
 /// </summary>
 public sealed class DaisyExportTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("daisy036-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-daisy-").FullName;
 
     public void Dispose()
     {

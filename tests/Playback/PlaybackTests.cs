@@ -22,7 +22,7 @@ namespace JukeDoX4.Tests.Playback;
 /// </summary>
 public sealed class PlaybackTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("play037-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-play-").FullName;
 
     public void Dispose()
     {

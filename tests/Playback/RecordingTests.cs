@@ -18,7 +18,7 @@ namespace JukeDoX4.Tests.Playback;
 /// </summary>
 public sealed class RecordingTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("rec038-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-rec-").FullName;
 
     public void Dispose()
     {

@@ -12,7 +12,7 @@ namespace JukeDoX4.Tests.Voices;
 
 public sealed class TranslationDictionaryTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("translators045-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-translators-").FullName;
     private readonly AzureTranslationDataStoreCache _cache = new();
 
     public void Dispose() => _cache.Dispose();

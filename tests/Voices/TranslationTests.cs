@@ -35,7 +35,7 @@ public sealed class TestTranslationLock(bool enabled) : IAzureTranslationFunctio
 public sealed class TranslationTests : IDisposable
 {
     private const string Key = "stand-in-key";
-    private readonly string _dir = Directory.CreateTempSubdirectory("translators046-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-translators-").FullName;
     private readonly AzureTranslatorServer _server = new(Key);
     private readonly TranslatorSettingOwner _setting;
     private readonly AzureTranslationDataStoreCache _cache = new();

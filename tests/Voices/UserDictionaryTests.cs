@@ -15,7 +15,7 @@ namespace JukeDoX4.Tests.Voices;
 
 public sealed class UserDictionaryTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("voices047-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-voices-").FullName;
     private readonly MuteDataStoreProvider _mute = new();
     private readonly SapiDataStoreProvider _sapi = new();
     private readonly VoiceDapperDataStoreProvider _provider;

@@ -61,7 +61,7 @@ public sealed class AzureVoiceTests : IDisposable
 
     private static readonly Grade PaidGrade = Grade.Free with { FunctionVoiceAzure = true };
 
-    private readonly string _dir = Directory.CreateTempSubdirectory("azure048-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-azure-").FullName;
     private readonly AzureSpeechServer _server = new(Key);
     private readonly HttpClient _httpClient = new();
     private readonly TestGradeProvider _grades = new(Grade.Free);

@@ -79,7 +79,7 @@ public sealed class FineSpeechEngineTests : IDisposable
         }
     }
 
-    private readonly string _dir = Directory.CreateTempSubdirectory("fs049-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-fs-").FullName;
     private readonly List<DryIocContainerExtension> _containers = [];
 
     public void Dispose()

@@ -116,7 +116,7 @@ public sealed class HitVoiceEngineTests : IDisposable
         }
     }
 
-    private readonly string _dir = Directory.CreateTempSubdirectory("hitvoice050-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-hitvoice-").FullName;
     private readonly List<DryIocContainerExtension> _containers = [];
 
     public void Dispose()

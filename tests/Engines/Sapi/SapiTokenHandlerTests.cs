@@ -19,7 +19,7 @@ namespace JukeDoX4.Tests.Engines;
 /// </summary>
 public sealed class SapiTokenHandlerTests : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("sapi053-").FullName;
+    private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-sapi-").FullName;
 
     public void Dispose() => Directory.Delete(_dir, true);
 
