@@ -53,8 +53,8 @@ public sealed class FineSpeechEngineTests : IDisposable
         public GradeUseMode(IProductGradeProvider<Grade> grades)
         {
             IsSupported = grades.ProductGrade.Select(x => x.FunctionVoiceFinespeech).ToReadOnlyReactivePropertySlim(grades.ProductGrade.Value.FunctionVoiceFinespeech);
-            Checker = IsSupported.Select(Checker1).ToReadOnlyReactivePropertySlim(Checker1(IsSupported.Value));
-            static FsVoiceChecker Checker1(bool supported) => _ => supported;
+            Checker = IsSupported.Select(CheckerFor).ToReadOnlyReactivePropertySlim(CheckerFor(IsSupported.Value));
+            static FsVoiceChecker CheckerFor(bool supported) => _ => supported;
         }
 
         public IReadOnlyReactiveProperty<bool> IsSupported { get; }
