@@ -31,9 +31,9 @@ public sealed class SettingsTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("jukedox4-ext-").FullName;
 
-    private string File1 => Path.Combine(_dir, "setting.json");
+    private string SettingFile => Path.Combine(_dir, "setting.json");
 
-    private JsonSettingRegistry NewRegistry() => new(File1, new JsonSerializerOptions());
+    private JsonSettingRegistry NewRegistry() => new(SettingFile, new JsonSerializerOptions());
 
     public void Dispose() => Directory.Delete(_dir, true);
 
@@ -81,7 +81,7 @@ public sealed class SettingsTests : IDisposable
     [Fact]
     public void A_broken_section_gives_defaults_and_leaves_the_others_intact()
     {
-        File.WriteAllText(File1, """{"OtherSetting":{"Value":7},"SampleSetting":"broken"}""");
+        File.WriteAllText(SettingFile, """{"OtherSetting":{"Value":7},"SampleSetting":"broken"}""");
 
         var owner = new SampleSettingOwner(NewRegistry());
         owner.Save();
@@ -93,13 +93,13 @@ public sealed class SettingsTests : IDisposable
     [Fact]
     public void A_half_written_file_keeps_its_complete_sections()
     {
-        File.WriteAllText(File1, """{"OtherSetting":{"Value":7},"SampleSetting":{"Volu""");
+        File.WriteAllText(SettingFile, """{"OtherSetting":{"Value":7},"SampleSetting":{"Volu""");
         var registry = NewRegistry();
 
         Assert.Equal(7, registry.Load<OtherSetting>("OtherSetting").Value);
         registry.Save("SampleSetting", new SampleSetting { Volume = 30 });
 
-        var json = JsonNode.Parse(File.ReadAllText(File1))!;
+        var json = JsonNode.Parse(File.ReadAllText(SettingFile))!;
         Assert.Equal(7, (int)json["OtherSetting"]!["Value"]!);
         Assert.Equal(30, (int)json["SampleSetting"]!["Volume"]!);
     }
@@ -112,7 +112,7 @@ public sealed class SettingsTests : IDisposable
 
         await registry.SaveAsync("Unserializable", new UnserializableSetting());
 
-        Assert.NotNull(JsonNode.Parse(File.ReadAllText(File1)));
+        Assert.NotNull(JsonNode.Parse(File.ReadAllText(SettingFile)));
         Assert.Equal(7, (await NewRegistry().LoadAsync<OtherSetting>("OtherSetting")).Value);
     }
 
