@@ -51,18 +51,18 @@ public sealed class VoiceDictionaryImportService(IDataStore databaseSynchronizer
     /// </summary>
     private static (VoiceDictionaryEntry, ImportSupportFlag) ToVoiceDictionaryEntry(IImportableDictionaryEntry entry)
     {
-        var dic = entry.ToIntermediate();
+        var dictionary = entry.ToIntermediate();
 
-        var w = dic.GetWord();
-        var r = dic.GetReading();
-        var k = dic.GetKind();
-        var hasKind = Enum.TryParse<UserDicWordKind>(k, out var kind) && kind != UserDicWordKind.ATTS_D_POS_FIND_ALL;
+        var sourceWord = dictionary.GetWord();
+        var sourceReading = dictionary.GetReading();
+        var kindName = dictionary.GetKind();
+        var hasKind = Enum.TryParse<UserDicWordKind>(kindName, out var kind) && kind != UserDicWordKind.ATTS_D_POS_FIND_ALL;
 
-        if (w == null) return (new VoiceDictionaryEntry(), ImportSupportFlag.Unsupported);
+        if (sourceWord == null) return (new VoiceDictionaryEntry(), ImportSupportFlag.Unsupported);
 
-        var word = VoiceDictionaryEntryEditor.FixWord(w);
-        var reading = VoiceDictionaryEntryEditor.FixReading(r ?? w);
-        var asIs = r != null && reading == r && hasKind;
+        var word = VoiceDictionaryEntryEditor.FixWord(sourceWord);
+        var reading = VoiceDictionaryEntryEditor.FixReading(sourceReading ?? sourceWord);
+        var asIs = sourceReading != null && reading == sourceReading && hasKind;
         return (new VoiceDictionaryEntry(word, reading, hasKind ? kind : UserDicWordKind.ATTS_D_POS_MEI_SI),
             asIs ? ImportSupportFlag.AsIs : ImportSupportFlag.Converted);
     }
