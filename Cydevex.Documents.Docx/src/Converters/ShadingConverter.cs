@@ -44,14 +44,14 @@ internal static class ShadingConverter
 
         var front = color == "auto" ? "000000" : color;
         var back = fill == "auto" ? "FFFFFF" : fill;
-        if (!int.TryParse(front, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var f)
-            || !int.TryParse(back, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var b))
+        if (!int.TryParse(front, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var frontRgb)
+            || !int.TryParse(back, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var backRgb))
         {
             return percent >= 50.0 ? front : fill;
         }
 
         // Each channel moves from the fill towards the pattern colour by the percentage.
-        int Blend(int shift) => (int)Math.Round(((b >> shift) & 0xFF) + ((((f >> shift) & 0xFF) - ((b >> shift) & 0xFF)) * percent / 100.0));
+        int Blend(int shift) => (int)Math.Round(((backRgb >> shift) & 0xFF) + ((((frontRgb >> shift) & 0xFF) - ((backRgb >> shift) & 0xFF)) * percent / 100.0));
         return $"{Blend(16):X2}{Blend(8):X2}{Blend(0):X2}";
     }
 }
