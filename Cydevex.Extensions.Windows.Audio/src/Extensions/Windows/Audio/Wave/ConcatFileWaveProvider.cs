@@ -37,35 +37,35 @@ public class ConcatFileWaveProvider : IWaveProvider
 
     public int Read(byte[] buffer, int offset, int count)
     {
-        var i = 0;
-        var o = offset;
-        var c = count;
+        var total = 0;
+        var position = offset;
+        var remaining = count;
 
         // Keeps reading across file boundaries until count bytes are filled or every file is
         // finished; a short result means end of all files.
         while (true)
         {
-            var r = this.ReadCurrentOrNext(buffer, o, c);
+            var read = this.ReadCurrentOrNext(buffer, position, remaining);
 
-            if (r <= 0)
+            if (read <= 0)
             {
-                return i;
+                return total;
             }
 
-            i += r;
+            total += read;
 
-            if (i == count)
+            if (total == count)
             {
-                return i;
+                return total;
             }
 
-            if (i > count)
+            if (total > count)
             {
-                return i;
+                return total;
             }
 
-            c -= r;
-            o += r;
+            remaining -= read;
+            position += read;
         }
     }
 
