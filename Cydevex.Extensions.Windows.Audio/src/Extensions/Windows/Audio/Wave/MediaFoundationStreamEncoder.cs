@@ -85,7 +85,7 @@ public sealed class MediaFoundationStreamEncoder : IStreamEncoder
                 buffer.Unlock();
 
                 // Sample times are in 100 ns units.
-                var duration = 10000000L * read / InputFormat.AverageBytesPerSecond;
+                var duration = TimeSpan.TicksPerSecond * read / InputFormat.AverageBytesPerSecond;
                 sample.SetSampleTime(_position);
                 sample.SetSampleDuration(duration);
                 _writer.WriteSample(_streamIndex, sample);
