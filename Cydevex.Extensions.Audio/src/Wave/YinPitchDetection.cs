@@ -46,7 +46,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
         double okPitch = 0;
         if (originPitch.HasValue)
         {
-            okPitch = Convert.ToDouble(originPitch.Value);
+            okPitch = originPitch.Value;
         }
         // Any difference greater than double.Epsilon is logged as a mismatch, so floating-point
         // rounding alone will usually be flagged.
@@ -89,7 +89,7 @@ public class YinPitchDetection : IPitchDetector16, IPitchDetector32D
         double okPitch = 0;
         if (originPitch.HasValue)
         {
-            okPitch = Convert.ToDouble(originPitch.Value);
+            okPitch = originPitch.Value;
         }
 
         _logger.OnTrace()?.LogTrace($" okPitch = {okPitch}, ngPitch = {pitch}, missmatch = {Math.Abs(okPitch - pitch) > double.Epsilon}");
