@@ -167,9 +167,9 @@ public sealed partial class RecordingDialogViewModel
         // The edit list is exposed as a property so it can act as the list input of CombineLatest.
         // Adding or removing entries then rebuilds the list splitter and the add/remove command
         // states.
-        var tmpTextListUpdate = SplitterTextList.CollectionChangedAsObservable().Select(_ => (IReadOnlyList<string>)SplitterTextList.ToArray()).ToReadOnlyReactivePropertySlim<IReadOnlyList<string>>(SplitterTextList.ToArray()).AddTo(_d);
+        var splitterTexts = SplitterTextList.CollectionChangedAsObservable().Select(_ => SplitterTextList.ToArray()).ToReadOnlyReactivePropertySlim<IReadOnlyList<string>>(SplitterTextList.ToArray()).AddTo(_d);
         TextSplitter = SplitterName.CombineLatest(SplitterText, CutAtStart, CutAtEnd, Merge, ToTextSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
-        TextListSplitter = SplitterName.CombineLatest(tmpTextListUpdate, CutAtStart, CutAtEnd, Merge, ToTextListSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
+        TextListSplitter = SplitterName.CombineLatest(splitterTexts, CutAtStart, CutAtEnd, Merge, ToTextListSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
         RegexSplitter = SplitterName.CombineLatest(SplitterRegex, CutAtStart, CutAtEnd, Merge, ToRegexSplitter).ToReadOnlyReactivePropertySlim().AddTo(_d);
 
         SplitterTestText = new ReactivePropertySlim<string>(InitialSplitterTestText).AddTo(_d);
@@ -236,9 +236,9 @@ public sealed partial class RecordingDialogViewModel
 
         // Add is enabled only for a non-empty entry that is not yet in the list, so the list never
         // holds duplicates or empty strings.
-        var tmpSplitterTextListHasItem = tmpTextListUpdate.CombineLatest(SplitterTextListNewItem, (list, s) => s.IsNotNullOrEmpty() && !list.Contains(s)).ToReadOnlyReactivePropertySlim().AddTo(_d);
+        var tmpSplitterTextListHasItem = splitterTexts.CombineLatest(SplitterTextListNewItem, (list, s) => s.IsNotNullOrEmpty() && !list.Contains(s)).ToReadOnlyReactivePropertySlim().AddTo(_d);
         // Remove is enabled only when the typed entry is already in the list.
-        var tmpSplitterTextListHasNotItem = tmpTextListUpdate.CombineLatest(SplitterTextListNewItem, (list, s) => list.Contains(s)).ToReadOnlyReactivePropertySlim().AddTo(_d);
+        var tmpSplitterTextListHasNotItem = splitterTexts.CombineLatest(SplitterTextListNewItem, (list, s) => list.Contains(s)).ToReadOnlyReactivePropertySlim().AddTo(_d);
 
         AddTextListItem = tmpSplitterTextListHasItem
             .ToReactiveCommand()
