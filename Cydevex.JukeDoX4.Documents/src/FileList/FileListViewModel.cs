@@ -55,7 +55,7 @@ namespace Cydevex.JukeDoX4.Documents.FileList
             // One line per loading file, joined with CRLF. For example, loading a.txt and b.txt
             // gives "a.txt を読み込み中\r\nb.txt を読み込み中".
             LoadingText=IDisposableExtensions.AddTo<ReadOnlyReactivePropertySlim<string>>(
-                factory.LoadingItems.CollectionChangedAsObservable().Select(_ => (IReadOnlyList<FileListItem>)factory.LoadingItems).StartWith(factory.LoadingItems).Select<IReadOnlyList<FileListItem>,string>(ToLoadingText).ToReadOnlyReactivePropertySlim(string.Empty),
+                factory.LoadingItems.CollectionChangedAsObservable().Select(_ => factory.LoadingItems).StartWith(factory.LoadingItems).Select<IReadOnlyList<FileListItem>,string>(ToLoadingText).ToReadOnlyReactivePropertySlim(string.Empty),
                 (ICollection<IDisposable>)_d);
             IsLoading = factory.IsLoading.ToReadOnlyReactivePropertySlim(factory.IsLoading.Value).AddTo(_d);
             SelectFile = new ReactiveCommand<object>().WithSubscribe(OnSelectFile).AddTo(_d);
