@@ -142,9 +142,9 @@ public static class DataGridEditCommonInputBehavior
             if (Clipboard.ContainsText(TextDataFormat.CommaSeparatedValue))
             {
                 // csv format
-                var x = Clipboard.GetText(TextDataFormat.CommaSeparatedValue);
+                var csv = Clipboard.GetText(TextDataFormat.CommaSeparatedValue);
                 // The CSV clipboard text is handed as-is to the CSV reader.
-                PasteCsv(x,
+                PasteCsv(csv,
                          dataGrid);
 
                 return;
@@ -152,8 +152,8 @@ public static class DataGridEditCommonInputBehavior
 
             if (Clipboard.ContainsText(TextDataFormat.Text))
             {
-                var x = Clipboard.GetText(TextDataFormat.Text);
-                PasteText(dataGrid, x);
+                var text = Clipboard.GetText(TextDataFormat.Text);
+                PasteText(dataGrid, text);
             }
         }
     }
