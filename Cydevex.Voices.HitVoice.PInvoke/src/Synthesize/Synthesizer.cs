@@ -379,18 +379,18 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
             fixed (byte* pOutBuf = &outBuf.GetPinnableReference())
             {
                 _logger.OnTrace()?.ZLogTrace($"HVWaveOut Start");
-                var result2 = Dll.HVWaveOut(
+                var waveOutResult = Dll.HVWaveOut(
                     thread,
                     pOutBuf,
                     outBuf.Length,
                     out var written,
                     out var endFlag);
 
-                if (_errorHandler.HVWaveOutSucceed(result2))
+                if (_errorHandler.HVWaveOutSucceed(waveOutResult))
                 {
                     break;
                 }
-                else if (result2 == _errorHandler.HverrBuffull)
+                else if (waveOutResult == _errorHandler.HverrBuffull)
                 {
                     // A full buffer abandons this attempt; the caller retries from scratch with a
                     // larger size. Other errors throw, so the retry ends.
@@ -399,7 +399,7 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
                 }
                 else
                 {
-                    _errorHandler.ThrowHVWaveOutFailed(result2);
+                    _errorHandler.ThrowHVWaveOutFailed(waveOutResult);
                 }
 
                 bufferWriter.Advance(written);
@@ -441,25 +441,25 @@ public sealed class Synthesizer<TUseMode, TErrorHandler>
             fixed (byte* pOutBuf = &outBuf.GetPinnableReference())
             {
                 _logger.OnTrace()?.ZLogTrace($"HVWaveOut Start");
-                var result2 = Dll.HVWaveOut(
+                var waveOutResult = Dll.HVWaveOut(
                     thread,
                     pOutBuf,
                     bufferSize,
                     out var written,
                     out var endFlag);
 
-                if (result2 == _errorHandler.HverrWavend)
+                if (waveOutResult == _errorHandler.HverrWavend)
                 {
                     break;
                 }
-                else if (result2 == _errorHandler.HverrBuffull)
+                else if (waveOutResult == _errorHandler.HverrBuffull)
                 {
                     data = null;
                     return false;
                 }
                 else
                 {
-                    _errorHandler.ThrowHVWaveOutFailed(result2);
+                    _errorHandler.ThrowHVWaveOutFailed(waveOutResult);
                 }
 
                 _logger.OnTrace()?.ZLogTrace($"HVWaveOut End {written}");
