@@ -143,14 +143,14 @@ public sealed record SapiSetting
             }
 
             // 元の調整値が1.0fだった場合に10を返す。
-            var ratio1 = ratio + 1.0f;
-            if (ratio1 <= 0.0f)
+            var speedFactor = ratio + 1.0f;
+            if (speedFactor <= 0.0f)
             {
                 return 0;
             }
 
             // Offsets smaller than 0.05 either way return 10 without using the logarithm.
-            if (Math.Abs(ratio1 - 1.0) < 0.05)
+            if (Math.Abs(speedFactor - 1.0) < 0.05)
             {
                 return 10;
             }
@@ -159,7 +159,7 @@ public sealed record SapiSetting
             //
             // f(x) = 1.115 ^ x = 1.0f + ratio
             // x = log(1.115, 1.0f + ratio)
-            var calc = Math.Log(ratio1, 1.115);
+            var calc = Math.Log(speedFactor, 1.115);
 
             // Each step is a factor of 1.115 in 1.0 + ratio. Ratio 0.25 gives 2.05 and rounds to
             // 12, and -0.5 gives -6.37 and rounds to 4. 1.0 + ratio must stay above zero for the
