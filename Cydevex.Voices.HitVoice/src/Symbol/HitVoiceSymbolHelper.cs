@@ -117,8 +117,7 @@ public static partial class HitVoiceSymbolHelper
             });
         }
 
-        var sym = string.Concat(KanaRegex().Matches(builder.ToString().ToHankakuKana()).Select(x => x.Value));
-        return EnsureEol(sym);
+        return EnsureEol(string.Concat(KanaRegex().Matches(builder.ToString().ToHankakuKana()).Select(x => x.Value)));
     }
 
     /// <summary>
