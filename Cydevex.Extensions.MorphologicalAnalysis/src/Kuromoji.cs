@@ -87,13 +87,13 @@ namespace Cydevex.Extensions.MorphologicalAnalysis
             var isSurface = jlpt switch
             {
                 Jlpt.None => false,
-                Jlpt.N5 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JltpN5),
-                Jlpt.N4 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JltpN5),
-                Jlpt.N3 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN3, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JltpN5),
-                Jlpt.N2 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN2, Text.Kanjis.Kanji.JlptN3, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JltpN5),
+                Jlpt.N5 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN5),
+                Jlpt.N4 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JlptN5),
+                Jlpt.N3 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN3, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JlptN5),
+                Jlpt.N2 => IsExcept(kuromojiToken, Text.Kanjis.Kanji.JlptN2, Text.Kanjis.Kanji.JlptN3, Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JlptN5),
                 Jlpt.N1 => IsExcept(kuromojiToken,
                     Text.Kanjis.Kanji.JlptN1, Text.Kanjis.Kanji.JlptN2, Text.Kanjis.Kanji.JlptN3,
-                    Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JltpN5),
+                    Text.Kanjis.Kanji.JlptN4, Text.Kanjis.Kanji.JlptN5),
                 _ => false
             };
 

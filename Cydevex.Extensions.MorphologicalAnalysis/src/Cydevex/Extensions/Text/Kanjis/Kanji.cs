@@ -39,11 +39,11 @@ public static class Kanji
 
     private static char[][] GetReadableKanji(ReaderKanjiLevel level) => level switch
     {
-        ReaderKanjiLevel.JlptN5 => [JltpN5],
-        ReaderKanjiLevel.JlptN4 => [JltpN5, JlptN4],
-        ReaderKanjiLevel.JlptN3 => [JltpN5, JlptN4, JlptN3],
-        ReaderKanjiLevel.JlptN2 => [JltpN5, JlptN4, JlptN3, JlptN2],
-        ReaderKanjiLevel.JlptN1 => [JltpN5, JlptN4, JlptN3, JlptN2, JlptN1],
+        ReaderKanjiLevel.JlptN5 => [JlptN5],
+        ReaderKanjiLevel.JlptN4 => [JlptN5, JlptN4],
+        ReaderKanjiLevel.JlptN3 => [JlptN5, JlptN4, JlptN3],
+        ReaderKanjiLevel.JlptN2 => [JlptN5, JlptN4, JlptN3, JlptN2],
+        ReaderKanjiLevel.JlptN1 => [JlptN5, JlptN4, JlptN3, JlptN2, JlptN1],
         ReaderKanjiLevel.KyoikuKanjiFirstGrade => [FirstGrade],
         ReaderKanjiLevel.KyoikuKanjiSecondGrade => [FirstGrade, SecondGrade],
         ReaderKanjiLevel.KyoikuKanjiThirdGrade => [FirstGrade, SecondGrade, ThirdGrade],
@@ -174,7 +174,7 @@ public static class Kanji
     /// <summary>
     /// 日本語能力試験N5
     /// </summary>
-    public static readonly char[] JltpN5 =
+    public static readonly char[] JlptN5 =
         ("安一飲右雨駅円下何火花会外学間気休魚金九空月見言古五午後語口校行高国今左三山四子時耳七社車手週十出書"
        + "女小少上食新人水生西先千川前足多大男中長天店電土東道読南二日入年買白八半百父分聞母北本毎万名木目友来"
        + "立六話").ToCharArray();
