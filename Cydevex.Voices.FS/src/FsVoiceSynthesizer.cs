@@ -106,10 +106,16 @@ public sealed partial class FsVoiceSynthesizer(FsVoiceSynthesizeSystem synthesiz
         // sink pipe itself.
         if (reader is not null && writer is not null)
         {
-            PipePicolaTimeStretcher.Stretch(reader, writer, ratio, 22050);
-            // When stretching is active, this is the only place the sink pipe's writer is
-            // completed.
-            await writer.CompleteAsync().ConfigureAwait(false);
+            try
+            {
+                PipePicolaTimeStretcher.Stretch(reader, writer, ratio, 22050);
+            }
+            finally
+            {
+                // When stretching is active, this is the only place the sink pipe's writer is
+                // completed, so it is completed even when the stretcher throws.
+                await writer.CompleteAsync().ConfigureAwait(false);
+            }
         }
         else
         {
