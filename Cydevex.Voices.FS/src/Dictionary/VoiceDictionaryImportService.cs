@@ -51,11 +51,11 @@ public sealed class VoiceDictionaryImportService(IDataStore databaseSynchronizer
     /// </summary>
     private static (VoiceDictionaryEntry, ImportSupportFlag) ToVoiceDictionaryEntry(IImportableDictionaryEntry entry)
     {
-        var dictionary = entry.ToIntermediate();
+        var intermediate = entry.ToIntermediate();
 
-        var sourceWord = dictionary.GetWord();
-        var sourceReading = dictionary.GetReading();
-        var kindName = dictionary.GetKind();
+        var sourceWord = intermediate.GetWord();
+        var sourceReading = intermediate.GetReading();
+        var kindName = intermediate.GetKind();
         var hasKind = Enum.TryParse<UserDicWordKind>(kindName, out var kind) && kind != UserDicWordKind.ATTS_D_POS_FIND_ALL;
 
         if (sourceWord == null) return (new VoiceDictionaryEntry(), ImportSupportFlag.Unsupported);
