@@ -59,8 +59,10 @@ public sealed class ChapterHintJsonConverter
     }
 
     /// <summary>
-    /// Key form is Type|0|Index|Name|FilePath[|InnerPath], e.g. a type, then "0", "3", the name and
-    /// the path, with InnerPath added only for nested documents.
+    /// Key form is Type|1|Index|Name|FilePath[|InnerPath], e.g. a type, then "1", "3", the name and
+    /// the path, with InnerPath added only for nested documents. The "1" marks that '%' and '|' in
+    /// Name, FilePath and InnerPath are written as %25 and %7C; keys saved earlier carry "0" there
+    /// and are read as they stand.
     /// </summary>
     public override ChapterHint ReadAsPropertyName(
         ref Utf8JsonReader reader,
@@ -79,14 +81,12 @@ public sealed class ChapterHintJsonConverter
             throw new JsonException();
         }
 
-        // A '|' inside Name or FilePath shifts every later field, so such keys read back wrongly
-        // or fail.
         var splits = rawValueString.Split('|');
         if (splits.Length < 5) {
             throw new JsonException();
         }
 
-        // Type parsing ignores case; splits[1] is only a placeholder and is never read.
+        // Type parsing ignores case; splits[1] tells whether the text fields are escaped.
         var type = Enum.TryParse<ChapterType>(splits[0], true, out var t)
             ? t : (ChapterType?)null;
         if (type is null) {
@@ -96,10 +96,11 @@ public sealed class ChapterHintJsonConverter
         // int.Parse uses the current culture and throws FormatException, not JsonException, on a
         // bad index.
         var index = int.Parse(splits[2]);
-        var name = splits[3];
-        var filePath = splits[4];
+        string? Unescape(string? s) => s is not null && splits[1] == "1" ? Uri.UnescapeDataString(s) : s;
+        var name = Unescape(splits[3])!;
+        var filePath = Unescape(splits[4])!;
         // A sixth field is optional; without it InnerPath stays null.
-        var innerPath = splits.ElementAtOrDefault(5);
+        var innerPath = Unescape(splits.ElementAtOrDefault(5));
 
         var fileInfo = new DocumentOrigin(filePath, innerPath);
 
@@ -110,16 +111,17 @@ public sealed class ChapterHintJsonConverter
         Utf8JsonWriter writer,
         ChapterHint value,
         JsonSerializerOptions options) {
+        static string Escape(string s) => s.Replace("%", "%25").Replace("|", "%7C");
         IEnumerable<string> EnumerateValue() {
             yield return value.Type.ToString();
-            // Fixed placeholder that keeps Index at position 2 where ReadAsPropertyName looks for
-            // it.
-            yield return "0";
+            // Marks the escaped text fields below and keeps Index at position 2 where
+            // ReadAsPropertyName looks for it.
+            yield return "1";
             yield return value.Index.ToString();
-            yield return value.Name;
-            yield return value.File.FilePath;
+            yield return Escape(value.Name);
+            yield return Escape(value.File.FilePath);
             if (value.File.InnerPath is not null) {
-                yield return value.File.InnerPath;
+                yield return Escape(value.File.InnerPath);
             }
         }
 
