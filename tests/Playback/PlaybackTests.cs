@@ -1,3 +1,4 @@
+using System.Text.Json;
 using ClosedXML.Excel;
 using Prism.Ioc;
 using Cydevex.Documents.DataModel;
@@ -88,6 +89,25 @@ public sealed class PlaybackTests : IDisposable
             saved.Insert(0, position);
             Assert.Equal(position.ToDescription(), latest.Value);
         }
+    }
+
+    [Fact]
+    public void A_chapter_whose_heading_has_a_bar_is_read_back_from_the_history_as_saved()
+    {
+        var hint = new ChapterHint(ChapterType.Text, new DocumentOrigin(Path.Combine(_dir, "book.zip"), "中.docx"), "一章|100%", 2);
+        var json = JsonSerializer.Serialize(new Dictionary<ChapterHint, int> { [hint] = 1 });
+        Assert.Equal(hint, Assert.Single(JsonSerializer.Deserialize<Dictionary<ChapterHint, int>>(json)!).Key);
+
+        // A key saved in the earlier form, with no bar inside its fields, reads as before.
+        var saved = Assert.Single(JsonSerializer.Deserialize<Dictionary<ChapterHint, int>>("""{"Text|0|2|一章 100%|C:\\本\\book.zip|中.docx":1}""")!).Key;
+        Assert.Equal(new ChapterHint(ChapterType.Text, new DocumentOrigin(@"C:\本\book.zip", "中.docx"), "一章 100%", 2), saved);
+    }
+
+    [Fact]
+    public void A_selected_cell_history_with_no_saved_ranges_is_still_described()
+    {
+        var position = new LastPlayPosition(PlaybackType.TableEditorPlaySelectedCell, null, null, null, null, null, null, null, new Dictionary<ChapterHint, IReadOnlyList<Position2D>>());
+        Assert.StartsWith("すべての選択セルを再生", position.ToDescription());
     }
 
     [Fact]

@@ -151,7 +151,7 @@ public sealed partial record LastPlayPosition(
             PlaybackType.TableEditorPlay => $"{TypeName} {FileName} {ChapterPositionName} {CellPositionName}",
             PlaybackType.TableEditorPlayCell => $"{TypeName} {FileName} {ChapterPositionName} {CellPositionName}",
             PlaybackType.TableEditorPlayFromCell => $"{TypeName} {FileName} {ChapterPositionName} {CellPositionName}",
-            PlaybackType.TableEditorPlaySelectedCell => $"{TypeName} {FileName} {ChapterPositionName} {CellPositionName} [{PlayTableRange?.FirstOrDefault().Value.Select(x => x.ToDisplayString()).JoinString(", ")}]",
+            PlaybackType.TableEditorPlaySelectedCell => $"{TypeName} {FileName} {ChapterPositionName} {CellPositionName} [{PlayTableRange?.FirstOrDefault().Value?.Select(x => x.ToDisplayString()).JoinString(", ")}]",
             _ => TypeName,
         };
     }
