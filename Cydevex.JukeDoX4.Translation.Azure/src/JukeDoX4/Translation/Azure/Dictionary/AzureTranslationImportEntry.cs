@@ -79,9 +79,8 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
 
     /// <summary>
     /// Chooses the preselected action. SameEntryExists never writes. SameKeyExists defaults to Safe, which
-    /// keeps the stored entry and adds a numbered copy. NotExists defaults to Upsert only when AsIs,
-    /// so new Converted entries start at None until someone picks an action. Unsupported always
-    /// gives None.
+    /// keeps the stored entry and adds a numbered copy. NotExists defaults to Upsert, whether AsIs
+    /// or Converted, so new words are stored by default. Unsupported always gives None.
     /// </summary>
     private static ImportAction GetAction(
       ImportSupportFlag supportFlag,
@@ -119,7 +118,7 @@ namespace Cydevex.JukeDoX4.Translation.Azure.Dictionary
             case ImportSupportFlag.AsIs:
               return ImportAction.Upsert;
             case ImportSupportFlag.Converted:
-              return ImportAction.None;
+              return ImportAction.Upsert;
             default:
               return ImportAction.None;
           }
