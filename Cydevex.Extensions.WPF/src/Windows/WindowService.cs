@@ -68,8 +68,11 @@ public class WindowService
         try
         {
             // ウィンドウとViewModelを取得
-            var view = _serviceProvider.GetRequiredService<TView>();
-            var viewModel = _serviceProvider.GetRequiredService<TViewModel>();
+            // Resolved in a scope of their own, so closing disposes only what this window was
+            // given; a shared singleton view model stays with the container.
+            var scope = _serviceProvider.CreateScope();
+            var view = scope.ServiceProvider.GetRequiredService<TView>();
+            var viewModel = scope.ServiceProvider.GetRequiredService<TViewModel>();
 
             // ウィンドウのDataContextにViewModelをバインド
             view.DataContext = viewModel;
@@ -88,10 +91,7 @@ public class WindowService
             {
                 view.Closed -= Closed;
                 action?.Invoke(view, viewModel);
-                if (viewModel is IDisposable disposable)
-                {
-                    disposable.Dispose();
-                }
+                scope.Dispose();
             }
 
             view.Closed += Closed;
@@ -133,8 +133,11 @@ public class WindowService
         try
         {
             // ウィンドウとViewModelを取得
-            var view = _serviceProvider.GetRequiredService<TView>();
-            var viewModel = _serviceProvider.GetRequiredService<TViewModel>();
+            // Resolved in a scope of their own, so closing disposes only what this window was
+            // given; a shared singleton view model stays with the container.
+            var scope = _serviceProvider.CreateScope();
+            var view = scope.ServiceProvider.GetRequiredService<TView>();
+            var viewModel = scope.ServiceProvider.GetRequiredService<TViewModel>();
 
             // ウィンドウのDataContextにViewModelをバインド
             view.DataContext = viewModel;
@@ -157,10 +160,7 @@ public class WindowService
             // ShowDialog returns only after the dialog closes, so the callback and disposal run
             // here without a Closed handler.
             onClosed?.Invoke(view, viewModel);
-            if (viewModel is IDisposable disposable)
-            {
-                disposable.Dispose();
-            }
+            scope.Dispose();
 
             return ret;
         }
