@@ -108,6 +108,9 @@ public static class LowLevelSapiSynthesizer
         synthesizer.SpeakCompleted += OnSpeakCompleted;
 
         synthesizer.SpeakAsync(text);
+        // Cancelling stops the speech, which still raises SpeakCompleted, so the wait below ends;
+        // a token already cancelled stops this text at once.
+        using var registration = cancellationToken.Register(synthesizer.SpeakAsyncCancelAll);
         await tcs.Task;
     }
 
