@@ -5,6 +5,7 @@ using Cydevex.Extensions.Collections.Dictionary;
 using Cydevex.Extensions.Collections.ObjectModel;
 using Cydevex.Extensions.Collections.Table;
 using Cydevex.Extensions.Diagnostics;
+using Cydevex.Extensions.Functional;
 using Cydevex.Extensions.Threading;
 using CommunityToolkit.HighPerformance;
 using Reactive.Bindings;
@@ -122,5 +123,17 @@ public sealed class CollectionTests
     public void A_null_item_of_a_non_generic_collection_is_dumped_as_null()
     {
         Assert.Contains("System.Object 1 = null", ObjectDumper.Dump<object>(new ArrayList { "a", null }));
+    }
+
+    [Fact]
+    public void None_values_are_equal_and_find_each_other_as_keys()
+    {
+        var none = None.Default;
+
+        Assert.True(none.Equals(new None()));
+        Assert.True(none.Equals((object)None.Default));
+        Assert.True(none == None.Default);
+        Assert.False(none != new None());
+        Assert.Contains(new None(), new HashSet<None> { none });
     }
 }

@@ -9,26 +9,26 @@ public readonly struct None : IEquatable<None>
 
     public bool Equals(None other)
     {
-        return false;
+        return true;
     }
 
     public override bool Equals(object? obj)
     {
-        return false;
+        return obj is None;
     }
 
     public override int GetHashCode()
     {
-        return Random.Shared.NextInt64().GetHashCode();
+        return 0;
     }
 
     public static bool operator ==(None left, None right)
     {
-        return false;
+        return true;
     }
 
     public static bool operator !=(None left, None right)
     {
-        return true;
+        return false;
     }
 }
