@@ -7,6 +7,7 @@ using Cydevex.Extensions.Collections.Table;
 using Cydevex.Extensions.Diagnostics;
 using Cydevex.Extensions.Functional;
 using Cydevex.Extensions.Threading;
+using Cydevex.Extensions.Threading.Tasks;
 using CommunityToolkit.HighPerformance;
 using Reactive.Bindings;
 
@@ -135,5 +136,39 @@ public sealed class CollectionTests
         Assert.True(none == None.Default);
         Assert.False(none != new None());
         Assert.Contains(new None(), new HashSet<None> { none });
+    }
+
+    [Fact]
+    public async Task A_faulting_task_leaves_the_scheduler_running_the_next_one()
+    {
+        using var scheduler = new ThreadTaskScheduler();
+        var factory = new TaskFactory(scheduler);
+
+        var faulting = factory.StartNew(() => throw new InvalidOperationException());
+
+        await Assert.ThrowsAsync<InvalidOperationException>(() => faulting);
+        Assert.Equal(1, await factory.StartNew(() => 1));
+    }
+
+    [Fact]
+    public async Task Tasks_queued_after_a_faulting_one_still_run_when_the_scheduler_is_disposed()
+    {
+        var scheduler = new ThreadTaskScheduler();
+        var factory = new TaskFactory(scheduler);
+        using var started = new ManualResetEventSlim();
+        using var gate = new ManualResetEventSlim();
+        var first = factory.StartNew(() => { started.Set(); gate.Wait(); });
+        started.Wait();
+        var faulting = factory.StartNew(() => throw new InvalidOperationException());
+        var last = factory.StartNew(() => 1);
+
+        var disposing = Task.Run(scheduler.Dispose);
+        SpinWait.SpinUntil(() => scheduler.Quite);
+        gate.Set();
+        await disposing;
+
+        await first;
+        await Assert.ThrowsAsync<InvalidOperationException>(() => faulting);
+        Assert.Equal(1, await last);
     }
 }

@@ -67,8 +67,8 @@ public sealed class ThreadTaskScheduler : TaskScheduler, IDisposable
                 try
                 {
                     TryExecuteTask(task);
-                    // GetResult rethrows the task's outcome. Only cancellation is caught and
-                    // logged at trace level.
+                    // GetResult rethrows the task's outcome. Cancellation is logged at trace level
+                    // and any other fault at error level, so the thread goes on to the next task.
                     task.GetAwaiter().GetResult();
                 }
                 catch (TaskCanceledException tc)
@@ -78,6 +78,10 @@ public sealed class ThreadTaskScheduler : TaskScheduler, IDisposable
                 catch (OperationCanceledException oe)
                 {
                     _logger.OnTrace()?.ZLogTrace(oe, "OperationCanceled");
+                }
+                catch (Exception e)
+                {
+                    _logger.OnError()?.ZLogError(e, "TaskFaulted");
                 }
 
                 // The task stays at the head while it runs, so it is removed only after it has
@@ -99,8 +103,24 @@ public sealed class ThreadTaskScheduler : TaskScheduler, IDisposable
                 break;
             }
 
-            TryExecuteTask(task);
-            task.GetAwaiter().GetResult();
+            try
+            {
+                TryExecuteTask(task);
+                task.GetAwaiter().GetResult();
+            }
+            catch (TaskCanceledException tc)
+            {
+                _logger.OnTrace()?.ZLogTrace(tc, "TaskCanceled");
+            }
+            catch (OperationCanceledException oe)
+            {
+                _logger.OnTrace()?.ZLogTrace(oe, "OperationCanceled");
+            }
+            catch (Exception e)
+            {
+                _logger.OnError()?.ZLogError(e, "TaskFaulted");
+            }
+
             TryDequeue(task);
         }
     }
