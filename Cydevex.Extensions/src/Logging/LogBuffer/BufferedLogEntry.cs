@@ -12,7 +12,7 @@ public sealed record BufferedLogEntry(LogInfo LogInfo, string Message, string? P
     /// <summary>
     /// Converted to local time and formatted on every read.
     /// </summary>
-    public string Timestamp => LogInfo.Timestamp.Local.ToString("yyyy/MM/dd hh:mm:ss.fff");
+    public string Timestamp => LogInfo.Timestamp.Local.ToString("yyyy/MM/dd HH:mm:ss.fff");
     public LogLevel LogLevel => LogInfo.LogLevel;
     public EventId EventId => LogInfo.EventId;
     public Exception? Exception => LogInfo.Exception;
