@@ -173,7 +173,7 @@ public static class ArrayPicolaTimeStretcher16
     /// <summary>
     /// Converts the inverse ratio into the number of pitch periods to copy straight through per
     /// repeated or dropped period. For example, 1/r = 2 gives 1/(2-1) = 1, and 1/r = 0.5 gives
-    /// 0.5/(1-0.5) = 1. A value within 0.1 of 1 gives 0, and callers then return the source
+    /// 0.5/(1-0.5) = 1. A value within 0.01 of 1 gives 0, and callers then return the source
     /// unchanged.
     /// </summary>
     private static double CalcCompRate(double reverseRatio)
@@ -183,7 +183,7 @@ public static class ArrayPicolaTimeStretcher16
             return 0.0;
         }
 
-        if (Math.Abs(reverseRatio - 1.0) < 0.1)
+        if (Math.Abs(reverseRatio - 1.0) < OperationThreshold)
         {
             return 0.0;
         }
