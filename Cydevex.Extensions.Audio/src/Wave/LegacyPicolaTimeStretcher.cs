@@ -150,7 +150,7 @@ public static class LegacyPicolaTimeStretcher {
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static double CalcCompRate(double reverseRatio) {
-        const double delta = 0.1; //mezzanine value
+        const double delta = OperationThreshold; //mezzanine value
 
         if (reverseRatio <= 0) return 0; //invalid setting
 
