@@ -140,7 +140,7 @@ public static class PipePicolaTimeStretcher
         if (reverseRatio <= 0d)
             return 0;
 
-        // Unlike the buffer version, this threshold is 0.01, not 0.1.
+        // The same 0.01 threshold as the buffer versions.
         if (Math.Abs(reverseRatio - 1d) < OperationThreshold)
             return 0;
 
