@@ -95,6 +95,23 @@ public class AudioTests
     }
 
     [Theory]
+    [InlineData(1.05f)]
+    [InlineData(0.95f)]
+    public void Picola_time_stretch_changes_the_length_by_a_ratio_near_one(float ratio)
+    {
+        var source = Tone(150, 2);
+        var expected = source.Length / ratio;
+
+        var writer = new ArrayBufferWriter<byte>();
+        LegacyPicolaTimeStretcher.Stretch(source, writer, ratio, SampleRate);
+
+        Assert.Equal(expected, new PicolaTimeStretcher(new YinPitchDetection()).Stretch(source, SampleRate, ratio).Length, expected * 0.01);
+        Assert.Equal(expected, ArrayPicolaTimeStretcher16.Stretch(source, ratio, SampleRate).Length, expected * 0.01);
+        Assert.Equal(expected, writer.WrittenCount, expected * 0.01);
+        Assert.Equal(expected, PipeStretch(source, ratio).Length, expected * 0.01);
+    }
+
+    [Theory]
     [InlineData(2.0f)]
     [InlineData(0.5f)]
     public void Array_picola_stretches_a_tone_followed_by_unvoiced_noise_by_the_ratio(float ratio)

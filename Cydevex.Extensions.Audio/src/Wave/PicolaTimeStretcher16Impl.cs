@@ -137,11 +137,11 @@ internal static class PicolaTimeStretcher16Impl
     private static double CalcCompRate(double reverseRatio)
     {
         // Maps the length ratio to the number of periods copied through after each splice; a
-        // result of 0 means no processing. Ratios within 0.1 of 1 are treated as 0 here.
+        // result of 0 means no processing. Ratios within 0.01 of 1 are treated as 0 here.
         if (reverseRatio <= 0d)
             return 0;
 
-        if (Math.Abs(reverseRatio - 1d) < 0.1)
+        if (Math.Abs(reverseRatio - 1d) < OperationThreshold)
             return 0;
 
         if (reverseRatio > 1)
