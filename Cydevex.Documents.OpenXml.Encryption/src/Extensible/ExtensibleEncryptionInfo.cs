@@ -236,9 +236,15 @@ public sealed partial record ExtensibleEncryptionInfo : IEncryptionInfo
         try
         {
             var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Xml.EncryptionData));
+            // The XML reader reads ahead, so it is given only the bytes up to the root's end tag,
+            // and the stream is left just after them, where the verifier starts.
+            var xml = new byte[encryptionInfo.Length - encryptionInfo.Position];
+            encryptionInfo.ReadExactly(xml);
+            var xmlLength = xml.AsSpan().LastIndexOf("EncryptionData>"u8) + "EncryptionData>"u8.Length;
+            encryptionInfo.Seek(xmlLength - xml.Length, SeekOrigin.Current);
             // A DTD makes deserialization throw into the catch below, and no external resource is
             // resolved.
-            var xmlReader = new System.Xml.XmlTextReader(encryptionInfo) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+            var xmlReader = new System.Xml.XmlTextReader(new MemoryStream(xml, 0, xmlLength)) { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
             // A root of any other type counts as unreadable.
             if (serializer.Deserialize(xmlReader) is not Xml.EncryptionData data)
             {
@@ -257,7 +263,7 @@ public sealed partial record ExtensibleEncryptionInfo : IEncryptionInfo
         EncryptionVerifier verifier;
         try
         {
-            // Reads from wherever the XML reader left the stream.
+            // Reads from just after the XML.
             verifier = EncryptionVerifier.ReadVerifier(encryptionInfo);
         }
         catch (Exception e)
