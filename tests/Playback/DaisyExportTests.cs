@@ -56,6 +56,18 @@ public sealed class DaisyExportTests : IDisposable
         Assert.DoesNotContain("<audio", File.ReadAllText(Path.Combine(_dir, "chapter-1.smil")));
     }
 
+    [Theory]
+    [InlineData("一行目\n二行目")]
+    [InlineData("一行目\r\n二行目")]
+    public void Each_line_break_in_a_text_becomes_a_br_between_the_lines(string text)
+    {
+        var model = new Daisy2XHtmlModel(new Uri("http://localhost/content.html"), KnownLanguageTags.Japanese);
+
+        var span = model.AddSpan(null, text);
+
+        Assert.Equal(["一行目", "br", "二行目"], span.ChildrenContainer.Nodes().Select(x => x is XElement e ? e.Name.LocalName : ((XText)x).Value));
+    }
+
     [Fact]
     public async Task A_total_elapsed_time_of_a_day_or_more_is_written_in_whole_hours()
     {

@@ -135,7 +135,7 @@ public sealed class Daisy2XHtmlModel(Uri uri, LanguageTag language)
 
         // Newlines are normalized to CRLF and split with the separators kept, so each CRLF becomes
         // a br and the text pieces between become text nodes; "a\nb" yields "a", br, "b".
-        foreach (string s in text.NormalizeNewLine(NewLine.Crlf).SplitIncludeSplitter(Environment.NewLine))
+        foreach (string s in text.NormalizeNewLine(NewLine.Crlf).SplitIncludeSplitter("\r\n"))
         {
             if (s == "\r\n")
             {
