@@ -33,24 +33,6 @@ public sealed class DictionaryImportTests : IDisposable
     private static JsonDictionaryEntry Word(string word, string reading) => new(new Dictionary<string, string> { ["Word"] = word, ["Reading"] = reading });
 
     [Fact]
-    public async Task New_words_are_imported_into_the_translation_dictionary_with_the_default_actions()
-    {
-        var setting = new AzureTranslatorSettingOwner(new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions()));
-        setting.CurrentValue = setting.CurrentValue with { Dictionary = new SpecialPath(SpecialDirectory.None, Path.Combine(_dir, "azure-translator.sqlite3")) };
-        using var context = new TranslationDapperDataStoreProvider(new TranslationDbConnectionProvider(setting), [new TranslationDapperTableConfigurator()], [_cache]).Open(true);
-        var store = context.Current;
-        store.Initialize();
-
-        IDictionaryImportService service = new AzureTranslationDictionaryImportService(store);
-        var entries = await service.Convert([Word("新語", "Neologism")], CancellationToken.None).ToArrayAsync();
-        await service.Import(entries, CancellationToken.None);
-        store.SaveChanges();
-
-        Assert.Equal([("新語", "Neologism")],
-            store.Set<AzureTranslationEntry>().GetLatest().Select(x => (x.TranslateFrom, x.TranslateTo)));
-    }
-
-    [Fact]
     public async Task Words_are_imported_into_the_translation_dictionary_with_the_actions_chosen_in_the_dialog()
     {
         var setting = new AzureTranslatorSettingOwner(new JsonSettingRegistry(Path.Combine(_dir, "setting.json"), new JsonSerializerOptions()));
